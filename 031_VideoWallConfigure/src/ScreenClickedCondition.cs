@@ -1,0 +1,16 @@
+using ICSharpCode.Core;
+using System.Windows.Forms;
+using TORTAVIA.NetView.Module.Entity;
+using VideoWallConfigure.Properties;
+
+namespace VideoWallConfigure
+{
+    class ScreenClickedCondition : IConditionEvaluator
+    {
+        public bool IsValid(object caller, Condition condition)
+        {
+            // Ignores caller and condition. It reads the singleton's last hit screen.
+            return VideoWallConfigureControl.Instance.wall.wallAbstract.HitedScreen != null;
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using ICSharpCode.Core;
+
+namespace TORTAVIA.NetView.Module
+{
+    /// <summary>
+    /// 声光报警器
+    /// </summary>
+    public class AnnunciatorEntity : IEntityLoader, ICommand
+    {
+        /// <summary>
+        /// This class only supplies the annunciator entity type to the tree registration. Owner and
+        /// Run throw if called.
+        /// </summary>
+        public Type EntityType
+        {
+            get { return typeof(Entity.Annunciator); }
+        }
+
+        public object Owner
+        {
+            get
+            { throw new Exception("The method or operation is not implemented."); }
+            set
+            { throw new Exception("The method or operation is not implemented."); }
+        }
+
+        public void Run()
+        {
+            throw new Exception("The method or operation is not implemented.");
+        }
+
+        public event EventHandler OwnerChanged;
+    }
+}

@@ -1,0 +1,86 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Linq;
+using TORTAVIA.NetView.Proxy;
+using TORTAVIA.NetView.Module.Entity;
+
+namespace TORTAVIA.NetView.Module
+{
+    /// <summary>
+    /// 开关量输出设备加载
+    /// </summary>
+    class DODevicesLoginLoader:AbstractLoginLoader
+    {
+        private Route m_Route;
+        public DODevicesLoginLoader(Route route)
+        {
+            m_Route = route;
+        }
+        /// <summary>
+        /// Mirrors the switch-input loader for outputs: no exception handling, so a bad row or a
+        /// missing office stops the load.
+        /// </summary>
+        public override void Load()
+        {
+            ProtocolBuilder pb = new ProtocolBuilder(50315);
+            ProtocolNode req = pb.CreateNode("IE_DEVICETREE_QUERY");
+            if (m_Route.LoginID == "")
+            {
+                req.AddAttribute("user_id", ModuleManager.Instance.Context.User.ID);
+            }
+            else
+            {
+                req.AddAttribute("user_id", m_Route.LoginID);
+            }
+            req.AddAttribute("device_kind", (int)DeviceKind.DO);
+            //查找对应的用户路由
+            DataSet ds = DataService.GetProxy(m_Route.RoutePath).ProcessToDataSet(pb.ToString());
+            if (ds != null)
+            {
+                DataTable dt = ds.Tables["IE_DO_DEVICE_RES"];
+                
+                foreach(DataRow row in dt.Rows)
+                {
+                    //开关量设备设备
+                    DODevice device = new DODevice();
+                    device.Name = row["device_name"].ToString();
+                    device.ID = RouteService.IDWithRoute(row["device_id"].ToString(),m_Route);
+                    device.PrivilegeFlag = row["privilege_flag"].ToString();
+                    device.Port = Convert.ToInt32(row["do_port"].ToString());
+
+                    //坐标
+                    int x = Convert.ToInt32(row["x"].ToString().Trim());
+                    int y = Convert.ToInt32(row["y"].ToString().Trim());
+                    device.Location = new Point(x, y);
+
+                    // Office is looked up before the category, but nothing about it is checked
+                    // until Items.Add, which throws when it is null.
+                    Office office = ModuleManager.Instance.Offices[RouteService.IDWithRoute(row["office_id"].ToString(),m_Route)];
+                    if (dt.Columns.Contains("category_id") && m_Route.CmsType == CMSServerType.MainCMS)
+                    {
+                        device.Category = ModuleManager.Instance.AllCategories[row["category_id"].ToString()];
+                    }
+                    device.ParentOffice = office;
+                    device.IncludedRoute = m_Route;
+                    office.Items.Add(device);
+
+                    //关联编码器
+                    string strEncoderDevice = RouteService.IDWithRoute(row["encoder_deviceid"].ToString(),m_Route);
+
+                    // Links the output to the first office item found under the qualified encoder
+                    // ID.
+                    foreach (Office officeTemp in ModuleManager.Instance.Offices)
+                    {
+                        Device deviceTemp = officeTemp.Items[strEncoderDevice] as Device;
+                        if (deviceTemp != null)
+                        {
+                            new MasterRelation(deviceTemp, device);
+                            break;
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

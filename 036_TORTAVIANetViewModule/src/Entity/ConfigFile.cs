@@ -1,0 +1,3 @@
+namespace TORTAVIA.NetView.Module.Entity
+{
+}

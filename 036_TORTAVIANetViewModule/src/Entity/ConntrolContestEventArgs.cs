@@ -1,0 +1,16 @@
+using System;
+
+namespace TORTAVIA.NetView.Module.Entity
+{
+    public class ConntrolContestEventArgs:EventArgs
+    {
+        private Role m_User;
+        /// <summary>
+        /// The role is exposed read-only, so handlers cannot change it after the event is raised.
+        /// </summary>
+        public Role User
+        {
+            get { return m_User; }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using ICSharpCode.Core;
+
+namespace TORTAVIA.NetView.UI
+{
+    /// <summary>
+    /// 视频文件播放（Pause）命令
+    /// </summary>
+    class PauseCommand : AbstractMenuCommand
+    {
+        public override void Run()
+        {
+            if (Owner is IFilePlayBack)
+            {
+                IFilePlayBack filePlay = Owner as IFilePlayBack;
+                filePlay.Pause();
+            }
+        }
+    }
+}
