@@ -208,6 +208,14 @@ namespace DeviceView
 
         void backWork_DoWork(object sender, DoWorkEventArgs e)
         {
+            try
+            {
+                this.SaveFtpInfoServer();
+            }
+            catch (Exception ex)
+            {
+                LoggingService.Warn("保存ftp配置信息到服务器失败", ex);
+            }
         }
 
        
@@ -253,6 +261,14 @@ namespace DeviceView
 
         void bw_DoWork(object sender, DoWorkEventArgs e)
         {
+            try
+            {
+                this.ReadFtpInfoServer();
+            }
+            catch (Exception ex)
+            {
+                LoggingService.Warn("从服务器获取ftp配置信息失败", ex);
+            }
         }
 
         private bool ReadFtpInfoServer()

@@ -1096,7 +1096,7 @@ namespace ImageMapControl
 
         #region IImageMapControl
 
-        Image IImageMapControl.Map
+        public Image Map
         {
             get
             {
@@ -1116,7 +1116,7 @@ namespace ImageMapControl
             }
         }
 
-        List<IMapLayer> IImageMapControl.Layers
+        public List<IMapLayer> Layers
         {
             get
             {
@@ -1129,7 +1129,7 @@ namespace ImageMapControl
             }
         }
 
-        bool IImageMapControl.IsEdited
+        public bool IsEdited
         {
             get
             {
@@ -1152,7 +1152,7 @@ namespace ImageMapControl
             }
         }
 
-        bool IImageMapControl.IsEditAble
+        public bool IsEditAble
         {
             get
             {

@@ -5,7 +5,6 @@ using ICSharpCode.Core;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Collection;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.Service;
 using TORTAVIA.NetView.Utility;
 using System.Collections.Generic;
 

@@ -13,7 +13,7 @@ namespace TORTAVIA.NetView.AddIn
             TopographicView topoview=this.Owner as TopographicView ;
             if(topoview!=null)
             {
-                topoview.Zoom-=10;
+                topoview.Zoom+=10;
             }
         }
     }

@@ -413,7 +413,7 @@ namespace TORTAVIA.NetView.AddIn
             ResourceService.LanguageChanged += new EventHandler(ResourceService_LanguageChanged);
             this.InitText();
             this.InitIcons();
-            this.flowChart.Rulers = Rulers.Non;
+            this.flowChart.Rulers = Rulers.None;
             ModuleManager.Instance.Logined += new EventHandler<EventArgs>(Instance_Logined);
             this.ToolBars = CreateToolBars(this.ToolBarPath);
             this.CreateContextMenuStrip(this.ContextPath);
@@ -428,9 +428,9 @@ namespace TORTAVIA.NetView.AddIn
             Image imageBroken = ResourceService.GetBitmap("TORTAVIA.NetView.AddIn.DeviceDisconnect");
             il.Images.Add(ImageListHelper.GetImage16X16(typeof(EncoderDevice)));
             il.Images.Add(ImageListHelper.GetImage16X16(typeof(CameraDevice)));
-            il.Images.Add(ImageService.BuildImage(il.Images[0], imageBroken, ContentAlignment.BottomRight));
+            il.Images.Add(ImageService2.BuildImage(il.Images[0], imageBroken, ContentAlignment.BottomRight));
             Image imageAlarm = ResourceService.GetBitmap("TORTAVIA.NetView.AddIn.Device.Alarm");
-            il.Images.Add(ImageService.BuildImage(il.Images[1], imageAlarm, ContentAlignment.BottomRight));
+            il.Images.Add(ImageService2.BuildImage(il.Images[1], imageAlarm, ContentAlignment.BottomRight));
             this.treeView1.ImageList = il;
             // Keeps the selected tree item highlighted while focus is on the diagram.
             this.treeView1.HideSelection = false;
@@ -894,7 +894,7 @@ namespace TORTAVIA.NetView.AddIn
             
             this.flowChart = new FlowChart();
             this.splitContainer1.Panel2.Controls.Add(this.flowChart);
-            this.flowChart.Rulers = Rulers.Non;  //去掉图上的刻度
+            this.flowChart.Rulers = Rulers.None;  //去掉图上的刻度
             this.flowChart.BackColor = Color.White;
             ComponentResourceManager resources = new ComponentResourceManager(typeof(TopographicView));
             this.flowChart.BackgroundImage = ((Image)(resources.GetObject("flowChart.BackgroundImage")));
@@ -1978,7 +1978,7 @@ namespace TORTAVIA.NetView.AddIn
             {
                 for (int i = 0; i < count; i++)
                 {
-                    Shape n = this.flowChart.Selection.Shapes[i];
+                    Shape n = this.flowChart.Selection.Shapes[0];
                     n.Selected = false;
                 }
             }

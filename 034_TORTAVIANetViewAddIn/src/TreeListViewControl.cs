@@ -1299,29 +1299,29 @@ namespace TORTAVIA.NetView.AddIn
             Image img = ResourceService.GetBitmap("TORTAVIA.NetView.AddIn.DeviceDisconnect");
             for (int i = 0; i < FixCount; i++)
             {
-                il.Images.Add(ImageService.BuildImage(il.Images[i], img, ContentAlignment.BottomRight));
+                il.Images.Add(ImageService2.BuildImage(il.Images[i], img, ContentAlignment.BottomRight));
             }
 
             img = ResourceService.GetBitmap("TORTAVIA.NetView.AddIn.Device.Alarm");
             for (int i = 0; i < FixCount; i++)
             {
-                il.Images.Add(ImageService.BuildImage(il.Images[i], img, ContentAlignment.BottomRight));
+                il.Images.Add(ImageService2.BuildImage(il.Images[i], img, ContentAlignment.BottomRight));
             }
 
             img = ResourceService.GetBitmap("TORTAVIA.NetView.AddIn.Suspend");
             for (int i = 0; i < FixCount; i++)
             {
-                il.Images.Add(ImageService.BuildImage(il.Images[i], img, ContentAlignment.TopLeft));
+                il.Images.Add(ImageService2.BuildImage(il.Images[i], img, ContentAlignment.TopLeft));
             }
             img = ResourceService.GetBitmap("TORTAVIA.NetView.Lock");
             for (int i = 0; i < FixCount; i++)
             {
-                il.Images.Add(ImageService.BuildImage(il.Images[i], img, ContentAlignment.BottomLeft));
+                il.Images.Add(ImageService2.BuildImage(il.Images[i], img, ContentAlignment.BottomLeft));
             }
             img = ResourceService.GetBitmap("TORTAVIA.NetView.Offline");
             for (int i = 0; i < FixCount; i++)
             {
-                il.Images.Add(ImageService.BuildImage(il.Images[i], img, ContentAlignment.BottomRight));
+                il.Images.Add(ImageService2.BuildImage(il.Images[i], img, ContentAlignment.BottomRight));
             }
 
             this.treeListView.SmallImageList = il;

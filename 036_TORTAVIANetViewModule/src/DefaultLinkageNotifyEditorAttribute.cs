@@ -31,7 +31,7 @@ namespace TORTAVIA.NetView.Module
             // unknown type name, so EditorType can be null and callers must check for it.
             try
             {
-                System.Reflection.Assembly assembly = System.Reflection.Assembly.Load(AssemblyName);
+                System.Reflection.Assembly assembly = typeof(DefaultLinkageNotifyEditorAttribute).Assembly;
                 m_EditorType = assembly.GetType(Constractor);
 
             }

@@ -1,4 +1,5 @@
 using GraphLib.Interface;
+using GraphLib.Drawing;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -7,10 +7,7 @@ namespace TORTAVIA.NetView.Module.Entity
     using System.Linq;
     using ICSharpCode.Core;
     using TORTAVIA.NetView.Module.Collection;
-    using TORTAVIA.NetView.Module.Properties;
     using TORTAVIA.NetView.Proxy;
-    using TORTAVIA.NetView.Proxy.DataService;
-    using TORTAVIA.NetView.Proxy.DataService.Template;
 
     #endregion
 

@@ -2,11 +2,7 @@ using System;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.Security.Principal;
-using TORTAVIA.NetView.Module.VO;
-using TORTAVIA.NetView.Presentation.TreeGrid;
 using TORTAVIA.NetView.Proxy;
-using TORTAVIA.NetView.Utility;
-using TORTAVIA.NetView.Utility.Base;
 
 namespace TORTAVIA.NetView.Module.Entity
 {
@@ -277,7 +273,7 @@ namespace TORTAVIA.NetView.Module.Entity
         /// 更改用户状态
         /// </summary>
         /// <param name="state">状态</param>
-        public override void UpdateState(VO.State state)
+        public override void UpdateState(State state)
         {
             // Nothing is sent when the state is unchanged. The local state is set before the
             // request, and OnItemUpdated runs after it.

@@ -2,11 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
-using TORTAVIA.NetView.Utility;
-using TORTAVIA.NetView.Presentation.Base;
-using TORTAVIA.NetView.Presentation.TreeGrid;
 using TORTAVIA.NetView.Proxy;
-using TORTAVIA.NetView.Utility.Base;
 
 namespace TORTAVIA.NetView.Module.Entity
 {

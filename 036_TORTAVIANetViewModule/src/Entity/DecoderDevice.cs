@@ -3,7 +3,6 @@ using System.Text;
 using ICSharpCode.Core;
 using TORTAVIA.NetView.Module.Collection;
 using TORTAVIA.NetView.Proxy;
-using TORTAVIA.NetView.Proxy.DataService;
 using TORTAVIA.NetView.Module.Entity;
 using System.Data;
 using TORTAVIA.NetView.LocalDBService;

@@ -60,7 +60,7 @@ namespace TORTAVIA.NetView.Module.Entity
             {
                 // Any load failure is swallowed, and GetType returns null for an unknown type
                 // name, so EditorType can be null and readers must check it.
-                System.Reflection.Assembly editorAssembliy = System.Reflection.Assembly.Load(AssemblyName);
+                System.Reflection.Assembly editorAssembliy = typeof(DefaultEditorAttribute).Assembly;
                 this.m_EditorType = editorAssembliy.GetType(Constractor);
             }
             catch

@@ -52,7 +52,7 @@ namespace TORTAVIA.NetView.Module.Entity
             try
             {
 
-                Assembly assembly = Assembly.Load(this.AssemblyName);
+                Assembly assembly = typeof(DefaultUIInfoAttribute).Assembly;
                 this.m_UIInfoType = assembly.GetType(Constractor);
                
             }

@@ -7,7 +7,6 @@ using TORTAVIA.NetView.Proxy;
 using System.Data;
 using ICSharpCode.Core;
 using System.Drawing;
-using TORTAVIA.NetView.Module.Entity.UIInfo;
 
 namespace TORTAVIA.NetView.Module.Entity
 {

@@ -1,5 +1,4 @@
 using System;
-using TORTAVIA.NetView.Module.Entity.UIInfo;
 using TORTAVIA.NetView.Proxy;
 using System.Data;
 using ICSharpCode.Core;

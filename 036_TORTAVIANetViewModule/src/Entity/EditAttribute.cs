@@ -76,7 +76,7 @@ namespace TORTAVIA.NetView.Module.Entity
             m_Constractor = constractor;
             try
             {
-                System.Reflection.Assembly assemb = System.Reflection.Assembly.Load(AssemblyName);
+                System.Reflection.Assembly assemb = typeof(DefaultEditorAttribute).Assembly;
                 m_EditorType = assemb.GetType(Constractor);
             }
             catch

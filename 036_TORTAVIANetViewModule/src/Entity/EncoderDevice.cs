@@ -6,9 +6,7 @@ using System.Drawing.Design;
 using System.Runtime.CompilerServices;
 using System.Timers;
 using TORTAVIA.NetView.Module.Collection;
-using TORTAVIA.NetView.Module.Utility;
 using TORTAVIA.NetView.Proxy;
-using TORTAVIA.NetView.Proxy.DataService;
 using ICSharpCode.Core;
 using System.Linq.Expressions;
 

@@ -5,7 +5,6 @@ using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Utility.Base;
 using System.Windows.Forms;
 using TORTAVIA.NetView.Proxy;
-using TORTAVIA.NetView.Utility.Entity;
 using ICSharpCode.Core;
 
 namespace TORTAVIA.NetView.Utility

@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using System.Data;
 
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Proxy.ServerProxy;
 using BD = ICSharpCode.Core.ResourceService;
 using TORTAVIA.NetView.Utility.Base.DefaultUIInfo;
 using TORTAVIA.NetView.Utility.Base;

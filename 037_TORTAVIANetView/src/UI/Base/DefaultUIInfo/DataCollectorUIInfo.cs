@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using ICSharpCode.Core;
 using TORTAVIA.NetView.Utility.Base.DefaultUIInfo;
-using TORTAVIA.NetView.UI.DefaultEditor;
 using TORTAVIA.NetView.Utility.DefaultEditor;
 
 namespace TORTAVIA.NetView.UI.Base.DefaultUIInfo

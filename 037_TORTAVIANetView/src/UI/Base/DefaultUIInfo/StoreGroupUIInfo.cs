@@ -1,6 +1,5 @@
 using System.Drawing;
 using ICSharpCode.Core;
-using TORTAVIA.NetView.Utility.Interface.TreeNode;
 using TORTAVIA.NetView.Utility.Base.DefaultUIInfo;
 using TORTAVIA.NetView.Utility.DefaultEditor;
 using TORTAVIA.NetView.Module;

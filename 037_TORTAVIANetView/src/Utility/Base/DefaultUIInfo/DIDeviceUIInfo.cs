@@ -1,7 +1,6 @@
 using TORTAVIA.NetView.Utility.DefaultEditor;
 using System.Drawing;
 using ICSharpCode.Core;
-using TORTAVIA.NetView.Utility.HelpCtrl;
 
 namespace TORTAVIA.NetView.Utility.Base.DefaultUIInfo
 {

@@ -2,7 +2,6 @@ using System;
 using TORTAVIA.NetView.Utility.DefaultEditor;
 using System.Drawing;
 using ICSharpCode.Core;
-using TORTAVIA.NetView.Utility.HelpCtrl;
 
 namespace TORTAVIA.NetView.Utility.Base.DefaultUIInfo
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Drawing;
 using ICSharpCode.Core;
-using TORTAVIA.NetView.Utility.Interface.TreeNode;
 using TORTAVIA.NetView.Utility.Base.DefaultUIInfo;
 using TORTAVIA.NetView.Utility.DefaultEditor;
 using TORTAVIA.NetView.Module;
