@@ -6,29 +6,16 @@ using System.Windows.Forms;
 
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
-using ICSharpCode.SharpDevelop.Project;
-using ICSharpCode.Core.WinForms;
-using ICSharpCode.SharpDevelop.Internal.Templates;
-using ICSharpCode.TextEditor;
-using ICSharpCode.TextEditor.Document;
 
 using TORTAVIA.NetView.Utility;
-using TORTAVIA.NetView.Utility.Log;
-using TORTAVIA.NetView.Utility.Global;
-using TORTAVIA.NetView.Utility.Config;
-using TORTAVIA.NetView.Utility.UIHelper;
 
 using TORTAVIA.NetView.Module;
-using TORTAVIA.NetView.Module.Path;
 using TORTAVIA.NetView.Module.Entity;
-
-using TORTAVIA.NetView.UIWrapper.Controls.ScrollList;
 
 using TORTAVIA.NetView.Controls;
 
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.AddIn.Alarms;
-using TORTAVIA.NetView.AddIn.Alarms.Log;
 
 namespace Alarms
 {

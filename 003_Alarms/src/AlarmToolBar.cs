@@ -68,7 +68,7 @@ namespace Alarms
         {
             get
             {
-                return ResourceService.GetString("TORTAVIA.NetView.Galnolio.AlarmView.View");
+                return ResourceService.GetString("TORTAVIA.NetView.Zxvnms.AlarmView.View");
             }
             set
             {

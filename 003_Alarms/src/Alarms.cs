@@ -6,10 +6,7 @@ using TORTAVIA.NetView.Galnolio.AlarmView;
 using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.AddIn.Alarms;
 using TORTAVIA.NetView.AddIn;
-using TORTAVIA.NetView.Utility.FileHandle;
-using TORTAVIA.NetView.UIWrapper.Views;
 using ICSharpCode.SharpDevelop.Gui;
-using TORTAVIA.NetView.Proxy.VSD;
 using System.Drawing.Printing;
 using System.Drawing;
 

@@ -59,7 +59,7 @@ namespace Alarms
 
         void ResourceService_LanguageChanged(object sender, EventArgs e)
         {
-            this.TitleName = ResourceService.GetString("TORTAVIA.NetView.Zxvnms.Alarms");
+            this.TitleName = ResourceService.GetString("TORTAVIA.NetView.Zxvnms.AlarmView.View");
         }
 
         public override System.Windows.Forms.Control Control
