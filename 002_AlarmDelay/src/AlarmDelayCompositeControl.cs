@@ -3,7 +3,6 @@ using System.Data;
 using System.Windows.Forms;
 
 using TORTAVIA.NetView.AddIn;
-using TORTAVIA.NetView.BaseInterface;
 using TORTAVIA.NetView.SPLibrary.Configuration;
 using TORTAVIA.NetView.SPLibrary.Data;
 using TORTAVIA.NetView.UI.Controls;

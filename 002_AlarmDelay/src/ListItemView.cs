@@ -1,6 +1,3 @@
-using System.Windows.Forms;
-
-using TORTAVIA.NetView.BaseInterface;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.UI.Controls.ListView;
 using TORTAVIA.NetView.SPLibrary.Configuration;

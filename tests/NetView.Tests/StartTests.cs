@@ -9,11 +9,15 @@ namespace NetView.Tests
         [Fact]
         public void StartOpensMainWindowWithMenuToolbarAndStatusBar()
         {
-            Form main = App.MainForm;
-            MenuStrip menu = main.Controls.OfType<MenuStrip>().Single();
-            Assert.Contains(menu.Items.Cast<ToolStripItem>(), i => i.Name == "System");
-            Assert.Single(main.Controls.OfType<StatusStrip>());
-            Assert.NotEmpty(main.Controls.OfType<ToolStripPanel>().Single().Controls.OfType<ToolStrip>());
+            App.Run(() =>
+            {
+                Form main = App.MainForm;
+                Assert.True(main.Visible);
+                MenuStrip menu = main.Controls.OfType<MenuStrip>().Single();
+                Assert.Contains(menu.Items.Cast<ToolStripItem>(), i => i.Name == "System");
+                Assert.Single(main.Controls.OfType<StatusStrip>());
+                Assert.NotEmpty(main.Controls.OfType<ToolStripPanel>().Single().Controls.OfType<ToolStrip>());
+            });
         }
     }
 }
