@@ -67,7 +67,7 @@ namespace AlarmBoxLinkageNotify
                 m_SoundStop.Items.Add(stopType);
             }
             m_SoundStop.Format += delegate(object sender, ListControlConvertEventArgs e) { e.Value = ((IIDName)e.ListItem).Name; };
-            AddRow(alarmSound, "", m_SoundStop, 140);
+            AddRow(alarmSound, "声音停止条件", m_SoundStop, 140);
 
             m_Test.Text = AlarmBoxLinkageNotifyString.Test;
             m_Test.Location = new Point(330, 285);

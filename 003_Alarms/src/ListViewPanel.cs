@@ -39,6 +39,8 @@ namespace TORTAVIA.NetView.AddIn.Alarms
         private AlarmLevel m_FilteralarmLevel;
         //正在同步工具栏控件的选择，此时不响应选择改变
         private bool m_Updating;
+        //登录后过滤器重新从插件树创建，显示方式下拉框要重新填充
+        private bool m_FilterItemsChanged;
 
         public ListViewPanel()
         {
@@ -184,6 +186,7 @@ namespace TORTAVIA.NetView.AddIn.Alarms
 
         private void Module_Logined(object sender, EventArgs e)
         {
+            m_FilterItemsChanged = true;
             SubscribeFilterService();
             Module_Changed(sender, e);
         }
@@ -326,6 +329,11 @@ namespace TORTAVIA.NetView.AddIn.Alarms
             m_Updating = true;
             try
             {
+                if (m_FilterItemsChanged)
+                {
+                    m_FilterComboBox.Items.Clear();
+                    m_FilterItemsChanged = false;
+                }
                 if (m_FilterComboBox.Items.Count == 0)
                 {
                     foreach (ICanShow filter in AlarmListShowFilterService.AllFilter)

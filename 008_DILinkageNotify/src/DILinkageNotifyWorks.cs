@@ -7,7 +7,6 @@ using TORTAVIA.NetView.Module.Entity;
 using System.Xml;
 using TORTAVIA.NetView.Module;
 using ICSharpCode.Core;
-using TORTAVIA.NetView.Utility.Helpers;
 using TORTAVIA.NetView.Utility.Base;
 
 namespace DILinkageNotify

@@ -3,13 +3,11 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using ICSharpCode.Core;
-using ICSharpCode.SharpDevelop.Commands;
 using ICSharpCode.SharpDevelop.Gui;
 
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA;
-using LocalDBService;
-using ICSharpCode.SharpDevelop.Gui.XmlForms;
+using TORTAVIA.NetView.LocalDBService;
 using TORTAVIA.NetView.Module;
 
 namespace LocalCustomManager
@@ -133,7 +131,7 @@ namespace LocalCustomManager
         {
             // This is evaluated on every check, so it becomes false as soon as the user logs out
             // or is not an EnterpriseAdmin.
-            return ModuleManager.Instance.Context.LoginState == LoginState.Loged &&
+            return ModuleManager.Instance.Context.LoginState == LoginState.Logined &&
                 ModuleManager.Instance.Context.User.IsInRole("EnterpriseAdmin");
         }
     }

@@ -89,6 +89,8 @@ namespace TORTAVIA.NetView.AddIn
             CreateContextMenuStrip(treeView, ContextMenuPath);
             TreeViewToolBars = CreateToolBars(ToolBarsPath);
             m_NodeHistory = new TreeViewNodeHistory(treeView);
+            // The toolbar conditions follow the selected node.
+            treeView.AfterSelect += delegate { UpdateToolbar(); };
             treeView.KeyPress += new KeyPressEventHandler(this.treeView_KeyPress);
             panel1.Dock = System.Windows.Forms.DockStyle.Fill;
             

@@ -51,6 +51,8 @@ namespace TORTAVIA.NetView.AddIn
             // The tree is added before the toolbars so that, with Dock Fill, it takes only the
             // space the docked toolbars leave.
             m_Panel.Controls.Add(m_TreeView);
+            // The panel names its pad, so the tree's menu commands can reach the pad's history.
+            m_Panel.Tag = this;
 
             CreateContextMenuStrip();
             CreateToolBars();
@@ -159,6 +161,14 @@ namespace TORTAVIA.NetView.AddIn
         /// <param name="e">TreeView事件作为参数</param>
         protected virtual void TreeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
+            // The toolbar conditions (history, selection) follow the selected node.
+            if (ToolBars != null)
+            {
+                foreach (ToolStrip toolBar in ToolBars)
+                {
+                    ToolbarService.UpdateToolbar(toolBar);
+                }
+            }
             // Nodes without a Tag change neither the property grid nor the document view.
             if (e.Node.Tag == null) return;
 
@@ -290,7 +300,7 @@ namespace TORTAVIA.NetView.AddIn
             string contextmenupath = this.ContextMenuPath;
             if (AddInTree.ExistsTreeNode(contextmenupath))
             {
-                ContextMenuStrip cms = MenuService.CreateContextMenu(this, contextmenupath);
+                ContextMenuStrip cms = MenuService.CreateContextMenu(TreeView, contextmenupath);
                 // An empty menu is not attached, so a right-click shows nothing.
                 if (cms != null && cms.Items.Count > 0)
                 {
@@ -314,7 +324,7 @@ namespace TORTAVIA.NetView.AddIn
             // the add-in tree path is skipped.
             if (ToolBars == null && AddInTree.ExistsTreeNode(this.ToolBarPath))
             {
-                ToolBars = ToolbarService.CreateToolbars(this, this.ToolBarPath);
+                ToolBars = ToolbarService.CreateToolbars(TreeView, this.ToolBarPath);
             }
         }
 

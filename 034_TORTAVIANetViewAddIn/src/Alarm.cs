@@ -9,9 +9,7 @@ using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.UI;
 using TORTAVIA.NetView.Controls;
 using System.Drawing;
-using TORTAVIA.NetView.Proxy.Forwarder;
 using TORTAVIA.NetView.Utility;
-using ICSharpCode.SharpDevelop.Services;
 using TORTAVIA.NetView.Proxy;
 
 namespace TORTAVIA.NetView.AddIn

@@ -17,7 +17,7 @@ namespace TORTAVIA.NetView.AddIn
             {
                 control = control.Parent;
             }
-            (control as TopoGraphicControl).ShowDeviceType = TORTAVIA.NetView.Module.Entity.ShowType.OfficeOnly;
+            (control as TopoGraphicControl).ShowDeviceType = ShowType.OfficeOnly;
         }
     }
     public class PlatformViewCommand : CatchedExceptionCommand
@@ -29,7 +29,7 @@ namespace TORTAVIA.NetView.AddIn
             {
                 control = control.Parent;
             }
-            (control as TopoGraphicControl).ShowDeviceType = TORTAVIA.NetView.Module.Entity.ShowType.PlatformOnly;
+            (control as TopoGraphicControl).ShowDeviceType = ShowType.PlatformOnly;
         }
     }
     public class OtherDeviceViewCommand : CatchedExceptionCommand
@@ -41,7 +41,7 @@ namespace TORTAVIA.NetView.AddIn
             {
                 control = control.Parent;
             }
-            (control as TopoGraphicControl).ShowDeviceType = TORTAVIA.NetView.Module.Entity.ShowType.OtherDevice;
+            (control as TopoGraphicControl).ShowDeviceType = ShowType.OtherDevice;
         }
     
     }

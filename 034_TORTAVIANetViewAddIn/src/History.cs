@@ -1,10 +1,8 @@
 using ICSharpCode.Core;
 using System.Windows.Forms;
 
-using TORTAVIA.NetView.UI.TreeViewComboBox;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Utility;
-using TORTAVIA.NetView.Module.Agency;
 
 namespace TORTAVIA.NetView.AddIn
 {
@@ -56,6 +54,10 @@ namespace TORTAVIA.NetView.AddIn
                 {
                     return control.NodeHistory;
                 }
+            }
+            if (v != null && v.Parent != null && v.Parent.Tag is AbstractTreeViewPad)
+            {
+                return (v.Parent.Tag as AbstractTreeViewPad).NodeHistory;
             }
             return null;
 		}

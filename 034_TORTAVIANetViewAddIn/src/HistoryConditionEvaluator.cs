@@ -7,7 +7,6 @@ using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.Module.Collection;
 using TORTAVIA.NetView.AddIn.Pads.ItemTypeBrower;
 using TORTAVIA.NetView.AddIn.Pads.DeviceBrowser;
-using TORTAVIA.NetView.AddIn.BuiltInPadContent;
 using TORTAVIA.NetView.Utility;
 
 namespace TORTAVIA.NetView.AddIn
@@ -38,6 +37,10 @@ namespace TORTAVIA.NetView.AddIn
                 {
                     return pad.NodeHistory;
                 }
+            }
+            if (tv != null && tv.Parent != null && tv.Parent.Tag is AbstractTreeViewPad)
+            {
+                return (tv.Parent.Tag as AbstractTreeViewPad).NodeHistory;
             }
             return null;
         }

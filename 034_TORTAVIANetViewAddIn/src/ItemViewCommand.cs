@@ -1,11 +1,5 @@
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
-using ICSharpCode.TextEditor;
-using ICSharpCode.TextEditor.Actions;
-using ICSharpCode.TextEditor.Document;
-using ICSharpCode.TextEditor.Gui.CompletionWindow;
-using ICSharpCode.SharpDevelop.Services;
-using ICSharpCode.SharpDevelop.Commands;
 
 using TORTAVIA.NetView.Module;
 

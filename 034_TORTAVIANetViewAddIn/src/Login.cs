@@ -43,7 +43,7 @@ namespace TORTAVIA.NetView.AddIn
             if (ModuleManager.Instance.Context.LoginState == LoginState.Logout)
             {
                 //登录窗体
-                LoginForm form = new LoginForm();
+                global::Login.MainForm form = new global::Login.MainForm();
 
                 try
                 {

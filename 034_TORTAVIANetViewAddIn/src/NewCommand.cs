@@ -37,6 +37,11 @@ namespace TORTAVIA.NetView.AddIn
                         return null;
                     }
                 }
+                else if (this.Owner is CreateSubItemCommand && SubItemViewContent.Instance != null)
+                {
+                    // From the sub-item view's "create" drop-down: the office it shows.
+                    return SubItemViewContent.Instance.Owner as Office;
+                }
                 else
                 {
                     return null;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ICSharpCode.Core;
 
-using TreeListView;
 
 using System.Windows.Forms;
 using TORTAVIA.NetView.Module;

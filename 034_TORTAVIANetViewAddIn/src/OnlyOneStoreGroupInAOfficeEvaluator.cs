@@ -7,7 +7,6 @@ using ICSharpCode.SharpDevelop.Gui;
 
 using System.Windows.Forms;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.AddIn.BuiltInPadContent;
 using TORTAVIA.NetView.Module.Collection;
 namespace TORTAVIA.NetView.AddIn
 {

@@ -46,9 +46,9 @@ namespace TORTAVIA.NetView.AddIn
         {
             base.OnOwnerChanged(e);
             m_DropDownButton = (ToolBarDropDownButton)this.Owner;
-            // Children are built with the button as caller, so their conditions evaluate against
-            // it.
-            ToolStripItem[] items = AddInTree.GetTreeNode("/Zxvnms/Workbench/TopoGraphic/DeviceExplorer/ToolBars/Standard/SelectFilter").BuildChildItems(this.Owner).ToArray(typeof(ToolStripItem)) as ToolStripItem[];
+            // Children are built with the button's caller (the tree view) as caller, so the
+            // relation commands can walk up from it to the DevicesExplorer.
+            ToolStripItem[] items = AddInTree.GetTreeNode("/Zxvnms/Workbench/TopoGraphic/DeviceExplorer/ToolBars/Standard/SelectFilter").BuildChildItems(m_DropDownButton.Caller).ToArray(typeof(ToolStripItem)) as ToolStripItem[];
             foreach (ToolStripItem tsi in items)
             {
                 if (tsi is ICSharpCode.Core.IStatusUpdate)

@@ -1,6 +1,5 @@
 using ICSharpCode.Core;
 
-using TreeListView;
 
 using System.Windows.Forms;
 using TORTAVIA.NetView.Module.Entity;
@@ -44,6 +43,28 @@ namespace TORTAVIA.NetView.AddIn
         public ShowBaseItemPropertyCommand() : base()
         {
                       
+        }
+
+        /// <summary>
+        /// Opens the editor of the selected list row or tree node.
+        /// </summary>
+        public override void Run()
+        {
+            BaseItem item = null;
+            ListView listView = this.Owner as ListView;
+            if (listView != null && listView.SelectedItems.Count > 0)
+            {
+                item = listView.SelectedItems[0].Tag as BaseItem;
+            }
+            TreeView treeView = this.Owner as TreeView;
+            if (treeView != null && treeView.SelectedNode != null)
+            {
+                item = treeView.SelectedNode.Tag as BaseItem;
+            }
+            if (item != null)
+            {
+                DefaultItemEditor.Show(item);
+            }
         }
        
     }

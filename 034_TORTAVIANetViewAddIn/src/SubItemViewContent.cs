@@ -6,9 +6,6 @@ using ICSharpCode.Core;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Collection;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.Entity.Collection;
-using TORTAVIA.NetView.Module.Entity.Generic;
-using TORTAVIA.NetView.Module.EntityGroup;
 using TORTAVIA.NetView.Utility;
 using TORTAVIA.NetView.Utility.Base;
 
@@ -112,7 +109,7 @@ namespace TORTAVIA.NetView.AddIn
             li.ImageIndex = ImageListHelper.GetImageIndex16X16(e.Item.GetType());
             // Sub-items must follow the column order name, ID, type, description.
             li.SubItems.Add(e.Item.ID);
-            li.SubItems.Add(DefaultUIInfo.UIInfo.GetUIInfo(e.Item.GetType()).TypeName);
+            li.SubItems.Add(Utility.Base.DefaultUIInfo.UIInfo.GetUIInfo(e.Item.GetType()).TypeName);
             li.SubItems.Add(e.Item.Description);
             li.Tag = e.Item;
             UpdateToolbar();

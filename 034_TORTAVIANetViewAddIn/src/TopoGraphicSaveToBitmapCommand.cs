@@ -19,16 +19,16 @@ namespace TORTAVIA.NetView.AddIn
                 sfd.DefaultExt = "png";
                 sfd.Filter = "PNG(*.PNG)|*.png";
                 sfd.Title = ResourceService.GetString("TORTAVIA.NetView.Zxvnms.TopoGraphic.SaveToBitmap");
-                TORTAVIA.NetView.Module.Entity.ShowType type = (topoview.Parent as TopoGraphicControl).ShowDeviceType;
+                ShowType type = (topoview.Parent as TopoGraphicControl).ShowDeviceType;
                 switch (type)
                 {
-                    case TORTAVIA.NetView.Module.Entity.ShowType.OfficeOnly:
-                    case TORTAVIA.NetView.Module.Entity.ShowType.PlatformOnly:
+                    case ShowType.OfficeOnly:
+                    case ShowType.PlatformOnly:
                         // Suggested name is Name(ID).ShowType, e.g. "Name(ID).PlatformOnly". Other
                         // ShowType values leave the name empty.
                         sfd.FileName = topoview.CurrentOffice.Name+"(" + topoview.CurrentOffice.ID + ")."+type.ToString();
                         break;
-                    case TORTAVIA.NetView.Module.Entity.ShowType.OtherDevice:
+                    case ShowType.OtherDevice:
                         // Without a device there is nothing to save, so an error is shown and the
                         // dialog never opens.
                         if (topoview.Device != null)

@@ -77,6 +77,7 @@ namespace TORTAVIA.NetView.AddIn
             ModuleManager.Instance.ItemDeleted += new EventHandler<ItemEventArgs>(Instance_ItemDeleted);
             ModuleManager.Instance.ItemUpdated += new EventHandler<ItemEventArgs>(Instance_ItemUpdated);
             ModuleManager.Instance.AlarmRaised += new EventHandler<AlarmEventArgs>(Instance_AlarmRaised);
+            ModuleManager.Instance.DeviceDisConnected += new EventHandler<ConnectionStateEventArgs>(Instance_DeviceDisConnected);
             ModuleManager.Instance.Logined += new EventHandler<EventArgs>(Instance_Logined);
             ModuleManager.Instance.Logouted += new EventHandler<EventArgs>(Instance_Logouted);
             PublicAdminPriseHelper.Instance.PublicPriseChanged += new PublicPriseAdminChangDelegated(Instance_PublicPriseChanged);
@@ -1255,9 +1256,9 @@ namespace TORTAVIA.NetView.AddIn
         /// </summary>
         public void DeleteItemCreatedEventHandler()
         {
-            Module.ModuleManager.Instance.ItemCreated -= new EventHandler<ItemEventArgs>(Instance_ItemCreated);
+            ModuleManager.Instance.ItemCreated -= new EventHandler<ItemEventArgs>(Instance_ItemCreated);
 
-            Module.ModuleManager.Instance.ItemCreated += new EventHandler<ItemEventArgs>(Help_Instance_ItemCreated);
+            ModuleManager.Instance.ItemCreated += new EventHandler<ItemEventArgs>(Help_Instance_ItemCreated);
         }
 
         private void Help_Instance_ItemCreated(object sender, ItemEventArgs e)
@@ -1270,8 +1271,8 @@ namespace TORTAVIA.NetView.AddIn
         /// </summary>
         public void AddItemCreatedEventHandler()
         {
-            Module.ModuleManager.Instance.ItemCreated += new EventHandler<ItemEventArgs>(Instance_ItemCreated);
-            Module.ModuleManager.Instance.ItemCreated -= new EventHandler<ItemEventArgs>(Help_Instance_ItemCreated);
+            ModuleManager.Instance.ItemCreated += new EventHandler<ItemEventArgs>(Instance_ItemCreated);
+            ModuleManager.Instance.ItemCreated -= new EventHandler<ItemEventArgs>(Help_Instance_ItemCreated);
 
             BatchCreationExcuted = false;
         }
@@ -1523,7 +1524,7 @@ namespace TORTAVIA.NetView.AddIn
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(res.GetObject("imageList1.ImageStream")));
+            this.imageList1.Images.Add((System.Drawing.Image)(res.GetObject("x1.bmp")));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList1.Images.SetKeyName(0, "x1.bmp");
             // 

@@ -7,11 +7,14 @@ using ICSharpCode.Core;
 using System.Data;
 using TORTAVIA.NetView.Module.Entity;
 using Microsoft.Web.Services3.Security.Tokens;
+using TORTAVIA.NetView.NLMProxy;
 
 
 
 namespace TORTAVIA.NetView.Module
 {
+    public delegate void DownloadChangePrototype(string text);
+
     /// <summary>
     /// Single process-wide object for the local database. It builds the file paths, opens and
     /// closes the shared connection, copies central items into the database and asks ONVIF devices
@@ -22,8 +25,6 @@ namespace TORTAVIA.NetView.Module
         private static LocalClientApplication m_Instance = null;
 
         static object lockObject = new object();
-
-        public delegate void DownloadChangePrototype(string text);
 
         public event DownloadChangePrototype OnDownloadChange;
 
@@ -134,7 +135,7 @@ namespace TORTAVIA.NetView.Module
         /// </summary>
         public void SaveGlobal()
         {
-            List<Office> listOffice = ModuleManager.Instance.GetAllItems<Office>();
+            IList<Office> listOffice = ModuleManager.Instance.GetAllItems<Office>();
             foreach (Office o in listOffice)
             {
                 if (toStopCommand)
@@ -152,7 +153,7 @@ namespace TORTAVIA.NetView.Module
                 DoNotifyDownloadChange("Office " + o.Name);
             }
 
-            List<EncoderDevice> listPU = ModuleManager.Instance.GetAllItems<EncoderDevice>();
+            IList<EncoderDevice> listPU = ModuleManager.Instance.GetAllItems<EncoderDevice>();
 
             foreach (EncoderDevice pu in listPU)
             {
@@ -177,7 +178,7 @@ namespace TORTAVIA.NetView.Module
                 DoNotifyDownloadChange("PU  " + pu.Name);
             }
 
-            List<CameraDevice> listCamera = ModuleManager.Instance.GetAllItems<CameraDevice>();
+            IList<CameraDevice> listCamera = ModuleManager.Instance.GetAllItems<CameraDevice>();
             foreach (CameraDevice camera in listCamera)
             {
                 if (toStopCommand)
@@ -360,8 +361,8 @@ namespace TORTAVIA.NetView.Module
                 EscapeSqlText(ed.User),
                 EscapeSqlText(ed.PassWord),
                 EscapeSqlText(puType),
-                EscapeSqlText((ed as LocalEncoder).DeviceService),
-                (ed as LocalEncoder).IsVerification?"1":"0"
+                EscapeSqlText(ed is LocalEncoder ? (ed as LocalEncoder).DeviceService : "onvif/device_service"),
+                ed is LocalEncoder && (ed as LocalEncoder).IsVerification?"1":"0"
                 );
 
             return (LocalDBApplocation.Instance as LocalDBService.LocalDBService).ExeCommandNoQuery(commandText);
@@ -428,8 +429,8 @@ namespace TORTAVIA.NetView.Module
                     Convert.ToInt32(cd.IsControl),
                     ((int)cd.ControlProtocolType).ToString(),
                     EscapeSqlText(Convert.ToString(cd.ControlPortParam)),
-                    EscapeSqlText((cd as LocalCamera).SelectedRTSPURL),
-                    EscapeSqlText((cd as LocalCamera).SelectedProfile));
+                    EscapeSqlText(cd is LocalCamera ? (cd as LocalCamera).SelectedRTSPURL : ""),
+                    EscapeSqlText(cd is LocalCamera ? (cd as LocalCamera).SelectedProfile : ""));
 
             return (LocalDBApplocation.Instance as LocalDBService.LocalDBService).ExeCommandNoQuery(commandText);
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using ConnectionState = TORTAVIA.NetView.Module.Entity.ConnectionState;
 using System.Text;
 using System.Windows.Forms;
 

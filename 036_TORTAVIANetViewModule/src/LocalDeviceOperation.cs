@@ -49,7 +49,8 @@ namespace TORTAVIA.NetView.Module
 
         /// <summary>
         /// The route is found lazily as the first LocalDBRoute child of the local route, then
-        /// cached. If none exists it stays null and is searched again on the next access.
+        /// cached. If none exists the single LocalDBRoute is returned and the search runs again on the
+        /// next access.
         /// </summary>
         public static LocalDBRoute DBRoute
         {
@@ -66,7 +67,8 @@ namespace TORTAVIA.NetView.Module
                         }
                     }
                 }
-                return m_DBRoute;
+                // 中心登录时本地路由下没有本地数据库路由，这时用唯一的本地数据库路由。
+                return m_DBRoute ?? LocalDBRoute.Instance;
             }
         }
 
@@ -106,7 +108,7 @@ namespace TORTAVIA.NetView.Module
                 id = id + "X";
             }
 
-            id = RouteService.IDWithRoute(id, m_DBRoute);
+            id = RouteService.IDWithRoute(id, DBRoute);
             string sql = string.Format(BasicDBService.GetString("Insert.DeviceBasic"), EscapeSql(id), EscapeSql(d.Name), d.DeviceKind.ToString(), EscapeSql(d.ParentOffice.ID), EscapeSql(d.Manufacture.ID));
             ((TORTAVIA.NetView.LocalDBService.LocalDBService)LocalDBApplocation.Instance).ExeCommandNoQuery(sql);
             LocalClientApplication.Instance.CloseDBConnect();

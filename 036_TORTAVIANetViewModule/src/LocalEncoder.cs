@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using TORTAVIA.NetView.Module.Entity;
 using ICSharpCode.Core;
 using System.Data;
+using ConnectionState = TORTAVIA.NetView.Module.Entity.ConnectionState;
 using TORTAVIA.NetView.NLMProxy;
 using TORTAVIA.NetView.LocalDBService;
 

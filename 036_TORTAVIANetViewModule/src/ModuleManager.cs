@@ -17,7 +17,7 @@ using System.Timers;
 
 namespace TORTAVIA.NetView.Module
 {
-    public class ModuleManager
+    public partial class ModuleManager
     {
         internal delegate void ProcessProtocol(DataSet ds);
 

@@ -2,7 +2,6 @@ namespace TORTAVIA.NetView.UI
 {
     using System;
     using System.Windows.Forms;
-    using TORTAVIA.NetView.Video;
 
     /// <summary>
     /// Carries the new play state to handlers; the value is fixed at construction and cannot be

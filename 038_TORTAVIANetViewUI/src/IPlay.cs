@@ -237,13 +237,21 @@ namespace TORTAVIA.NetView.UI
         /// <summary>
         /// 鼠标左链的动作是控制摄像头的位置
         /// </summary>
-        Control
+        Control,
+        /// <summary>
+        /// 鼠标控制(Control 的别名)
+        /// </summary>
+        MouseControl = Control,
+        /// <summary>
+        /// 局部放大(Magnify 的别名)
+        /// </summary>
+        MagnifyPart = Magnify
     }
 
     /// <summary>
     /// 播放状态
     /// </summary>
-    public enum PlayStateEnum 
+    public enum PlayStateType 
     {
         /// <summary>
         /// 其它状态
@@ -357,6 +365,10 @@ namespace TORTAVIA.NetView.UI
         /// <summary>
         /// 已经恢复正常状态
         /// </summary>
-        Reback
+        Reback,
+        /// <summary>
+        /// 未放大(Stop 的别名)
+        /// </summary>
+        NoMagnify = Stop
     }
 }

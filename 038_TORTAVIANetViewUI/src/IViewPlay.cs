@@ -98,6 +98,14 @@ namespace TORTAVIA.NetView.UI
         /// <summary>
         /// 文件播放
         /// </summary>
-        FilePlayBack
+        FilePlayBack,
+        /// <summary>
+        /// 正常实时画面(RealPlay 的别名)
+        /// </summary>
+        Normal = RealPlay,
+        /// <summary>
+        /// 巡回(PatrolPlay 的别名)
+        /// </summary>
+        Patrol = PatrolPlay
     }
 }

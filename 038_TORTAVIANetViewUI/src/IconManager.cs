@@ -1,4 +1,3 @@
-using TORTAVIA.NetView.AddIn.VideoPlayerPlus;
 
 namespace TORTAVIA.NetView.UI
 {

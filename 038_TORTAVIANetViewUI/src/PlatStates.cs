@@ -46,7 +46,11 @@ namespace TORTAVIA.NetView.UI
         /// <summary>
         /// 按速度播放
         /// </summary>
-        Speed
+        Speed,
+        /// <summary>
+        /// 按剩余时间(Time 的别名)
+        /// </summary>
+        NeedTime = Time
     }
 
 }

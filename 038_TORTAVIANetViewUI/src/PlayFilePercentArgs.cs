@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using ICSharpCode.Core;
-using TORTAVIA.NetView.Model;
-using TORTAVIA.NetView.Services;
 
 namespace TORTAVIA.NetView.UI
 {

@@ -19,6 +19,14 @@ namespace TORTAVIA.NetView.UI
         /// <summary>
         /// 慢速智能播放
         /// </summary>
-        Slower
+        Slower,
+        /// <summary>
+        /// 加速一档(Faster 的别名)
+        /// </summary>
+        Speed1 = Faster,
+        /// <summary>
+        /// 减速一档(Slower 的别名)
+        /// </summary>
+        Speed4 = Slower
     }
 }

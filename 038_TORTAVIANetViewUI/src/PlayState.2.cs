@@ -4,7 +4,6 @@ using System.Drawing.Design;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Collection;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.Service;
 using AxNETVIEWPLAYERADVLib;
 namespace TORTAVIA.NetView.UI
 {

@@ -5,8 +5,6 @@ using ICSharpCode.Core;
 using System.Windows.Forms;
 using TORTAVIA.NetView.Module.Collection;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.AddIn.VideoPlayerPlus;
-using TransParentHotPictureBox;
 using System.Xml;
 
 namespace TORTAVIA.NetView.UI

@@ -3,7 +3,6 @@ namespace TORTAVIA.NetView.UI
     using System.Collections.Generic;
     using AxNETVIEWPLAYERADVLib;
     using TORTAVIA.NetView.Module;
-    using TORTAVIA.NetView.Properties;
 
     /// <summary>
     ///状态管理类

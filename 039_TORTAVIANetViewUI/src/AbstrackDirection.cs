@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using TORTAVIA.NetView.Proxy.BizLogic;
 
 namespace TORTAVIA.NetView.UI
 {

@@ -9,6 +9,7 @@ namespace TORTAVIA.NetView.UI
         /// Values of IStrategy.ScreenMode. A change is reported through ScreenModeChanged.
         /// </summary>
         Normal,
-        Width
+        Width,
+        Fit = Normal
     }
 }

@@ -1,5 +1,3 @@
-using TORTAVIA.NetView.Proxy.BizLogic;
-using TORTAVIA.NetView.Proxy.DomainModel;
 
 namespace TORTAVIA.NetView.UI
 {

@@ -1,7 +1,6 @@
 using System;
 using ICSharpCode.Core;
 using TORTAVIA.NetView.AddIn;
-using TORTAVIA.ViewPlay;
 using System.Windows.Forms;
 
 namespace TORTAVIA.NetView.UI

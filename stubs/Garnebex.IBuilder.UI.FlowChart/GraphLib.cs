@@ -70,6 +70,13 @@ namespace Garnebex.UI.GraphLib.Basic
         }
 
         public Shape Owner { get; private set; }
+
+        /// <summary>The Data of the owning shape.</summary>
+        public object Data
+        {
+            get { return Owner.Data; }
+        }
+
         /// <summary>0 is the top middle of the shape, 1 the bottom middle.</summary>
         public int Index { get; private set; }
 

@@ -314,3 +314,97 @@ namespace ICSharpCode.SharpDevelop.Gui.OptionPanels
         }
     }
 }
+
+namespace ICSharpCode.SharpDevelop.Gui.OptionPanels
+{
+    /// <summary>
+    /// The external tools page: a list of tools (title, command, arguments) kept in the global setting
+    /// "ExternalTools", one tool a line with its fields separated by tabs.
+    /// </summary>
+    public class ExternalToolPane : AbstractOptionPanel
+    {
+        readonly ListBox list = new ListBox();
+        readonly TextBox title = new TextBox();
+        readonly TextBox command = new TextBox();
+        readonly TextBox arguments = new TextBox();
+        readonly Button add = new Button();
+        readonly Button remove = new Button();
+        bool updating;
+
+        class Tool
+        {
+            public string Title = "", Command = "", Arguments = "";
+
+            public override string ToString()
+            {
+                return Title.Length > 0 ? Title : Command;
+            }
+        }
+
+        public ExternalToolPane()
+        {
+            list.Location = new Point(8, 8);
+            list.Size = new Size(180, 200);
+            list.SelectedIndexChanged += delegate { ShowSelected(); };
+            add.Text = "+";
+            add.Location = new Point(8, 212);
+            add.Click += delegate { list.Items.Add(new Tool { Title = "Tool" }); list.SelectedIndex = list.Items.Count - 1; };
+            remove.Text = "-";
+            remove.Location = new Point(90, 212);
+            remove.Click += delegate { if (list.SelectedIndex >= 0) list.Items.RemoveAt(list.SelectedIndex); };
+            Control[] fields = { title, command, arguments };
+            string[] names = { "Title", "Command", "Arguments" };
+            for (int i = 0; i < fields.Length; i++)
+            {
+                Controls.Add(new Label { Text = names[i], Location = new Point(200, 10 + i * 48), AutoSize = true });
+                fields[i].Location = new Point(200, 28 + i * 48);
+                fields[i].Width = 190;
+                fields[i].TextChanged += delegate { StoreSelected(); };
+                Controls.Add(fields[i]);
+            }
+            Controls.AddRange(new Control[] { list, add, remove });
+            Size = new Size(400, 300);
+        }
+
+        void ShowSelected()
+        {
+            Tool t = list.SelectedItem as Tool;
+            updating = true;
+            title.Text = t == null ? "" : t.Title;
+            command.Text = t == null ? "" : t.Command;
+            arguments.Text = t == null ? "" : t.Arguments;
+            updating = false;
+        }
+
+        void StoreSelected()
+        {
+            Tool t = list.SelectedItem as Tool;
+            if (updating || t == null) return;
+            t.Title = title.Text;
+            t.Command = command.Text;
+            t.Arguments = arguments.Text;
+            list.Items[list.SelectedIndex] = t;
+        }
+
+        public override bool ReceiveDialogMessage(DialogMessage message)
+        {
+            if (message == DialogMessage.Activated)
+            {
+                list.Items.Clear();
+                foreach (string line in PropertyService.Get("ExternalTools", "").Split('\n'))
+                {
+                    string[] f = line.Split('\t');
+                    if (f.Length == 3) list.Items.Add(new Tool { Title = f[0], Command = f[1], Arguments = f[2] });
+                }
+            }
+            else if (message == DialogMessage.OK)
+            {
+                System.Text.StringBuilder sb = new System.Text.StringBuilder();
+                foreach (Tool t in list.Items)
+                    sb.Append(t.Title).Append('\t').Append(t.Command).Append('\t').Append(t.Arguments).Append('\n');
+                PropertyService.Set("ExternalTools", sb.ToString());
+            }
+            return true;
+        }
+    }
+}

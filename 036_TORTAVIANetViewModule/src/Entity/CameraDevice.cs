@@ -2,6 +2,7 @@ namespace TORTAVIA.NetView.Module.Entity {
     using TORTAVIA.NetView.Module.Collection;
     using TORTAVIA.NetView.Proxy;
     using TORTAVIA.NetView.Proxy.DllImport;
+    using TORTAVIA.NetView.Agency;
 
     using System;
     using System.IO;
@@ -422,14 +423,14 @@ namespace TORTAVIA.NetView.Module.Entity {
         private void CheckValid() {
             // Each branch clears the rule it does not check, so a message from the previous link
             // mode does not linger.
-            if (this.DeviceLinkModel == LinkModel.Auto) {
-                //自动模式下无检测
+            if (this.DeviceLinkModel == LinkModel.TCP) {
+                //TCP模式下须选择转发（Encoder5000SDK除外）
                 this.RuleBroken("UDPRule", false, "");//IsServerTransmit设置时会被调用
                 if (this.IsServerTransmit == true) {
                     RuleBroken("TCPRule", false, "");
                 }
                 else {
-                    // In Auto mode without forwarding, only Encoder5000SDK encoders pass the TCP
+                    // In TCP mode without forwarding, only Encoder5000SDK encoders pass the TCP
                     // rule. This reads EncoderDevice, which is assumed to be set here.
                     if(this.EncoderDevice.DeviceType == EncoderDevice.EncoderDeviceType.Encoder5000SDK) {
                         RuleBroken("TCPRule", false, "");

@@ -4,6 +4,7 @@ using System.Text;
 using System.Data;
 using TORTAVIA.NetView.Proxy;
 using TORTAVIA.NetView.Module.Collection;
+using ICSharpCode.Core;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.Diagnostics.CodeAnalysis;

@@ -121,6 +121,39 @@ namespace TORTAVIA.NetView.Module.Entity
             get{ return m_ValidDays;}
             set{ m_ValidDays = value;}
         }
+
+        private string m_Email;
+        /// <summary>
+        /// 邮件地址
+        /// </summary>
+        [RollBack(true)]
+        public string Email
+        {
+            get { return m_Email; }
+            set { m_Email = value; }
+        }
+
+        private string m_Phone;
+        /// <summary>
+        /// 手机号
+        /// </summary>
+        [RollBack(true)]
+        public string Phone
+        {
+            get { return m_Phone; }
+            set { m_Phone = value; }
+        }
+
+        private string m_Password;
+        /// <summary>
+        /// 新建用户的登录密码（明文，保存时加密发送），未设置时为默认密码
+        /// </summary>
+        [System.ComponentModel.Browsable(false)]
+        public string Password
+        {
+            get { return m_Password ?? Role.DefaultPassWord; }
+            set { m_Password = value; }
+        }
         #endregion
 
         #region --持久化--

@@ -79,6 +79,16 @@ namespace TORTAVIA.NetView.Module.Entity
 						return dr;
 				}
 
+				private string m_DIUseType = "";
+				/// <summary>
+				/// DI用途类型（设备树查询返回的device_type）。
+				/// </summary>
+				public string DIUseType
+				{
+						get { return m_DIUseType; }
+						set { m_DIUseType = value; }
+				}
+
 				/// <summary>
 				/// 获取描述。
 				/// </summary>
@@ -137,7 +147,7 @@ namespace TORTAVIA.NetView.Module.Entity
 			pn0.AddAttribute("install_site", this.InstallSite);
 			pn0.AddAttribute("device_principal", this.Principal);
 			pn0.AddAttribute("principal_tel", this.PrincipalPhone);
-			pn0.AddAttribute("principal_email", this.PrincipalPhone);
+			pn0.AddAttribute("principal_email", this.PrincipalEmail);
 			//X,Y坐标
 			pn0.AddAttribute("x", this.Location.X);
 			pn0.AddAttribute("y", this.Location.Y);

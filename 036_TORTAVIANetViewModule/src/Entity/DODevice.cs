@@ -114,7 +114,7 @@ namespace TORTAVIA.NetView.Module.Entity
             request.AddAttribute("install_site", this.InstallSite);
             request.AddAttribute("device_principal", this.Principal);
             request.AddAttribute("principal_tel", this.PrincipalPhone);
-            request.AddAttribute("principal_email", this.PrincipalPhone);
+            request.AddAttribute("principal_email", this.PrincipalEmail);
             // Category is optional; "0" is sent when none is set.
             if (this.Category != null)
             {

@@ -261,6 +261,16 @@ namespace TORTAVIA.NetView.Module.Entity
         }
 
         /// <summary>
+        /// 设备属性是否已经从服务器刷新过.
+        /// </summary>
+        [Browsable(false)]
+        public bool IsRefreshed
+        {
+            get { return m_Refreshed; }
+            protected set { m_Refreshed = value; }
+        }
+
+        /// <summary>
         /// 刷新设备属性.
         /// </summary>
         public void Refresh()

@@ -10,6 +10,10 @@ namespace TORTAVIA.NetView.Module.Entity
         /// </summary>
         UNKNOWN_TYPE=0,
         /// <summary>
+        /// 用户设备（电视墙等非平台设备保存时的device_type）
+        /// </summary>
+        UserDevice = 0,
+        /// <summary>
         /// 控制服务器
         /// </summary>
         CENTER_SERVER = 1,
@@ -71,6 +75,18 @@ namespace TORTAVIA.NetView.Module.Entity
         /// </summary>
         VAUSERVER = 1024,
         PUDELEGATESERVER = 1023,
+        /// <summary>
+        /// 图片存储服务器
+        /// </summary>
+        PICTURESTORE_SERVER = 768,
+        /// <summary>
+        /// 录像转存服务器
+        /// </summary>
+        TRANSCODE_SERVER = 1025,
+        /// <summary>
+        /// 物理中心服务器
+        /// </summary>
+        PHYSICALCENTER_SERVER = 4100,
         /// <summary>
         /// STOREGROUP is a single bit. The DEVICE codes continue from it at 8193 and up.
         /// </summary>

@@ -8,6 +8,14 @@ namespace TORTAVIA.NetView.Module.Entity
 {
     public class Manufacture : IIDName
     {
+        /// <summary>
+        /// ManufactureDic的键：设备的device_kind
+        /// </summary>
+        public static class E_Type
+        {
+            public const int Encoder = 2;
+        }
+
         private string manufacture_id;
 
         public string ID

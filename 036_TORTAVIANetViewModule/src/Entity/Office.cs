@@ -14,7 +14,7 @@ namespace TORTAVIA.NetView.Module.Entity
 		[PropertyBag("/PropertyBags/Office"),
 		DefaultEditor("TORTAVIA.NetView.Utility", "TORTAVIA.NetView.Utility.DefaultEditor.OfficeEditForm"),
 		DefaultUIInfo("TORTAVIA.NetView.Utility", "TORTAVIA.NetView.Utility.Base.DefaultUIInfo.OfficeUIInfo")]
-		public class Office : SubItem
+		public class Office : SubItem, IParentOfficeChangeable
 		{
 				/// <summary>
 				/// Shared by all offices; registering a type twice adds it twice.
@@ -323,6 +323,32 @@ namespace TORTAVIA.NetView.Module.Entity
 				}
 
 
+				/// <summary>
+				/// 获取本局站及其所有下级局站中类型为T的子结点。
+				/// </summary>
+				public IDNameCollection<T> GetItems<T>() where T : SubItem
+				{
+						IDNameCollection<T> list = new IDNameCollection<T>();
+						foreach (T item in Items.GetEnumerator<T>())
+								list.Add(item);
+						foreach (Office o in GetAllChildOffice())
+								foreach (T item in o.Items.GetEnumerator<T>())
+										list.Add(item);
+						return list;
+				}
+
+				private string m_DelayLoadTime = "";
+
+				/// <summary>
+				/// 延迟加载时本局站下一次查询使用的起始时间（50301返回的starttime）。
+				/// </summary>
+				[Browsable(false)]
+				public string DelayLoadTime
+				{
+						get { return m_DelayLoadTime; }
+						set { m_DelayLoadTime = value; }
+				}
+
 				internal IDNameCollection<Office> GetAllChildOffice()
 				{
 						IDNameCollection<Office> list = new IDNameCollection<Office>();
@@ -375,6 +401,15 @@ namespace TORTAVIA.NetView.Module.Entity
 						pn.AddAttribute("office_id", this.ID);
 						pn.AddAttribute("new_upoffice_id", o.ID);
 						DataService.Proxy.ProcessToDataSet(pb.GetXML());
+				}
+
+				/// <summary>
+				/// 局站移动后通知ModuleManager，以便各视图重建该局站的结点。
+				/// </summary>
+				protected override void OnParentOfficeChanged()
+				{
+						base.OnParentOfficeChanged();
+						ModuleManager.Instance.OnParentOfficeChanged(new EntityEventArgs<IParentOfficeChangeable>(this));
 				}
 		}
 }

@@ -86,6 +86,16 @@ namespace TORTAVIA.NetView.Module.Entity
         }
        
         #endregion
+        private string m_Password;
+        /// <summary>
+        /// 新建平台人员的登录密码（明文，保存时加密发送），未设置时为默认密码
+        /// </summary>
+        public string Password
+        {
+            get { return m_Password ?? DefaultPassWord; }
+            set { m_Password = value; }
+        }
+
         private int m_VerificationType;
         /// <summary>
         /// 用户登录验证信息

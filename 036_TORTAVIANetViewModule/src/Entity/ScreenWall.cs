@@ -34,7 +34,7 @@ namespace TORTAVIA.NetView.Module.Entity
 
         public ScreenWall()
         {
-            base.DeviceKind = (int)DeviceKind.DecodeWall;
+            base.DeviceKind = (int)Module.DeviceKind.DecodeWall;
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace TORTAVIA.NetView.Utility
 			{
 				Type t = ddeditor.UIInfoType;
 				Base.DefaultUIInfo.UIInfo ui
-					= Activator.CreateInstance(t) as DefaultUIInfo.UIInfo;
+					= Activator.CreateInstance(t) as Base.DefaultUIInfo.UIInfo;
 				
 				IEditor editor = ui.DefaultEditor;
 				

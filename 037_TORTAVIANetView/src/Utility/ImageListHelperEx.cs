@@ -49,7 +49,7 @@ namespace TORTAVIA.NetView.Utility
 					{
 						// Keyed by the short type Name, so every lookup in this class uses t.Name,
 						// never the full name.
-						m_ImageList16X16.Images.Add(t.Name, DefaultUIInfo.UIInfo.GetUIInfo(t).Image);
+						m_ImageList16X16.Images.Add(t.Name, Base.DefaultUIInfo.UIInfo.GetUIInfo(t).Image);
 					}
 
 					m_ImageList16X16.Images.Add(typeof(Route).Name, routeImage);

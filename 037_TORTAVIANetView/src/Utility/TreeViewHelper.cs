@@ -468,7 +468,7 @@ namespace TORTAVIA.NetView.Utility
                 {
                     if ((t != typeof(Office)) && (ts.Contains(t)))
                     {
-                        DefaultUIInfo.UIInfo info = DefaultUIInfo.UIInfo.GetUIInfo(t);
+                        Base.DefaultUIInfo.UIInfo info = Base.DefaultUIInfo.UIInfo.GetUIInfo(t);
 
                         TreeNode treeNode = tn.Nodes.Add(info.TypeName);
                         treeNode.ImageIndex = ImageListHelper.GetImageIndex16X16(t);
