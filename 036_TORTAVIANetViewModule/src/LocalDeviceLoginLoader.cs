@@ -4,7 +4,6 @@ using System.Text;
 using TORTAVIA.NetView.LocalDBService;
 using System.Data;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.Entity.DecoderControlConfig;
 using ICSharpCode.Core;
 
 namespace TORTAVIA.NetView.Module

@@ -3,6 +3,7 @@ using System.Text;
 using TORTAVIA.NetView.LocalDBService;
 using System.Data;
 using ICSharpCode.Core;
+using TORTAVIA.NetView.Module.Entity;
 
 namespace TORTAVIA.NetView.Module
 {

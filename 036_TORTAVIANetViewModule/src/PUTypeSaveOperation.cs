@@ -3,7 +3,7 @@ using TORTAVIA.NetView.LocalDBService;
 using System.Data;
 using ICSharpCode.Core;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.Entity.EncoderDevice;
+using static TORTAVIA.NetView.Module.Entity.EncoderDevice;
 using TORTAVIA.NetView.Module.Collection;
 
 namespace TORTAVIA.NetView.Module

@@ -270,7 +270,7 @@ namespace TORTAVIA.NetView.Module.Entity
             node.AddAttribute("connect_server_id", m_TVSServer.ID);
             node.AddAttribute("device_id", ID);
             node.AddAttribute("device_kind", DeviceKind);
-            node.AddAttribute("device_model", Convert.ToInt32(ConnectMode));
+            node.AddAttribute("device_model", DeviceModel);
             node.AddAttribute("device_name", Name);
             node.AddAttribute("device_principal", this.Principal);
             node.AddAttribute("device_type", this.DeviceType.ID);
