@@ -85,6 +85,25 @@ namespace LocalDeviceManagement
     /// </summary>
     public class CreateCameraCommand : CatchedExceptionCommand
     {
+        protected override void InternalRun()
+        {
+            TreeView tv = this.Owner as TreeView;
+            if (tv != null)
+            {
+                TreeNode tn = tv.SelectedNode;
+                EncoderDevice ed = tn.Tag as EncoderDevice;
+                LocalCamera cd = new LocalCamera(ed);
+                LocalCameraForm form = new LocalCameraForm(cd);
+                if (form.ShowDialog() == DialogResult.OK)
+                {
+                    TreeNode cameraNode = tn.Nodes.Add(cd.Name);
+                    cameraNode.Tag = cd;
+                    cameraNode.ImageIndex = TORTAVIA.NetView.Utility.ImageListHelper.GetImageIndex16X16(cd.GetType());
+                    cameraNode.SelectedImageIndex = cameraNode.ImageIndex;
+                    tn.Expand();
+                }
+            }
+        }
     }
     /// <summary>
     /// 编辑摄像机功能

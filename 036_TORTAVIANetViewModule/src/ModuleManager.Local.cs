@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using ICSharpCode.Core;
+using TORTAVIA.NetView.Module.Collection;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.NLMProxy;
 
 namespace TORTAVIA.NetView.Module
 {
@@ -65,6 +65,8 @@ namespace TORTAVIA.NetView.Module
 
                 this.OnLoading(new LoadEventArgs(0));
                 LocalClientApplication.Instance.LoadEntityTypes();
+                // 编码器型号只来自本地公共库，库中没有型号时为空
+                EncoderDevice.EncoderDeviceType.SetCollectionByLocalDB(new IDNameCollection<EncoderDevice.EncoderDeviceType>());
                 LocalClientApplication.Instance.LoadPUTypeCollection();
                 LocalClientApplication.Instance.ConnectUserDBFile();
                 try
@@ -131,7 +133,7 @@ namespace TORTAVIA.NetView.Module
             {
                 LocalClientApplication.Instance.CloseDBConnect();
             }
-            Manufacture.GetManufacturesByType(2);
+            Manufacture.GetManufacturesByType((int)DeviceKind.Encoder);
             LocalClientApplication.Instance.SavePUTypeCollection();
         }
 

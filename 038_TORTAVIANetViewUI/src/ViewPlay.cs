@@ -501,7 +501,11 @@ namespace TORTAVIA.NetView.UI
         /// </summary>
         public virtual bool StopVideo()
         {
-            if (m_CameraDevice == null) return false;
+            if (m_CameraDevice == null)
+            {
+                // 回放录像时停止回放
+                return m_FilePlayBack.PlayState != FilePlayBackState.Stop && Stop();
+            }
             Raise(BeforeStopVideo, EventArgs.Empty);
             Raise(BeforeStopAction, EventArgs.Empty);
             CameraDevice camera = m_CameraDevice;
@@ -613,9 +617,12 @@ namespace TORTAVIA.NetView.UI
             if (Kicked != null) Kicked(this, e);
         }
 
+        /// <summary>
+        /// 实时播放的摄像机; 回放录像时为录像的摄像机
+        /// </summary>
         public CameraDevice CameraDevice
         {
-            get { return m_CameraDevice; }
+            get { return CurrentCamera; }
         }
 
         public CameraDevice LastCameraDevice

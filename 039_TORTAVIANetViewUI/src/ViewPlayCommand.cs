@@ -212,9 +212,8 @@ namespace TORTAVIA.NetView.UI
             try
             {
                 Control control = Owner as Control;
-                // Expects the window's direct parent to be the ViewPlayManager; any other parent
-                // ends in the logged exception.
-                ViewPlayManager viewManager = control.Parent as ViewPlayManager;
+                // The window sits in a ControlViewPlay, whose parent is the ViewPlayManager.
+                ViewPlayManager viewManager = control.Parent.Parent as ViewPlayManager;
                 viewManager.StopAllPlay();
 			}
             catch (Exception e)

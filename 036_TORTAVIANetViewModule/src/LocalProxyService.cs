@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using ICSharpCode.Core;
-using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
 
-namespace TORTAVIA.NetView.NLMProxy
+namespace TORTAVIA.NetView.Module
 {
     /// <summary>
     /// 本地媒体代理的设备表：本地数据库中的摄像头，按摄像头ID记下它的取流地址
