@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.Entity.Collection;
 using SixteenVideo;
 
 namespace FavoriteManager

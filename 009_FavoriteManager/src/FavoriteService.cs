@@ -9,7 +9,6 @@ using TORTAVIA.NetView.UI;
 using ICSharpCode.Core;
 using TORTAVIA.NetView.Utility;
 using SixteenVideo;
-using TORTAVIA.ViewPlayManager;
 namespace FavoriteManager
 {
     /// <summary>
@@ -232,6 +231,10 @@ namespace FavoriteManager
             CanRaisedEvent = false;//这里加载,不需要触发事件
             try
             {
+                if (!System.IO.File.Exists(FileUtility.Combine(ModuleManager.Instance.Context.User.PropertyService.ConfigDirectory, FileName)))
+                {
+                    Save();//收藏夹文件不存在时,先创建空的收藏夹文件
+                }
                 Properties properties=Properties.Load(FileUtility.Combine(ModuleManager.Instance.Context.User.PropertyService.ConfigDirectory, FileName));
                 // A file without a RootGroup entry restores from an empty Properties.
                 Properties rootMemento = properties.Get<Properties>("RootGroup", new Properties());

@@ -334,7 +334,7 @@ namespace VideoWallPlay
         }
         #region 热点事件处理
 
-        protected override void DoDragEnter(DragEventArgs drgevent)
+        protected internal override void DoDragEnter(DragEventArgs drgevent)
         {
             base.DoDragEnter(drgevent);
             // Drops are accepted, as a copy, only when the screen is bound to an output channel.
@@ -349,7 +349,7 @@ namespace VideoWallPlay
 
         }
 
-        protected override void DoDragDrop(DragEventArgs drgevent)
+        protected internal override void DoDragDrop(DragEventArgs drgevent)
         {
             base.DoDragDrop(drgevent);
             // The dropped text is used as a key into the camera collection. A key whose item is
@@ -367,12 +367,16 @@ namespace VideoWallPlay
             }
         }
 
-        protected override void DoMouseDown(MouseButtons button, int clicks, int x, int y, int delta)
+        protected internal override void DoMouseDown(MouseButtons button, int clicks, int x, int y, int delta)
         {
             // Refreshes the enabled state of every menu item that implements IStatusUpdate before
             // the menu can open.
             base.DoMouseDown(button, clicks, x, y, delta);
 
+            if (viewPlay.ContextMenuStrip == null)
+            {
+                return;
+            }
             foreach (object item in viewPlay.ContextMenuStrip.Items)
             {
                 if (item is IStatusUpdate)

@@ -1,0 +1,35 @@
+using System.Windows.Forms;
+using ICSharpCode.Core;
+using ICSharpCode.SharpDevelop.Gui;
+
+namespace VideoWallPlay
+{
+    /// <summary>
+    /// 电视墙监控窗口
+    /// </summary>
+    public class VideoWallPlayViewContent : AbstractViewContent
+    {
+        public VideoWallPlayViewContent()
+        {
+            this.TitleName = ResourceService.GetString("TORTAVIA.NetView.AddIns.TV.Supervise");
+        }
+
+        public override Control Control
+        {
+            get { return VideoWallPlayControl.Instance; }
+        }
+
+        /// <summary>
+        /// 再次打开时重新查询电视墙的解码状态
+        /// </summary>
+        public override void RedrawContent()
+        {
+            VideoWallPlayControl.Instance.RefreshWall();
+        }
+
+        public override void Dispose()
+        {
+            VideoWallPlayControl.DisposeInstance();
+        }
+    }
+}
