@@ -2,7 +2,6 @@ using System;
 using TORTAVIA.NetView.AddIn;
 using System.Windows.Forms;
 using ICSharpCode.Core;
-using TORTAVIA.NetView.Module.Service;
 
 namespace FavoriteManager
 {

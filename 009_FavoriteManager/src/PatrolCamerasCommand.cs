@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.Service;
 using SixteenVideo;
 
 namespace FavoriteManager

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using TORTAVIA.NetView.Proxy.DllImport;
-using GlobalLibrary;
 
 namespace TORTAVIA.NetView.Proxy
 {

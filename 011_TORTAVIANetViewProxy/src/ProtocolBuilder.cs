@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using GlobalLibrary;
 
 namespace TORTAVIA.NetView.Proxy
 {

@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 using TORTAVIA.NetView.Proxy.DllImport;
 using ICSharpCode.Core;
 using System.Windows.Forms;
-using GlobalLibrary;
+using CommonModuleDLL = TORTAVIA.NetView.Agency.CommonModuleDLL;
 
 namespace TORTAVIA.NetView.Proxy
 {
@@ -73,9 +73,9 @@ namespace TORTAVIA.NetView.Proxy
                     throw new Exception(strError);
                 }
 
-                // Trimming removes padding left in the fixed buffer; this branch never sets
-                // m_UserType.
+                // Trimming removes padding left in the fixed buffer.
                 m_UserId = OutBuf.ToString().Trim();
+                m_UserType = ClientProxyDLL.GetUserType();
                 LoggingService.Info("InitSession成功");
             }
             else

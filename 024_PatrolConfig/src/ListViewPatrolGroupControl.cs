@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
-using TORTAVIA.ViewPlay;
-using TORTAVIA.ViewPlayManager;
 using TORTAVIA.NetView.UI;
 using TORTAVIA.NetView.Utility;
 using ICSharpCode.Core;

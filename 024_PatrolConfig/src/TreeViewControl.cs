@@ -7,8 +7,6 @@ using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.UI;
 using TORTAVIA.NetView.Utility;
 using System.Xml.Serialization;
-using TORTAVIA.NetView.Module.NetViewDBOpers;
-using TORTAVIA.NetView.Module.ProtocolOpers.DataLogger;
 namespace PatrolConfig
 {
     public class TreeViewControl : AbstractTreeViewControl, ITreeExplorer, IDisposable
@@ -27,7 +25,7 @@ namespace PatrolConfig
         /// <summary>
         /// contextmenu
         /// </summary>
-        string contextMenupath = "/Zxvnms/Workbench/SixteenVideo/Extention/PatrolConfig/TreeExplorer/ContextMenu";
+        string contextMenupath = "/Zxvnms/Workbench/SixteenVideos/Extention/PatrolConfig/TreeExplorer/ContextMenu";
         string ToolbarPath = "/Zxvnms/Workbench/SixteenVideos/Extention/PatrolConfig/TreeExplorer/ToolBars";
         public TreeViewControl(PatrolManager PatrolManager)
         {

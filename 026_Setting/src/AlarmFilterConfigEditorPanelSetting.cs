@@ -32,9 +32,9 @@ namespace Setting
             if (!m_Inited)
             {
                 f_AlarmFilterConfigControl = new AlarmFilterConfigEditorPanel();
-                // SettingForm is sent once, at construction; repeated InitControl calls neither
-                // rebuild the panel nor resend it.
-                f_AlarmFilterConfigControl.ReceiveDialogMessage(DialogMessage.SettingForm);
+                // Activated loads the filter into the panel once, at construction; repeated
+                // InitControl calls neither rebuild the panel nor resend it.
+                f_AlarmFilterConfigControl.ReceiveDialogMessage(DialogMessage.Activated);
                 m_Inited = true;
             }
             return m_Inited;

@@ -2,11 +2,8 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using TORTAVIA.NetView.AddIn;
-using TORTAVIA.NetView.AddIn.Framework.PromptDialog;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop;
-using TORTAVIA.NetView.Module.StaticModule;
-using TORTAVIA.NetView.AddIn.Framework;
 
 namespace Setting
 {
@@ -38,9 +35,9 @@ namespace Setting
             if (!m_Inited)
             {
                 f_CmsConfigEditorPanel = new CmsConfigEditorPanel();
-                // Tells the panel it is hosted in the settings dialog; this happens only once, as
-                // later InitControl calls do nothing.
-                f_CmsConfigEditorPanel.ReceiveDialogMessage(DialogMessage.SettingForm);
+                // Loads the stored values into the panel; this happens only once, as later
+                // InitControl calls do nothing.
+                f_CmsConfigEditorPanel.ReceiveDialogMessage(DialogMessage.Activated);
                 m_Inited = true;
             }
             return m_Inited;

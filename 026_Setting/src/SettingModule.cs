@@ -2,16 +2,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
-using ICSharpCode.SharpDevelop.Gui.ViewContentExplorer;
 using TORTAVIA.NetView.AddIn;
-using TORTAVIA.NetView.AddIn.Framework;
-using TORTAVIA.NetView.AddIn.Framework.Zxdb;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.StaticModule;
-using TORTAVIA.NetView.Module.Service.DcmsStatService;
-using TORTAVIA.NetView.Module.StaticModule.OfflineService;
-using TORTAVIA.NetView.Module.Service.SyncService;
-using TORTAVIA.NetView.Module.Service.QueryService;
 
 namespace Setting
 {

@@ -1,6 +1,3 @@
-using TORTAVIA.NetView.Module.Service.QueryService;
-using TORTAVIA.NetView.Module.StaticModule;
-using TORTAVIA.NetView.Module.Service.AQService;
 using TORTAVIA.NetView.Module.Entity;
 using ICSharpCode.Core;
 using System.Windows.Forms;

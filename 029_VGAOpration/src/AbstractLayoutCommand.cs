@@ -8,11 +8,8 @@ using TORTAVIA.NetView.Proxy;
 using TORTAVIA.NetView.Module;
 using GraphLib.UI;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.Entity.Params;
-using TORTAVIA.NetView.Proxy.DataService;
 using TORTAVIA.NetView.Agency;
 using VideoWallPlay;
-using TORTAVIA.ViewPlayManager;
 
 namespace VGAOpration
 {

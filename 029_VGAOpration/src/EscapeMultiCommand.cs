@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using GraphLib.UI;
 using TORTAVIA.NetView.Proxy;
 using TORTAVIA.NetView.Module;
-using TORTAVIA.NetView.Proxy.DataService;
 using TORTAVIA.NetView.Agency;
 using System.ComponentModel;
 using VideoWallPlay;

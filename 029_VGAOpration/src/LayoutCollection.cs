@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using ICSharpCode.Core;
 using System.Windows.Forms;
-using TORTAVIA.NetView.Proxy.DataService;
 using TORTAVIA.NetView.UI;
 using TORTAVIA.NetView.Proxy;
 using TORTAVIA.NetView.AddIn;

@@ -9,12 +9,9 @@ using TORTAVIA.NetView.UI.Base.DefaultEditor;
 using TORTAVIA.NetView.Proxy;
 using System.Windows.Forms;
 using GraphLib.UI;
-using TORTAVIA.NetView.Proxy.DataService;
-using TORTAVIA.NetView.Proxy.Device;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.Entity.Params;
 using TORTAVIA.NetView.Agency;
 using VideoWallPlay;
 

@@ -2,7 +2,7 @@ using System.Text;
 using ICSharpCode.Core;
 using System.Windows.Forms;
 using TORTAVIA.NetView.Module.Entity;
-using VideoWallConfigure.Properties;
+using TORTAVIA.NetView.Utility.NetControl;
 
 namespace VideoWallConfigure
 {

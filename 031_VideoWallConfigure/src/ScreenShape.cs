@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using GraphLib.Shapes;
 using GraphLib;
-using CommonControl.DataEntity;
-using TORTAVIA.NetView.Module.Manager;
 using TORTAVIA.NetView.Module.Entity;
 using ICSharpCode.Core;
 namespace VideoWallConfigure
@@ -52,7 +50,7 @@ namespace VideoWallConfigure
         /// Base handling runs first. A channel that clashes with another screen on the same decoder
         /// is reported and left unassigned.
         /// </summary>
-        protected override void DoDragDrop(System.Windows.Forms.DragEventArgs drgevent)
+        protected internal override void DoDragDrop(System.Windows.Forms.DragEventArgs drgevent)
         {
             base.DoDragDrop(drgevent);
 

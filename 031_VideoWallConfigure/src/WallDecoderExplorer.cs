@@ -1,8 +1,6 @@
-using TORTAVIA.NetView.UI.Workbench;
 using ICSharpCode.Core;
 using System.Windows.Forms;
 using TORTAVIA.NetView.Module.Entity;
-using VideoWallConfigure.Properties;
 using SixteenVideo;
 
 namespace VideoWallConfigure {

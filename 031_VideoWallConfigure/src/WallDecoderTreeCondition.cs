@@ -1,7 +1,6 @@
 using ICSharpCode.Core;
 using System.Windows.Forms;
 using TORTAVIA.NetView.Module.Entity;
-using VideoWallConfigure.Properties;
 
 namespace VideoWallConfigure
 {

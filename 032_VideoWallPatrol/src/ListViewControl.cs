@@ -59,7 +59,7 @@ namespace VideoWallPatrol
         /// </summary>
         private void CreateToolBar()
         {
-            string treeNode = "/Galnolio/Workbench/VideoWallPatrol/View/ToolBars";
+            string treeNode = "/Zxvnms/Workbench/VideoWallPatrol/View/ToolBars";
             // When the add-in tree has no toolbar path, tools stays null and UpdateTool does
             // nothing.
             if (AddInTree.ExistsTreeNode(treeNode))

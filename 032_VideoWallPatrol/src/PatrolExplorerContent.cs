@@ -37,6 +37,7 @@ namespace VideoWallPatrol
             icons.Images.Add(ResourceService.GetBitmap("VideoWallPatrol.PauseState"));
             tv.ImageList = icons;
             InitWall();
+            PatrolManager.Instance.InitTree(tv);
             CreateTreeMenu();
         }
 
@@ -183,7 +184,7 @@ namespace VideoWallPatrol
         {
             get
             {
-                throw new Exception("The method or operation is not implemented.");
+                return ResourceService.GetString("VideoWallPatrol.PatrolQueue");
             }
         }
 

@@ -39,7 +39,7 @@ namespace VideoWallPatrol
 			return value == null ? null : value.Replace("'", "''");
 		}
 
-		protected override string InternalSave()
+		protected internal override string InternalSave()
 		{
 			string strSql = "";
 			if (this.IsNew)
@@ -64,7 +64,7 @@ namespace VideoWallPatrol
 			return ID;
 		}
 
-		protected override void InternalDelete()
+		protected internal override void InternalDelete()
 		{
 			// Removes only this folder's row; child items are not touched here.
 			string strSql = "delete * from PatrolFolder where ID='" + Quote(this.ID) + "'";

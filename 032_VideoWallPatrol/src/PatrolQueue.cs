@@ -86,7 +86,7 @@ namespace VideoWallPatrol
         #region 方法
        
 
-        protected override string InternalSave()
+        protected internal override string InternalSave()
         {
             string sql = "";
             // Parent and ScreenWall must be set before saving; both IDs go into the row.
@@ -114,7 +114,7 @@ namespace VideoWallPatrol
             return base.ID;
         }
 
-        protected override void InternalDelete()
+        protected internal override void InternalDelete()
         {
             string sql = "delete * from PatrolQueue where ID='" + EscapeSql(ID) + "'";
             LocalClientApplication.Instance.ConnectUserDBFile();

@@ -10,7 +10,7 @@ using TORTAVIA.NetView.Utility.Base;
 namespace VideoWallPlay
 {
     /// <summary>
-    /// 电视墙监控：左侧设备树（把摄像机拖到屏上或双击摄像机在选中的屏上播放），中间每面电视墙一页，
+    /// 电视墙监控：左侧设备树（把摄像机拖到屏上，拖动的数据是摄像机ID；或双击摄像机在选中的屏上播放），中间每面电视墙一页，
     /// 右侧导航（云镜控制、录像文件）。本地登录显示本地电视墙（WallPanel），否则显示服务器的电视墙（电视墙控制台）。
     /// </summary>
     public class VideoWallPlayControl : UserControl
@@ -50,6 +50,7 @@ namespace VideoWallPlay
 
         private VideoWallPlayControl()
         {
+            this.Size = new System.Drawing.Size(1000, 700);
             SplitContainer outer = new SplitContainer();
             outer.Dock = DockStyle.Fill;
             SplitContainer inner = new SplitContainer();
@@ -58,7 +59,6 @@ namespace VideoWallPlay
             deviceTree = new ClassicStyleControl();
             deviceTree.Dock = DockStyle.Fill;
             deviceTree.ItemDoAction += new EventHandler<IDNameEventArgs>(deviceTree_ItemDoAction);
-            deviceTree.treeView1.ItemDrag += new ItemDragEventHandler(treeView_ItemDrag);
 
             videoControl = new VideoWallControl();
             videoControl.Dock = DockStyle.Fill;
@@ -73,6 +73,7 @@ namespace VideoWallPlay
             inner.Panel2.Controls.Add(navigation);
             this.Controls.Add(outer);
             outer.SplitterDistance = 220;
+            inner.SplitterDistance = Math.Max(inner.Width - 260, 100);
             inner.FixedPanel = FixedPanel.Panel2;
             outer.FixedPanel = FixedPanel.Panel1;
         }
@@ -101,18 +102,6 @@ namespace VideoWallPlay
                 items.Add(SelectedUnit);
             }
             navigation.SelectItem(items);
-        }
-
-        /// <summary>
-        /// 拖动设备树上的摄像机：拖动的数据是摄像机ID
-        /// </summary>
-        private void treeView_ItemDrag(object sender, ItemDragEventArgs e)
-        {
-            TreeNode node = e.Item as TreeNode;
-            if (node != null && node.Tag is CameraDevice)
-            {
-                deviceTree.DoDragDrop((node.Tag as CameraDevice).ID, DragDropEffects.Copy);
-            }
         }
 
         /// <summary>

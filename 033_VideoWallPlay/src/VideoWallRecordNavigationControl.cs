@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using SixteenVideo;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
+using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.UI;
 
 namespace VideoWallPlay
@@ -10,6 +12,20 @@ namespace VideoWallPlay
     /// </summary>
     class VideoWallRecordNavigationControl : RecordNavigationControl
     {
+        /// <summary>
+        /// 查询电视墙选中的单元正在播放的摄像机的录像：交给录像查询窗口（查当天的录像）
+        /// </summary>
+        public override void Search()
+        {
+            ScreenWallUnit unit = VideoWallPlayControl.Instance.SelectedUnit;
+            List<CameraDevice> cameras = new List<CameraDevice>();
+            if (unit != null && unit.Camera != null)
+            {
+                cameras.Add(unit.Camera);
+            }
+            SearchAddIns.SearchAddinOutInterfer.QueryFileOuter(cameras, cameras.Count > 0);
+        }
+
         /// <summary>
         /// 在电视墙选中的单元上回放文件
         /// </summary>

@@ -28,6 +28,31 @@ namespace TORTAVIA.NetView.Module
         public static FaultType DiskNoFormat;           //磁盘无格式
         public static FaultType AIFault;                //AI异常
         public static FaultType ObjectRemoved;
+
+        /// <summary>
+        /// 故障类型是否为内置的默认类型（服务器没有返回故障类型）
+        /// </summary>
+        public static bool IsDefaultLoadType = true;
+
+        /// <summary>
+        /// 用内置的故障类型替换Faults中编号相同的服务器故障类型（名称用服务器的），
+        /// 使设备绑定和上面的静态故障类型对服务器返回的类型同样有效。
+        /// </summary>
+        public static void fillexistalarm()
+        {
+            IDNameCollection<FaultType> builtIns = new AlarmsFilterLoginLoader().GetAllType();
+            for (int i = 0; i < Faults.Count; i++)
+            {
+                FaultType builtIn = builtIns[Faults[i].ID];
+                if (builtIn != null && builtIn != Faults[i])
+                {
+                    builtIn.Name = Faults[i].Name;
+                    builtIn.IncludeType = Faults[i].IncludeType;
+                    Faults[i].Dispose();
+                    Faults[i] = builtIn;
+                }
+            }
+        }
         
         
 
@@ -128,6 +153,46 @@ namespace TORTAVIA.NetView.Module
 
         public DateTime DateTime;       
         public FaultType Fault;
+
+        /// <summary>
+        /// 告警清除的时间
+        /// </summary>
+        public DateTime CleanedDateTime;
+
+        private AlarmDisconnectDetail m_SubAlarmDetail = AlarmDisconnectDetail.NO_DETAIL_INFO;
+        /// <summary>
+        /// 断链告警的子类型
+        /// </summary>
+        public AlarmDisconnectDetail SubAlarmDetail
+        {
+            get { return m_SubAlarmDetail; }
+            set { m_SubAlarmDetail = value; }
+        }
+
+        /// <summary>
+        /// 断链子类型的说明；没有子类型时为空串
+        /// </summary>
+        public string GetSubAlarmDetailInfo()
+        {
+            switch (m_SubAlarmDetail)
+            {
+                case AlarmDisconnectDetail.NO_DETAIL_INFO:
+                case AlarmDisconnectDetail.Normal:
+                    return "";
+                case AlarmDisconnectDetail.PUPowerOff:
+                    return ICSharpCode.Core.ResourceService.GetString("TORTAVIA.NetView.Zxvnms.Alarm.PUPowerOff");
+                case AlarmDisconnectDetail.PUDisconnect:
+                    return ICSharpCode.Core.ResourceService.GetString("TORTAVIA.NetView.Zxvnms.Alarm.PUDisconnect");
+                case AlarmDisconnectDetail.SoftServerDisconnect:
+                    return ICSharpCode.Core.ResourceService.GetString("TORTAVIA.NetView.Zxvnms.Alarm.SoftServerDisconnect");
+                case AlarmDisconnectDetail.ServerDeviceDisconnect:
+                    return ICSharpCode.Core.ResourceService.GetString("TORTAVIA.NetView.Zxvnms.Alarm.ServerDeviceDisconnect");
+                case AlarmDisconnectDetail.NetworkDisconnect:
+                    return ICSharpCode.Core.ResourceService.GetString("TORTAVIA.NetView.Zxvnms.Alarm.NetworkDisconnect");
+                default:
+                    return m_SubAlarmDetail.ToString();
+            }
+        }
 
         public AlarmState State;
 

@@ -77,6 +77,9 @@ namespace TORTAVIA.NetView.Module
         {
             // The singleton saves any pending changes and clears its data when the user logs out.
             ModuleManager.Instance.Logouted += new EventHandler<EventArgs>(Instance_Logouted);
+            // 告警的发生和清除、报警器的报警都交给联动处理
+            ModuleManager.Instance.AlarmRaised += new EventHandler<AlarmEventArgs>(AlarmNotify);
+            ModuleManager.Instance.AnnunciateRaised += new EventHandler<AnnunciateEventArgs>(AlarmNotify);
         }
 
         void Instance_Logouted(object sender, EventArgs e)

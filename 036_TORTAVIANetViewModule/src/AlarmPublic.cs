@@ -3,7 +3,6 @@ namespace TORTAVIA.NetView.Module
     using ICSharpCode.Core;
     using System;
     using System.Windows.Forms;
-    using TORTAVIA.NetView.BasicTypes;
 
     /// <summary>
     /// Dispatch server fault category; the attribute ties it to DispatchServer.

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using TORTAVIA.NetView.Proxy;
-using TORTAVIA.NetView.Proxy.DataService;
 using System.Collections;
 
 using TORTAVIA.NetView.Module.Entity;

@@ -1,6 +1,5 @@
 using System;
 using TORTAVIA.NetView.Proxy;
-using TORTAVIA.NetView.Proxy.DataService;
 using System.Data;
 using ICSharpCode.Core;
 using TORTAVIA.NetView.Module;

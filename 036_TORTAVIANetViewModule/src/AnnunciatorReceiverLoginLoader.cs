@@ -1,5 +1,4 @@
 using System;
-using TORTAVIA.NetView.Proxy.DataService;
 using System.Data;
 using TORTAVIA.NetView.Proxy;
 using ICSharpCode.Core;

@@ -47,7 +47,7 @@ namespace TORTAVIA.NetView.Module
         private static string propertyXmlRootNodeName;
         private static string configDirectory;
         private static string dataDirectory;
-        private static Properties properties;
+        private static ICSharpCode.Core.Properties properties;
 
         #endregion
 
@@ -141,7 +141,7 @@ namespace TORTAVIA.NetView.Module
         {
             if (properties != null) { throw new InvalidOperationException("Service is already initialized."); }
             if (configDirectory == null || dataDirectory == null || propertiesName == null) { throw new ArgumentNullException(); }
-            properties = new Properties();
+            properties = new ICSharpCode.Core.Properties();
             AuthorityService.configDirectory = configDirectory;
             AuthorityService.dataDirectory = dataDirectory;
             propertyXmlRootNodeName = propertiesName;

@@ -1,6 +1,5 @@
 using System;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.Entity.Collection;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Proxy;
 using ICSharpCode.Core;

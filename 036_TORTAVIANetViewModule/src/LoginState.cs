@@ -8,6 +8,17 @@ namespace TORTAVIA.NetView.Module
         Logining,
         Logined,
         Logoutting,
-        Logout
+        Logout,
+
+        // 其它模块使用的同义名称
+        Normal = Logined,
+        LoginSuccessful = Logined,
+        LOGIN_SUCCESS = Logined,
+        Login = Logined,
+        Loged = Logined,
+        Ready = Logined,
+        Online = Logined,
+        InModifyMode = Logined,
+        LOGIN_NONE = Logout
     }
 }

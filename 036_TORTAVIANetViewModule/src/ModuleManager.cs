@@ -350,6 +350,32 @@ namespace TORTAVIA.NetView.Module
             }
         }
 
+        /// <summary>
+        /// 注销之前触发，处理者可以取消注销（Cancel），或说明已经提示过用户（BeenPopuped）
+        /// </summary>
+        public event EventHandler<LogoutingEventArgs> Logouting;
+        public LogoutingEventArgs DoPreLogout()
+        {
+            LogoutingEventArgs e = new LogoutingEventArgs(false);
+            if (Logouting != null)
+            {
+                Logouting(this, e);
+            }
+            return e;
+        }
+
+        /// <summary>
+        /// 某个路由的设备刷新后触发
+        /// </summary>
+        public event EventHandler<RouteEventArgs> RouteDeviceRefrsh;
+        protected internal virtual void OnRouteDeviceRefrsh(RouteEventArgs e)
+        {
+            if (RouteDeviceRefrsh != null)
+            {
+                RouteDeviceRefrsh(this, e);
+            }
+        }
+
         public event EventHandler<EventArgs> FilterRefreshed;
         internal void OnFilterRefreshed()
         {
@@ -399,7 +425,7 @@ namespace TORTAVIA.NetView.Module
         }
         static ModuleManager()
         {
-            AuthorityService.InitializeService(ICSharpCode.Core.PropertyService.DataDirectory, "Authority",  "Authorities");
+            AuthorityService.InitializeService(FileUtility.Combine(ICSharpCode.Core.PropertyService.ConfigDirectory, "Authority"), ICSharpCode.Core.PropertyService.DataDirectory,  "Authorities");
             AuthorityService.Load();
           
         }
@@ -610,6 +636,9 @@ namespace TORTAVIA.NetView.Module
         {
             Context.LoginState = LoginState.Logined;
 
+            //读取告警联动配置
+            AlarmLinkageDataModuleManager.Instance.Read();
+
             //执行外部登入后的命令
             foreach (ICSharpCode.Core.ICommand command in ICSharpCode.Core.AddInTree.BuildItems("/Zxvnms/Login/Logined", null, false))
             {
@@ -641,7 +670,10 @@ namespace TORTAVIA.NetView.Module
             ICSharpCode.Core.LoggingService.Info("开始登录...");
             Context.LoginState = LoginState.Logining;
             //检验登录用户
-            Principal.Login(username, password, verifyLoginInfo);
+            if (!Principal.Login(username, password, verifyLoginInfo))
+            {
+                throw new TORTAVIAException("未知的用户类型,登录失败.");
+            }
         }
 
         /// <summary>
@@ -818,7 +850,7 @@ namespace TORTAVIA.NetView.Module
                     //子系统sai数据采集设备加载器
                     lstLoginLoader.Add(new AIDeviceLoader(route));
                     //解码上墙设备加载器
-                    lstLoginLoader.Add(new DecoderDeviceLoginLoader());
+                    lstLoginLoader.Add(new DecoderDeviceLoginLoader(route));
                     //广播设备子接收机加载器
                     lstLoginLoader.Add(new AnnunciatorReceiverLoginLoader(route));
                     //广播主机加载器
@@ -862,7 +894,7 @@ namespace TORTAVIA.NetView.Module
 
                     }
                     //当前告警加载器
-                    lstLoginLoader.Add(new AlarmsLoginLoader());
+                    lstLoginLoader.Add(new AlarmsLoginLoader(route));
                     //广播加载
                     lstLoginLoader.Add(new AnnunciateLoginLoader());
                 }
@@ -887,7 +919,7 @@ namespace TORTAVIA.NetView.Module
                         LoggingService.Debug("********rootoffice置空");
 
                         List<Office> lstMo = new List<Office>();
-                        foreach (Office mo in this.m_Offices)
+                        foreach (Office mo in this.Offices)
                         {
                             if (mo.IncludedRoute == route)
                             {

@@ -452,12 +452,12 @@ namespace TORTAVIA.NetView.Module
                 try
                 {
                     string fileName = this.m_User.PropertyService.ConfigDirectory + "\\" + filename;
-                    this.m_Properties = Properties.Load(fileName);
+                    this.m_Properties = ICSharpCode.Core.Properties.Load(fileName);
                     // A missing file gives an empty set. An exception instead leaves the
                     // previously loaded properties in place.
                     if (this.m_Properties == null)
                     {
-                        m_Properties = new Properties();
+                        m_Properties = new ICSharpCode.Core.Properties();
                     }
                 }
                 catch (Exception ex)

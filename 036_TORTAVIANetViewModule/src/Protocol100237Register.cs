@@ -1,6 +1,5 @@
 using System.Data;
 using TORTAVIA.NetView.Module.Entity;
-using TORTAVIA.NetView.Module.TreeNodeJudger;
 using TORTAVIA.NetView.Module.Collection;
 namespace TORTAVIA.NetView.Module
 {

@@ -8,8 +8,6 @@ using TORTAVIA.NetView.Module.Collection;
 using System.Windows;
 using System.Drawing;
 using ICSharpCode.Core;
-using TORTAVIA.NetView.Module.Entity.EncoderDevice;
-using TORTAVIA.NetView.Module.Entity.EncoderDevice.Base;
 
 namespace TORTAVIA.NetView.Module
 {

@@ -1,7 +1,6 @@
 using System;
 using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.Proxy;
-using TORTAVIA.NetView.Module.Entity.Collection;
 using TORTAVIA.NetView.Module;
 using ICSharpCode.Core;
 using System.Windows.Forms;

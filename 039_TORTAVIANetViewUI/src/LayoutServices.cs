@@ -270,6 +270,22 @@ namespace TORTAVIA.NetView.UI
         }
 
         /// <summary>
+        /// 标识为 id 的布局(普通屏、宽屏、全屏), 没有时为 null. 024 轮巡组按它恢复保存的布局
+        /// </summary>
+        public static LayoutEngine GetLayoutByID(string id)
+        {
+            List<ILayoutRegister> registers = new List<ILayoutRegister>(NormalLayoutRegister);
+            registers.AddRange(WideLayoutRegister);
+            registers.Add(FullScreenLayoutRegister);
+            foreach (ILayoutRegister r in registers)
+            {
+                AbstractLayoutEngine layout = r.GetLayout();
+                if (layout.ID == id) return layout;
+            }
+            return null;
+        }
+
+        /// <summary>
         /// 所有布局中最多的窗格数, 也就是视频管理器的窗格数
         /// </summary>
         public static int MaxVideoCount

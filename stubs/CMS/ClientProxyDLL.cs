@@ -93,7 +93,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             {
                 return CmsServer.NotLoggedIn;
             }
-            string reply = CmsServer.Process(xml);
+            string reply = CmsServer.Process(xml, destId);
             int handle;
             lock (m_Pending)
             {

@@ -182,6 +182,8 @@ namespace TORTAVIA.NetView.Proxy.DllImport
 
         static CmsServer()
         {
+            SearchHandlers();
+
             #region Session
             On("110069", (rq, rp) => rp.Add("IE_D_DATABASE_TIME_SYNCHRONIZATION_RES", new string[] { "time" }, Now));
 
@@ -272,7 +274,8 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             On("50057", (rq, rp) => rp.Rows("IE_D_USER_QUERY_RES", UserColumns,
                 Set("User").Where(u => PlatformUserTypes.Contains(u.Get("user_type")) && u.Get("user_state") != "3" && u.Get("office_id") == rq["office_id"])));
 
-            On("110061", (rq, rp) => rp.Rows("IE_KIND_PARAMETER_QUERY_RES", new string[] { "param_id", "param_name", "up_param" },
+            // parameter_type 1: log kinds; a kind's sub kinds have up_parameter = its group_type (025 LogSearch).
+            On("110061", (rq, rp) => rp.Rows("IE_KIND_PARAMETER_QUERY_RES", new string[] { "param_id", "param_name", "up_param", "up_parameter", "parameter_type=group_type" },
                 Set("Parameter").Where(p => p.Get("parameter_type") == rq["parameter_type"])));
 
             // 设备关系: 2 encoder → dispatch and access servers, 6 camera → primary, second and third store.
@@ -444,6 +447,8 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             // 归属变更: a user with fg 1, else a device.
             On("50223", (rq, rp) => Get(rq["fg"] == "1" ? "User" : "Device", rq["device_id"])["office_id"] = rq["office_id"]);
             #endregion
+
+            WallHandlers();
         }
     }
 }

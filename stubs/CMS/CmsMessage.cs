@@ -44,6 +44,8 @@ namespace TORTAVIA.NetView.Proxy.DllImport
     internal class CmsRequest
     {
         public string Type = "";
+        /// <summary>The device the request is addressed to (a decoder for the decoder commands), or "".</summary>
+        public string Destination = "";
         public readonly List<XmlElement> Nodes = new List<XmlElement>();
         /// <summary>Attributes of the first node after the Header; empty for a header-only request.</summary>
         public Rec Body = new Rec();

@@ -249,7 +249,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
 
         #region Requests
         /// <summary>Answers one request XML with the reply XML.</summary>
-        internal static string Process(string xml)
+        internal static string Process(string xml, string destination = "")
         {
             lock (Sync)
             {
@@ -265,6 +265,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                     bad.ErrorCode = BadRequest;
                     return bad.ToXml();
                 }
+                rq.Destination = destination ?? "";
                 CmsReply rp = new CmsReply(rq.Type, true);
                 CmsHandler handler;
                 if (m_Session == null)

@@ -116,6 +116,12 @@ namespace ICSharpCode.Core
             get { return properties; }
         }
 
+        /// <summary>The condition's attribute of that name ("" when it has none).</summary>
+        public string this[string key]
+        {
+            get { return properties[key]; }
+        }
+
         public bool IsValid(object caller)
         {
             IConditionEvaluator evaluator;

@@ -10,7 +10,6 @@ using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
 using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.Module;
-using TreeListView;
 
 namespace SearchAddIns.AlarmSearch
 {

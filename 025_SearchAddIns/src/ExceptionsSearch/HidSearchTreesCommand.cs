@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop.Gui;
-using SearchAddIns.ChannelTraffic;
 
 namespace SearchAddIns.ExceptionsSearch
 {

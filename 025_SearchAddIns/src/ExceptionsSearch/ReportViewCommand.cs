@@ -1,6 +1,5 @@
 using System.Text;
 using ICSharpCode.Core;
-using SearchAddIns.ChannelTraffic;
 using ICSharpCode.SharpDevelop.Gui;
 using System.Windows.Forms;
 

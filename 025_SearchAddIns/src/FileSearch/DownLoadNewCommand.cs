@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using TORTAVIA.NetView.AddIn;
 using ICSharpCode.SharpDevelop.Gui;
 using ICSharpCode.Core;
-using TORTAVIA.NetView.Resource;
 
 namespace SearchAddIns.FileSearch
 {

@@ -104,14 +104,13 @@ namespace SearchAddIns.LogSearch
 
         public string Protocol
         {
-            // Rebuilt from the current conditions on every read.
+            // Rebuilt from the current conditions on every read; assigned values are discarded.
             get
             {
                 return this.BuildProtocol();
             }
             set
             {
-                this.Protocol = value;
             }
         }
 

@@ -23,7 +23,7 @@ namespace TORTAVIA.NetView.Module.Collection
         /// An alarm counts as a duplicate when its device and fault match a stored one, visible or
         /// filtered. Duplicates are dropped silently.
         /// </summary>
-        public void Add(Alarm item)
+        public new void Add(Alarm item)
         {
             foreach (Alarm temp in this)
             {
@@ -65,7 +65,7 @@ namespace TORTAVIA.NetView.Module.Collection
         /// Matching uses device and fault, not the reference. The event carries the stored alarm,
         /// stamped with the cleared time taken from item.
         /// </summary>
-        public bool Remove(Alarm item)
+        public new bool Remove(Alarm item)
         {
             foreach (Alarm alarm in AllAlarms)
             {

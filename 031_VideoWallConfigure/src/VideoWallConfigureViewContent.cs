@@ -1,0 +1,27 @@
+using System.Windows.Forms;
+using ICSharpCode.Core;
+using ICSharpCode.SharpDevelop.Gui;
+
+namespace VideoWallConfigure
+{
+    /// <summary>
+    /// 电视墙配置窗口
+    /// </summary>
+    public class VideoWallConfigureViewContent : AbstractViewContent
+    {
+        public VideoWallConfigureViewContent()
+        {
+            this.TitleName = ResourceService.GetString("TORTAVIA.NetView.AddIns.ScreenWall.ScreenWallConfig");
+        }
+
+        public override Control Control
+        {
+            get { return VideoWallConfigureControl.Instance; }
+        }
+
+        public override void Dispose()
+        {
+            VideoWallConfigureControl.DisposeInstance();
+        }
+    }
+}
