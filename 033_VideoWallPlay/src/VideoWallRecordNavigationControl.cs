@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Windows.Forms;
+using ICSharpCode.Core;
 using SixteenVideo;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
@@ -12,6 +14,48 @@ namespace VideoWallPlay
     /// </summary>
     class VideoWallRecordNavigationControl : RecordNavigationControl
     {
+        private const string ToolBarsPath = "/Zxvnms/Workbench/VideoWallPlay/Navigation/Record/ToolBars";
+        private const string ContextMenuPath = "/Zxvnms/Workbench/VideoWallPlay/Navigation/Record/ContextMenu";
+        private ToolStrip[] toolbars;
+
+        /// <summary>
+        /// 工具栏和文件列表的右键菜单，Owner 都是本控件
+        /// </summary>
+        public VideoWallRecordNavigationControl()
+        {
+            if (AddInTree.ExistsTreeNode(ToolBarsPath))
+            {
+                toolbars = ToolbarService.CreateToolbars(this, ToolBarsPath);
+                foreach (ToolStrip t in toolbars)
+                {
+                    t.Dock = DockStyle.Top;
+                    this.Controls.Add(t);
+                }
+            }
+            if (AddInTree.ExistsTreeNode(ContextMenuPath))
+            {
+                this.ListView.ContextMenuStrip = MenuService.CreateContextMenu(this, ContextMenuPath);
+            }
+            this.ListView.SelectedIndexChanged += delegate { UpdateToolBars(); };
+        }
+
+        private void UpdateToolBars()
+        {
+            if (toolbars != null)
+            {
+                foreach (ToolStrip t in toolbars)
+                {
+                    ToolbarService.UpdateToolbar(t);
+                }
+            }
+        }
+
+        public override void RefreshFileList()
+        {
+            base.RefreshFileList();
+            UpdateToolBars();
+        }
+
         /// <summary>
         /// 查询电视墙选中的单元正在播放的摄像机的录像：交给录像查询窗口（查当天的录像）
         /// </summary>

@@ -262,7 +262,7 @@ namespace TORTAVIA.NetView.Module
             bool flag;
             if ((this.m_Flag == true)&&(this.m_CodonAuthorityString!=string.Empty))
             {
-                flag = ModuleManager.Instance.Context.User.IsInRole(this.m_CodonAuthorityString);
+                flag = AuthorityService.IsInRole(this.m_CodonAuthorityString);
                 return flag;
 
             }

@@ -19,6 +19,7 @@ namespace TORTAVIA.NetView.Module
         Ready = Logined,
         Online = Logined,
         InModifyMode = Logined,
+        已登录 = Logined,
         LOGIN_NONE = Logout
     }
 }

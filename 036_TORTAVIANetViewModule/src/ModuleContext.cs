@@ -50,9 +50,12 @@ namespace TORTAVIA.NetView.Module
         /// CMS的ID
         /// </summary>
         internal string CMSID { get { return m_CMSID; } set { m_CMSID = value; } }
+        /// <summary>
+        /// 登录的路由，未设置时为服务器IP地址
+        /// </summary>
         public string RouteName
         {
-            get { return m_RouteName; }
+            get { return string.IsNullOrEmpty(m_RouteName) ? m_IP : m_RouteName; }
             set { m_RouteName = value; }
         }
     }

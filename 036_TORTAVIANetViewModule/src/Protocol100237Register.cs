@@ -19,11 +19,9 @@ namespace TORTAVIA.NetView.Module
 		public void ProcessProtocol(DataSet ds)
 		{
 
-            // This line runs before the null check below, so a null data set throws here and the
-            // check never helps.
-            ICSharpCode.Core.LoggingService.Debug(ds.GetXml());
 			if (ds != null)
 			{
+                ICSharpCode.Core.LoggingService.Debug(ds.GetXml());
 				DataTable dataTable = ds.Tables["IE_ANNUNCIATE_WARNER_CONFIRM_NOTIFY"];
 				if (dataTable != null)
 				{

@@ -6,6 +6,7 @@ using TORTAVIA.NetView.Module.Entity;
 using System.Data;
 using TORTAVIA.NetView.Module.Collection;
 using System.Windows;
+using static TORTAVIA.NetView.Module.Entity.EncoderDevice;
 using System.Drawing;
 using ICSharpCode.Core;
 

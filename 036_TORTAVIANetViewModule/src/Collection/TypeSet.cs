@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 
-namespace TORTAVIA.NetView.Module
+namespace TORTAVIA.NetView.Module.Collection
 {
     /// <summary>
     /// 类型的集合，同一类型只保存一次。加入或移去类型时触发Added、Removed事件；
