@@ -20,8 +20,8 @@ namespace TORTAVIA.NetView
         }
 
         /// <summary>
-        /// Loads the settings and the add-in tree, creates the main window and runs the commands at
-        /// /Zxvnms/Workbench/AutoStart.
+        /// Loads the settings and the add-in tree, creates the main window and, once it is shown, runs the
+        /// commands at /Zxvnms/Workbench/AutoStart.
         /// </summary>
         public static Form Start(string[] args)
         {
@@ -33,8 +33,15 @@ namespace TORTAVIA.NetView
             PropertyService.Load();
             AddInTree.Load(Path.Combine(exeDirectory, "NetView.addin"));
             Form mainForm = WorkbenchSingleton.InitializeWorkbench("/Zxvnms/Workbench");
-            foreach (ICommand command in AddInTree.BuildItems<ICommand>("/Zxvnms/Workbench/AutoStart", null, false))
-                command.Run();
+            // The commands (the login dialog among them) run once the main window is up, after its Shown handlers.
+            mainForm.Shown += delegate
+            {
+                mainForm.BeginInvoke((MethodInvoker)delegate
+                {
+                    foreach (ICommand command in AddInTree.BuildItems<ICommand>("/Zxvnms/Workbench/AutoStart", null, false))
+                        command.Run();
+                });
+            };
             return mainForm;
         }
     }

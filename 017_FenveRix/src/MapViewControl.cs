@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.AddIn;
 
 namespace FenveRix
 {

@@ -13,6 +13,16 @@ namespace TORTAVIA.NetView.AddIn
         /// <summary>
         /// 其他位置
         /// </summary>
-        OtherPosition=0
+        OtherPosition=0,
+
+        /// <summary>
+        /// 存储服务器上(同OnStoreServer)
+        /// </summary>
+        Storage=OnStoreServer,
+
+        /// <summary>
+        /// 前端设备本地(同OtherPosition)
+        /// </summary>
+        Local=OtherPosition
     }
 }

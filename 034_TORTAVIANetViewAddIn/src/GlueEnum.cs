@@ -47,6 +47,9 @@ namespace TORTAVIA.NetView.AddIn {
         Information = 0,
         Warning = 1,
         Error = 2,
+        Right = Information,
+        Complete = Information,
+        ExecuteError = Error,
     }
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using ICSharpCode.Core;
 using ICSharpCode.SharpDevelop;
-using ICSharpCode.Core.WinForms;
 using System.Windows.Forms;
 using TORTAVIA.NetView.UI;
 using TORTAVIA.NetView.Module.Entity;
@@ -9,10 +8,6 @@ using TORTAVIA.NetView.Proxy;
 using System.Xml.Serialization;
 using TORTAVIA.NetView.Agency;
 using System.Windows.Forms.Layout;
-using TORTAVIA.NetView.Agency.PlayBack;
-using TORTAVIA.NetView.Proxy.Protocol;
-using UniNetInfo_All;
-using TORTAVIA.NetView.Agency.Extension;
 
 namespace TORTAVIA.NetView.AddIn
 {

@@ -1337,7 +1337,7 @@ namespace TORTAVIA.NetView.AddIn
 
             if (deviceConnected != null)
             {
-                if ((deviceConnected.ConnectionState == ConnectionState.DisConnected))
+                if ((deviceConnected.ConnectionState == TORTAVIA.NetView.Module.Entity.ConnectionState.DisConnected))
                 {
                     tn.ImageIndex = 2;
                     tn.SelectedImageIndex = 2;

@@ -27,5 +27,10 @@ namespace TORTAVIA.NetView.Module
                 m_State = value;
             }
         }
+
+        /// <summary>
+        /// 事件来自告警确认（而非告警产生或清除）
+        /// </summary>
+        public bool IsConfirmAction { get; set; }
     }
 }

@@ -1312,6 +1312,7 @@ namespace TORTAVIA.NetView.Module
                         AlarmEventArgs eventArgs = new AlarmEventArgs();
                         eventArgs.Alarm = alarm;
                         eventArgs.State = true;
+                        eventArgs.IsConfirmAction = true;
                         device.OnAlarmAffirmed(eventArgs);
                         this.OnAlarmAffirmed(eventArgs);
                         break;

@@ -20,6 +20,11 @@ namespace TORTAVIA.NetView.Module
         /// <summary>
         /// 锁定状态
         /// </summary>
-        Locked = 4
+        Locked = 4,
+        /// <summary>
+        /// 界面使用的别名：Started即可用，Paused即暂停
+        /// </summary>
+        Started = Active,
+        Paused = Suspend
     }
 }

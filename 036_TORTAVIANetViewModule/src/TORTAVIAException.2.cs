@@ -32,7 +32,7 @@ namespace TORTAVIA.NetView.Module
     /// Carries the fixed protocol error code -50339 in ExceptionID so callers can tell this case
     /// apart from other errors.
     /// </summary>
-    public class TORTAVIA50339Exception : TORTAVIAException
+    public class TORTAVIA50339Exception : ProtocalException
     {
         public static readonly int ProtocolError50339 = -50339;
 
@@ -40,6 +40,17 @@ namespace TORTAVIA.NetView.Module
             : base(message)
         {
             ExceptionID = ProtocolError50339;
+        }
+    }
+
+    /// <summary>
+    /// 协议请求失败（如设备详细信息查询没有得到结果）。
+    /// </summary>
+    public class ProtocalException : TORTAVIAException
+    {
+        public ProtocalException(string message)
+            : base(message)
+        {
         }
     }
 

@@ -82,7 +82,33 @@ namespace TORTAVIA.NetView.Proxy.DllImport
         {
             HashSet<string> offices = VisibleOffices();
             string office = rq["office_id"];
-            return Set("Device").Where(d => offices.Contains(d.Get("office_id")) && (office == "" || office == "-1" || d.Get("office_id") == office));
+            return Set("Device").Where(d => Visible(d, offices) && (office == "" || office == "-1" || d.Get("office_id") == office));
+        }
+
+        /// <summary>device_kind → the field naming the device it hangs on (encoder, access device, receiver, host).</summary>
+        static readonly Dictionary<string, string> ParentFields = new Dictionary<string, string>
+        {
+            { "4", "connect_device" }, { "5", "encoder_deviceid" }, { "6", "encoder_deviceid" }, { "8", "access_id" },
+            { "9", "encoder_id" }, { "71", "connect_device" }, { "72", "connect_device" },
+        };
+
+        /// <summary>A device in a visible office whose parent device, if it has one, is visible too (the client's tree hangs it there).</summary>
+        static bool Visible(Rec d, HashSet<string> offices)
+        {
+            for (int depth = 0; d != null && depth < 4; depth++)
+            {
+                string field;
+                if (!offices.Contains(d.Get("office_id")))
+                {
+                    return false;
+                }
+                if (!ParentFields.TryGetValue(d.Get("device_kind"), out field) || d.Get(field) == "")
+                {
+                    return true;
+                }
+                d = Find("Device", d.Get(field));
+            }
+            return false;
         }
 
         static string EnterpriseOffice(Rec user)
@@ -156,7 +182,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             }
         }
 
-        /// <summary>A user save (50051, 50071): user names are unique, and an empty password keeps the old one.</summary>
+        /// <summary>A user save (50051, 50071, 50011, 50015): user names are unique, and an empty password keeps the old one.</summary>
         static void SaveUser(string type, string resultTable)
         {
             On(type, delegate (CmsRequest rq, CmsReply rp)
@@ -169,6 +195,13 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                 if (rq["user_pwd"] == "")
                 {
                     fields.Remove("user_pwd");
+                }
+                // 客户: the customer of a group belongs to the enterprise of the group's owner.
+                if (rq["user_group_id"] != "")
+                {
+                    Rec owner = Find("User", Get("UserGroup", rq["user_group_id"]).Get("user_id"));
+                    fields["user_type"] = "4";
+                    fields["enterprise_id"] = owner == null ? "" : owner.Get("enterprise_id");
                 }
                 Rec user = Store("User", fields, null);
                 if (user.Get("office_id") == "")
@@ -185,7 +218,19 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             SearchHandlers();
 
             #region Session
-            On("110069", (rq, rp) => rp.Add("IE_D_DATABASE_TIME_SYNCHRONIZATION_RES", new string[] { "time" }, Now));
+            // 110069 is both the time synchronisation and the save of the user's picture server (FTP); 110071 reads that.
+            On("110069", delegate (CmsRequest rq, CmsReply rp)
+            {
+                if (rq.Nodes.Count == 0 || rq.Nodes[0].Name != "IE_FTP_ServerInfo_SET")
+                {
+                    rp.Add("IE_D_DATABASE_TIME_SYNCHRONIZATION_RES", new string[] { "time" }, Now);
+                    return;
+                }
+                Set("Ftp").RemoveAll(f => f.Get("user_id") == rq["user_id"]);
+                Set("Ftp").Add(new Rec(rq.Body));
+                rp.Add("IE_FTP_ServerInfo_SET_RES", new string[] { "result" }, "1");
+            });
+            On("110071", (rq, rp) => rp.Rows("IE_FTP_ServerInfo_QUERY_RES", new string[] { "ip", "port", "user", "pwd" }, Set("Ftp").Where(f => f.Get("user_id") == rq["user_id"])));
 
             On("55157", (rq, rp) => rp.Rows("IE_FUNCTION_LIST_QUERY_RES", new string[] { "function_id", "flag" },
                 Set("Function").Where(f => rq["function_id"] == "" || f.Get("function_id") == rq["function_id"])));
@@ -347,10 +392,15 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             });
             #endregion
 
-            #region Details (50339: kind 0 an office, else a device)
+            #region Details (50339: kind 0 an office, else a device the user sees, or a server)
             On("50339", delegate (CmsRequest rq, CmsReply rp)
             {
                 Rec r = Get(rq["kind"] == "0" ? "Office" : "Device", rq["device_id"]);
+                HashSet<string> offices = VisibleOffices();
+                if (rq["kind"] == "0" ? !offices.Contains(r.Get("office_id")) : r.Get("device_kind") != "1" && !Visible(r, offices))
+                {
+                    throw new CmsError(NotFound);
+                }
                 rp.Rows("IE_D_DEVICE_QUERY_RES", r.Keys.ToArray(), new Rec[] { r });
             });
             #endregion
@@ -428,6 +478,14 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             Delete("55639", "Device", "device_id");
             Save("52409", "Device", "71", "IE_HOST_SAVE_RES");
             Delete("52411", "Device", "device_id");
+            Save("50375", "Device", "8", "IE_AI_DEVICE_SAVE_RES");
+            Delete("50377", "Device", "device_id");
+            Save("50379", "Device", "9", "IE_SCY_DEVICE_SAVE_RES");
+            Delete("50381", "Device", "device_id");
+            Save("52405", "Device", "70", "IE_RECEIVER_SAVE_RES");
+            Delete("52407", "Device", "device_id");
+            Save("52413", "Device", "72", "IE_ANNUNCIATOR_SAVE_RES");
+            Delete("52415", "Device", "device_id");
 
             // 摄像机备份存储: the second and third store of the camera on that encoder port.
             On("50257", delegate (CmsRequest rq, CmsReply rp)
@@ -449,6 +507,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             #endregion
 
             WallHandlers();
+            EntityHandlers();
         }
     }
 }

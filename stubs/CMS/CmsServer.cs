@@ -11,6 +11,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
 
@@ -28,6 +29,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
         internal const int NotFound = -1007;
         internal const int WrongOldPassword = -1008;
         internal const int BadRequest = -1009;
+        internal const int Offline = -1010;
         /// <summary>The code EnterpriseAdmin.InternalSave turns into "name already exists".</summary>
         internal const int NameExists = -536861920;
         #endregion
@@ -63,6 +65,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                         continue;
                     }
                     Rec r = Rec.Of(e);
+                    ResolveDays(r);
                     if (e.Name == "Server")
                     {
                         m_Config = r;
@@ -90,6 +93,23 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                 }
                 m_Session = null;
                 DataFile = path;
+            }
+        }
+
+        /// <summary>
+        /// A time written "today HH:mm:ss" or "today-N HH:mm:ss" in the data file is that time of the day the state is
+        /// loaded, or N days before it, so that the history lies within the last days of any run.
+        /// </summary>
+        static void ResolveDays(Rec r)
+        {
+            foreach (string field in r.Keys.ToList())
+            {
+                Match m = Regex.Match(r[field], @"^today(-\d+)? (\d\d:\d\d:\d\d)$");
+                if (m.Success)
+                {
+                    DateTime day = DateTime.Today.AddDays(m.Groups[1].Success ? int.Parse(m.Groups[1].Value) : 0);
+                    r[field] = day.Add(TimeSpan.Parse(m.Groups[2].Value)).ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+                }
             }
         }
 
@@ -147,6 +167,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                 case "Enterprise": return "enterprise_id";
                 case "Category": return "category_id";
                 case "Region": return "region_id";
+                case "UserGroup": return "user_group_id";
                 default: return "id";
             }
         }

@@ -274,12 +274,10 @@ namespace GraphLib.UI
 
         protected override void OnMouseLeave(EventArgs e)
         {
+            // HitShape stays: the context-menu commands opened over a shape read it after the mouse
+            // has left the control for the menu.
             if (mHitShape != null)
-            {
-                Shape old = mHitShape;
-                mHitShape = null;
-                old.DoMouseLeave();
-            }
+                mHitShape.DoMouseLeave();
             base.OnMouseLeave(e);
         }
 

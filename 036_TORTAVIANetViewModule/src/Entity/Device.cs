@@ -66,6 +66,17 @@ namespace TORTAVIA.NetView.Module.Entity
 
         #endregion 成员
 
+        /// <summary>
+        /// 本地数据库中设备表的设备类别(TypeID)，与DeviceKind相同
+        /// </summary>
+        public static class DEVICE_TYPES
+        {
+            public const int ENCODER_DEVICE = (int)Module.DeviceKind.Encoder;
+            public const int DECODER_DEVICE = (int)Module.DeviceKind.Decoder;
+            public const int CAMERA = (int)Module.DeviceKind.Camera;
+            public const int SCREENWALL = (int)Module.DeviceKind.TVWALL;
+        }
+
         #region 方法.
 
         /// <summary>

@@ -444,7 +444,9 @@ namespace TORTAVIA.NetView.Utility
             // the bottom-left pixel colour.
             Bitmap image = new Bitmap(srcWidth, srcHeigth, PixelFormat.Format32bppRgb);
 
-            image.SetResolution(src.HorizontalResolution, src.VerticalResolution);
+            // Mono gives ImageList images a resolution of 0, which SetResolution refuses.
+            if (src.HorizontalResolution > 0)
+                image.SetResolution(src.HorizontalResolution, src.VerticalResolution);
             Graphics graphics = Graphics.FromImage(image);
 
             Image target = smallImage; //小图片 
@@ -453,7 +455,8 @@ namespace TORTAVIA.NetView.Utility
             graphics.DrawImage(src,//为了保证输出图片的质量，重新替换掉了图片大小固定为大图片大小（例如32X32） 
               new Rectangle(0, 0, srcWidth, srcHeigth), 0, 0, srcWidth, srcHeigth, GraphicsUnit.Pixel);
             Bitmap bitmap = new Bitmap(image);
-            bitmap.SetResolution(src.HorizontalResolution, src.VerticalResolution);
+            if (src.HorizontalResolution > 0)
+                bitmap.SetResolution(src.HorizontalResolution, src.VerticalResolution);
             bitmap.MakeTransparent();
             Graphics graphics1 = Graphics.FromImage(bitmap);
             ImageAttributes attr = new ImageAttributes();

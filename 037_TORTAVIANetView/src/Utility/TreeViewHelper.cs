@@ -28,7 +28,7 @@ namespace TORTAVIA.NetView.Utility
         /// Returns every node in the view in depth-first pre-order, top-level nodes included. The
         /// list is a snapshot, so callers may add or remove nodes while walking it.
         /// </summary>
-        public static IList<TreeNode> GetAllNodes(TreeView tv)
+        public static IList<TreeNode> GetAllNodes(this TreeView tv)
         {
             TreeViewItemsHelper helper = new TreeViewItemsHelper(tv);
             return helper.TreeNodes;

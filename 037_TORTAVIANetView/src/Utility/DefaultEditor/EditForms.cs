@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
 
 namespace TORTAVIA.NetView.Utility.DefaultEditor
@@ -38,6 +39,8 @@ namespace TORTAVIA.NetView.Utility.DefaultEditor
     public class PlatformUserEditForm : EntityEditForm { }
 
     public class PopedomEditForm : EntityEditForm { }
+
+    public class ScreenWallEditForm : EntityEditForm { }
 
     public class ProwlCarEditForm : EntityEditForm { }
 
