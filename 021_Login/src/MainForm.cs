@@ -104,6 +104,8 @@ namespace Login
                 ModuleManager.Instance.Login(this.tbUser.Text.Trim(), this.tbPassword.Text);
                 if (ModuleManager.Instance.Context.LoginState == LoginState.Logined)
                 {
+                    // 登录已完成，关闭时不再拦截（OnFormClosing）。
+                    this.m_Logining = false;
                     this.DialogResult = DialogResult.OK;
                     if (WorkbenchSingleton.MainForm != null && !WorkbenchSingleton.MainForm.Visible && WorkbenchSingleton.MainForm.IsHandleCreated)
                     {

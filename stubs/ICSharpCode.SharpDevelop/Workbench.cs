@@ -223,7 +223,12 @@ namespace ICSharpCode.SharpDevelop.Gui
             Controls.Add(StatusBar);
             MainMenuStrip = MainMenu;
             updateTimer.Interval = 500;
-            updateTimer.Tick += delegate { foreach (ToolStrip t in toolBars) ToolbarService.UpdateToolbar(t); };
+            updateTimer.Tick += delegate
+            {
+                // the top-level menus and the toolbars follow their conditions (e.g. the user's role after login)
+                MenuService.UpdateStatus(MainMenu.Items);
+                foreach (ToolStrip t in toolBars) ToolbarService.UpdateToolbar(t);
+            };
         }
 
         internal void BuildFromAddInTree()
