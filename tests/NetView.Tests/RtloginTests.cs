@@ -1,0 +1,141 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using ICSharpCode.Core;
+using TORTAVIA.NetView.AddIn;
+using TORTAVIA.NetView.Controls;
+using TORTAVIA.NetView.Module;
+using TORTAVIA.NetView.Proxy;
+using Xunit;
+
+namespace NetView.Tests
+{
+    /// <summary>Password rules and change, main window extras, menus by role.</summary>
+    public class RtloginTests
+    {
+        static Principal User
+        {
+            get { return ModuleManager.Instance.Context.User; }
+        }
+
+        static void Fill(Control form, params string[] texts)
+        {
+            TextBox[] boxes = form.Controls.OfType<TextBox>().Concat(form.Controls.OfType<Panel>().SelectMany(p => p.Controls.OfType<TextBox>())).ToArray();
+            for (int i = 0; i < texts.Length; i++) boxes[i].Text = texts[i];
+        }
+
+        [Fact]
+        public void ChangePasswordFromTheMenuKeepsToThePasswordRule()
+        {
+            LoginTests.Restore();
+            PropertyService.Set("PasswordType", (int)PasswordType.Normal);
+            try
+            {
+                ChangePasswordForm form = App.ClickAndHandle<ChangePasswordForm, ChangePasswordForm>(App.Menu("System", "ChangePassword"), f => f);
+                // 只有字母：不合规则，对话框不关
+                App.Run(() => { Fill(form, App.Password, "abcdef", "abcdef"); form.BeginInvoke((Action)(() => form.AcceptButton.PerformClick())); });
+                LoginTests.Answer(DialogResult.OK);
+                Assert.True(App.Run(() => form.Visible && User.PassWord == ModuleManager.Encrypt(App.Password)));
+                App.Run(() => { Fill(form, App.Password, "abc123", "abc123"); form.AcceptButton.PerformClick(); });
+                Assert.True(App.WaitFor(() => !form.Visible && User.PassWord == ModuleManager.Encrypt("abc123")));
+            }
+            finally
+            {
+                PropertyService.Set("PasswordType", (int)PasswordType.None);
+                // 服务器已存新密码才接受改回（原密码不符时 50031 报错）
+                App.Run(() => { if (User.PassWord != ModuleManager.Encrypt(App.Password)) User.ChangePassWord("abc123", App.Password); });
+            }
+        }
+
+        [Fact]
+        public void LockFromTheMenuUnlocksOnlyWithTheUsersPassword()
+        {
+            LoginTests.Restore();
+            App.MainForm.BeginInvoke((Action)(() => App.Menu("System", "Lock").PerformClick()));
+            LoginTests.Answer(DialogResult.Yes);
+            TransparentForm lockForm = App.Handle<TransparentForm, TransparentForm>(() => { }, f => f);
+            App.Run(() => { Fill(lockForm, "wrong"); lockForm.BeginInvoke((Action)(() => lockForm.AcceptButton.PerformClick())); });
+            LoginTests.Answer(DialogResult.OK);
+            Assert.True(App.Run(() => lockForm.Visible));
+            App.Run(() => { Fill(lockForm, App.Password); lockForm.AcceptButton.PerformClick(); });
+            Assert.True(App.WaitFor(() => !lockForm.Visible));
+        }
+
+        [Fact]
+        public void SettingsSaveTheDispatchDelegateAndWorkbenchMovePanels()
+        {
+            LoginTests.Restore();
+            Form settings = null;
+            App.MainForm.BeginInvoke((Action)(() => App.Menu("Tools", "Setting").PerformClick()));
+            Assert.True(App.WaitFor(() => (settings = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "SettingForm" && f.Visible)) != null), "no settings dialog");
+            try
+            {
+                App.Run(() =>
+                {
+                    TreeView pages = settings.Controls.OfType<TreeView>().Single();
+                    Func<string, Control> show = title =>
+                    {
+                        pages.SelectedNode = pages.Nodes.Cast<TreeNode>().SelectMany(r => r.Nodes.Cast<TreeNode>()).Single(n => n.Text == title);
+                        return settings.Controls.OfType<Panel>().Single().Controls[0];
+                    };
+                    Control dispatch = show("转发代理");
+                    ((CheckBox)dispatch.Controls.Find("cbISShow", true)[0]).Checked = true;
+                    ((CheckBox)show(ResourceService.GetString("Dialog.Options.TreeViewOptions.ISShowEffect")).Controls.Find("cbEffect", true)[0]).Checked = true;
+                    settings.AcceptButton.PerformClick();
+                });
+                Assert.True(App.WaitFor(() => !settings.Visible));
+                Assert.Equal("1", App.Run(() => DataService.Proxy.GetDispatchDelegate(1)));
+                Assert.True(User.PropertyService.Get("DispatchDelegate_ISShow", false));
+                Assert.True(WorkBenchEffectService.ShowMoveEffect);
+            }
+            finally
+            {
+                App.Run(() =>
+                {
+                    if (settings.Visible) settings.Close();
+                    User.PropertyService.Set("DispatchDelegate_ISShow", false);
+                    DataService.Proxy.SetDispatchDelegate(1, "0");
+                    PropertyService.Set("ShowWorkBenchMove", false);
+                    WorkBenchEffectService.ShowMoveEffect = false;
+                });
+            }
+        }
+
+        [Fact]
+        public void MenusFollowTheLoginAndTheUsersRole()
+        {
+            Func<string[], bool> shown = ids => App.Run(() =>
+            {
+                if (ids.Length > 1) App.Menu(ids[0]).ShowDropDown();
+                bool available = App.Menu(ids).Available;
+                App.Menu(ids[0]).HideDropDown();
+                return available;
+            });
+            try
+            {
+                LoginTests.Restore();
+                Assert.True(App.WaitFor(() => App.Menu("View").Available));
+                Assert.True(shown(new[] { "Tools", "SetSubPlatformFunction" }) && shown(new[] { "View", "ItemView" }));
+
+                App.Run(() => ModuleManager.Instance.Logout());
+                Assert.True(App.WaitFor(() => !App.Menu("View").Available && !App.Menu("Tools").Available));
+                Assert.False(shown(new[] { "System", "ChangePassword" }));
+                Assert.True(shown(new[] { "System", "Login" }));
+
+                App.Run(() => ModuleManager.Instance.Login("operator", App.Password));
+                Assert.True(App.WaitFor(() => App.Menu("Tools").Available));
+                Assert.False(shown(new[] { "Tools", "SetSubPlatformFunction" }));
+                Assert.True(shown(new[] { "Tools", "Setting" }) && shown(new[] { "View", "ItemView" }));
+
+                App.Run(() => ModuleManager.Instance.Logout());
+                App.Run(() => ModuleManager.Instance.Login("watcher", App.Password));
+                Assert.False(shown(new[] { "View", "ItemView" }));
+                Assert.True(shown(new[] { "View", "TopoGraphic" }));
+            }
+            finally
+            {
+                LoginTests.Restore();
+            }
+        }
+    }
+}
