@@ -96,6 +96,8 @@ namespace TORTAVIA.NetView.AddIn
                     // Stamps the user's login time after all loaders have run, whether or not any
                     // of them failed.
                     ModuleManager.Instance.Context.User.LoginTime = ModuleManager.Instance.Context.User.RefreshTime();
+                    // Subscribers (the alarm list filter) reload what hangs on the route's devices.
+                    ModuleManager.Instance.OnRouteDeviceRefrsh(new RouteEventArgs(ModuleManager.Instance.LocalRoute));
 
                     // The tree is rebuilt only when it sits two levels below an OfficeExplorer. A
                     // selected Tag that is not an Office is passed as null.

@@ -77,12 +77,18 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             return ids;
         }
 
-        /// <summary>Visible devices; with office_id (a refresh of one office) only those in that office.</summary>
+        /// <summary>
+        /// Visible devices; with office_id (a refresh of one office) only those in that office, and with start_time
+        /// (a refresh) only those created since then.
+        /// </summary>
         static IEnumerable<Rec> VisibleDevices(CmsRequest rq)
         {
             HashSet<string> offices = VisibleOffices();
             string office = rq["office_id"];
-            return Set("Device").Where(d => Visible(d, offices) && (office == "" || office == "-1" || d.Get("office_id") == office));
+            DateTime since;
+            bool refresh = DateTime.TryParse(rq["start_time"], CultureInfo.InvariantCulture, DateTimeStyles.None, out since);
+            return Set("Device").Where(d => Visible(d, offices) && (office == "" || office == "-1" || d.Get("office_id") == office)
+                && (!refresh || d.Get("create_time") != "" && DateTime.Parse(d.Get("create_time"), CultureInfo.InvariantCulture) >= since));
         }
 
         /// <summary>device_kind → the field naming the device it hangs on (encoder, access device, receiver, host).</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using ICSharpCode.Core;
@@ -18,6 +19,15 @@ namespace TORTAVIA.NetView.Utility.DefaultEditor
         protected Button btnCancel;
         protected Panel panelButtons;
         private BaseItem m_Item;
+
+        static EntityEditForm()
+        {
+            // 设备类型、厂家在属性表中从列表中选择
+            foreach (Type t in new Type[] { typeof(EncoderDevice.EncoderDeviceType), typeof(DecoderDevice.DecoderDeviceType), typeof(CameraDevice.CameraDeviceType), typeof(Manufacture) })
+            {
+                TypeDescriptor.AddAttributes(t, new TypeConverterAttribute(typeof(IDNameListConverter)));
+            }
+        }
 
         public EntityEditForm()
         {
@@ -104,7 +114,7 @@ namespace TORTAVIA.NetView.Utility.DefaultEditor
             this.panelButtons.Controls.Add(this.btnOK);
             this.panelButtons.Controls.Add(this.btnCancel);
             this.panelButtons.Dock = DockStyle.Bottom;
-            this.panelButtons.Height = 40;
+            this.panelButtons.Size = new Size(360, 40);
             this.panelButtons.Name = "panelButtons";
             // 
             // btnOK
