@@ -1,0 +1,165 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using ICSharpCode.SharpDevelop.Gui;
+using TORTAVIA.NetView.AddIn;
+using TORTAVIA.NetView.Module;
+using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.Utility.Base;
+using TORTAVIA.NetView.Utility.DefaultEditor;
+using Xunit;
+
+namespace NetView.Tests
+{
+    /// <summary>Browsing offices and devices, the resource manager, the sub-item view, the topology and the relation map.</summary>
+    public class EntitiesTests
+    {
+        static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
+        {
+            foreach (Control c in root.Controls)
+            {
+                T t = c as T;
+                if (t != null && (match == null || match(t))) return t;
+                t = Find(c, match);
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        /// <summary>The toolbar or drop-down item of that id in any tool strip under the control.</summary>
+        static ToolStripItem Item(Control root, string id)
+        {
+            foreach (ToolStrip ts in Descendants(root).OfType<ToolStrip>())
+            {
+                ToolStripItem i = ts.Items.Find(id, true).FirstOrDefault();
+                if (i != null) return i;
+            }
+            return null;
+        }
+
+        static Control[] Descendants(Control root)
+        {
+            return root.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Descendants(c))).ToArray();
+        }
+
+        static IViewContent View(string typeName)
+        {
+            return WorkbenchSingleton.Workbench.ViewContentCollection.FirstOrDefault(v => v.GetType().Name == typeName);
+        }
+
+        static Office East
+        {
+            get { return ModuleManager.Instance.Offices.Single(o => o.Name == "东区分局"); }
+        }
+
+        static TreeNode NodeOf(TreeView tv, object tag)
+        {
+            return tv.Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>())).First(n => n.Tag == tag);
+        }
+
+        [Fact]
+        public void OfficePadNavigatesRefreshesAndCopiesTheOfficeId()
+        {
+            TreeView tv = App.Run(() => OfficeExplorerPad.Instance.TreeView);
+            Control pad = App.Run(() => tv.Parent);
+            App.Run(() => tv.SelectedNode = NodeOf(tv, East));
+            Assert.True(App.WaitFor(() => Item(pad, "Up").Enabled));
+            App.Run(() => Item(pad, "Up").PerformClick());
+            Assert.Same(ModuleManager.Instance.RootOffice, App.Run(() => tv.SelectedNode.Tag));
+            Assert.True(App.WaitFor(() => Item(pad, "Back").Enabled));
+            App.Run(() => Item(pad, "Back").PerformClick());
+            Assert.Same(East, App.Run(() => tv.SelectedNode.Tag));
+
+            // 刷新: the loaders run again; nothing already loaded comes twice, and the route's subscribers hear of it.
+            int servers = App.Run(() => ModuleManagerHelper.GetItems<PlatformDevice>().Count);
+            bool raised = false;
+            EventHandler<RouteEventArgs> h = (s, e) => raised = e.Route == ModuleManager.Instance.LocalRoute;
+            ModuleManager.Instance.RouteDeviceRefrsh += h;
+            try
+            {
+                App.Run(() => tv.ContextMenuStrip.Items["OfficeRefresh"].PerformClick());
+            }
+            finally
+            {
+                ModuleManager.Instance.RouteDeviceRefrsh -= h;
+            }
+            Assert.True(raised);
+            Assert.Equal(servers, App.Run(() => ModuleManagerHelper.GetItems<PlatformDevice>().Count));
+
+            App.Run(() => tv.ContextMenuStrip.Items["CopyOfficeID"].PerformClick());
+            Assert.Equal(East.ID, App.Run(() => Clipboard.GetText()));
+        }
+
+        [Fact]
+        public void ResourceManagerCreatesAndDeletesAnEncoder()
+        {
+            App.Run(() => App.Menu("View", "ItemView").PerformClick());
+            Control emc = App.Run(() => View("EntitiesManagerViewContent").Control);
+            TreeListViewControl list = App.Run(() => Find<TreeListViewControl>(emc));
+            TreeView offices = App.Run(() => Find<TreeView>(Find<Control>(emc, c => c.GetType().Name == "OfficeExplorer")));
+            App.Run(() => offices.SelectedNode = NodeOf(offices, East));
+            Assert.True(App.WaitFor(() => list.SelectedOffice == East));
+
+            // 新建 → 编码器: the type is chosen in the property table, 确定 saves it to the CMS.
+            EncoderDevice encoder = App.Handle<EncoderDeviceEditForm, EncoderDevice>(() => Item(list, "NewEncoderDevice").PerformClick(), form =>
+            {
+                PropertyGrid grid = Find<PropertyGrid>(form);
+                GridItem type = grid.SelectedGridItem.Parent.GridItems.Cast<GridItem>().Single(g => g.Label == "DeviceType");
+                ITypeDescriptorContext context = (ITypeDescriptorContext)type;
+                object first = type.PropertyDescriptor.Converter.GetStandardValues(context).Cast<IIDName>().First();
+                type.PropertyDescriptor.SetValue(form.Item, type.PropertyDescriptor.Converter.ConvertFrom(context, null, ((IIDName)first).Name));
+                Find<Button>(form, b => b.Name == "btnOK").PerformClick();
+                return (EncoderDevice)form.Item;
+            });
+            Assert.True(App.WaitFor(() => East.Items.Contains(encoder) && Application.OpenForms.OfType<EncoderDeviceEditForm>().All(f => !f.Visible)));
+            Assert.False(string.IsNullOrEmpty(encoder.ID));
+
+            // 删除, confirmed.
+            TreeListView tlv = App.Run(() => Find<TreeListView>(list));
+            App.Run(() => tlv.Items.Cast<TreeListViewItem>().Single(i => i.Tag == encoder).Selected = true);
+            App.Run(() => tlv.BeginInvoke((MethodInvoker)(() => tlv.ContextMenuStrip.Items.Find("DeleteBaseItemProperty", true)[0].PerformClick())));
+            Assert.True(App.WaitFor(() => App.OpenForms("MessageBoxForm").Length > 0));
+            App.Run(() => Find<Button>(App.OpenForms("MessageBoxForm")[0], b => b.DialogResult == DialogResult.Yes).PerformClick());
+            Assert.True(App.WaitFor(() => !East.Items.Contains(encoder) && App.OpenForms("MessageBoxForm").Length == 0));
+        }
+
+        [Fact]
+        public void SelectingAnOfficeListsItsItemsInTheSubItemView()
+        {
+            TreeView tv = App.Run(() => OfficeExplorerPad.Instance.TreeView);
+            App.Run(() => tv.SelectedNode = NodeOf(tv, East));
+            Assert.True(App.WaitFor(() => SubItemViewContent.Instance != null && SubItemViewContent.Instance.Owner == East));
+            Control view = App.Run(() => SubItemViewContent.Instance.Control);
+            Assert.True(App.WaitFor(() => Find<ListView>(view).Items.Cast<ListViewItem>().Any(i => i.Tag is EncoderDevice)));
+            Assert.True(App.WaitFor(() => Item(view, "NewEncoderDevice") != null && Item(view, "NewEncoderDevice").Enabled));
+        }
+
+        [Fact]
+        public void TopologyShowsAnOfficeAndZooms()
+        {
+            App.Run(() => App.Menu("View", "TopoGraphic").PerformClick());
+            Control topo = App.Run(() => View("TopographicViewContent").Control);
+            TopographicView graph = App.Run(() => Find<TopographicView>(topo));
+            TreeView devices = App.Run(() => Find<TreeView>(Find<Control>(topo, c => c.GetType().Name == "DevicesExplorer")));
+            App.Run(() => devices.SelectedNode = NodeOf(devices, East));
+            Assert.True(App.WaitFor(() => Item(topo, "SaveToBitmap").Enabled));
+            PropertyInfo zoom = typeof(TopographicView).GetProperty("Zoom", BindingFlags.NonPublic | BindingFlags.Instance);
+            int before = App.Run(() => (int)zoom.GetValue(graph));
+            App.Run(() => Item(topo, "ZoomIn").PerformClick());
+            Assert.Equal(before + 10, App.Run(() => (int)zoom.GetValue(graph)));
+            App.Run(() => Item(topo, "ZoomOut").PerformClick());
+            Assert.Equal(before, App.Run(() => (int)zoom.GetValue(graph)));
+        }
+
+        [Fact]
+        public void DeviceRelationMapShowsEncodersWithTheirCameras()
+        {
+            App.Run(() => App.Menu("View", "ShowDeviceRelation").PerformClick());
+            Assert.True(App.WaitFor(() => View("DeviceRelationMapViewContent") != null));
+            TreeView tv = App.Run(() => Find<TreeView>(View("DeviceRelationMapViewContent").Control));
+            Assert.True(App.Run(() => tv.Nodes.Cast<TreeNode>().Any(n => n.Text == "东区编码器" && n.Nodes.Cast<TreeNode>().Any(c => c.Text == "东区1号摄像机"))));
+        }
+    }
+}
