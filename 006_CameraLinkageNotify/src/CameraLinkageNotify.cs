@@ -172,6 +172,11 @@ namespace CameraLinkageNotify
 		/// <param name="e">触发联动的告警事件</param>
 		public void DoNotify(AlarmEventArgs e)
 		{
+			// 告警确认不触发摄像头联动
+			if (e.IsConfirmAction)
+			{
+				return;
+			}
 			// The camera is resolved only once; later alarms reuse it. If the alarm's device is
 			// not a CameraDevice it stays null and InternalDoNotify returns early.
 			if (m_CameraDevice==null)

@@ -95,6 +95,11 @@ namespace MessageLinkageNotify
         /// </summary>
         public void DoNotify(AlarmEventArgs e)
         {
+            // 告警确认不发短信
+            if (e.IsConfirmAction)
+            {
+                return;
+            }
             Alarm alarm = e.Alarm;
             string deviceName = alarm.Device == null ? "" : alarm.Device.Name;
             string alarmTypeName = alarm.Fault == null ? "" : alarm.Fault.Name;

@@ -153,6 +153,11 @@ namespace SpeechLinkageNotify
         /// <param name="e">发生的报警</param>
         public void DoNotify(AlarmEventArgs e)
         {
+            // 告警确认不播放语音
+            if (e.IsConfirmAction)
+            {
+                return;
+            }
             try
             {
                 LoggingService.Debug("播放语音文件");

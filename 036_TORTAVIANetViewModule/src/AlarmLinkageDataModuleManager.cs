@@ -79,6 +79,8 @@ namespace TORTAVIA.NetView.Module
             ModuleManager.Instance.Logouted += new EventHandler<EventArgs>(Instance_Logouted);
             // 告警的发生和清除、报警器的报警都交给联动处理
             ModuleManager.Instance.AlarmRaised += new EventHandler<AlarmEventArgs>(AlarmNotify);
+            // 告警确认（IsConfirmAction）也交给联动，告警箱据此在确认后停止声音
+            ModuleManager.Instance.AlarmAffirmed += new EventHandler<AlarmEventArgs>(AlarmNotify);
             ModuleManager.Instance.AnnunciateRaised += new EventHandler<AnnunciateEventArgs>(AlarmNotify);
         }
 
