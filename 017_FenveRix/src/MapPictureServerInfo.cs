@@ -61,7 +61,15 @@ namespace FenveRix
 			isLocalLoad = ModuleManager.Instance.IsLocalLogin;
 			isGetFromFtp = !ModuleManager.Instance.IsLocalLogin;
 			string path = FileUtility.Combine(ModuleManager.Instance.Context.User.PropertyService.DataDirectory, "MapPictureServerInfo", userID + ".xml");
-			Properties properties = Properties.Load(path);
+			Properties properties = null;
+			try
+			{
+				properties = Properties.Load(path);
+			}
+			catch (System.Xml.XmlException)
+			{
+				// FTPServer 在后台线程中正在写这个文件：沿用默认值
+			}
 			if (properties != null)
 			{
 				isLocalLoad = properties.Get<bool>("IsLocalLoad", isLocalLoad);

@@ -1,0 +1,95 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FenveRix;
+using ImageMapControl;
+using TORTAVIA.NetView.Module;
+using TORTAVIA.NetView.Module.Entity;
+using Xunit;
+
+namespace NetView.Tests
+{
+    /// <summary>The electronic map, the location configuration, the searches and the settings dialog.</summary>
+    public class RtmapTests
+    {
+        /// <summary>Waits for a message box, closes it with the given answer and returns its text.</summary>
+        static string AnswerMessageBox(DialogResult answer)
+        {
+            Form box = null;
+            Assert.True(App.WaitFor(() => (box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible)) != null), "no message box");
+            return App.Run(() =>
+            {
+                string text = string.Join(" ", box.Controls.Cast<Control>().Select(c => c.Text)) + " " + box.Text;
+                box.DialogResult = answer;
+                box.Close();
+                return text;
+            });
+        }
+
+        static ToolStripItem MapTool(MapContainer map, string id)
+        {
+            ToolStripItem item = map.Controls.OfType<ToolStrip>().Single().Items[id];
+            Assert.NotNull(item);
+            return item;
+        }
+
+        static void LoggedIn()
+        {
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined));
+        }
+
+        [Fact]
+        public void MapPlacesACameraSavesItToTheServerAndOpensItsVideoAndInfo()
+        {
+            LoggedIn();
+            App.Run(() => App.Menu("View", "EditFlatMap").PerformClick());
+            MapContainer map = App.Run(() => ((MapViewControl)FlatMapViewContent.Instance.Control).MapContainer);
+            Office east = App.Run(() => ModuleManager.Instance.RootOffice.Items["2"] as Office);
+            CameraDevice camera = App.Run(() => east.Items["300001"] as CameraDevice);
+            ImageMapControl.ImageMapControl image = App.Run(() => map.Controls.OfType<ImageMapControl.ImageMapControl>().Single());
+            // the office's map picture, as 选择地图 leaves it in the picture folder
+            string picture = App.Run(() => PictureFileManager.Instance.LocalPictureDirectory) + "rtmap-east.png";
+            using (Bitmap bitmap = new Bitmap(400, 300)) bitmap.Save(picture);
+            App.Run(() => { if (east.MapPath == "") east.MapPath = picture; map.Office = east; });
+            Assert.NotNull(App.Run(() => image.Map));
+            // the encoder placed at the server comes up on the office's map
+            Assert.True(App.Run(() => image.Layers.Any(l => (l.LayerInfo as SubItem).ID == "2001")));
+
+            // edit, drag the camera in from the tree, save to the server
+            App.Run(() => MapTool(map, "Edit").PerformClick());
+            Assert.True(App.Run(() => map.Editable));
+            App.Run(() =>
+            {
+                DataObject data = new DataObject(DataFormats.Text, camera.ID);
+                Point screen = image.PointToScreen(new Point(60, 50));
+                MethodInfo enter = typeof(Control).GetMethod("OnDragEnter", BindingFlags.NonPublic | BindingFlags.Instance);
+                MethodInfo drop = typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance);
+                DragEventArgs e = new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.None);
+                enter.Invoke(image, new object[] { e });
+                Assert.Equal(DragDropEffects.Copy, e.Effect);
+                drop.Invoke(image, new object[] { e });
+            });
+            IMapLayer layer = App.Run(() => image.Layers.Single(l => l.LayerInfo == camera));
+            App.Run(() => map.BeginInvoke((MethodInvoker)(() => MapTool(map, "Save").PerformClick())));
+            AnswerMessageBox(DialogResult.OK);
+            Assert.False(App.Run(() => map.Editable));
+            try
+            {
+                Point placed = App.Run(() => camera.Location);
+                Assert.NotEqual(Point.Empty, placed);
+                Assert.Equal(placed, App.Run(() => { camera.Refresh(true); return camera.Location; }));
+
+                // play the camera from its menu on the map; the device info form
+                Assert.True(App.Handle<PlayVideoForm, bool>(() => ((UCLayer)layer).ContextMenuStrip.Items["PlayVideo"].PerformClick(), f => { f.Close(); return true; }));
+                Assert.True(App.Handle<DeviceView.FrmEditDeviceView, bool>(() => ((UCLayer)layer).ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f => { f.Close(); return f.Text.Contains(camera.Name); }));
+            }
+            finally
+            {
+                App.Run(() => { camera.Location = Point.Empty; camera.Save(); east.MapPath = ""; east.Save(); });
+                System.IO.File.Delete(picture);
+            }
+        }
+    }
+}
