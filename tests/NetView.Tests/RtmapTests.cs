@@ -91,5 +91,50 @@ namespace NetView.Tests
                 System.IO.File.Delete(picture);
             }
         }
+
+        [Fact]
+        public void MapPictureServerComesFromTheServerAndDeviceInfoIsKeptThereAndPopsUp()
+        {
+            LoggedIn();
+            App.Run(() => App.Menu("View", "EditFlatMap").PerformClick());
+            MapContainer map = App.Run(() => ((MapViewControl)FlatMapViewContent.Instance.Control).MapContainer);
+            Office east = App.Run(() => ModuleManager.Instance.RootOffice.Items["2"] as Office);
+            ImageMapControl.ImageMapControl image = App.Run(() => map.Controls.OfType<ImageMapControl.ImageMapControl>().Single());
+            App.Run(() => map.Office = east);
+
+            // 图片服务器: the dialog shows the picture server the CMS keeps for the user
+            Assert.True(App.WaitFor(() => MapTool(map, "Ftp").Available));
+            string shown = App.Handle<DeviceView.FrmFTPServerSetting, string>(() => MapTool(map, "Ftp").PerformClick(), f =>
+            {
+                string s = f.IP + ":" + f.Port + " " + f.User;
+                f.AcceptButton.PerformClick();
+                return s;
+            });
+            Assert.Equal("127.0.0.1:21 netview", shown);
+
+            // 设备信息 of the placed encoder: saved and sent to the picture server, then shown on hover
+            UCLayer layer = App.Run(() => (UCLayer)image.Layers.Single(l => (l.LayerInfo as SubItem).ID == "2001"));
+            string describe = "rtmap " + DateTime.Now.Ticks;
+            App.Handle<DeviceView.FrmEditDeviceView, bool>(() => layer.ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f =>
+            {
+                f.Controls.OfType<DeviceView.UCDeviceView>().Single().Describe = describe;
+                f.Controls.OfType<Panel>().Single().Controls.OfType<Button>().Single(b => b.Text == "保存").PerformClick();
+                return true;
+            });
+            Assert.True(App.WaitFor(() => !Application.OpenForms.OfType<DeviceView.FrmEditDeviceView>().Any(f => f.Visible)));
+            DeviceView.FTPServer ftp = new DeviceView.FTPServer(App.Run(() => ModuleManager.Instance.Context.User.ID));
+            Assert.True(ftp.ReadLocal());
+            string local = System.IO.Path.Combine(Application.StartupPath, "AddIns/Misc/DeviceView/Devices/2001.xml");
+            System.IO.File.Delete(local);
+            Assert.True(ftp.DownLoadFile("2001.xml"));
+            Assert.Contains(describe, System.IO.File.ReadAllText(local));
+
+            App.Run(() => typeof(Control).GetMethod("OnMouseHover", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(layer, new object[] { EventArgs.Empty }));
+            // the pop-up (a drop-down the map keeps) shows the device's description
+            object tip = typeof(MapContainer).GetField("deviceToolTip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(map);
+            ToolStripDropDown popup = (ToolStripDropDown)tip.GetType().GetField("tsdd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip);
+            Assert.True(App.Run(() => popup.Visible && ((DeviceView.UCDeviceView)((ToolStripControlHost)popup.Items[0]).Control).Describe == describe));
+            App.Run(() => popup.Close());
+        }
     }
 }
