@@ -136,5 +136,74 @@ namespace NetView.Tests
             Assert.True(App.Run(() => popup.Visible && ((DeviceView.UCDeviceView)((ToolStripControlHost)popup.Items[0]).Control).Describe == describe));
             App.Run(() => popup.Close());
         }
+
+        static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
+        {
+            foreach (Control c in root.Controls)
+            {
+                T t = c as T;
+                if (t != null && (match == null || match(t))) return t;
+                t = Find<T>(c, match);
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        /// <summary>The names of the regions the CMS keeps under a province ("" for the provinces).</summary>
+        static string[] Regions(string provinceId)
+        {
+            TORTAVIA.NetView.Proxy.ProtocolBuilder pb = new TORTAVIA.NetView.Proxy.ProtocolBuilder("50323");
+            pb.CreateNode("IE_D_REGION_QUERY").AddAttribute("province_id", provinceId);
+            System.Data.DataTable t = TORTAVIA.NetView.Proxy.DataService.Proxy.ProcessToDataSet(pb.GetXML()).Tables["IE_D_REGION_QUERY_RES"];
+            return t == null ? new string[0] : t.Rows.Cast<System.Data.DataRow>().Select(r => r["region_name"].ToString()).ToArray();
+        }
+
+        [Fact]
+        public void LocationConfigurationCreatesAProvinceWithACityAndDeletesThem()
+        {
+            LoggedIn();
+            string city = "rtmap" + DateTime.Now.Ticks % 100000;
+            string[] before = App.Run(() => Regions(""));
+            string[] after = App.ClickAndHandle<LocationConfiguration.ConfigurationForm, string[]>(App.Menu("Tools", "LocationConfiguration"), form =>
+            {
+                TreeView tree = Find<TreeView>(form);
+                ListView list = Find<ListView>(form);
+                ToolStrip provinceTools = Find<ToolStrip>(form, t => t.Items.ContainsKey("CreateProvince"));
+                ToolStrip cityTools = Find<ToolStrip>(form, t => t.Items.ContainsKey("CreateCity"));
+                // 新建省份, keeping the name offered
+                tree.SelectedNode = tree.Nodes[0];
+                ToolbarUpdate(provinceTools);
+                provinceTools.Items["CreateProvince"].PerformClick();
+                TreeNode node = tree.SelectedNode;
+                node.EndEdit(false);
+                Province province = (Province)node.Tag;
+                Assert.Same(province, list.Tag);
+                // 新建城市 in the province's list, named in the new row
+                ToolbarUpdate(cityTools);
+                cityTools.Items["CreateCity"].PerformClick();
+                typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new LabelEditEventArgs(0, city) });
+                Assert.Equal(new[] { city }, Regions(province.ID));
+                Assert.Equal(before.Length + 1, Regions("").Length);
+                // 删除城市, then 删除省份
+                list.Items[0].Selected = true;
+                ToolbarUpdate(cityTools);
+                cityTools.Items["DeleteCity"].PerformClick();
+                Assert.Empty(list.Items);
+                Assert.Empty(Regions(province.ID));
+                tree.SelectedNode = node;
+                ToolbarUpdate(provinceTools);
+                provinceTools.Items["DeleteProvince"].PerformClick();
+                Assert.Null(node.TreeView);
+                string[] left = Regions("");
+                form.Close();
+                return left;
+            });
+            Assert.Equal(before, after);
+        }
+
+        static void ToolbarUpdate(ToolStrip strip)
+        {
+            ICSharpCode.Core.ToolbarService.UpdateToolbar(strip);
+        }
     }
 }
