@@ -1,0 +1,209 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FenveRix;
+using ImageMapControl;
+using TORTAVIA.NetView.Module;
+using TORTAVIA.NetView.Module.Entity;
+using Xunit;
+
+namespace NetView.Tests
+{
+    /// <summary>The electronic map, the location configuration, the searches and the settings dialog.</summary>
+    public class RtmapTests
+    {
+        /// <summary>Waits for a message box, closes it with the given answer and returns its text.</summary>
+        static string AnswerMessageBox(DialogResult answer)
+        {
+            Form box = null;
+            Assert.True(App.WaitFor(() => (box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible)) != null), "no message box");
+            return App.Run(() =>
+            {
+                string text = string.Join(" ", box.Controls.Cast<Control>().Select(c => c.Text)) + " " + box.Text;
+                box.DialogResult = answer;
+                box.Close();
+                return text;
+            });
+        }
+
+        static ToolStripItem MapTool(MapContainer map, string id)
+        {
+            ToolStripItem item = map.Controls.OfType<ToolStrip>().Single().Items[id];
+            Assert.NotNull(item);
+            return item;
+        }
+
+        static void LoggedIn()
+        {
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined));
+        }
+
+        [Fact]
+        public void MapPlacesACameraSavesItToTheServerAndOpensItsVideoAndInfo()
+        {
+            LoggedIn();
+            App.Run(() => App.Menu("View", "EditFlatMap").PerformClick());
+            MapContainer map = App.Run(() => ((MapViewControl)FlatMapViewContent.Instance.Control).MapContainer);
+            Office east = App.Run(() => ModuleManager.Instance.RootOffice.Items["2"] as Office);
+            CameraDevice camera = App.Run(() => east.Items["300001"] as CameraDevice);
+            ImageMapControl.ImageMapControl image = App.Run(() => map.Controls.OfType<ImageMapControl.ImageMapControl>().Single());
+            // the office's map picture, as 选择地图 leaves it in the picture folder
+            string picture = App.Run(() => PictureFileManager.Instance.LocalPictureDirectory) + "rtmap-east.png";
+            using (Bitmap bitmap = new Bitmap(400, 300)) bitmap.Save(picture);
+            App.Run(() => { if (east.MapPath == "") east.MapPath = picture; map.Office = east; });
+            Assert.NotNull(App.Run(() => image.Map));
+            // the encoder placed at the server comes up on the office's map
+            Assert.True(App.Run(() => image.Layers.Any(l => (l.LayerInfo as SubItem).ID == "2001")));
+
+            // edit, drag the camera in from the tree, save to the server
+            App.Run(() => MapTool(map, "Edit").PerformClick());
+            Assert.True(App.Run(() => map.Editable));
+            App.Run(() =>
+            {
+                DataObject data = new DataObject(DataFormats.Text, camera.ID);
+                Point screen = image.PointToScreen(new Point(60, 50));
+                MethodInfo enter = typeof(Control).GetMethod("OnDragEnter", BindingFlags.NonPublic | BindingFlags.Instance);
+                MethodInfo drop = typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance);
+                DragEventArgs e = new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.None);
+                enter.Invoke(image, new object[] { e });
+                Assert.Equal(DragDropEffects.Copy, e.Effect);
+                drop.Invoke(image, new object[] { e });
+            });
+            IMapLayer layer = App.Run(() => image.Layers.Single(l => l.LayerInfo == camera));
+            App.Run(() => map.BeginInvoke((MethodInvoker)(() => MapTool(map, "Save").PerformClick())));
+            AnswerMessageBox(DialogResult.OK);
+            Assert.False(App.Run(() => map.Editable));
+            try
+            {
+                Point placed = App.Run(() => camera.Location);
+                Assert.NotEqual(Point.Empty, placed);
+                Assert.Equal(placed, App.Run(() => { camera.Refresh(true); return camera.Location; }));
+
+                // play the camera from its menu on the map; the device info form
+                Assert.True(App.Handle<PlayVideoForm, bool>(() => ((UCLayer)layer).ContextMenuStrip.Items["PlayVideo"].PerformClick(), f => { f.Close(); return true; }));
+                Assert.True(App.Handle<DeviceView.FrmEditDeviceView, bool>(() => ((UCLayer)layer).ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f => { f.Close(); return f.Text.Contains(camera.Name); }));
+            }
+            finally
+            {
+                App.Run(() => { camera.Location = Point.Empty; camera.Save(); east.MapPath = ""; east.Save(); });
+                System.IO.File.Delete(picture);
+            }
+        }
+
+        [Fact]
+        public void MapPictureServerComesFromTheServerAndDeviceInfoIsKeptThereAndPopsUp()
+        {
+            LoggedIn();
+            App.Run(() => App.Menu("View", "EditFlatMap").PerformClick());
+            MapContainer map = App.Run(() => ((MapViewControl)FlatMapViewContent.Instance.Control).MapContainer);
+            Office east = App.Run(() => ModuleManager.Instance.RootOffice.Items["2"] as Office);
+            ImageMapControl.ImageMapControl image = App.Run(() => map.Controls.OfType<ImageMapControl.ImageMapControl>().Single());
+            App.Run(() => map.Office = east);
+
+            // 图片服务器: the dialog shows the picture server the CMS keeps for the user
+            Assert.True(App.WaitFor(() => MapTool(map, "Ftp").Available));
+            string shown = App.Handle<DeviceView.FrmFTPServerSetting, string>(() => MapTool(map, "Ftp").PerformClick(), f =>
+            {
+                string s = f.IP + ":" + f.Port + " " + f.User;
+                f.AcceptButton.PerformClick();
+                return s;
+            });
+            Assert.Equal("127.0.0.1:21 netview", shown);
+
+            // 设备信息 of the placed encoder: saved and sent to the picture server, then shown on hover
+            UCLayer layer = App.Run(() => (UCLayer)image.Layers.Single(l => (l.LayerInfo as SubItem).ID == "2001"));
+            string describe = "rtmap " + DateTime.Now.Ticks;
+            App.Handle<DeviceView.FrmEditDeviceView, bool>(() => layer.ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f =>
+            {
+                f.Controls.OfType<DeviceView.UCDeviceView>().Single().Describe = describe;
+                f.Controls.OfType<Panel>().Single().Controls.OfType<Button>().Single(b => b.Text == "保存").PerformClick();
+                return true;
+            });
+            Assert.True(App.WaitFor(() => !Application.OpenForms.OfType<DeviceView.FrmEditDeviceView>().Any(f => f.Visible)));
+            DeviceView.FTPServer ftp = new DeviceView.FTPServer(App.Run(() => ModuleManager.Instance.Context.User.ID));
+            Assert.True(ftp.ReadLocal());
+            string local = System.IO.Path.Combine(Application.StartupPath, "AddIns/Misc/DeviceView/Devices/2001.xml");
+            System.IO.File.Delete(local);
+            Assert.True(ftp.DownLoadFile("2001.xml"));
+            Assert.Contains(describe, System.IO.File.ReadAllText(local));
+
+            App.Run(() => typeof(Control).GetMethod("OnMouseHover", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(layer, new object[] { EventArgs.Empty }));
+            // the pop-up (a drop-down the map keeps) shows the device's description
+            object tip = typeof(MapContainer).GetField("deviceToolTip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(map);
+            ToolStripDropDown popup = (ToolStripDropDown)tip.GetType().GetField("tsdd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip);
+            Assert.True(App.Run(() => popup.Visible && ((DeviceView.UCDeviceView)((ToolStripControlHost)popup.Items[0]).Control).Describe == describe));
+            App.Run(() => popup.Close());
+        }
+
+        static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
+        {
+            foreach (Control c in root.Controls)
+            {
+                T t = c as T;
+                if (t != null && (match == null || match(t))) return t;
+                t = Find<T>(c, match);
+                if (t != null) return t;
+            }
+            return null;
+        }
+
+        /// <summary>The names of the regions the CMS keeps under a province ("" for the provinces).</summary>
+        static string[] Regions(string provinceId)
+        {
+            TORTAVIA.NetView.Proxy.ProtocolBuilder pb = new TORTAVIA.NetView.Proxy.ProtocolBuilder("50323");
+            pb.CreateNode("IE_D_REGION_QUERY").AddAttribute("province_id", provinceId);
+            System.Data.DataTable t = TORTAVIA.NetView.Proxy.DataService.Proxy.ProcessToDataSet(pb.GetXML()).Tables["IE_D_REGION_QUERY_RES"];
+            return t == null ? new string[0] : t.Rows.Cast<System.Data.DataRow>().Select(r => r["region_name"].ToString()).ToArray();
+        }
+
+        [Fact]
+        public void LocationConfigurationCreatesAProvinceWithACityAndDeletesThem()
+        {
+            LoggedIn();
+            string city = "rtmap" + DateTime.Now.Ticks % 100000;
+            string[] before = App.Run(() => Regions(""));
+            string[] after = App.ClickAndHandle<LocationConfiguration.ConfigurationForm, string[]>(App.Menu("Tools", "LocationConfiguration"), form =>
+            {
+                TreeView tree = Find<TreeView>(form);
+                ListView list = Find<ListView>(form);
+                ToolStrip provinceTools = Find<ToolStrip>(form, t => t.Items.ContainsKey("CreateProvince"));
+                ToolStrip cityTools = Find<ToolStrip>(form, t => t.Items.ContainsKey("CreateCity"));
+                // 新建省份, keeping the name offered
+                tree.SelectedNode = tree.Nodes[0];
+                ToolbarUpdate(provinceTools);
+                provinceTools.Items["CreateProvince"].PerformClick();
+                TreeNode node = tree.SelectedNode;
+                node.EndEdit(false);
+                Province province = (Province)node.Tag;
+                Assert.Same(province, list.Tag);
+                // 新建城市 in the province's list, named in the new row
+                ToolbarUpdate(cityTools);
+                cityTools.Items["CreateCity"].PerformClick();
+                typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new LabelEditEventArgs(0, city) });
+                Assert.Equal(new[] { city }, Regions(province.ID));
+                Assert.Equal(before.Length + 1, Regions("").Length);
+                // 删除城市, then 删除省份
+                list.Items[0].Selected = true;
+                ToolbarUpdate(cityTools);
+                cityTools.Items["DeleteCity"].PerformClick();
+                Assert.Empty(list.Items);
+                Assert.Empty(Regions(province.ID));
+                tree.SelectedNode = node;
+                ToolbarUpdate(provinceTools);
+                provinceTools.Items["DeleteProvince"].PerformClick();
+                Assert.Null(node.TreeView);
+                string[] left = Regions("");
+                form.Close();
+                return left;
+            });
+            Assert.Equal(before, after);
+        }
+
+        static void ToolbarUpdate(ToolStrip strip)
+        {
+            ICSharpCode.Core.ToolbarService.UpdateToolbar(strip);
+        }
+    }
+}
