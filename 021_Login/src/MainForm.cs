@@ -25,6 +25,7 @@ namespace Login
         private Button btnCancel;
         private ProgressBar progressBar;
         private Label lbStatus;
+        private CheckBox cbLocal;
         private bool m_IsAutoExternal;
         private bool m_Logining;
 
@@ -101,9 +102,19 @@ namespace Login
                 PropertyService.Set("Port", ModuleManager.Instance.Context.Port);
                 this.lbStatus.Text = "正在登录...";
                 Application.DoEvents();
-                ModuleManager.Instance.Login(this.tbUser.Text.Trim(), this.tbPassword.Text);
+                if (this.cbLocal.Checked)
+                {
+                    // 本地（离线）登录：只验证本地数据库中的用户，不连接中心服务器
+                    ModuleManager.Instance.LoginLocal(ModuleManager.Instance.Context.IP, ModuleManager.Instance.Context.Port, this.tbUser.Text.Trim(), this.tbPassword.Text);
+                }
+                else
+                {
+                    ModuleManager.Instance.Login(this.tbUser.Text.Trim(), this.tbPassword.Text);
+                }
                 if (ModuleManager.Instance.Context.LoginState == LoginState.Logined)
                 {
+                    // 已登录完成，关闭时不再被“登录过程中不能关闭”拦下
+                    this.m_Logining = false;
                     this.DialogResult = DialogResult.OK;
                     if (WorkbenchSingleton.MainForm != null && !WorkbenchSingleton.MainForm.Visible && WorkbenchSingleton.MainForm.IsHandleCreated)
                     {
@@ -184,6 +195,7 @@ namespace Login
             this.tbPassword.Enabled = enabled;
             this.btnLogin.Enabled = enabled;
             this.btnCancel.Enabled = enabled;
+            this.cbLocal.Enabled = enabled;
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
@@ -210,6 +222,7 @@ namespace Login
             this.btnCancel = new Button();
             this.progressBar = new ProgressBar();
             this.lbStatus = new Label();
+            this.cbLocal = new CheckBox();
             this.SuspendLayout();
             Label[] labels = new Label[] { this.lbIP, this.lbPort, this.lbUser, this.lbPassword };
             string[] texts = new string[] { "服务器:", "端口:", "用户名:", "密码:" };
@@ -235,13 +248,17 @@ namespace Login
             this.progressBar.Size = new Size(264, 10);
             this.lbStatus.Location = new Point(16, 160);
             this.lbStatus.Size = new Size(264, 32);
+            this.cbLocal.Text = "本地登录";
+            this.cbLocal.Name = "cbLocal";
+            this.cbLocal.Location = new Point(16, 198);
+            this.cbLocal.Size = new Size(100, 20);
             this.btnLogin.Text = "登录";
             this.btnLogin.Location = new Point(124, 196);
             this.btnLogin.Click += new EventHandler(this.btnLogin_Click);
             this.btnCancel.Text = "取消";
             this.btnCancel.DialogResult = DialogResult.Cancel;
             this.btnCancel.Location = new Point(205, 196);
-            this.Controls.AddRange(new Control[] { this.tbIP, this.nudPort, this.tbUser, this.tbPassword, this.progressBar, this.lbStatus, this.btnLogin, this.btnCancel });
+            this.Controls.AddRange(new Control[] { this.tbIP, this.nudPort, this.tbUser, this.tbPassword, this.progressBar, this.lbStatus, this.cbLocal, this.btnLogin, this.btnCancel });
             this.AcceptButton = this.btnLogin;
             this.CancelButton = this.btnCancel;
             this.ClientSize = new Size(296, 232);
