@@ -19,6 +19,7 @@ namespace NetView.Tests
             Form box = null;
             Assert.True(App.WaitFor(() => (box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible)) != null), "no message box");
             App.Run(() => box.DialogResult = answer);
+            Assert.True(App.WaitFor(() => !box.Visible), "the message box stays open");
         }
 
         /// <summary>Logs in again as the tests' user if a test left the program logged out or as another user.</summary>

@@ -48,6 +48,33 @@ namespace NetView.Tests
         }
 
         [Fact]
+        public void LoginWithAPasswordThatBreaksTheRuleAsksForANewOne()
+        {
+            LoginTests.Restore();
+            App.Run(() => ModuleManager.Instance.Logout());
+            PropertyService.Set("PasswordType", (int)PasswordType.Normal);
+            Exception error = null;
+            try
+            {
+                App.MainForm.BeginInvoke((Action)(() =>
+                {
+                    try { ModuleManager.Instance.Login(App.User, App.Password); }
+                    catch (Exception ex) { error = ex; }
+                }));
+                LoginTests.Answer(DialogResult.OK);
+                App.Handle<ChangePasswordForm, bool>(() => { }, f => { Fill(f, App.Password, "abc123", "abc123"); f.AcceptButton.PerformClick(); return true; });
+                Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined), "login did not go on: " + error);
+                Assert.Equal(ModuleManager.Encrypt("abc123"), User.PassWord);
+            }
+            finally
+            {
+                PropertyService.Set("PasswordType", (int)PasswordType.None);
+                App.Run(() => { if (User.PassWord == ModuleManager.Encrypt("abc123")) User.ChangePassWord("abc123", App.Password); });
+                LoginTests.Restore();
+            }
+        }
+
+        [Fact]
         public void LockFromTheMenuUnlocksOnlyWithTheUsersPassword()
         {
             LoginTests.Restore();
