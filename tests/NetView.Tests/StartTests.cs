@@ -15,9 +15,11 @@ namespace NetView.Tests
                 Assert.True(main.Visible);
                 MenuStrip menu = main.Controls.OfType<MenuStrip>().Single();
                 Assert.Contains(menu.Items.Cast<ToolStripItem>(), i => i.Name == "System");
-                Assert.Single(main.Controls.OfType<StatusStrip>());
                 Assert.NotEmpty(main.Controls.OfType<ToolStripPanel>().Single().Controls.OfType<ToolStrip>());
+                // pads at the side, the user in the status bar
+                Assert.Contains(main.Controls.OfType<SplitContainer>().Single().Panel1.Controls.OfType<TabControl>().Single().TabPages.Cast<TabPage>(), p => p.Text == "机构");
             });
+            Assert.True(App.WaitFor(() => App.MainForm.Controls.OfType<StatusStrip>().Single().Items.Cast<ToolStripItem>().Any(i => i.Text.EndsWith(":" + App.User))));
         }
     }
 }
