@@ -51,7 +51,7 @@ namespace NetView.Tests
 
         static Office East
         {
-            get { return ModuleManager.Instance.Offices.Single(o => o.Name == "东区分局"); }
+            get { return ModuleManager.Instance.RootOffice.Items.OfType<Office>().Single(o => o.Name == "东区分局"); }
         }
 
         static TreeNode NodeOf(TreeView tv, object tag)
