@@ -255,5 +255,75 @@ namespace NetView.Tests
             App.Run(() => Find<Button>(log, b => b.Text == "查询").PerformClick());
             Assert.True(App.Run(() => Find<ListView>(log).Items.Count) > 0);
         }
+
+        /// <summary>Opens 系统设置, runs the step on the dialog's page panel (a page is picked by its title) and closes it with OK or Cancel.</summary>
+        static void Settings(Action<Func<string, Control>> step, bool ok)
+        {
+            App.MainForm.BeginInvoke((MethodInvoker)(() => App.Menu("Tools", "Setting").PerformClick()));
+            Form form = null;
+            Assert.True(App.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "SettingForm" && f.Visible)) != null), "no settings dialog");
+            App.Run(() =>
+            {
+                TreeView pages = Find<TreeView>(form);
+                step(title =>
+                {
+                    pages.SelectedNode = pages.Nodes.Cast<TreeNode>().SelectMany(r => r.Nodes.Cast<TreeNode>()).Single(n => n.Text == title);
+                    return form.Controls.OfType<Panel>().Single().Controls[0];
+                });
+                (ok ? (IButtonControl)form.AcceptButton : form.CancelButton).PerformClick();
+            });
+            Assert.True(App.WaitFor(() => !form.Visible));
+        }
+
+        [Fact]
+        public void SettingsChangeTheLoginPortAndTheAlarmFilterAndCancelChangesNothing()
+        {
+            LoggedIn();
+            App.Run(() => App.Menu("View", "Alarms").PerformClick());
+            ListView alarms = App.Run(() => Find<ListView>(View<Alarms.AlarmsViewContent>().Control));
+            Assert.True(App.WaitFor(() => alarms.Items.Count > 0));
+            int all = App.Run(() => alarms.Items.Count);
+            string fault = App.Run(() => ModuleManager.Instance.Alarms.Cast<Alarm>().First().Fault.Name);
+            const string login = "TORTAVIA.Option.Dialog.LoginSetting", filter = "TORTAVIA.NetView.Zxvnms.Alarm.Filter";
+            Action<Control, bool> tick = (page, on) =>
+            {
+                CheckedListBox faults = Find<CheckedListBox>(page);
+                faults.SetItemChecked(faults.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(fault), on);
+            };
+            try
+            {
+                // the login page shows the stored server; a new port and a filtered fault are saved
+                Settings(page =>
+                {
+                    Control server = page(login);
+                    Assert.Equal("127.0.0.1", Find<TextBox>(server).Text);
+                    Assert.Equal(8000m, Find<NumericUpDown>(server).Value);
+                    Find<NumericUpDown>(server).Value = 8001;
+                    tick(page(filter), true);
+                }, true);
+                Assert.Equal(8001, App.Run(() => ICSharpCode.Core.PropertyService.Get("Port", 0)));
+                Assert.Equal(8001m, App.Run(() => { using (Login.MainForm next = new Login.MainForm()) return Find<NumericUpDown>(next).Value; }));
+                Assert.True(App.WaitFor(() => alarms.Items.Count < all));
+                Assert.DoesNotContain(fault, App.Run(() => alarms.Items.Cast<ListViewItem>().SelectMany(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>()).Select(i => i.Text)));
+
+                // Cancel keeps both
+                Settings(page =>
+                {
+                    Find<NumericUpDown>(page(login)).Value = 9000;
+                    tick(page(filter), false);
+                }, false);
+                Assert.Equal(8001, App.Run(() => ICSharpCode.Core.PropertyService.Get("Port", 0)));
+                Assert.True(App.Run(() => ((AlarmsFilter)ModuleManager.Instance.Alarms.Filter).FaultTypes.Cast<FaultType>().Any(f => f.Name == fault)));
+            }
+            finally
+            {
+                Settings(page =>
+                {
+                    Find<NumericUpDown>(page(login)).Value = 8000;
+                    tick(page(filter), false);
+                }, true);
+            }
+            Assert.True(App.WaitFor(() => alarms.Items.Count == all));
+        }
     }
 }
