@@ -83,6 +83,11 @@ namespace NetView.Tests
 
                 // play the camera from its menu on the map; the device info form
                 Assert.True(App.Handle<PlayVideoForm, bool>(() => ((UCLayer)layer).ContextMenuStrip.Items["PlayVideo"].PerformClick(), f => { f.Close(); return true; }));
+                // 播放选中视频: the selected camera plays in the video view
+                Assert.True(App.WaitFor(() => !camera.IsPlaying));
+                App.Run(() => { layer.IsSelected = true; MapTool(map, "PlayAll").PerformClick(); });
+                Assert.True(App.WaitFor(() => camera.IsPlaying));
+                App.Run(() => SixteenVideo.SixteenVideoViewContentHelper.Manager.StopAllPlay());
                 Assert.True(App.Handle<DeviceView.FrmEditDeviceView, bool>(() => ((UCLayer)layer).ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f => { f.Close(); return f.Text.Contains(camera.Name); }));
             }
             finally
@@ -221,6 +226,7 @@ namespace NetView.Tests
         /// <summary>Ticks every device of a search view's tree, clicks its search button and closes the progress dialog once done.</summary>
         static void SearchAll(Control view, string button)
         {
+            Assert.True(App.WaitFor(() => Find<TreeView>(view).Nodes.Count > 0));
             App.Run(() => { foreach (TreeNode n in Find<TreeView>(view).Nodes) n.Checked = true; });
             App.Run(() => view.BeginInvoke((MethodInvoker)(() => Find<Button>(view, b => b.Text == button).PerformClick())));
             Assert.True(App.WaitFor(() => TORTAVIA.NetView.AddIn.WaitingForm.Instance.Visible && TORTAVIA.NetView.AddIn.WaitingForm.Instance.Completed));
