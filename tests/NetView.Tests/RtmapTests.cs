@@ -83,6 +83,11 @@ namespace NetView.Tests
 
                 // play the camera from its menu on the map; the device info form
                 Assert.True(App.Handle<PlayVideoForm, bool>(() => ((UCLayer)layer).ContextMenuStrip.Items["PlayVideo"].PerformClick(), f => { f.Close(); return true; }));
+                // 播放选中视频: the selected camera plays in the video view
+                Assert.True(App.WaitFor(() => !camera.IsPlaying));
+                App.Run(() => { layer.IsSelected = true; MapTool(map, "PlayAll").PerformClick(); });
+                Assert.True(App.WaitFor(() => camera.IsPlaying));
+                App.Run(() => SixteenVideo.SixteenVideoViewContentHelper.Manager.StopAllPlay());
                 Assert.True(App.Handle<DeviceView.FrmEditDeviceView, bool>(() => ((UCLayer)layer).ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f => { f.Close(); return f.Text.Contains(camera.Name); }));
             }
             finally
@@ -204,6 +209,127 @@ namespace NetView.Tests
         static void ToolbarUpdate(ToolStrip strip)
         {
             ICSharpCode.Core.ToolbarService.UpdateToolbar(strip);
+        }
+
+        static string Dump(TreeNodeCollection nodes)
+        {
+            return string.Join(",", nodes.Cast<TreeNode>().Select(n => n.Text + ":" + n.Checked + (n.Nodes.Count > 0 ? "[" + Dump(n.Nodes) + "]" : "")));
+        }
+
+        static T View<T>() where T : class
+        {
+            T v = null;
+            Assert.True(App.WaitFor(() => (v = ICSharpCode.SharpDevelop.Gui.WorkbenchSingleton.Workbench.ViewContentCollection.OfType<T>().FirstOrDefault()) != null), "no " + typeof(T).Name);
+            return v;
+        }
+
+        /// <summary>Ticks every device of a search view's tree, clicks its search button and closes the progress dialog once done.</summary>
+        static void SearchAll(Control view, string button)
+        {
+            Assert.True(App.WaitFor(() => Find<TreeView>(view).Nodes.Count > 0));
+            App.Run(() => { foreach (TreeNode n in Find<TreeView>(view).Nodes) n.Checked = true; });
+            App.Run(() => view.BeginInvoke((MethodInvoker)(() => Find<Button>(view, b => b.Text == button).PerformClick())));
+            Assert.True(App.WaitFor(() => TORTAVIA.NetView.AddIn.WaitingForm.Instance.Visible && TORTAVIA.NetView.AddIn.WaitingForm.Instance.Completed));
+            App.Run(() => TORTAVIA.NetView.AddIn.WaitingForm.Instance.Close());
+        }
+
+        [Fact]
+        public void SearchesFindTheAlarmsExceptionsWithTheirReportAndLogsOfTheSampleData()
+        {
+            LoggedIn();
+            // 告警查询: the sample alarms of the ticked devices, today
+            App.Run(() => App.Menu("Search", "AlarmSearch").PerformClick());
+            Control alarms = View<SearchAddIns.AlarmSearch.AlarmViewContent>().Control;
+            SearchAll(alarms, "查询");
+            Assert.True(App.Run(() => Find<ListView>(alarms).Items.Count) > 0);
+
+            // 异常查询, then its report
+            App.Run(() => App.Menu("Search", "ExceptionsSearch").PerformClick());
+            Control exceptions = View<SearchAddIns.ExceptionsSearch.ExceptionsSearchViewContent>().Control;
+            SearchAll(exceptions, "查询");
+            SearchAddIns.ExceptionsSearch.ExceptionSearchListView list = App.Run(() => Find<SearchAddIns.ExceptionsSearch.ExceptionSearchListView>(exceptions));
+            int found = App.Run(() => list.lvResultShow.Items.Count);
+            Assert.True(found > 0);
+            App.Run(() => Find<ToolStrip>(exceptions, t => t.Items.ContainsKey("ReportView")).Items["ReportView"].PerformClick());
+            Microsoft.Reporting.WinForms.ReportViewer report = App.Run(() => Find<Microsoft.Reporting.WinForms.ReportViewer>(list));
+            Assert.True(App.Run(() => report.Visible));
+            Assert.Equal(found, App.Run(() => ((System.Data.DataTable)report.LocalReport.DataSources[0].Value).Rows.Count));
+
+            // 日志查询 of the last week, all kinds
+            App.Run(() => App.Menu("Search", "LogSearch").PerformClick());
+            Control log = View<SearchAddIns.LogSearch.LogSearchViewContent>().Control;
+            App.Run(() => Find<Button>(log, b => b.Text == "查询").PerformClick());
+            Assert.True(App.Run(() => Find<ListView>(log).Items.Count) > 0);
+        }
+
+        /// <summary>Opens 系统设置, runs the step on the dialog's page panel (a page is picked by its title) and closes it with OK or Cancel.</summary>
+        static void Settings(Action<Func<string, Control>> step, bool ok)
+        {
+            App.MainForm.BeginInvoke((MethodInvoker)(() => App.Menu("Tools", "Setting").PerformClick()));
+            Form form = null;
+            Assert.True(App.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "SettingForm" && f.Visible)) != null), "no settings dialog");
+            App.Run(() =>
+            {
+                TreeView pages = Find<TreeView>(form);
+                step(title =>
+                {
+                    pages.SelectedNode = pages.Nodes.Cast<TreeNode>().SelectMany(r => r.Nodes.Cast<TreeNode>()).Single(n => n.Text == title);
+                    return form.Controls.OfType<Panel>().Single().Controls[0];
+                });
+                (ok ? (IButtonControl)form.AcceptButton : form.CancelButton).PerformClick();
+            });
+            Assert.True(App.WaitFor(() => !form.Visible));
+        }
+
+        [Fact]
+        public void SettingsChangeTheLoginPortAndTheAlarmFilterAndCancelChangesNothing()
+        {
+            LoggedIn();
+            App.Run(() => App.Menu("View", "Alarms").PerformClick());
+            ListView alarms = App.Run(() => Find<ListView>(View<Alarms.AlarmsViewContent>().Control));
+            Assert.True(App.WaitFor(() => alarms.Items.Count > 0));
+            int all = App.Run(() => alarms.Items.Count);
+            string fault = App.Run(() => ModuleManager.Instance.Alarms.Cast<Alarm>().First().Fault.Name);
+            const string login = "TORTAVIA.Option.Dialog.LoginSetting", filter = "TORTAVIA.NetView.Zxvnms.Alarm.Filter";
+            Action<Control, bool> tick = (page, on) =>
+            {
+                CheckedListBox faults = Find<CheckedListBox>(page);
+                faults.SetItemChecked(faults.Items.Cast<object>().Select(i => i.ToString()).ToList().IndexOf(fault), on);
+            };
+            try
+            {
+                // the login page shows the stored server; a new port and a filtered fault are saved
+                Settings(page =>
+                {
+                    Control server = page(login);
+                    Assert.Equal("127.0.0.1", Find<TextBox>(server).Text);
+                    Assert.Equal(8000m, Find<NumericUpDown>(server).Value);
+                    Find<NumericUpDown>(server).Value = 8001;
+                    tick(page(filter), true);
+                }, true);
+                Assert.Equal(8001, App.Run(() => ICSharpCode.Core.PropertyService.Get("Port", 0)));
+                Assert.Equal(8001m, App.Run(() => { using (Login.MainForm next = new Login.MainForm()) return Find<NumericUpDown>(next).Value; }));
+                Assert.True(App.WaitFor(() => alarms.Items.Count < all));
+                Assert.DoesNotContain(fault, App.Run(() => alarms.Items.Cast<ListViewItem>().SelectMany(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>()).Select(i => i.Text)));
+
+                // Cancel keeps both
+                Settings(page =>
+                {
+                    Find<NumericUpDown>(page(login)).Value = 9000;
+                    tick(page(filter), false);
+                }, false);
+                Assert.Equal(8001, App.Run(() => ICSharpCode.Core.PropertyService.Get("Port", 0)));
+                Assert.True(App.Run(() => ((AlarmsFilter)ModuleManager.Instance.Alarms.Filter).FaultTypes.Cast<FaultType>().Any(f => f.Name == fault)));
+            }
+            finally
+            {
+                Settings(page =>
+                {
+                    Find<NumericUpDown>(page(login)).Value = 8000;
+                    tick(page(filter), false);
+                }, true);
+            }
+            Assert.True(App.WaitFor(() => alarms.Items.Count == all));
         }
     }
 }
