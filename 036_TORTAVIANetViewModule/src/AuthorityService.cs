@@ -86,8 +86,9 @@ namespace TORTAVIA.NetView.Module
             bool r=false;
             try
             {
-                // A missing user throws inside the try, is logged, and returns false.
-                r =ModuleManager.Instance.Context.User.IsInRole(role);
+                // Before login there is no user and no role, as in HasPermission.
+                if (ModuleManager.Instance.Context.User != null)
+                    r =ModuleManager.Instance.Context.User.IsInRole(role);
             }
             catch
             {
