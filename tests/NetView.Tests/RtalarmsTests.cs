@@ -1,0 +1,279 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using TORTAVIA.NetView.Controls;
+using TORTAVIA.NetView.Module;
+using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.Proxy.DllImport;
+using Xunit;
+
+namespace NetView.Tests
+{
+    /// <summary>
+    /// Alarms (J11), server notifications (J12), alarm linkage (J13) and its notifiers (J14), driven from the
+    /// menus of the running program with the CMS stand-in pushing alarms as the server.
+    /// </summary>
+    public class RtalarmsTests
+    {
+        // What the native stand-ins were told (stubs/native: alarmbox.log, sms.log in the working directory).
+        static readonly string BoxLog = Path.Combine(Environment.CurrentDirectory, "alarmbox.log");
+        static readonly string SmsLog = Path.Combine(Environment.CurrentDirectory, "sms.log");
+
+        [Fact]
+        public void NewAlarmPopsUpAndIsAcknowledgedAndClearedInTheAlarmList()
+        {
+            ListView list = OpenAlarmList();
+            CmsServer.RaiseAlarm("2001", 2, "7", 3);
+            Assert.True(App.WaitFor(() => Row(list, "300002", "7") != null));
+            MessageNotifier popup = (MessageNotifier)App.OpenForms("MessageNotifier").Last();
+            ToolStripItem view = App.Run(() => popup.OptionsMenu.Items.Cast<ToolStripItem>().Single(i => i.Name == "ViewAlarm"));
+            try
+            {
+                Assert.Equal("东区2号云台", App.Handle<TORTAVIA.NetView.AddIn.Alarms.AlarmInfoForm, string>(() => view.PerformClick(), f =>
+                {
+                    string device = f.Alarm.Device.Name;
+                    f.Close();
+                    return device;
+                }));
+
+                ClickAlarmMenu(list, "300002", "7", "DoAffirm");
+                Assert.True(App.WaitFor(() => Row(list, "300002", "7").SubItems[4].Text == "已确认"));
+                Assert.Equal(App.User, App.Run(() => Row(list, "300002", "7").SubItems[5].Text));
+
+                CmsServer.ClearAlarm("2001", 2, "7");
+                Assert.True(App.WaitFor(() => Row(list, "300002", "7") == null));
+            }
+            finally
+            {
+                CmsServer.ClearAlarm("2001", 2, "7");
+                App.Run(() => Alarms.AlarmsViewContent.Instance.ShowAlarms(null));
+                ClosePopups();
+            }
+        }
+
+        [Fact]
+        public void ServerPushesDeviceStateAndForcedLogout()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            IConnectionState recorder = App.Run(() => (IConnectionState)ModuleManager.Instance.RootOffice.GetItems<EncoderDevice>().Single(d => d.ID == "2002"));
+            CmsServer.SetDeviceOnline("2002", false);
+            Assert.True(App.WaitFor(() => recorder.ConnectionState == ConnectionState.DisConnection));
+            CmsServer.SetDeviceOnline("2002", true);
+            Assert.True(App.WaitFor(() => recorder.ConnectionState == ConnectionState.Connected));
+
+            CmsServer.ForceLogout();
+            try
+            {
+                Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logout));
+                Assert.True(App.WaitFor(() => App.OpenForms("MessageBoxForm").Length > 0));
+            }
+            finally
+            {
+                foreach (Form box in App.OpenForms("MessageBoxForm"))
+                {
+                    App.Run(() => box.Close());
+                }
+                App.Run(() => ModuleManager.Instance.Login(App.User, App.Password));
+            }
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined));
+        }
+
+        [Fact]
+        public void LinkageConfiguredFromTheDeviceMenuFiresTheAlarmBox()
+        {
+            Device camera = ConfigureLinkage("300001", "视频丢失", register => register.StartsWith("AlarmBox"), null);
+            try
+            {
+                Assert.Contains("<AlarmBoxLinkageNotify", File.ReadAllText(AlarmLinkageDataModuleManager.Instance.FileName));
+                int[] before = BoxCounts(false);
+                CmsServer.RaiseAlarm("2001", 1, "2", 2);
+                Assert.True(App.WaitFor(() => BoxCounts()[1] == before[1] + 1, 10));
+            }
+            finally
+            {
+                CmsServer.ClearAlarm("2001", 1, "2");
+                RemoveLinkage(camera);
+            }
+        }
+
+        [Fact]
+        public void AcknowledgeStopsTheAlarmBoxButSendsNoSms()
+        {
+            ListView list = OpenAlarmList();
+            IIDName stop = AlarmBoxLinkageNotify.AlarmBoxLinkageNotifyConfigService.SoundStopType;
+            Device camera = ConfigureLinkage("300002", "视频遮挡", register => register.StartsWith("AlarmBox") || register.StartsWith("MessageLinkage"), edit =>
+            {
+                edit.Controls.OfType<TextBox>().First().Text = "13800000000";
+                edit.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick();
+            });
+            try
+            {
+                AlarmBoxLinkageNotify.AlarmBoxLinkageNotifyConfigService.SoundStopType = ICSharpCode.Core.AddInTree
+                    .BuildItems<IIDName>("/AlarmBoxSoundStopSetting", null, false).Single(s => s.ID == "1");
+                int sent = SmsSent();
+                int[] before = BoxCounts(false);
+                CmsServer.RaiseAlarm("2001", 2, "7", 2);
+                Assert.True(App.WaitFor(() => SmsSent() == sent + 1 && BoxCounts()[1] == before[1] + 1, 10));
+                Assert.True(App.WaitFor(() => Row(list, "300002", "7") != null));
+
+                ClickAlarmMenu(list, "300002", "7", "DoAffirm");
+                Assert.True(App.WaitFor(() => BoxCounts()[4] == before[4] + 1, 10));
+                Assert.Equal(sent + 1, SmsSent());
+            }
+            finally
+            {
+                AlarmBoxLinkageNotify.AlarmBoxLinkageNotifyConfigService.SoundStopType = stop;
+                CmsServer.ClearAlarm("2001", 2, "7");
+                RemoveLinkage(camera);
+                ClosePopups();
+            }
+        }
+
+        #region helpers
+
+        static ListView OpenAlarmList()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            App.Run(() => App.Menu("View", "Alarms").PerformClick());
+            ListView list = App.Run(() => Alarms.AlarmsViewContent.Instance.ListView);
+            App.WaitFor(() => list.Items.Count > 0, 5);
+            return list;
+        }
+
+        static ListViewItem Row(ListView list, string deviceId, string faultId)
+        {
+            return list.Items.Cast<ListViewItem>().FirstOrDefault(i => ((Alarm)i.Tag).Device.ID == deviceId && ((Alarm)i.Tag).Fault.ID == faultId);
+        }
+
+        /// <summary>Selects the alarm's row and clicks an item of the list's context menu.</summary>
+        static void ClickAlarmMenu(ListView list, string deviceId, string faultId, string id)
+        {
+            App.Run(() =>
+            {
+                foreach (ListViewItem i in list.Items)
+                {
+                    i.Selected = i == Row(list, deviceId, faultId);
+                }
+                ContextMenuStrip menu = list.ContextMenuStrip;
+                menu.Show(App.MainForm, 0, 0);
+                ToolStripItem item = menu.Items.Cast<ToolStripItem>().Single(i => i.Name == id);
+                menu.Close();
+                item.PerformClick();
+            });
+        }
+
+        /// <summary>
+        /// Opens 告警联动配置 from the device pad's context menu on the device, ticks the notifiers whose name
+        /// register class matches for the fault type (editing the SMS one with the given step) and applies it to the device.
+        /// </summary>
+        static Device ConfigureLinkage(string deviceId, string fault, Func<string, bool> notifier, Action<Form> editSms)
+        {
+            TORTAVIA.NetView.AddIn.DeviceExplorerPad pad = App.Run(() => TORTAVIA.NetView.AddIn.DeviceExplorerPad.Instance);
+            Assert.True(App.WaitFor(() => Find(pad.TreeView.Nodes, deviceId) != null));
+            ToolStripItem config = App.Run(() =>
+            {
+                pad.TreeView.SelectedNode = Find(pad.TreeView.Nodes, deviceId);
+                ContextMenuStrip menu = pad.TreeView.ContextMenuStrip;
+                menu.Show(App.MainForm, 0, 0);
+                ToolStripItem item = menu.Items.Cast<ToolStripItem>().Single(i => i.Name == "AlarmLinkageConfig");
+                menu.Close();
+                return item;
+            });
+            AlarmLinkage.AlarmLinkageForm form = App.Handle<AlarmLinkage.AlarmLinkageForm, AlarmLinkage.AlarmLinkageForm>(() => config.PerformClick(), f => f);
+            try
+            {
+                Button edit = App.Run(() =>
+                {
+                    ListView[] lists = All(form).OfType<ListView>().ToArray();
+                    foreach (ListViewItem i in lists[0].Items)
+                    {
+                        i.Selected = i.Text == fault;
+                    }
+                    foreach (ListViewItem i in lists[1].Items)
+                    {
+                        i.Checked = notifier(i.Tag.GetType().Name);
+                        i.Selected = i.Text == "短信通知";
+                    }
+                    return All(form).OfType<Button>().Single(b => b.Text == "编辑参数");
+                });
+                if (editSms != null)
+                {
+                    App.Handle<MessageLinkageNotify.MessageLinkageNotifyEditorForm, bool>(() => edit.PerformClick(), f => { editSms(f); return true; });
+                }
+                App.Run(() => All(form).OfType<Button>().Single(b => b.Text == "应用到当前").PerformClick());
+                return App.Run(() => (Device)pad.TreeView.SelectedNode.Tag);
+            }
+            finally
+            {
+                App.Run(() => form.Close());
+            }
+        }
+
+        static void RemoveLinkage(Device device)
+        {
+            App.Run(() =>
+            {
+                AlarmLinkageDataModuleManager.Instance.RemoveAlarmRelalationByDevice(device);
+                AlarmLinkageDataModuleManager.Instance.Save();
+            });
+        }
+
+        /// <summary>
+        /// The alarm box's last counts (alarm low, middle, high, then confirm low, middle, high) as the box was
+        /// told them, or, before any, as the program holds them (they restart at each login).
+        /// </summary>
+        static int[] BoxCounts(bool told = true)
+        {
+            string last = File.Exists(BoxLog) ? File.ReadAllLines(BoxLog).LastOrDefault(l => l.StartsWith("DealAlarmEvent")) : null;
+            if (!told || last == null)
+            {
+                global::AlarmBoxLinkageNotify.AlarmBox.COUNTINFO[] held = AlarmBoxLinkageNotify.AlarmBoxLinkageNotify.COUNTINFO;
+                return held.Select(c => (int)c.alarm).Concat(held.Select(c => (int)c.confirm)).ToArray();
+            }
+            Func<string, IEnumerable<int>> counts = key => last.Split(' ').Single(p => p.StartsWith(key + "=")).Substring(key.Length + 1).Split(',').Select(int.Parse);
+            return counts("alarm").Concat(counts("confirm")).ToArray();
+        }
+
+        static int SmsSent()
+        {
+            return File.Exists(SmsLog) ? File.ReadAllLines(SmsLog).Count(l => l.StartsWith("SMSSend")) : 0;
+        }
+
+        static void ClosePopups()
+        {
+            foreach (Form f in App.OpenForms("MessageNotifier"))
+            {
+                App.Run(() => f.Close());
+            }
+        }
+
+        static TreeNode Find(TreeNodeCollection nodes, string id)
+        {
+            foreach (TreeNode n in nodes)
+            {
+                TreeNode found = n.Tag is SubItem && ((SubItem)n.Tag).ID == id ? n : Find(n.Nodes, id);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        static IEnumerable<Control> All(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                yield return c;
+                foreach (Control d in All(c))
+                {
+                    yield return d;
+                }
+            }
+        }
+
+        #endregion
+    }
+}
