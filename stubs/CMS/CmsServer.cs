@@ -534,6 +534,41 @@ namespace TORTAVIA.NetView.Proxy.DllImport
         }
 
         /// <summary>
+        /// An annunciator reports (action 1) or clears (action 0) an event of the given type: kept as a current
+        /// annunciation (52421) while raised, and pushed as 52401.
+        /// </summary>
+        public static void RaiseAnnunciation(string deviceId, string eventType, int action)
+        {
+            lock (Sync)
+            {
+                EnsureLoaded();
+                Get("Device", deviceId);
+                // An annunciation is known by device, type and time: a clear carries the time it was raised at.
+                Rec a = Set("Annunciate").FirstOrDefault(r => r.Get("device_id") == deviceId && r.Get("annunciate_type") == eventType);
+                if (a != null)
+                {
+                    Set("Annunciate").Remove(a);
+                }
+                if (a == null || action == 1)
+                {
+                    a = new Rec();
+                    a["device_id"] = deviceId;
+                    a["annunciate_type"] = eventType;
+                    a["annunciate_time"] = Now;
+                }
+                if (action == 1)
+                {
+                    ApplyDefaults("Annunciate", a);
+                    Set("Annunciate").Add(a);
+                }
+                CmsReply m = new CmsReply("52401", false);
+                m.Add("IE_ANNUNCIATOR_REPORT", new string[] { "DevId", "EnventType", "AlarmTime", "Action" },
+                    deviceId, eventType, a.Get("annunciate_time"), action.ToString());
+                Push(m);
+            }
+        }
+
+        /// <summary>
         /// Takes a device off line or brings it back: its state field changes (what the device tree query
         /// reports) and the disconnect fault the data file names is raised or cleared.
         /// </summary>

@@ -54,7 +54,7 @@ namespace NetView.Tests
         }
 
         [Fact]
-        public void ServerPushesDeviceStateAndForcedLogout()
+        public void ServerPushesDeviceStateAnnunciationsAndForcedLogout()
         {
             App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
             IConnectionState recorder = App.Run(() => (IConnectionState)ModuleManager.Instance.RootOffice.GetItems<EncoderDevice>().Single(d => d.ID == "2002"));
@@ -62,6 +62,14 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => recorder.ConnectionState == ConnectionState.DisConnection));
             CmsServer.SetDeviceOnline("2002", true);
             Assert.True(App.WaitFor(() => recorder.ConnectionState == ConnectionState.Connected));
+
+            int annunciations = App.Run(() => ModuleManager.Instance.AnnunciateList.Count);
+            CmsServer.RaiseAnnunciation("8201", "2", 1);
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.AnnunciateList.Count == annunciations + 1));
+            Assert.Contains(App.OpenForms("MessageNotifier"), f => ((MessageNotifier)f).TitleText.EndsWith("AnnunciateReport"));
+            CmsServer.RaiseAnnunciation("8201", "2", 0);
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.AnnunciateList.Count == annunciations));
+            ClosePopups();
 
             CmsServer.ForceLogout();
             try
