@@ -89,20 +89,31 @@ namespace NetView.Tests
         }
 
         [Fact]
-        public void LinkageConfiguredFromTheDeviceMenuFiresTheAlarmBox()
+        public void LinkageConfiguredFromTheDeviceMenuFiresTheAlarmBoxAndPopsUpTheVideo()
         {
-            Device camera = ConfigureLinkage("300001", "视频丢失", register => register.StartsWith("AlarmBox"), null);
+            Func<bool> videoOpen = () => ICSharpCode.SharpDevelop.Gui.WorkbenchSingleton.Workbench.ViewContentCollection.Any(v => v.GetType().Name == "VideoViewContent");
+            Device camera = ConfigureLinkage("300001", "视频丢失", register => register.StartsWith("AlarmBox") || register.StartsWith("Camera"), "Camera", edit =>
+            {
+                All(edit).OfType<CheckBox>().Single(c => c.Text.EndsWith("PopupVideoWindowWhenAlarmOccurs")).Checked = true;
+                All(edit).OfType<Button>().Single(b => b.Text.EndsWith(".Ok")).PerformClick();
+            });
+            bool wasOpen = App.Run(videoOpen);
             try
             {
                 Assert.Contains("<AlarmBoxLinkageNotify", File.ReadAllText(AlarmLinkageDataModuleManager.Instance.FileName));
                 int[] before = BoxCounts(false);
                 CmsServer.RaiseAlarm("2001", 1, "2", 2);
                 Assert.True(App.WaitFor(() => BoxCounts()[1] == before[1] + 1, 10));
+                Assert.True(App.WaitFor(videoOpen, 10));
             }
             finally
             {
                 CmsServer.ClearAlarm("2001", 1, "2");
                 RemoveLinkage(camera);
+                if (!wasOpen)
+                {
+                    App.Run(() => ICSharpCode.SharpDevelop.Gui.WorkbenchSingleton.Workbench.ViewContentCollection.First(v => v.GetType().Name == "VideoViewContent").WorkbenchWindow.CloseWindow(true));
+                }
             }
         }
 
@@ -111,7 +122,7 @@ namespace NetView.Tests
         {
             ListView list = OpenAlarmList();
             IIDName stop = AlarmBoxLinkageNotify.AlarmBoxLinkageNotifyConfigService.SoundStopType;
-            Device camera = ConfigureLinkage("300002", "视频遮挡", register => register.StartsWith("AlarmBox") || register.StartsWith("MessageLinkage"), edit =>
+            Device camera = ConfigureLinkage("300002", "视频遮挡", register => register.StartsWith("AlarmBox") || register.StartsWith("MessageLinkage"), "MessageLinkage", edit =>
             {
                 edit.Controls.OfType<TextBox>().First().Text = "13800000000";
                 edit.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick();
@@ -173,10 +184,11 @@ namespace NetView.Tests
         }
 
         /// <summary>
-        /// Opens 告警联动配置 from the device pad's context menu on the device, ticks the notifiers whose name
-        /// register class matches for the fault type (editing the SMS one with the given step) and applies it to the device.
+        /// Opens 告警联动配置 from the device pad's context menu on the device, ticks the notifiers whose register
+        /// class matches for the fault type, edits the one of the named register with the given step and applies
+        /// it to the device.
         /// </summary>
-        static Device ConfigureLinkage(string deviceId, string fault, Func<string, bool> notifier, Action<Form> editSms)
+        static Device ConfigureLinkage(string deviceId, string fault, Func<string, bool> notifier, string edited, Action<Form> edit)
         {
             TORTAVIA.NetView.AddIn.DeviceExplorerPad pad = App.Run(() => TORTAVIA.NetView.AddIn.DeviceExplorerPad.Instance);
             Assert.True(App.WaitFor(() => Find(pad.TreeView.Nodes, deviceId) != null));
@@ -192,7 +204,7 @@ namespace NetView.Tests
             AlarmLinkage.AlarmLinkageForm form = App.Handle<AlarmLinkage.AlarmLinkageForm, AlarmLinkage.AlarmLinkageForm>(() => config.PerformClick(), f => f);
             try
             {
-                Button edit = App.Run(() =>
+                Button editButton = App.Run(() =>
                 {
                     ListView[] lists = All(form).OfType<ListView>().ToArray();
                     foreach (ListViewItem i in lists[0].Items)
@@ -202,14 +214,15 @@ namespace NetView.Tests
                     foreach (ListViewItem i in lists[1].Items)
                     {
                         i.Checked = notifier(i.Tag.GetType().Name);
-                        i.Selected = i.Text == "短信通知";
+                        i.Selected = i.Tag.GetType().Name.StartsWith(edited);
                     }
                     return All(form).OfType<Button>().Single(b => b.Text == "编辑参数");
                 });
-                if (editSms != null)
-                {
-                    App.Handle<MessageLinkageNotify.MessageLinkageNotifyEditorForm, bool>(() => edit.PerformClick(), f => { editSms(f); return true; });
-                }
+                List<Form> open = App.Run(() => Application.OpenForms.Cast<Form>().ToList());
+                App.MainForm.BeginInvoke((Action)(() => editButton.PerformClick()));
+                Form editor = null;
+                Assert.True(App.WaitFor(() => (editor = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && !open.Contains(f))) != null));
+                App.Run(() => edit(editor));
                 App.Run(() => All(form).OfType<Button>().Single(b => b.Text == "应用到当前").PerformClick());
                 return App.Run(() => (Device)pad.TreeView.SelectedNode.Tag);
             }
