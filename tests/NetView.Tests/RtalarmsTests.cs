@@ -150,6 +150,43 @@ namespace NetView.Tests
             }
         }
 
+        [Fact]
+        public void DiLinkageOfACustomerPopsUpTheLinkedCamera()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            App.Run(() => ModuleManager.Instance.Logout());
+            App.Run(() => ModuleManager.Instance.Login("customer", App.Password));
+            try
+            {
+                // The DI linkage register loads only for customers and enterprise administrators.
+                Device di = ConfigureLinkage("4002", "开关量报警", register => register.StartsWith("DILinkage"), "DILinkage", edit =>
+                {
+                    ListView cameras = All(edit).OfType<ListView>().Single();
+                    foreach (ListViewItem i in cameras.Items)
+                    {
+                        i.Selected = true;
+                    }
+                    ContextMenuStrip menu = cameras.ContextMenuStrip;
+                    menu.Show(App.MainForm, 0, 0);
+                    ToolStripItem selectAll = menu.Items.Cast<ToolStripItem>().Single(i => i.Name == "SelectAll");
+                    menu.Close();
+                    selectAll.PerformClick();
+                    All(edit).OfType<Button>().First(b => b.Text.EndsWith(".Ok")).PerformClick();
+                });
+                Assert.Contains("CameraID=&quot;300003&quot; IsPopupWindow=&quot;True&quot;", File.ReadAllText(AlarmLinkageDataModuleManager.Instance.FileName));
+                CmsServer.RaiseAlarm("2002", 1, "1", 2);
+                Assert.True(App.WaitFor(() => ICSharpCode.SharpDevelop.Gui.WorkbenchSingleton.Workbench.ViewContentCollection.Any(v => v.GetType().Name == "VideoViewContent"), 10));
+                RemoveLinkage(di);
+            }
+            finally
+            {
+                CmsServer.ClearAlarm("2002", 1, "1");
+                App.Run(() => ModuleManager.Instance.Logout());
+                App.Run(() => ModuleManager.Instance.Login(App.User, App.Password));
+            }
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined));
+        }
+
         #region helpers
 
         static ListView OpenAlarmList()
