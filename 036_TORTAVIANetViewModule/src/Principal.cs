@@ -510,9 +510,9 @@ namespace TORTAVIA.NetView.Module
                 get
                 {
                     // The folder is created on every read if it is absent. With an empty ID the
-                    // path ends in "UserConfig\", which is shared by all identities that have no
+                    // path ends in "UserConfig", which is shared by all identities that have no
                     // ID.
-                    string path = ICSharpCode.Core.PropertyService.ConfigDirectory + "\\" + "UserConfig" + "\\" + this.m_User.ID;
+                    string path = Path.Combine(ICSharpCode.Core.PropertyService.ConfigDirectory, "UserConfig", this.m_User.ID);
                     if (!Directory.Exists(path))
                     {
                         Directory.CreateDirectory(path);
@@ -525,7 +525,7 @@ namespace TORTAVIA.NetView.Module
             {
                 get
                 {
-                    string path = ICSharpCode.Core.PropertyService.DataDirectory + "\\" + "UserData" + "\\" + this.m_User.ID;
+                    string path = Path.Combine(ICSharpCode.Core.PropertyService.DataDirectory, "UserData", this.m_User.ID);
                     if (!Directory.Exists(path))
                     {
                         Directory.CreateDirectory(path);
