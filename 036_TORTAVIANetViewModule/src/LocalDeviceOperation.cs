@@ -81,6 +81,14 @@ namespace TORTAVIA.NetView.Module
         
         }
 
+        /// <summary>
+        /// 离线时只有编码器厂家（下载自中心），本地解码器可以没有厂家，这时存空串。
+        /// </summary>
+        static string ManufactureID(Device d)
+        {
+            return d.Manufacture == null ? "" : d.Manufacture.ID;
+        }
+
         internal static void CreateDeviceBasicInfo(Device d)
         {
             // The user database stays open for the existence check and the insert, and is closed
@@ -109,7 +117,7 @@ namespace TORTAVIA.NetView.Module
             }
 
             id = RouteService.IDWithRoute(id, DBRoute);
-            string sql = string.Format(BasicDBService.GetString("Insert.DeviceBasic"), EscapeSql(id), EscapeSql(d.Name), d.DeviceKind.ToString(), EscapeSql(d.ParentOffice.ID), EscapeSql(d.Manufacture.ID));
+            string sql = string.Format(BasicDBService.GetString("Insert.DeviceBasic"), EscapeSql(id), EscapeSql(d.Name), d.DeviceKind.ToString(), EscapeSql(d.ParentOffice.ID), EscapeSql(ManufactureID(d)));
             ((TORTAVIA.NetView.LocalDBService.LocalDBService)LocalDBApplocation.Instance).ExeCommandNoQuery(sql);
             LocalClientApplication.Instance.CloseDBConnect();
             // The device takes its new ID and joins its office only after the row is written.
@@ -129,7 +137,7 @@ namespace TORTAVIA.NetView.Module
         /// </summary>
         internal static void UpdateDeviceBasicInfo(Device d, string id)
         {
-            string sql = string.Format(BasicDBService.GetString("Update.DeviceBasic"), EscapeSql(d.Name), EscapeSql(d.Manufacture.ID), EscapeSql(id));
+            string sql = string.Format(BasicDBService.GetString("Update.DeviceBasic"), EscapeSql(d.Name), EscapeSql(ManufactureID(d)), EscapeSql(id));
             ((TORTAVIA.NetView.LocalDBService.LocalDBService)LocalDBApplocation.Instance).ExeCommandNoQuery(sql);
         }
 
