@@ -88,6 +88,30 @@ namespace NetView.Tests
             Assert.False(ModuleManager.Instance.IsLocalLogin);
         }
 
+        /// <summary>Starts an action that opens a modal form matching the condition, and runs the step on it.</summary>
+        static void HandleForm(Action open, Func<Form, bool> which, Action<Form> step)
+        {
+            App.MainForm.BeginInvoke(open);
+            Form form = null;
+            Assert.True(App.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != App.MainForm && f.Visible && which(f))) != null));
+            App.Run(() => step(form));
+        }
+
+        /// <summary>A decoder stand-in (wpdecoder, built beside the tests) on a free loopback port.</summary>
+        static System.Diagnostics.Process StartDecoder(out int port)
+        {
+            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            var info = new System.Diagnostics.ProcessStartInfo(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(RtwallTests).Assembly.Location), "wpdecoder"), port + ":vga");
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            System.Diagnostics.Process p = System.Diagnostics.Process.Start(info);
+            Thread.Sleep(300);
+            return p;
+        }
+
         static T EditEntity<T>(ToolStripItem item, Action<T> set) where T : BaseItem
         {
             return App.Handle<TORTAVIA.NetView.Utility.DefaultEditor.EntityEditForm, T>(() => item.PerformClick(), f =>
@@ -100,34 +124,61 @@ namespace NetView.Tests
             });
         }
 
+        /// <summary>
+        /// Makes a local decoder (on a wpdecoder) and a 2x2 wall in the wall configuration (View / 电视墙配置), puts the
+        /// decoder's first output on the first screen and saves the wall.
+        /// </summary>
+        static LocalScreenWall ConfigureWall(int port)
+        {
+            App.Run(() => App.Menu("View", "VideoWallConfigure").PerformClick());
+            Control cfg = View<VideoWallConfigure.VideoWallConfigureViewContent>();
+            LocalDecoderDevice decoder = EditEntity<LocalDecoderDevice>(Tool(cfg, "NewDecoder"), d =>
+            {
+                d.Name = "rtdecoder"; d.IP = "127.0.0.1"; d.ListenPort = port; d.OutportCount = 4;
+                d.DeviceType = DecoderDevice.DecoderDeviceType.DecoderDeviceTypes.Cast<DecoderDevice.DecoderDeviceType>().First();
+            });
+            LocalScreenWall wall = EditEntity<LocalScreenWall>(Tool(cfg, "NewWall"), w => { w.Name = "rtwall"; w.Rows = 2; w.Columns = 2; });
+            HandleForm(() => Tool(cfg, "NewQuickScreen").PerformClick(), f => f.Controls.OfType<TextBox>().Any(), f =>
+            {
+                f.Controls.OfType<TextBox>().Single().Text = "2x2";
+                f.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();
+            });
+            GraphLib.UI.GraphControl graph = App.Run(() => Find<GraphLib.UI.GraphControl>(cfg));
+            Assert.True(App.WaitFor(() => graph.Shapes.Count == 4));
+            App.Run(() =>
+            {
+                // drop the decoder's first output (dragged from the decoder tree) on the first screen
+                TreeNode output = Find<TreeView>(cfg, t => t.Nodes.Count > 0 && t.Nodes[0].Tag is Office).Nodes[0].Nodes
+                    .Cast<TreeNode>().Single(n => n.Tag == decoder).Nodes[0];
+                var shape = graph.Shapes[0];
+                System.Drawing.Point at = graph.PointToScreen(System.Drawing.Point.Round(new System.Drawing.PointF(shape.Location.X + shape.Size.Width / 2, shape.Location.Y + shape.Size.Height / 2)));
+                var drop = new DragEventArgs(new DataObject(output.Tag), 0, at.X, at.Y, DragDropEffects.Copy, DragDropEffects.Copy);
+                typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(graph, new object[] { drop });
+            });
+            HandleForm(() => Tool(cfg, "SaveScreenWall").PerformClick(), f => f.GetType().Name == "MessageBoxForm", f => f.Close());
+            return wall;
+        }
+
         [Fact]
         public void LocalWallConfigurationKeepsDecodersAndWalls()
         {
             App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
-            EnterLocal();
-            try
+            int port;
+            using (System.Diagnostics.Process decoder = StartDecoder(out port))
             {
-                App.Run(() => App.Menu("View", "VideoWallConfigure").PerformClick());
-                Control cfg = View<VideoWallConfigure.VideoWallConfigureViewContent>();
-                LocalDecoderDevice decoder = EditEntity<LocalDecoderDevice>(Tool(cfg, "NewDecoder"), d =>
+                EnterLocal();
+                try
                 {
-                    d.Name = "rtdecoder"; d.IP = "127.0.0.1"; d.ListenPort = 3000; d.OutportCount = 4;
-                    d.DeviceType = DecoderDevice.DecoderDeviceType.DecoderDeviceTypes.Cast<DecoderDevice.DecoderDeviceType>().First();
-                });
-                Thread.Sleep(500);
-                Console.WriteLine(App.Run(() => string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text + ":" + string.Join(";", f.Controls.Cast<Control>().Select(c => c.Text))))));
-                LocalScreenWall wall = EditEntity<LocalScreenWall>(Tool(cfg, "NewWall"), w =>
+                    LocalScreenWall wall = ConfigureWall(port);
+                    Assert.Equal(4, wall.Screens.Count);
+                    Assert.Equal("1", wall.Screens.Single(sc => sc.OutputChannel != null).OutputChannel.ID);
+                    Console.WriteLine(App.Run(() => string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text))));
+                }
+                finally
                 {
-                    w.Name = "rtwall"; w.Rows = 2; w.Columns = 2;
-                });
-                Thread.Sleep(500);
-                Console.WriteLine(App.Run(() => string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text))));
-                TreeView[] trees = App.Run(() => new[] { Find<TreeView>(cfg), Find<TreeView>(cfg, t => t != Find<TreeView>(cfg)) });
-                Console.WriteLine(App.Run(() => string.Join("|", trees.Select(t => string.Join(",", t.Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>())).Select(n => n.Text))))));
-            }
-            finally
-            {
-                LeaveLocal();
+                    LeaveLocal();
+                    decoder.Kill();
+                }
             }
         }
     }
