@@ -15,7 +15,7 @@ namespace NetView.Tests
     /// </summary>
     public class RtwallTests
     {
-        const string LocalUser = "rtlocal";
+        static bool downloaded;
 
         static T Find<T>(Control c, Func<T, bool> f = null) where T : Control
         {
@@ -54,27 +54,43 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined && !Application.OpenForms.OfType<Login.MainForm>().Any()));
         }
 
-        /// <summary>Creates a local user in the local user manager (Tools / 本地用户管理) and logs in with it offline.</summary>
+        /// <summary>
+        /// Downloads the centre's devices (下载到本地 in the device pad's context menu) once, makes the local user admin
+        /// in the local user manager (Tools / 本地用户管理; same name as the central user, so it shares the download) and
+        /// logs in with it offline.
+        /// </summary>
         static void EnterLocal()
         {
+            if (!downloaded)
+            {
+                App.Run(() =>
+                {
+                    TreeView tree = TORTAVIA.NetView.AddIn.DeviceExplorerPad.Instance.TreeView;
+                    tree.SelectedNode = tree.Nodes[0];
+                    ContextMenuStrip menu = tree.ContextMenuStrip;
+                    ICSharpCode.Core.MenuService.UpdateStatus(menu.Items);
+                    menu.Items.Find("DownLoad", true).Single(i => i.Visible || i.Available).PerformClick();
+                });
+                downloaded = true;
+            }
             App.Run(() => App.Menu("Tools", "LocalCustomManager").PerformClick());
             Control view = View<LocalCustomManager.CustomManagerViewContent>();
             ListView list = App.Run(() => Find<ListView>(view));
-            if (!App.Run(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == LocalUser)))
+            if (!App.Run(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == App.User)))
             {
                 App.Handle<LocalCustomManager.LocalCustomForm, bool>(() => Tool(view, "Add").PerformClick(), f =>
                 {
                     TextBox[] boxes = f.Controls.OfType<TextBox>().ToArray();
-                    boxes[0].Text = LocalUser;
+                    boxes[0].Text = App.User;
                     boxes[2].Text = boxes[3].Text = App.Password;
                     f.Controls.OfType<ComboBox>().Single().SelectedIndex = 0; // 管理员：可以编辑设备
                     f.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick();
                     return true;
                 });
-                Assert.True(App.WaitFor(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == LocalUser)));
+                Assert.True(App.WaitFor(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == App.User)));
             }
             App.Run(() => ModuleManager.Instance.Logout());
-            LoginByDialog(LocalUser, true);
+            LoginByDialog(App.User, true);
             Assert.True(ModuleManager.Instance.IsLocalLogin);
         }
 
@@ -157,6 +173,22 @@ namespace NetView.Tests
             });
             HandleForm(() => Tool(cfg, "SaveScreenWall").PerformClick(), f => f.GetType().Name == "MessageBoxForm", f => f.Close());
             return wall;
+        }
+
+        [Fact]
+        public void LocalLoginShowsTheDevicesDownloadedFromTheCentre()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            EnterLocal();
+            try
+            {
+                Console.WriteLine(App.Run(() => string.Join(",", TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<CameraDevice>().Select(c => c.Name + ":" + c.GetType().Name))));
+                Assert.NotEmpty(App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<CameraDevice>()));
+            }
+            finally
+            {
+                LeaveLocal();
+            }
         }
 
         [Fact]
