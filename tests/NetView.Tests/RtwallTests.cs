@@ -213,5 +213,74 @@ namespace NetView.Tests
                 }
             }
         }
+
+        static void Raise(Control c, string method, EventArgs e)
+        {
+            c.GetType().GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+        }
+
+        /// <summary>Clicks (mouse down) the middle of a screen of a wall graph.</summary>
+        static void ClickScreen(GraphLib.UI.GraphControl graph, GraphLib.Shapes.Shape shape, MouseButtons button = MouseButtons.Left)
+        {
+            Raise(graph, "OnMouseDown", new MouseEventArgs(button, 1, (int)(shape.Location.X + shape.Size.Width / 2), (int)(shape.Location.Y + shape.Size.Height / 2), 0));
+        }
+
+        [Fact]
+        public void LocalWallPlayPlaysACameraOnTheDecoderOutputAndStops()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            int port;
+            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            {
+                EnterLocal();
+                try
+                {
+                    LocalScreenWall wall = ConfigureWall(port);
+                    App.Run(() => App.Menu("View", "VideoWallPlay").PerformClick());
+                    Control play = View<VideoWallPlay.VideoWallPlayViewContent>();
+                    GraphLib.UI.GraphControl graph = App.Run(() =>
+                    {
+                        TabControl tabs = Find<TabControl>(play);
+                        tabs.SelectedIndex = tabs.TabCount - 1;
+                        return Find<GraphLib.UI.GraphControl>(tabs.SelectedTab);
+                    });
+                    Assert.True(App.WaitFor(() => graph.Shapes.Count == 4));
+                    var screen = App.Run(() => graph.Shapes.Cast<VideoWallPlay.ScreenShape>().Single(sh => sh.Screen.OutputChannel != null));
+                    App.Run(() => ClickScreen(graph, screen));
+                    App.Run(() =>
+                    {
+                        // double-click a camera (downloaded from the centre) in the wall view's device tree
+                        TreeView tree = Find<TreeView>(play, t => t.Parent is SixteenVideo.ClassicalStyleExplorerControl);
+                        TreeNode node = tree.Nodes.Cast<TreeNode>().SelectMany(Descendants).First(n => n.Tag is CameraDevice);
+                        Raise(tree, "OnNodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0));
+                    });
+                    Assert.True(App.WaitFor(() => Playing(screen), 10));
+                    // 停止 in the screen's context menu
+                    App.Run(() =>
+                    {
+                        ClickScreen(graph, screen, MouseButtons.Right);
+                        ICSharpCode.Core.MenuService.UpdateStatus(graph.ContextMenuStrip.Items);
+                        graph.ContextMenuStrip.Items.Find("StopPlay", true).Single().PerformClick();
+                    });
+                    Assert.True(App.WaitFor(() => !Playing(screen), 10));
+                }
+                finally
+                {
+                    LeaveLocal();
+                    decoder.Kill();
+                    Console.WriteLine(decoder.StandardOutput.ReadToEnd());
+                }
+            }
+        }
+
+        static bool Playing(VideoWallPlay.ScreenShape screen)
+        {
+            return screen.DecodeChannel != null && screen.DecodeChannel.VideoDecode != null && screen.DecodeChannel.VideoDecode.State == DecodeState.Playing;
+        }
+
+        static System.Collections.Generic.IEnumerable<TreeNode> Descendants(TreeNode n)
+        {
+            return new[] { n }.Concat(n.Nodes.Cast<TreeNode>().SelectMany(Descendants));
+        }
     }
 }

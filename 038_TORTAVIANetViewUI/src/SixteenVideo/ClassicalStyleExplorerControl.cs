@@ -69,7 +69,8 @@ namespace SixteenVideo
         /// </summary>
         public void FillTree()
         {
-            Office root = ModuleManager.Instance.RootOffice;
+            // 本地登录时根机构只是占位，设备在本地数据库路由的根机构下
+            Office root = ModuleManager.Instance.IsLocalLogin ? ModuleManager.Instance.DBRoute.RootOffice : ModuleManager.Instance.RootOffice;
             treeView1.BeginUpdate();
             try
             {
