@@ -8,6 +8,7 @@ namespace VideoWallPatrol
     /// <summary>
     /// 电视墙轮询窗口
     /// </summary>
+    [TORTAVIA.NetView.AddIn.LogoutClosed] // 墙和解码器属于这次登录（中心或本地），注销时关闭
     public class VideoWallPatrolViewContent : AbstractViewContent, IDisposable
     {
         public VideoWallPatrolViewContent()

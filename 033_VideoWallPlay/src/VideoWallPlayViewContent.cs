@@ -7,6 +7,7 @@ namespace VideoWallPlay
     /// <summary>
     /// 电视墙监控窗口
     /// </summary>
+    [TORTAVIA.NetView.AddIn.LogoutClosed] // 墙和解码器属于这次登录（中心或本地），注销时关闭
     public class VideoWallPlayViewContent : AbstractViewContent
     {
         public VideoWallPlayViewContent()

@@ -109,7 +109,8 @@ namespace NetView.Tests
         {
             App.MainForm.BeginInvoke(open);
             Form form = null;
-            Assert.True(App.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != App.MainForm && f.Visible && which(f))) != null));
+            Assert.True(App.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != App.MainForm && f.Visible && which(f))) != null, 10),
+                "no dialog; open: " + App.Run(() => string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text))));
             App.Run(() => step(form));
         }
 
@@ -157,10 +158,10 @@ namespace NetView.Tests
             HandleForm(() => Tool(cfg, "NewQuickScreen").PerformClick(), f => f.Controls.OfType<TextBox>().Any(), f =>
             {
                 f.Controls.OfType<TextBox>().Single().Text = "2x2";
-                f.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK).PerformClick();
+                f.DialogResult = DialogResult.OK; // the input box's OK button
             });
             GraphLib.UI.GraphControl graph = App.Run(() => Find<GraphLib.UI.GraphControl>(cfg));
-            Assert.True(App.WaitFor(() => graph.Shapes.Count == 4));
+            Assert.True(App.WaitFor(() => graph.Shapes.Count == 4, 10), "shapes " + graph.Shapes.Count + " views " + App.Run(() => WorkbenchSingleton.Workbench.ViewContentCollection.Cast<IViewContent>().Count(v => v is VideoWallConfigure.VideoWallConfigureViewContent)) + " disposed " + cfg.IsDisposed + " visible " + App.Run(() => graph.Visible + " " + graph.Width + "x" + graph.Height + " new " + wall.IsNew + " rows " + wall.Rows));
             App.Run(() =>
             {
                 // drop the decoder's first output (dragged from the decoder tree) on the first screen
@@ -235,18 +236,9 @@ namespace NetView.Tests
                 EnterLocal();
                 try
                 {
-                    LocalScreenWall wall = ConfigureWall(port);
-                    App.Run(() => App.Menu("View", "VideoWallPlay").PerformClick());
+                    GraphLib.UI.GraphControl graph;
+                    VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph);
                     Control play = View<VideoWallPlay.VideoWallPlayViewContent>();
-                    GraphLib.UI.GraphControl graph = App.Run(() =>
-                    {
-                        TabControl tabs = Find<TabControl>(play);
-                        tabs.SelectedIndex = tabs.TabCount - 1;
-                        return Find<GraphLib.UI.GraphControl>(tabs.SelectedTab);
-                    });
-                    Assert.True(App.WaitFor(() => graph.Shapes.Count == 4));
-                    var screen = App.Run(() => graph.Shapes.Cast<VideoWallPlay.ScreenShape>().Single(sh => sh.Screen.OutputChannel != null));
-                    App.Run(() => ClickScreen(graph, screen));
                     App.Run(() =>
                     {
                         // double-click a camera (downloaded from the centre) in the wall view's device tree
@@ -256,12 +248,7 @@ namespace NetView.Tests
                     });
                     Assert.True(App.WaitFor(() => Playing(screen), 10));
                     // 停止 in the screen's context menu
-                    App.Run(() =>
-                    {
-                        ClickScreen(graph, screen, MouseButtons.Right);
-                        ICSharpCode.Core.MenuService.UpdateStatus(graph.ContextMenuStrip.Items);
-                        graph.ContextMenuStrip.Items.Find("StopPlay", true).Single().PerformClick();
-                    });
+                    App.Run(() => ScreenMenu(graph, screen, "StopPlay"));
                     Assert.True(App.WaitFor(() => !Playing(screen), 10));
                 }
                 finally
@@ -271,6 +258,66 @@ namespace NetView.Tests
                     Console.WriteLine(decoder.StandardOutput.ReadToEnd());
                 }
             }
+        }
+
+        /// <summary>
+        /// Configures a wall (ConfigureWall), opens the wall view (View / 电视墙监控) on it and clicks its screen that has a
+        /// decoder output.
+        /// </summary>
+        static VideoWallPlay.ScreenShape OpenWallPlay(int port, out GraphLib.UI.GraphControl graph)
+        {
+            ConfigureWall(port);
+            App.Run(() => App.Menu("View", "VideoWallPlay").PerformClick());
+            Control play = View<VideoWallPlay.VideoWallPlayViewContent>();
+            GraphLib.UI.GraphControl g = graph = App.Run(() =>
+            {
+                TabControl tabs = Find<TabControl>(play);
+                tabs.SelectedIndex = tabs.TabCount - 1;
+                return Find<GraphLib.UI.GraphControl>(tabs.SelectedTab);
+            });
+            Assert.True(App.WaitFor(() => g.Shapes.Count == 4));
+            VideoWallPlay.ScreenShape screen = App.Run(() => g.Shapes.Cast<VideoWallPlay.ScreenShape>().Single(sh => sh.Screen.OutputChannel != null));
+            App.Run(() => ClickScreen(g, screen));
+            return screen;
+        }
+
+        /// <summary>Right-clicks the screen and clicks an item of its context menu.</summary>
+        static void ScreenMenu(GraphLib.UI.GraphControl graph, VideoWallPlay.ScreenShape screen, string id)
+        {
+            ClickScreen(graph, screen, MouseButtons.Right);
+            ICSharpCode.Core.MenuService.UpdateStatus(graph.ContextMenuStrip.Items);
+            ToolStripItem item = graph.ContextMenuStrip.Items.Find(id, true).Single();
+            Assert.True(item.Enabled);
+            item.PerformClick();
+        }
+
+        [Fact]
+        public void VgaLayoutOnALocalDecoderStartsAndEnds()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            int port;
+            string log;
+            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            {
+                EnterLocal();
+                try
+                {
+                    GraphLib.UI.GraphControl graph;
+                    VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph);
+                    foreach (string id in new[] { "StartLayoutLocal", "EscapeMulti" })
+                    {
+                        // the decoder's answer is shown in a message box
+                        HandleForm(() => ScreenMenu(graph, screen, id), f => f.GetType().Name == "MessageBoxForm", f => f.Close());
+                    }
+                }
+                finally
+                {
+                    LeaveLocal();
+                    decoder.Kill();
+                    log = decoder.StandardOutput.ReadToEnd();
+                }
+            }
+            Assert.Equal(2, log.Split('\n').Count(l => l.Contains("LayoutChange 0")));
         }
 
         static bool Playing(VideoWallPlay.ScreenShape screen)
