@@ -320,6 +320,65 @@ namespace NetView.Tests
             Assert.Equal(2, log.Split('\n').Count(l => l.Contains("LayoutChange 0")));
         }
 
+        /// <summary>Clicks an item of a tree's context menu (conditions evaluated as when it opens).</summary>
+        static void TreeMenu(TreeView tree, string id)
+        {
+            ICSharpCode.Core.MenuService.UpdateStatus(tree.ContextMenuStrip.Items);
+            tree.ContextMenuStrip.Items.Find(id, true).Single(i => i.Available).PerformClick();
+        }
+
+        [Fact]
+        public void WallPatrolQueuePlaysPausesAndStops()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            int port;
+            string log;
+            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            {
+                EnterLocal();
+                try
+                {
+                    LocalScreenWall wall = ConfigureWall(port);
+                    App.Run(() => App.Menu("View", "VideoWallPatrol").PerformClick());
+                    Control patrol = View<VideoWallPatrol.VideoWallPatrolViewContent>();
+                    TreeView tree = App.Run(() => Find<TreeView>(patrol, t => t.ContextMenuStrip != null));
+                    App.Run(() => tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Last());
+                    // 新建队列 on the wall: the queue's window is the screen with the decoder output
+                    HandleForm(() => TreeMenu(tree, "AddQueue"), f => f.Text == "VideoWallPatrol.PatrolQueue", f =>
+                    {
+                        Find<TextBox>(f, t => !(t.Parent is UpDownBase)).Text = "rtqueue";
+                        GraphLib.UI.GraphControl graph = Find<GraphLib.UI.GraphControl>(f);
+                        ClickScreen(graph, graph.Shapes.Cast<VideoWallPlay.ScreenShape>().Single(sh => sh.Screen.OutputChannel != null));
+                        Find<Button>(f, b => b.Text == "确定").PerformClick();
+                    });
+                    VideoWallPatrol.PatrolQueue queue = null;
+                    Assert.True(App.WaitFor(() => (queue = VideoWallPatrol.PatrolManager.Instance.SelectedItem as VideoWallPatrol.PatrolQueue) != null));
+                    Assert.Single(queue.TVPlayerList);
+                    // 选择摄像机 in the queue's toolbar
+                    HandleForm(() => Tool(patrol, "EditCameraArr").PerformClick(), f => f.Controls.OfType<CheckedListBox>().Any(), f =>
+                    {
+                        f.Controls.OfType<CheckedListBox>().Single().SetItemChecked(0, true);
+                        Find<Button>(f, b => b.Text == "确定").PerformClick();
+                    });
+                    Assert.True(App.WaitFor(() => queue.PatrolCameraList.Count == 1));
+                    App.Run(() => TreeMenu(tree, "PlayQueue"));
+                    Assert.Equal("Playing", queue.PlayManager.PlayState.ToString());
+                    App.Run(() => TreeMenu(tree, "PausePlayQueue"));
+                    Assert.Equal("Pause", queue.PlayManager.PlayState.ToString());
+                    App.Run(() => TreeMenu(tree, "StopPlayQueue"));
+                    Assert.Equal("Stop", queue.PlayManager.PlayState.ToString());
+                }
+                finally
+                {
+                    LeaveLocal();
+                    Thread.Sleep(300);
+                    decoder.Kill();
+                    log = decoder.StandardOutput.ReadToEnd();
+                }
+            }
+            Assert.Contains("SetDecodeConfig 0", log);
+        }
+
         static bool Playing(VideoWallPlay.ScreenShape screen)
         {
             return screen.DecodeChannel != null && screen.DecodeChannel.VideoDecode != null && screen.DecodeChannel.VideoDecode.State == DecodeState.Playing;
