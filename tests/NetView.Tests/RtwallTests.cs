@@ -1,0 +1,392 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using ICSharpCode.SharpDevelop.Gui;
+using TORTAVIA.NetView.Module;
+using TORTAVIA.NetView.Module.Entity;
+using Xunit;
+
+namespace NetView.Tests
+{
+    /// <summary>
+    /// Local (offline) mode and the video wall: local users and login, wall configuration, wall play, wall patrol,
+    /// VGA layouts and the agency to a decoder (wpdecoder on a loopback port).
+    /// </summary>
+    public class RtwallTests
+    {
+        static bool downloaded;
+
+        static T Find<T>(Control c, Func<T, bool> f = null) where T : Control
+        {
+            foreach (Control k in c.Controls)
+            {
+                T t = k as T;
+                if (t != null && (f == null || f(t))) return t;
+                T r = Find<T>(k, f);
+                if (r != null) return r;
+            }
+            return null;
+        }
+
+        static ToolStripItem Tool(Control c, string id)
+        {
+            return App.Run(() => Find<ToolStrip>(c, t => t.Items.ContainsKey(id)).Items[id]);
+        }
+
+        static Control View<T>()
+        {
+            return App.Run(() => WorkbenchSingleton.Workbench.ViewContentCollection.Cast<IViewContent>().Last(v => v is T).Control);
+        }
+
+        /// <summary>Logs in through the login dialog (System / Login), locally or at the centre.</summary>
+        static void LoginByDialog(string user, bool local)
+        {
+            App.Handle<Login.MainForm, bool>(() => App.Menu("System", "Login").PerformClick(), f =>
+            {
+                TextBox[] boxes = f.Controls.OfType<TextBox>().ToArray();
+                boxes[1].Text = user;
+                boxes[2].Text = App.Password;
+                f.Controls.OfType<CheckBox>().Single().Checked = local;
+                f.Controls.OfType<Button>().First(b => b.Text == "登录").PerformClick();
+                return true;
+            });
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined && !Application.OpenForms.OfType<Login.MainForm>().Any()));
+        }
+
+        /// <summary>
+        /// Downloads the centre's devices (下载到本地 in the device pad's context menu) once, makes the local user admin
+        /// in the local user manager (Tools / 本地用户管理; same name as the central user, so it shares the download) and
+        /// logs in with it offline.
+        /// </summary>
+        static void EnterLocal()
+        {
+            if (!downloaded)
+            {
+                App.Run(() =>
+                {
+                    TreeView tree = TORTAVIA.NetView.AddIn.DeviceExplorerPad.Instance.TreeView;
+                    tree.SelectedNode = tree.Nodes[0];
+                    ContextMenuStrip menu = tree.ContextMenuStrip;
+                    ICSharpCode.Core.MenuService.UpdateStatus(menu.Items);
+                    menu.Items.Find("DownLoad", true).Single(i => i.Visible || i.Available).PerformClick();
+                });
+                downloaded = true;
+            }
+            App.Run(() => App.Menu("Tools", "LocalCustomManager").PerformClick());
+            Control view = View<LocalCustomManager.CustomManagerViewContent>();
+            ListView list = App.Run(() => Find<ListView>(view));
+            if (!App.Run(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == App.User)))
+            {
+                App.Handle<LocalCustomManager.LocalCustomForm, bool>(() => Tool(view, "Add").PerformClick(), f =>
+                {
+                    TextBox[] boxes = f.Controls.OfType<TextBox>().ToArray();
+                    boxes[0].Text = App.User;
+                    boxes[2].Text = boxes[3].Text = App.Password;
+                    f.Controls.OfType<ComboBox>().Single().SelectedIndex = 0; // 管理员：可以编辑设备
+                    f.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick();
+                    return true;
+                });
+                Assert.True(App.WaitFor(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == App.User)));
+            }
+            App.Run(() => ModuleManager.Instance.Logout());
+            LoginByDialog(App.User, true);
+            Assert.True(ModuleManager.Instance.IsLocalLogin);
+        }
+
+        /// <summary>Back to the centre as admin, as the other tests expect.</summary>
+        static void LeaveLocal()
+        {
+            App.Run(() => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != App.MainForm).ToArray()) f.Close(); });
+            if (ModuleManager.Instance.Context.LoginState == LoginState.Logined)
+                App.Run(() => ModuleManager.Instance.Logout());
+            LoginByDialog(App.User, false);
+            Assert.False(ModuleManager.Instance.IsLocalLogin);
+        }
+
+        /// <summary>Starts an action that opens a modal form matching the condition, and runs the step on it.</summary>
+        static void HandleForm(Action open, Func<Form, bool> which, Action<Form> step)
+        {
+            App.MainForm.BeginInvoke(open);
+            Form form = null;
+            Assert.True(App.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != App.MainForm && f.Visible && which(f))) != null, 10),
+                "no dialog; open: " + App.Run(() => string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text))));
+            App.Run(() => step(form));
+        }
+
+        /// <summary>A decoder stand-in (wpdecoder, built beside the tests) on a free loopback port.</summary>
+        static System.Diagnostics.Process StartDecoder(out int port)
+        {
+            System.Net.Sockets.TcpListener l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            l.Start();
+            port = ((System.Net.IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            var info = new System.Diagnostics.ProcessStartInfo(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(RtwallTests).Assembly.Location), "wpdecoder"), port + ":vga");
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            System.Diagnostics.Process p = System.Diagnostics.Process.Start(info);
+            Thread.Sleep(300);
+            return p;
+        }
+
+        static T EditEntity<T>(ToolStripItem item, Action<T> set) where T : BaseItem
+        {
+            return App.Handle<TORTAVIA.NetView.Utility.DefaultEditor.EntityEditForm, T>(() => item.PerformClick(), f =>
+            {
+                T entity = (T)f.Item;
+                set(entity);
+                Button ok = (Button)f.Controls.Find("btnOK", true)[0];
+                ok.PerformClick();
+                return entity;
+            });
+        }
+
+        /// <summary>
+        /// Makes a local decoder (on a wpdecoder) and a 2x2 wall in the wall configuration (View / 电视墙配置), puts the
+        /// decoder's first output on the first screen and saves the wall.
+        /// </summary>
+        static LocalScreenWall ConfigureWall(int port)
+        {
+            App.Run(() => App.Menu("View", "VideoWallConfigure").PerformClick());
+            Control cfg = View<VideoWallConfigure.VideoWallConfigureViewContent>();
+            LocalDecoderDevice decoder = EditEntity<LocalDecoderDevice>(Tool(cfg, "NewDecoder"), d =>
+            {
+                d.Name = "rtdecoder"; d.IP = "127.0.0.1"; d.ListenPort = port; d.OutportCount = 4;
+                d.DeviceType = DecoderDevice.DecoderDeviceType.DecoderDeviceTypes.Cast<DecoderDevice.DecoderDeviceType>().First();
+            });
+            LocalScreenWall wall = EditEntity<LocalScreenWall>(Tool(cfg, "NewWall"), w => { w.Name = "rtwall"; w.Rows = 2; w.Columns = 2; });
+            HandleForm(() => Tool(cfg, "NewQuickScreen").PerformClick(), f => f.Controls.OfType<TextBox>().Any(), f =>
+            {
+                f.Controls.OfType<TextBox>().Single().Text = "2x2";
+                f.DialogResult = DialogResult.OK; // the input box's OK button
+            });
+            GraphLib.UI.GraphControl graph = App.Run(() => Find<GraphLib.UI.GraphControl>(cfg));
+            Assert.True(App.WaitFor(() => graph.Shapes.Count == 4, 10), "shapes " + graph.Shapes.Count + " views " + App.Run(() => WorkbenchSingleton.Workbench.ViewContentCollection.Cast<IViewContent>().Count(v => v is VideoWallConfigure.VideoWallConfigureViewContent)) + " disposed " + cfg.IsDisposed + " visible " + App.Run(() => graph.Visible + " " + graph.Width + "x" + graph.Height + " new " + wall.IsNew + " rows " + wall.Rows));
+            App.Run(() =>
+            {
+                // drop the decoder's first output (dragged from the decoder tree) on the first screen
+                TreeNode output = Find<TreeView>(cfg, t => t.Nodes.Count > 0 && t.Nodes[0].Tag is Office).Nodes[0].Nodes
+                    .Cast<TreeNode>().Single(n => n.Tag == decoder).Nodes[0];
+                var shape = graph.Shapes[0];
+                System.Drawing.Point at = graph.PointToScreen(System.Drawing.Point.Round(new System.Drawing.PointF(shape.Location.X + shape.Size.Width / 2, shape.Location.Y + shape.Size.Height / 2)));
+                var drop = new DragEventArgs(new DataObject(output.Tag), 0, at.X, at.Y, DragDropEffects.Copy, DragDropEffects.Copy);
+                typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(graph, new object[] { drop });
+            });
+            HandleForm(() => Tool(cfg, "SaveScreenWall").PerformClick(), f => f.GetType().Name == "MessageBoxForm", f => f.Close());
+            return wall;
+        }
+
+        [Fact]
+        public void LocalLoginShowsTheDevicesDownloadedFromTheCentre()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            EnterLocal();
+            try
+            {
+                Console.WriteLine(App.Run(() => string.Join(",", TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<CameraDevice>().Select(c => c.Name + ":" + c.GetType().Name))));
+                Assert.NotEmpty(App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<CameraDevice>()));
+            }
+            finally
+            {
+                LeaveLocal();
+            }
+        }
+
+        [Fact]
+        public void LocalWallConfigurationKeepsDecodersAndWalls()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            int port;
+            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            {
+                EnterLocal();
+                try
+                {
+                    LocalScreenWall wall = ConfigureWall(port);
+                    Assert.Equal(4, wall.Screens.Count);
+                    Assert.Equal("1", wall.Screens.Single(sc => sc.OutputChannel != null).OutputChannel.ID);
+                    Console.WriteLine(App.Run(() => string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text))));
+                }
+                finally
+                {
+                    LeaveLocal();
+                    decoder.Kill();
+                }
+            }
+        }
+
+        static void Raise(Control c, string method, EventArgs e)
+        {
+            c.GetType().GetMethod(method, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+        }
+
+        /// <summary>Clicks (mouse down) the middle of a screen of a wall graph.</summary>
+        static void ClickScreen(GraphLib.UI.GraphControl graph, GraphLib.Shapes.Shape shape, MouseButtons button = MouseButtons.Left)
+        {
+            Raise(graph, "OnMouseDown", new MouseEventArgs(button, 1, (int)(shape.Location.X + shape.Size.Width / 2), (int)(shape.Location.Y + shape.Size.Height / 2), 0));
+        }
+
+        [Fact]
+        public void LocalWallPlayPlaysACameraOnTheDecoderOutputAndStops()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            int port;
+            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            {
+                EnterLocal();
+                try
+                {
+                    GraphLib.UI.GraphControl graph;
+                    VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph);
+                    Control play = View<VideoWallPlay.VideoWallPlayViewContent>();
+                    App.Run(() =>
+                    {
+                        // double-click a camera (downloaded from the centre) in the wall view's device tree
+                        TreeView tree = Find<TreeView>(play, t => t.Parent is SixteenVideo.ClassicalStyleExplorerControl);
+                        TreeNode node = tree.Nodes.Cast<TreeNode>().SelectMany(Descendants).First(n => n.Tag is CameraDevice);
+                        Raise(tree, "OnNodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0));
+                    });
+                    Assert.True(App.WaitFor(() => Playing(screen), 10));
+                    // 停止 in the screen's context menu
+                    App.Run(() => ScreenMenu(graph, screen, "StopPlay"));
+                    Assert.True(App.WaitFor(() => !Playing(screen), 10));
+                }
+                finally
+                {
+                    LeaveLocal();
+                    decoder.Kill();
+                    Console.WriteLine(decoder.StandardOutput.ReadToEnd());
+                }
+            }
+        }
+
+        /// <summary>
+        /// Configures a wall (ConfigureWall), opens the wall view (View / 电视墙监控) on it and clicks its screen that has a
+        /// decoder output.
+        /// </summary>
+        static VideoWallPlay.ScreenShape OpenWallPlay(int port, out GraphLib.UI.GraphControl graph)
+        {
+            ConfigureWall(port);
+            App.Run(() => App.Menu("View", "VideoWallPlay").PerformClick());
+            Control play = View<VideoWallPlay.VideoWallPlayViewContent>();
+            GraphLib.UI.GraphControl g = graph = App.Run(() =>
+            {
+                TabControl tabs = Find<TabControl>(play);
+                tabs.SelectedIndex = tabs.TabCount - 1;
+                return Find<GraphLib.UI.GraphControl>(tabs.SelectedTab);
+            });
+            Assert.True(App.WaitFor(() => g.Shapes.Count == 4));
+            VideoWallPlay.ScreenShape screen = App.Run(() => g.Shapes.Cast<VideoWallPlay.ScreenShape>().Single(sh => sh.Screen.OutputChannel != null));
+            App.Run(() => ClickScreen(g, screen));
+            return screen;
+        }
+
+        /// <summary>Right-clicks the screen and clicks an item of its context menu.</summary>
+        static void ScreenMenu(GraphLib.UI.GraphControl graph, VideoWallPlay.ScreenShape screen, string id)
+        {
+            ClickScreen(graph, screen, MouseButtons.Right);
+            ICSharpCode.Core.MenuService.UpdateStatus(graph.ContextMenuStrip.Items);
+            ToolStripItem item = graph.ContextMenuStrip.Items.Find(id, true).Single();
+            Assert.True(item.Enabled);
+            item.PerformClick();
+        }
+
+        [Fact]
+        public void VgaLayoutOnALocalDecoderStartsAndEnds()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            int port;
+            string log;
+            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            {
+                EnterLocal();
+                try
+                {
+                    GraphLib.UI.GraphControl graph;
+                    VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph);
+                    foreach (string id in new[] { "StartLayoutLocal", "EscapeMulti" })
+                    {
+                        // the decoder's answer is shown in a message box
+                        HandleForm(() => ScreenMenu(graph, screen, id), f => f.GetType().Name == "MessageBoxForm", f => f.Close());
+                    }
+                }
+                finally
+                {
+                    LeaveLocal();
+                    decoder.Kill();
+                    log = decoder.StandardOutput.ReadToEnd();
+                }
+            }
+            Assert.Equal(2, log.Split('\n').Count(l => l.Contains("LayoutChange 0")));
+        }
+
+        /// <summary>Clicks an item of a tree's context menu (conditions evaluated as when it opens).</summary>
+        static void TreeMenu(TreeView tree, string id)
+        {
+            ICSharpCode.Core.MenuService.UpdateStatus(tree.ContextMenuStrip.Items);
+            tree.ContextMenuStrip.Items.Find(id, true).Single(i => i.Available).PerformClick();
+        }
+
+        [Fact]
+        public void WallPatrolQueuePlaysPausesAndStops()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            int port;
+            string log;
+            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            {
+                EnterLocal();
+                try
+                {
+                    LocalScreenWall wall = ConfigureWall(port);
+                    App.Run(() => App.Menu("View", "VideoWallPatrol").PerformClick());
+                    Control patrol = View<VideoWallPatrol.VideoWallPatrolViewContent>();
+                    TreeView tree = App.Run(() => Find<TreeView>(patrol, t => t.ContextMenuStrip != null));
+                    App.Run(() => tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Last());
+                    // 新建队列 on the wall: the queue's window is the screen with the decoder output
+                    HandleForm(() => TreeMenu(tree, "AddQueue"), f => f.Text == "VideoWallPatrol.PatrolQueue", f =>
+                    {
+                        Find<TextBox>(f, t => !(t.Parent is UpDownBase)).Text = "rtqueue";
+                        GraphLib.UI.GraphControl graph = Find<GraphLib.UI.GraphControl>(f);
+                        ClickScreen(graph, graph.Shapes.Cast<VideoWallPlay.ScreenShape>().Single(sh => sh.Screen.OutputChannel != null));
+                        Find<Button>(f, b => b.Text == "确定").PerformClick();
+                    });
+                    VideoWallPatrol.PatrolQueue queue = null;
+                    Assert.True(App.WaitFor(() => (queue = VideoWallPatrol.PatrolManager.Instance.SelectedItem as VideoWallPatrol.PatrolQueue) != null));
+                    Assert.Single(queue.TVPlayerList);
+                    // 选择摄像机 in the queue's toolbar
+                    HandleForm(() => Tool(patrol, "EditCameraArr").PerformClick(), f => f.Controls.OfType<CheckedListBox>().Any(), f =>
+                    {
+                        f.Controls.OfType<CheckedListBox>().Single().SetItemChecked(0, true);
+                        Find<Button>(f, b => b.Text == "确定").PerformClick();
+                    });
+                    Assert.True(App.WaitFor(() => queue.PatrolCameraList.Count == 1));
+                    App.Run(() => TreeMenu(tree, "PlayQueue"));
+                    Assert.Equal("Playing", queue.PlayManager.PlayState.ToString());
+                    App.Run(() => TreeMenu(tree, "PausePlayQueue"));
+                    Assert.Equal("Pause", queue.PlayManager.PlayState.ToString());
+                    App.Run(() => TreeMenu(tree, "StopPlayQueue"));
+                    Assert.Equal("Stop", queue.PlayManager.PlayState.ToString());
+                }
+                finally
+                {
+                    LeaveLocal();
+                    Thread.Sleep(300);
+                    decoder.Kill();
+                    log = decoder.StandardOutput.ReadToEnd();
+                }
+            }
+            Assert.Contains("SetDecodeConfig 0", log);
+        }
+
+        static bool Playing(VideoWallPlay.ScreenShape screen)
+        {
+            return screen.DecodeChannel != null && screen.DecodeChannel.VideoDecode != null && screen.DecodeChannel.VideoDecode.State == DecodeState.Playing;
+        }
+
+        static System.Collections.Generic.IEnumerable<TreeNode> Descendants(TreeNode n)
+        {
+            return new[] { n }.Concat(n.Nodes.Cast<TreeNode>().SelectMany(Descendants));
+        }
+    }
+}
