@@ -357,7 +357,9 @@ namespace AxNETVIEWPLAYERADVLib
             {
                 string dir = Path.GetDirectoryName(Path.GetFullPath(pszSavePath));
                 if (!Directory.Exists(dir)) Directory.CreateDirectory(dir);
-                b.Save(pszSavePath, FormatOf(pszSavePath));
+                // through a managed stream, so that MONO_IOMAP maps a path with backslashes (libgdiplus does not)
+                using (FileStream file = File.Create(pszSavePath))
+                    b.Save(file, FormatOf(pszSavePath));
             }
             if (NotifySnapComplete != null)
                 NotifySnapComplete(this, new _INetViewPlayEvents_NotifySnapCompleteEvent(pszSavePath));
