@@ -46,6 +46,8 @@ namespace TORTAVIA.NetView.AddIn
             ModuleManager.Instance.ItemUpdated += Module_ItemUpdated;
             ModuleManager.Instance.ItemDeleted += Module_ItemDeleted;
 
+            // The history hears of a selection first, so the toolbar updated below sees it.
+            m_NodeHistory = new TreeViewNodeHistory(m_TreeView);
             TreeView.AfterSelect += TreeView_AfterSelect;
 
             // The tree is added before the toolbars so that, with Dock Fill, it takes only the
@@ -64,8 +66,6 @@ namespace TORTAVIA.NetView.AddIn
                 }
             }
             m_TreeView.Dock = DockStyle.Fill;
-
-            m_NodeHistory = new TreeViewNodeHistory(m_TreeView);
 
             TreeView.KeyPress += TreeView_KeyPress;
         }

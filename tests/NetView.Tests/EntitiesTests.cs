@@ -16,8 +16,12 @@ namespace NetView.Tests
     /// <summary>Browsing offices and devices, the resource manager, the sub-item view, the topology and the relation map.</summary>
     public class EntitiesTests
     {
-        // The first run of this class hung (a modal dialog or Mono's clipboard); unskip after one green run.
-        const string Unverified = "not yet run green";
+        /// <summary>Each test starts once the login has loaded the offices (the program logs in while it starts).</summary>
+        public EntitiesTests()
+        {
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined
+                && ModuleManagerHelper.GetItems<Office>().Any(o => o.Name == "东区分局")));
+        }
 
         static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
         {
@@ -31,15 +35,15 @@ namespace NetView.Tests
             return null;
         }
 
-        /// <summary>The toolbar or drop-down item of that id in any tool strip under the control.</summary>
+        /// <summary>The toolbar or drop-down item of that id in any tool strip under the control (Mono's Find doesn't search drop-downs).</summary>
         static ToolStripItem Item(Control root, string id)
         {
-            foreach (ToolStrip ts in Descendants(root).OfType<ToolStrip>())
-            {
-                ToolStripItem i = ts.Items.Find(id, true).FirstOrDefault();
-                if (i != null) return i;
-            }
-            return null;
+            return Descendants(root).OfType<ToolStrip>().SelectMany(ts => Items(ts.Items)).FirstOrDefault(i => i.Name == id);
+        }
+
+        static ToolStripItem[] Items(ToolStripItemCollection items)
+        {
+            return items.Cast<ToolStripItem>().SelectMany(i => new[] { i }.Concat(i is ToolStripDropDownItem ? Items(((ToolStripDropDownItem)i).DropDownItems) : new ToolStripItem[0])).ToArray();
         }
 
         static Control[] Descendants(Control root)
@@ -62,16 +66,16 @@ namespace NetView.Tests
             return tv.Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>())).First(n => n.Tag == tag);
         }
 
-        [Fact(Skip = Unverified)]
+        [Fact]
         public void OfficePadNavigatesRefreshesAndCopiesTheOfficeId()
         {
             TreeView tv = App.Run(() => OfficeExplorerPad.Instance.TreeView);
             Control pad = App.Run(() => tv.Parent);
             App.Run(() => tv.SelectedNode = NodeOf(tv, East));
-            Assert.True(App.WaitFor(() => Item(pad, "Up").Enabled));
+            Assert.True(App.WaitFor(() => Item(pad, "Up").Enabled), "Up");
             App.Run(() => Item(pad, "Up").PerformClick());
             Assert.Same(ModuleManager.Instance.RootOffice, App.Run(() => tv.SelectedNode.Tag));
-            Assert.True(App.WaitFor(() => Item(pad, "Back").Enabled));
+            Assert.True(App.WaitFor(() => Item(pad, "Back").Enabled), "Back");
             App.Run(() => Item(pad, "Back").PerformClick());
             Assert.Same(East, App.Run(() => tv.SelectedNode.Tag));
 
@@ -88,21 +92,22 @@ namespace NetView.Tests
             {
                 ModuleManager.Instance.RouteDeviceRefrsh -= h;
             }
-            Assert.True(raised);
+            Assert.True(raised, "raised");
             Assert.Equal(servers, App.Run(() => ModuleManagerHelper.GetItems<PlatformDevice>().Count));
 
             App.Run(() => tv.ContextMenuStrip.Items["CopyOfficeID"].PerformClick());
         }
 
-        [Fact(Skip = Unverified)]
+        [Fact]
         public void ResourceManagerCreatesAndDeletesAnEncoder()
         {
             App.Run(() => App.Menu("View", "ItemView").PerformClick());
+            Assert.True(App.WaitFor(() => View("EntitiesManagerViewContent") != null));
             Control emc = App.Run(() => View("EntitiesManagerViewContent").Control);
             TreeListViewControl list = App.Run(() => Find<TreeListViewControl>(emc));
             TreeView offices = App.Run(() => Find<TreeView>(Find<Control>(emc, c => c.GetType().Name == "OfficeExplorer")));
             App.Run(() => offices.SelectedNode = NodeOf(offices, East));
-            Assert.True(App.WaitFor(() => list.SelectedOffice == East));
+            Assert.True(App.WaitFor(() => list.SelectedOffice == East), "SelectedOffice");
 
             // 新建 → 编码器: the type is chosen in the property table, 确定 saves it to the CMS.
             EncoderDevice encoder = App.Handle<EncoderDeviceEditForm, EncoderDevice>(() => Item(list, "NewEncoderDevice").PerformClick(), form =>
@@ -121,13 +126,19 @@ namespace NetView.Tests
             // 删除, confirmed.
             TreeListView tlv = App.Run(() => Find<TreeListView>(list));
             App.Run(() => tlv.Items.Cast<TreeListViewItem>().Single(i => i.Tag == encoder).Selected = true);
-            App.Run(() => tlv.BeginInvoke((MethodInvoker)(() => tlv.ContextMenuStrip.Items.Find("DeleteBaseItemProperty", true)[0].PerformClick())));
+            ContextMenuStrip menu = App.Run(() => tlv.ContextMenuStrip);
+            App.Run(() => menu.Show(tlv, 0, 0));
+            ToolStripItem delete = App.Run(() => Items(menu.Items).Single(i => i.Name == "DeleteBaseItemProperty"));
+            Assert.True(App.Run(() => delete.Enabled), "删除");
+            App.Run(() => menu.Close());
+            App.Run(() => tlv.BeginInvoke((MethodInvoker)(() => delete.PerformClick())));
             Assert.True(App.WaitFor(() => App.OpenForms("MessageBoxForm").Length > 0));
-            App.Run(() => Find<Button>(App.OpenForms("MessageBoxForm")[0], b => b.DialogResult == DialogResult.Yes).PerformClick());
+            // Mono's message box buttons carry no DialogResult: answer Yes as the Yes button does.
+            App.Run(() => App.OpenForms("MessageBoxForm")[0].DialogResult = DialogResult.Yes);
             Assert.True(App.WaitFor(() => !East.Items.Contains(encoder) && App.OpenForms("MessageBoxForm").Length == 0));
         }
 
-        [Fact(Skip = Unverified)]
+        [Fact]
         public void SelectingAnOfficeListsItsItemsInTheSubItemView()
         {
             TreeView tv = App.Run(() => OfficeExplorerPad.Instance.TreeView);
@@ -135,10 +146,20 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => SubItemViewContent.Instance != null && SubItemViewContent.Instance.Owner == East));
             Control view = App.Run(() => SubItemViewContent.Instance.Control);
             Assert.True(App.WaitFor(() => Find<ListView>(view).Items.Cast<ListViewItem>().Any(i => i.Tag is EncoderDevice)));
-            Assert.True(App.WaitFor(() => Item(view, "NewEncoderDevice") != null && Item(view, "NewEncoderDevice").Enabled));
+            // The 新建 drop-down's entries follow the owner when it opens.
+            ToolStripDropDownItem create = App.Run(() => (ToolStripDropDownItem)Item(view, "CreateSubItem"));
+            App.Run(() => create.ShowDropDown());
+            try
+            {
+                Assert.True(App.Run(() => create.DropDownItems["NewEncoderDevice"].Enabled), "NewEncoderDevice");
+            }
+            finally
+            {
+                App.Run(() => create.HideDropDown());
+            }
         }
 
-        [Fact(Skip = Unverified)]
+        [Fact]
         public void TopologyShowsAnOfficeAndZooms()
         {
             App.Run(() => App.Menu("View", "TopoGraphic").PerformClick());
@@ -155,7 +176,7 @@ namespace NetView.Tests
             Assert.Equal(before, App.Run(() => (int)zoom.GetValue(graph)));
         }
 
-        [Fact(Skip = Unverified)]
+        [Fact]
         public void DeviceRelationMapShowsEncodersWithTheirCameras()
         {
             App.Run(() => App.Menu("View", "ShowDeviceRelation").PerformClick());
