@@ -56,6 +56,12 @@ namespace TORTAVIA.NetView.AddIn
             if (SelectedOffice != null)
             {
                 SubItem item = SelectedOffice.Create(GetEntityType());
+                // With the sub-item view open, its ItemCreating listener has already shown the
+                // editor and saved the item: it is not edited a second time.
+                if (item != null && !item.IsNew)
+                {
+                    return;
+                }
                 // Exceptions from PreShowEditor are swallowed. The editor still opens, with
                 // whatever values were set before the failure.
                 try

@@ -102,7 +102,7 @@ namespace NetView.Tests
         public void ResourceManagerCreatesAndDeletesAnEncoder()
         {
             App.Run(() => App.Menu("View", "ItemView").PerformClick());
-            Assert.True(App.WaitFor(() => View("EntitiesManagerViewContent") != null));
+            Assert.True(App.WaitFor(() => View("EntitiesManagerViewContent") != null), "资源管理");
             Control emc = App.Run(() => View("EntitiesManagerViewContent").Control);
             TreeListViewControl list = App.Run(() => Find<TreeListViewControl>(emc));
             TreeView offices = App.Run(() => Find<TreeView>(Find<Control>(emc, c => c.GetType().Name == "OfficeExplorer")));
@@ -120,7 +120,7 @@ namespace NetView.Tests
                 Find<Button>(form, b => b.Name == "btnOK").PerformClick();
                 return (EncoderDevice)form.Item;
             });
-            Assert.True(App.WaitFor(() => East.Items.Contains(encoder) && Application.OpenForms.OfType<EncoderDeviceEditForm>().All(f => !f.Visible)));
+            Assert.True(App.WaitFor(() => East.Items.Contains(encoder) && Application.OpenForms.OfType<EncoderDeviceEditForm>().All(f => !f.Visible)), "saved");
             Assert.False(string.IsNullOrEmpty(encoder.ID));
 
             // 删除, confirmed.
@@ -132,10 +132,10 @@ namespace NetView.Tests
             Assert.True(App.Run(() => delete.Enabled), "删除");
             App.Run(() => menu.Close());
             App.Run(() => tlv.BeginInvoke((MethodInvoker)(() => delete.PerformClick())));
-            Assert.True(App.WaitFor(() => App.OpenForms("MessageBoxForm").Length > 0));
+            Assert.True(App.WaitFor(() => App.OpenForms("MessageBoxForm").Length > 0), "confirmation");
             // Mono's message box buttons carry no DialogResult: answer Yes as the Yes button does.
             App.Run(() => App.OpenForms("MessageBoxForm")[0].DialogResult = DialogResult.Yes);
-            Assert.True(App.WaitFor(() => !East.Items.Contains(encoder) && App.OpenForms("MessageBoxForm").Length == 0));
+            Assert.True(App.WaitFor(() => !East.Items.Contains(encoder) && App.OpenForms("MessageBoxForm").Length == 0), "deleted");
         }
 
         [Fact]
