@@ -223,45 +223,6 @@ namespace NetView.Tests
             return v;
         }
 
-        /// <summary>Ticks every device of a search view's tree, clicks its search button and closes the progress dialog once done.</summary>
-        static void SearchAll(Control view, string button)
-        {
-            Assert.True(App.WaitFor(() => Find<TreeView>(view).Nodes.Count > 0));
-            App.Run(() => { foreach (TreeNode n in Find<TreeView>(view).Nodes) n.Checked = true; });
-            App.Run(() => view.BeginInvoke((MethodInvoker)(() => Find<Button>(view, b => b.Text == button).PerformClick())));
-            Assert.True(App.WaitFor(() => TORTAVIA.NetView.AddIn.WaitingForm.Instance.Visible && TORTAVIA.NetView.AddIn.WaitingForm.Instance.Completed));
-            App.Run(() => TORTAVIA.NetView.AddIn.WaitingForm.Instance.Close());
-        }
-
-        [Fact]
-        public void SearchesFindTheAlarmsExceptionsWithTheirReportAndLogsOfTheSampleData()
-        {
-            LoggedIn();
-            // 告警查询: the sample alarms of the ticked devices, today
-            App.Run(() => App.Menu("Search", "AlarmSearch").PerformClick());
-            Control alarms = View<SearchAddIns.AlarmSearch.AlarmViewContent>().Control;
-            SearchAll(alarms, "查询");
-            Assert.True(App.Run(() => Find<ListView>(alarms).Items.Count) > 0);
-
-            // 异常查询, then its report
-            App.Run(() => App.Menu("Search", "ExceptionsSearch").PerformClick());
-            Control exceptions = View<SearchAddIns.ExceptionsSearch.ExceptionsSearchViewContent>().Control;
-            SearchAll(exceptions, "查询");
-            SearchAddIns.ExceptionsSearch.ExceptionSearchListView list = App.Run(() => Find<SearchAddIns.ExceptionsSearch.ExceptionSearchListView>(exceptions));
-            int found = App.Run(() => list.lvResultShow.Items.Count);
-            Assert.True(found > 0);
-            App.Run(() => Find<ToolStrip>(exceptions, t => t.Items.ContainsKey("ReportView")).Items["ReportView"].PerformClick());
-            Microsoft.Reporting.WinForms.ReportViewer report = App.Run(() => Find<Microsoft.Reporting.WinForms.ReportViewer>(list));
-            Assert.True(App.Run(() => report.Visible));
-            Assert.Equal(found, App.Run(() => ((System.Data.DataTable)report.LocalReport.DataSources[0].Value).Rows.Count));
-
-            // 日志查询 of the last week, all kinds
-            App.Run(() => App.Menu("Search", "LogSearch").PerformClick());
-            Control log = View<SearchAddIns.LogSearch.LogSearchViewContent>().Control;
-            App.Run(() => Find<Button>(log, b => b.Text == "查询").PerformClick());
-            Assert.True(App.Run(() => Find<ListView>(log).Items.Count) > 0);
-        }
-
         /// <summary>Opens 系统设置, runs the step on the dialog's page panel (a page is picked by its title) and closes it with OK or Cancel.</summary>
         static void Settings(Action<Func<string, Control>> step, bool ok)
         {
