@@ -189,7 +189,7 @@ namespace NetView.Tests
 
         #region helpers
 
-        static ListView OpenAlarmList()
+        internal static ListView OpenAlarmList()
         {
             App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
             App.Run(() => App.Menu("View", "Alarms").PerformClick());
@@ -198,13 +198,13 @@ namespace NetView.Tests
             return list;
         }
 
-        static ListViewItem Row(ListView list, string deviceId, string faultId)
+        internal static ListViewItem Row(ListView list, string deviceId, string faultId)
         {
             return list.Items.Cast<ListViewItem>().FirstOrDefault(i => ((Alarm)i.Tag).Device.ID == deviceId && ((Alarm)i.Tag).Fault.ID == faultId);
         }
 
         /// <summary>Selects the alarm's row and clicks an item of the list's context menu.</summary>
-        static void ClickAlarmMenu(ListView list, string deviceId, string faultId, string id)
+        internal static void ClickAlarmMenu(ListView list, string deviceId, string faultId, string id)
         {
             App.Run(() =>
             {
@@ -225,7 +225,7 @@ namespace NetView.Tests
         /// class matches for the fault type, edits the one of the named register with the given step and applies
         /// it to the device.
         /// </summary>
-        static Device ConfigureLinkage(string deviceId, string fault, Func<string, bool> notifier, string edited, Action<Form> edit)
+        internal static Device ConfigureLinkage(string deviceId, string fault, Func<string, bool> notifier, string edited, Action<Form> edit)
         {
             TORTAVIA.NetView.AddIn.DeviceExplorerPad pad = App.Run(() => TORTAVIA.NetView.AddIn.DeviceExplorerPad.Instance);
             Assert.True(App.WaitFor(() => Find(pad.TreeView.Nodes, deviceId) != null));
@@ -269,7 +269,7 @@ namespace NetView.Tests
             }
         }
 
-        static void RemoveLinkage(Device device)
+        internal static void RemoveLinkage(Device device)
         {
             App.Run(() =>
             {
@@ -299,7 +299,7 @@ namespace NetView.Tests
             return File.Exists(SmsLog) ? File.ReadAllLines(SmsLog).Count(l => l.StartsWith("SMSSend")) : 0;
         }
 
-        static void ClosePopups()
+        internal static void ClosePopups()
         {
             foreach (Form f in App.OpenForms("MessageNotifier"))
             {
@@ -320,7 +320,7 @@ namespace NetView.Tests
             return null;
         }
 
-        static IEnumerable<Control> All(Control parent)
+        internal static IEnumerable<Control> All(Control parent)
         {
             foreach (Control c in parent.Controls)
             {
