@@ -91,7 +91,7 @@ namespace PatrolConfig
             lblInterval.AutoSize = true;
             lblInterval.Location = new Point(280, 12);
             numInterval.Location = new Point(350, 8);
-            numInterval.Minimum = 1;
+            numInterval.Minimum = 0;
             numInterval.Maximum = 86400;
             numInterval.Value = 15;
 
@@ -300,13 +300,22 @@ namespace PatrolConfig
                 MessageService.ShowMessage(ResourceStrings.NotNull);
                 return;
             }
-            if (m_Patrol == null)
+            try
             {
-                m_Patrol = new PatrolGroup(name, (int)numInterval.Value);
+                if (m_Patrol == null)
+                {
+                    m_Patrol = new PatrolGroup(name, (int)numInterval.Value);
+                }
+                m_Patrol.PatrolInterval = (int)numInterval.Value;
+            }
+            catch (Exception ex)
+            {
+                // 轮巡组拒绝不大于 0 的间隔（NotBlowZero）
+                MessageService.ShowMessage(ex.Message);
+                return;
             }
             // 改名使组的状态为 Update，保存时整组重写
             m_Patrol.Name = name;
-            m_Patrol.PatrolInterval = (int)numInterval.Value;
             m_Patrol.Clear();
             int step = 1;
             foreach (ListViewItem item in lvNodes.Items)
