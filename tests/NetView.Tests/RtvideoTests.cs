@@ -1,0 +1,278 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using ICSharpCode.Core;
+using ICSharpCode.SharpDevelop.Gui;
+using PatrolConfig;
+using SearchAddIns.FileSearch;
+using SixteenVideo;
+using TORTAVIA.NetView.AddIn;
+using TORTAVIA.NetView.Module;
+using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.UI;
+using TORTAVIA.NetView.Utility.Base;
+using Xunit;
+
+namespace NetView.Tests
+{
+    /// <summary>
+    /// Live video, recorded files, favorites, patrol groups and help, each from the menu that opens it.
+    /// </summary>
+    public class RtvideoTests
+    {
+        public RtvideoTests()
+        {
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined && ModuleManager.Instance.RootOffice != null, 60));
+        }
+
+        static T Find<T>(Control c, Func<T, bool> f = null) where T : Control
+        {
+            foreach (Control k in c.Controls)
+            {
+                T t = k as T;
+                if (t != null && (f == null || f(t))) return t;
+                T r = Find<T>(k, f);
+                if (r != null) return r;
+            }
+            return null;
+        }
+
+        static CameraDevice Camera(string id)
+        {
+            return App.Run(() => ModuleManagerHelper.GetItems(typeof(CameraDevice)).Cast<CameraDevice>().Single(c => c.ID == id));
+        }
+
+        /// <summary>Runs the item of the control's context menu (its conditions updated first), on the UI thread.</summary>
+        static void ContextItem(Control owner, string id)
+        {
+            App.Run(() =>
+            {
+                ContextMenuStrip menu = owner.ContextMenuStrip;
+                MenuService.UpdateStatus(menu.Items);
+                Item(menu.Items, id).PerformClick();
+            });
+        }
+
+        static ToolStripItem Item(ToolStripItemCollection items, string id)
+        {
+            foreach (ToolStripItem i in items)
+            {
+                ToolStripDropDownItem menu = i as ToolStripDropDownItem;
+                ToolStripItem found = i.Name == id ? i : menu == null ? null : Item(menu.DropDownItems, id);
+                if (found != null) return found;
+            }
+            throw new InvalidOperationException("no menu item " + id + " in " + string.Join(",", items.Cast<ToolStripItem>().Select(i => i.Name + ":" + i.GetType().Name)));
+        }
+
+        /// <summary>Runs the item without waiting (it opens a modal form), then the step on that form (by type name).</summary>
+        static void Modal(Control owner, string id, string formType, Action<Form> step)
+        {
+            App.MainForm.BeginInvoke((Action)(() => ContextItem(owner, id)));
+            Form form = null;
+            Assert.True(App.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == formType)) != null), "no " + formType);
+            App.Run(() => step(form));
+        }
+
+        static ViewPlayManager OpenVideo()
+        {
+            App.Run(() => App.Menu("View", "VideoView").PerformClick());
+            return App.Run(() => VideoViewContent.Instance.ViewGroup.Manager);
+        }
+
+        [Fact(Skip = "under the test host, context-menu items inside a Condition are not built (unconditioned ones are); they are when the program runs: see the rtvideo report")]
+        public void LiveVideoSnapshotRecordLayoutAndPtz()
+        {
+            ViewPlayManager manager = OpenVideo();
+            App.Run(() => manager.StopAllPlay());
+            // 双击摄像机时视频视图在空闲窗格中播放
+            Assert.True(App.Run(() => manager.PlayCamera(Camera("300002"))));
+            ControlViewPlay window = App.Run(() => (ControlViewPlay)manager.SelectedItem);
+            Control player = App.Run(() => (Control)window.Player);
+            Assert.True(App.WaitFor(() => window.IsPlaying));
+            string folder = App.Run(() => VideoConfigService.ManualPictureSavePath);
+            Func<string, string[]> files = pattern => Directory.Exists(folder) ? Directory.GetFiles(folder, pattern) : new string[0];
+            int pictures = files("*_HandPic_*").Length;
+
+            ContextItem(player, "CatchPicture");
+            Assert.Equal(pictures + 1, files("*_HandPic_*").Length);
+            string picture = files("*_HandPic_*").OrderBy(f => File.GetLastWriteTime(f)).Last();
+            using (Stream stream = File.OpenRead(picture))
+            using (Image image = Image.FromStream(stream)) Assert.True(image.Width > 0);
+
+            ContextItem(player, "StartRecord");
+            Assert.True(App.Run(() => window.IsRecording));
+            string record = files("*_HandVideo_*").OrderBy(f => File.GetLastWriteTime(f)).Last();
+            long size = new FileInfo(record).Length;
+            Assert.True(App.WaitFor(() => new FileInfo(record).Length > size, 10), "the recording does not grow");
+            ContextItem(player, "StopRecord");
+            Assert.False(App.Run(() => window.IsRecording));
+
+            ContextItem(player, "Sound");
+            Assert.True(App.Run(() => window.Sound));
+            ContextItem(player, "Sound");
+
+            Type layout = App.Run(() => manager.CurrentLayout.GetType());
+            ContextItem(player, "NextLayout");
+            Assert.NotEqual(layout, App.Run(() => manager.CurrentLayout.GetType()));
+            ContextItem(player, "PreviewLayout");
+            Assert.Equal(layout, App.Run(() => manager.CurrentLayout.GetType()));
+
+            ContextItem(player, "StopVideo");
+            Assert.False(App.Run(() => window.IsPlaying));
+        }
+
+        [Fact(Skip = "under the test host, context-menu items inside a Condition are not built (unconditioned ones are); they are when the program runs: see the rtvideo report")]
+        public void RecordedFilesAreFoundPlayedBackAndDownloaded()
+        {
+            App.Run(() => App.Menu("Search", "FileSearch").PerformClick());
+            FileSearchControl search = App.Run(() => FileSearchViewContent.Instance.fileSearchControl);
+            App.Run(() =>
+            {
+                TreeView tree = Find<TreeView>(search);
+                foreach (TreeNode node in tree.Nodes.Cast<TreeNode>().SelectMany(Flatten))
+                    node.Checked = node.Tag is CameraDevice && ((CameraDevice)node.Tag).ID == "300001";
+                search.SetTime(new DateTime(2024, 1, 1), DateTime.Now.AddDays(1));
+            });
+            ListView list = App.Run(() => search.fileSearchListView.listView1);
+            App.MainForm.BeginInvoke((Action)(() => search.Search()));
+            Assert.True(App.WaitFor(() => list.Items.Count > 0 && Application.OpenForms.OfType<WaitingForm>().Any(f => f.Visible)));
+            App.Run(() => Application.OpenForms.OfType<WaitingForm>().First().Close());
+
+            // 双击一行: 在视频视图的当前窗口回放
+            App.Run(() => { list.Items[list.Items.Count - 1].Selected = true; search.fileSearchListView.PlaySelected(); });
+            ViewPlayManager manager = App.Run(() => VideoViewContent.Instance.ViewGroup.Manager);
+            ControlViewPlay window = App.Run(() => (ControlViewPlay)manager.SelectedItem);
+            IFilePlayBack file = App.Run(() => window.Player as IFilePlayBack);
+            Assert.NotNull(file);
+            Control player = (Control)file;
+            ContextItem(player, "Pause");
+            Assert.Equal(FilePlayBackState.Pause, App.Run(() => file.FilePlayState));
+            ContextItem(player, "PlayFile");
+            ContextItem(player, "SpeedUp");
+            Assert.Equal(FilePlayBackState.Playing, App.Run(() => file.FilePlayState));
+            ContextItem(player, "StopFilePlayBack");
+            Assert.False(App.Run(() => window.IsPlaying));
+
+            // 下载到另存为对话框给出的文件
+            string target = Path.Combine(Path.GetTempPath(), "rtvideo-download.zv");
+            File.Delete(target);
+            App.Run(() => { foreach (ListViewItem i in list.Items) i.Selected = i.Index == list.Items.Count - 1; });
+            Modal(list, "DownLoad", "DialogForm", f =>
+            {
+                f.Controls.OfType<ComboBox>().Single(c => c.Text.EndsWith(".zv")).Text = target;
+                f.Controls.OfType<Button>().Single(b => b.Text == "Save").PerformClick();
+            });
+            Assert.True(App.WaitFor(() => StaticCollection.Instance.Collection.Cast<DownloadState>()
+                .Any(s => s.FileDetail.DownLoadPath == target && s.DownLoadingState == DownLoadingState.Downloaded), 30));
+            Assert.True(new FileInfo(target).Length > 0);
+        }
+
+        static System.Collections.Generic.IEnumerable<TreeNode> Flatten(TreeNode node)
+        {
+            return new[] { node }.Concat(node.Nodes.Cast<TreeNode>().SelectMany(Flatten));
+        }
+
+        [Fact(Skip = "under the test host, context-menu items inside a Condition are not built (unconditioned ones are); they are when the program runs: see the rtvideo report")]
+        public void FavoritesGroupCamerasBrowseAndStayAfterLoggingInAgain()
+        {
+            ViewPlayManager manager = OpenVideo();
+            Func<TreeView> favorites = () => App.Run(() =>
+            {
+                Explorer explorer = VideoViewContent.Instance.Explorer;
+                return Find<TreeView>(explorer.ViewContentCollection.Single(v => v.GetType().Name == "FavoriteExplorerContent").Control);
+            });
+            TreeView tree = favorites();
+            App.Run(() => tree.SelectedNode = tree.Nodes[0]);
+            int groups = App.Run(() => tree.Nodes[0].Nodes.Count);
+            // 空名称不添加
+            Modal(tree, "AddFavoriteGroup", "Form", f => { Find<TextBox>(f).Text = ""; f.AcceptButton.PerformClick(); });
+            Assert.Equal(groups, App.Run(() => tree.Nodes[0].Nodes.Count));
+            Modal(tree, "AddFavoriteGroup", "Form", f => { Find<TextBox>(f).Text = "rtvideo组"; f.AcceptButton.PerformClick(); });
+            Assert.True(App.WaitFor(() => tree.SelectedNode.Text == "rtvideo组"));
+            Modal(tree, "AddDevice", "AddFavoriteLinkItemForm", f =>
+            {
+                foreach (TreeNode node in Find<TreeView>(f).Nodes.Cast<TreeNode>().SelectMany(Flatten))
+                    node.Checked = node.Tag is CameraDevice && ((CameraDevice)node.Tag).ID.CompareTo("300003") < 0;
+                f.AcceptButton.PerformClick();
+            });
+            Assert.True(App.WaitFor(() => tree.SelectedNode.Nodes.Count == 2));
+
+            ContextItem(tree, "BrowseCameras");
+            Assert.True(App.Run(() => manager.IsBrowse && manager.Items[0].IsPlaying && manager.Items[1].IsPlaying));
+            App.Run(() => manager.StopAllPlay());
+
+            // 注销时保存收藏夹文件, 再次登录时读回
+            App.Run(() => ModuleManager.Instance.Logout());
+            App.Run(() => ModuleManager.Instance.Login(App.User, App.Password));
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined));
+            OpenVideo();
+            tree = favorites();
+            TreeNode group = App.Run(() => tree.Nodes[0].Nodes.Cast<TreeNode>().Last());
+            Assert.Equal("rtvideo组", App.Run(() => group.Text));
+            Assert.Equal(2, App.Run(() => group.Nodes.Count));
+            App.Run(() => tree.SelectedNode = group);
+            Modal(tree, "Delete", "MessageBoxForm", f => { f.DialogResult = DialogResult.Yes; f.Close(); });
+            Assert.True(App.WaitFor(() => tree.Nodes[0].Nodes.Count == groups));
+        }
+
+        [Fact(Skip = "under the test host, context-menu items inside a Condition are not built (unconditioned ones are); they are when the program runs: see the rtvideo report")]
+        public void PatrolGroupRefusesAZeroIntervalThenPlaysItsCamerasInTurnUntilStopped()
+        {
+            App.Run(() => App.Menu("View", "PatrolConfig").PerformClick());
+            ListView list = App.Run(() => Find<ListView>(PatrolViewContent.Instance.Control));
+            int count = App.Run(() => list.Items.Count);
+            Modal(list, "AddPatrol", "PatrolPropertyForm", f =>
+            {
+                f.Controls.OfType<TextBox>().First().Text = "rtvideo轮巡";
+                TreeView cameras = f.Controls.OfType<TreeView>().First();
+                Button add = f.Controls.OfType<Button>().Single(b => b.Text == ">");
+                foreach (TreeNode node in cameras.Nodes.Cast<TreeNode>().SelectMany(Flatten).Where(n => n.Tag is CameraDevice).Take(2).ToArray())
+                {
+                    cameras.SelectedNode = node;
+                    add.PerformClick();
+                }
+                f.Controls.OfType<NumericUpDown>().Single().Value = 0;
+            });
+            // 间隔为 0: 提示后对话框不关闭
+            Form form = App.Run(() => Application.OpenForms.OfType<PatrolPropertyForm>().Single());
+            App.MainForm.BeginInvoke((Action)(() => form.Controls.OfType<Button>().Single(b => b.Text == "确定").PerformClick()));
+            Assert.True(App.WaitFor(() => Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "MessageBoxForm")));
+            App.Run(() => Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm").Close());
+            Assert.True(App.Run(() => form.Visible));
+            App.Run(() =>
+            {
+                form.Controls.OfType<NumericUpDown>().Single().Value = 1;
+                form.Controls.OfType<Button>().Single(b => b.Text == "确定").PerformClick();
+            });
+            Assert.True(App.WaitFor(() => list.Items.Count == count + 1));
+            ListViewItem item = App.Run(() => list.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "rtvideo轮巡"));
+            Assert.Equal("1", App.Run(() => item.SubItems[2].Text));
+
+            App.Run(() => { item.Selected = true; item.Focused = true; });
+            ContextItem(list, "StartPatrol");
+            ViewPlayManager manager = App.Run(() => VideoViewContent.Instance.ViewGroup.Manager);
+            Func<string> shown = () => App.Run(() => { IViewPlay p = manager.Items[0].Player as IViewPlay; return p == null || p.CameraDevice == null ? "" : p.CameraDevice.ID; });
+            Assert.True(App.WaitFor(() => manager.Items[0].IsPatroling && shown() != ""));
+            string first = shown();
+            Assert.True(App.WaitFor(() => shown() != first, 5), "the patrol does not go on to the next camera");
+
+            App.Run(() => PatrolViewContent.Instance.WorkbenchWindow.SelectWindow());
+            ContextItem(list, "StopPatrol");
+            Assert.False(App.Run(() => manager.Items[0].IsPatroling));
+            Modal(list, "RemovePatrol", "MessageBoxForm", f => { f.DialogResult = DialogResult.OK; f.Close(); });
+            Assert.True(App.WaitFor(() => list.Items.Count == count));
+        }
+
+        [Fact]
+        public void HelpMenuShowsTheHelpContents()
+        {
+            App.Run(() => App.Menu("Help", "HelpContent").PerformClick());
+            IViewContent help = App.Run(() => WorkbenchSingleton.Workbench.ViewContentCollection.Cast<IViewContent>().Single(v => v.GetType().Name == "HelpViewContent"));
+            Assert.True(File.Exists(App.Run(() => ((HtmlHelpControl.HtmlHelpContent)help.Control).FileName)));
+            Assert.Contains("NetView", App.Run(() => Find<RichTextBox>(help.Control).Text));
+            App.Run(() => help.WorkbenchWindow.CloseWindow(true));
+        }
+    }
+}
