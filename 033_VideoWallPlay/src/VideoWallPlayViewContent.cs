@@ -13,6 +13,8 @@ namespace VideoWallPlay
         public VideoWallPlayViewContent()
         {
             this.TitleName = ResourceService.GetString("TORTAVIA.NetView.AddIns.TV.Supervise");
+            // 控件在创建时列出电视墙；条件判断可能在没有窗口时就建了它（此后新建的墙不在其中），新窗口用新控件
+            VideoWallPlayControl.DisposeInstance();
         }
 
         public override Control Control

@@ -154,14 +154,18 @@ namespace NetView.Tests
                 d.Name = "rtdecoder"; d.IP = "127.0.0.1"; d.ListenPort = port; d.OutportCount = 4;
                 d.DeviceType = DecoderDevice.DecoderDeviceType.DecoderDeviceTypes.Cast<DecoderDevice.DecoderDeviceType>().First();
             });
-            LocalScreenWall wall = EditEntity<LocalScreenWall>(Tool(cfg, "NewWall"), w => { w.Name = "rtwall"; w.Rows = 2; w.Columns = 2; });
+            LocalScreenWall wall = EditEntity<LocalScreenWall>(Tool(cfg, "NewWall"), w => { w.Name = "rtwall" + port; w.Rows = 2; w.Columns = 2; });
+            // pick the new wall in the wall tree, as a user does before splitting it
+            TreeNode wallNode = null;
+            Assert.True(App.WaitFor(() => (wallNode = Find<TreeView>(cfg, t => t.Nodes.Count > 0 && t.Nodes[0].Tag is LocalScreenWall)?.Nodes.Cast<TreeNode>().SingleOrDefault(n => n.Tag == wall)) != null));
+            App.Run(() => wallNode.TreeView.SelectedNode = wallNode);
             HandleForm(() => Tool(cfg, "NewQuickScreen").PerformClick(), f => f.Controls.OfType<TextBox>().Any(), f =>
             {
                 f.Controls.OfType<TextBox>().Single().Text = "2x2";
                 f.DialogResult = DialogResult.OK; // the input box's OK button
             });
             GraphLib.UI.GraphControl graph = App.Run(() => Find<GraphLib.UI.GraphControl>(cfg));
-            Assert.True(App.WaitFor(() => graph.Shapes.Count == 4, 10), "shapes " + graph.Shapes.Count + " views " + App.Run(() => WorkbenchSingleton.Workbench.ViewContentCollection.Cast<IViewContent>().Count(v => v is VideoWallConfigure.VideoWallConfigureViewContent)) + " disposed " + cfg.IsDisposed + " visible " + App.Run(() => graph.Visible + " " + graph.Width + "x" + graph.Height + " new " + wall.IsNew + " rows " + wall.Rows));
+            Assert.True(App.WaitFor(() => graph.Shapes.Count == 4));
             App.Run(() =>
             {
                 // drop the decoder's first output (dragged from the decoder tree) on the first screen
@@ -269,10 +273,12 @@ namespace NetView.Tests
             ConfigureWall(port);
             App.Run(() => App.Menu("View", "VideoWallPlay").PerformClick());
             Control play = View<VideoWallPlay.VideoWallPlayViewContent>();
+            TabControl tabs = App.Run(() => Find<TabControl>(play));
+            Assert.True(App.WaitFor(() => tabs.TabPages.Cast<TabPage>().Any(t => t.Text == "rtwall" + port)),
+                "tabs " + App.Run(() => string.Join(",", tabs.TabPages.Cast<TabPage>().Select(t => t.Text))) + " walls " + App.Run(() => string.Join(",", TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<LocalScreenWall>().Select(w => w.Name))));
             GraphLib.UI.GraphControl g = graph = App.Run(() =>
             {
-                TabControl tabs = Find<TabControl>(play);
-                tabs.SelectedIndex = tabs.TabCount - 1;
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "rtwall" + port);
                 return Find<GraphLib.UI.GraphControl>(tabs.SelectedTab);
             });
             Assert.True(App.WaitFor(() => g.Shapes.Count == 4));
@@ -342,7 +348,7 @@ namespace NetView.Tests
                     App.Run(() => App.Menu("View", "VideoWallPatrol").PerformClick());
                     Control patrol = View<VideoWallPatrol.VideoWallPatrolViewContent>();
                     TreeView tree = App.Run(() => Find<TreeView>(patrol, t => t.ContextMenuStrip != null));
-                    App.Run(() => tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Last());
+                    App.Run(() => tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == wall.Name));
                     // 新建队列 on the wall: the queue's window is the screen with the decoder output
                     HandleForm(() => TreeMenu(tree, "AddQueue"), f => f.Text == "VideoWallPatrol.PatrolQueue", f =>
                     {
