@@ -44,26 +44,29 @@ namespace NetView.Tests
             return App.Run(() => ModuleManagerHelper.GetItems(typeof(CameraDevice)).Cast<CameraDevice>().Single(c => c.ID == id));
         }
 
-        /// <summary>Runs the item of the control's context menu (its conditions updated first), on the UI thread.</summary>
+        /// <summary>Runs the item of the control's context menu (the conditions of each menu on its way updated first, as opening them does), on the UI thread.</summary>
         static void ContextItem(Control owner, string id)
         {
             App.Run(() =>
             {
                 ContextMenuStrip menu = owner.ContextMenuStrip;
-                MenuService.UpdateStatus(menu.Items);
-                Item(menu.Items, id).PerformClick();
+                ToolStripItem item = Item(menu.Items, id);
+                if (item == null || !item.Available || !item.Enabled) throw new InvalidOperationException("no menu item " + id + " in " + string.Join(",", menu.Items.Cast<ToolStripItem>().Where(i => i.Available).Select(i => i.Name)));
+                item.PerformClick();
             });
         }
 
+        /// <summary>The item of that id in the items or their submenus (null when there is none).</summary>
         static ToolStripItem Item(ToolStripItemCollection items, string id)
         {
+            MenuService.UpdateStatus(items);
             foreach (ToolStripItem i in items)
             {
                 ToolStripDropDownItem menu = i as ToolStripDropDownItem;
                 ToolStripItem found = i.Name == id ? i : menu == null ? null : Item(menu.DropDownItems, id);
                 if (found != null) return found;
             }
-            throw new InvalidOperationException("no menu item " + id + " in " + string.Join(",", items.Cast<ToolStripItem>().Select(i => i.Name + ":" + i.GetType().Name)));
+            return null;
         }
 
         /// <summary>Runs the item without waiting (it opens a modal form), then the step on that form (by type name).</summary>
@@ -81,7 +84,7 @@ namespace NetView.Tests
             return App.Run(() => VideoViewContent.Instance.ViewGroup.Manager);
         }
 
-        [Fact(Skip = "under the test host, context-menu items inside a Condition are not built (unconditioned ones are); they are when the program runs: see the rtvideo report")]
+        [Fact]
         public void LiveVideoSnapshotRecordLayoutAndPtz()
         {
             ViewPlayManager manager = OpenVideo();
@@ -123,7 +126,7 @@ namespace NetView.Tests
             Assert.False(App.Run(() => window.IsPlaying));
         }
 
-        [Fact(Skip = "under the test host, context-menu items inside a Condition are not built (unconditioned ones are); they are when the program runs: see the rtvideo report")]
+        [Fact]
         public void RecordedFilesAreFoundPlayedBackAndDownloaded()
         {
             App.Run(() => App.Menu("Search", "FileSearch").PerformClick());
@@ -174,7 +177,7 @@ namespace NetView.Tests
             return new[] { node }.Concat(node.Nodes.Cast<TreeNode>().SelectMany(Flatten));
         }
 
-        [Fact(Skip = "under the test host, context-menu items inside a Condition are not built (unconditioned ones are); they are when the program runs: see the rtvideo report")]
+        [Fact]
         public void FavoritesGroupCamerasBrowseAndStayAfterLoggingInAgain()
         {
             ViewPlayManager manager = OpenVideo();
@@ -191,14 +194,16 @@ namespace NetView.Tests
             Assert.Equal(groups, App.Run(() => tree.Nodes[0].Nodes.Count));
             Modal(tree, "AddFavoriteGroup", "Form", f => { Find<TextBox>(f).Text = "rtvideo组"; f.AcceptButton.PerformClick(); });
             Assert.True(App.WaitFor(() => tree.SelectedNode.Text == "rtvideo组"));
+            TreeNode group = App.Run(() => tree.SelectedNode);
             Modal(tree, "AddDevice", "AddFavoriteLinkItemForm", f =>
             {
                 foreach (TreeNode node in Find<TreeView>(f).Nodes.Cast<TreeNode>().SelectMany(Flatten))
                     node.Checked = node.Tag is CameraDevice && ((CameraDevice)node.Tag).ID.CompareTo("300003") < 0;
                 f.AcceptButton.PerformClick();
             });
-            Assert.True(App.WaitFor(() => tree.SelectedNode.Nodes.Count == 2));
+            Assert.True(App.WaitFor(() => group.Nodes.Count == 2));
 
+            App.Run(() => tree.SelectedNode = group);
             ContextItem(tree, "BrowseCameras");
             Assert.True(App.Run(() => manager.IsBrowse && manager.Items[0].IsPlaying && manager.Items[1].IsPlaying));
             App.Run(() => manager.StopAllPlay());
@@ -209,7 +214,7 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined));
             OpenVideo();
             tree = favorites();
-            TreeNode group = App.Run(() => tree.Nodes[0].Nodes.Cast<TreeNode>().Last());
+            group = App.Run(() => tree.Nodes[0].Nodes.Cast<TreeNode>().Last());
             Assert.Equal("rtvideo组", App.Run(() => group.Text));
             Assert.Equal(2, App.Run(() => group.Nodes.Count));
             App.Run(() => tree.SelectedNode = group);
@@ -217,7 +222,7 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => tree.Nodes[0].Nodes.Count == groups));
         }
 
-        [Fact(Skip = "under the test host, context-menu items inside a Condition are not built (unconditioned ones are); they are when the program runs: see the rtvideo report")]
+        [Fact]
         public void PatrolGroupRefusesAZeroIntervalThenPlaysItsCamerasInTurnUntilStopped()
         {
             App.Run(() => App.Menu("View", "PatrolConfig").PerformClick());
@@ -234,6 +239,9 @@ namespace NetView.Tests
                     add.PerformClick();
                 }
                 f.Controls.OfType<NumericUpDown>().Single().Value = 0;
+                // 在布局图上点选第 1 个播放窗口
+                Control window1 = f.Controls.Cast<Control>().Single(c => c.GetType().Name == "LayoutPanel").Controls[0];
+                typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(window1, new object[] { EventArgs.Empty });
             });
             // 间隔为 0: 提示后对话框不关闭
             Form form = App.Run(() => Application.OpenForms.OfType<PatrolPropertyForm>().Single());
@@ -247,10 +255,14 @@ namespace NetView.Tests
                 form.Controls.OfType<Button>().Single(b => b.Text == "确定").PerformClick();
             });
             Assert.True(App.WaitFor(() => list.Items.Count == count + 1));
-            ListViewItem item = App.Run(() => list.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "rtvideo轮巡"));
-            Assert.Equal("1", App.Run(() => item.SubItems[2].Text));
-
-            App.Run(() => { item.Selected = true; item.Focused = true; });
+            // 开始轮巡时列表重建, 之后再次选中该行
+            Func<ListViewItem> select = () => App.Run(() =>
+            {
+                ListViewItem row = list.Items.Cast<ListViewItem>().Single(i => i.SubItems[1].Text == "rtvideo轮巡");
+                row.Selected = row.Focused = true;
+                return row;
+            });
+            Assert.Equal("1", App.Run(() => select().SubItems[2].Text));
             ContextItem(list, "StartPatrol");
             ViewPlayManager manager = App.Run(() => VideoViewContent.Instance.ViewGroup.Manager);
             Func<string> shown = () => App.Run(() => { IViewPlay p = manager.Items[0].Player as IViewPlay; return p == null || p.CameraDevice == null ? "" : p.CameraDevice.ID; });
@@ -259,8 +271,10 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => shown() != first, 5), "the patrol does not go on to the next camera");
 
             App.Run(() => PatrolViewContent.Instance.WorkbenchWindow.SelectWindow());
+            select();
             ContextItem(list, "StopPatrol");
             Assert.False(App.Run(() => manager.Items[0].IsPatroling));
+            select();
             Modal(list, "RemovePatrol", "MessageBoxForm", f => { f.DialogResult = DialogResult.OK; f.Close(); });
             Assert.True(App.WaitFor(() => list.Items.Count == count));
         }
