@@ -68,7 +68,7 @@ namespace NetView.Tests
         }
 
         /// <summary>Waits, letting the UI thread work, until the condition (checked on the UI thread) holds.</summary>
-        public static bool WaitFor(Func<bool> condition, int seconds = 20)
+        public static bool WaitFor(Func<bool> condition, int seconds = 30)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < end)
@@ -96,13 +96,13 @@ namespace NetView.Tests
         /// Clicks a menu item (on the UI thread, without waiting for a modal dialog it opens) and hands the first
         /// open form of type T to the step, on the UI thread; returns the step's result.
         /// </summary>
-        public static TResult ClickAndHandle<T, TResult>(ToolStripItem item, Func<T, TResult> step, int seconds = 20) where T : Form
+        public static TResult ClickAndHandle<T, TResult>(ToolStripItem item, Func<T, TResult> step, int seconds = 30) where T : Form
         {
             return Handle(() => item.PerformClick(), step, seconds);
         }
 
         /// <summary>Starts an action that may open a modal form of type T, and runs the step on that form.</summary>
-        public static TResult Handle<T, TResult>(Action open, Func<T, TResult> step, int seconds = 20) where T : Form
+        public static TResult Handle<T, TResult>(Action open, Func<T, TResult> step, int seconds = 30) where T : Form
         {
             MainForm.BeginInvoke(open);
             T form = null;

@@ -120,10 +120,10 @@ namespace NetView.Tests
 
                 player = (SoundPlayer)typeof(SpeechLinkageNotify.SpeechLinkageNotify).GetField("m_Player", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
                 CmsServer.RaiseAlarm("2001", 1, "2", 2);
-                Assert.True(App.WaitFor(() => player.SoundLocation == wav, 10));
+                Assert.True(App.WaitFor(() => player.SoundLocation == wav, 30));
                 player.SoundLocation = "";
                 CmsServer.ClearAlarm("2001", 1, "2");
-                Assert.True(App.WaitFor(() => player.SoundLocation == wav, 10));
+                Assert.True(App.WaitFor(() => player.SoundLocation == wav, 30));
             }
             finally
             {

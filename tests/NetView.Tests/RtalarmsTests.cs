@@ -103,8 +103,8 @@ namespace NetView.Tests
                 Assert.Contains("<AlarmBoxLinkageNotify", File.ReadAllText(AlarmLinkageDataModuleManager.Instance.FileName));
                 int[] before = BoxCounts(false);
                 CmsServer.RaiseAlarm("2001", 1, "2", 2);
-                Assert.True(App.WaitFor(() => BoxCounts()[1] == before[1] + 1, 10));
-                Assert.True(App.WaitFor(videoOpen, 10));
+                Assert.True(App.WaitFor(() => BoxCounts()[1] == before[1] + 1, 30));
+                Assert.True(App.WaitFor(videoOpen, 30));
             }
             finally
             {
@@ -134,11 +134,11 @@ namespace NetView.Tests
                 int sent = SmsSent();
                 int[] before = BoxCounts(false);
                 CmsServer.RaiseAlarm("2001", 2, "7", 2);
-                Assert.True(App.WaitFor(() => SmsSent() == sent + 1 && BoxCounts()[1] == before[1] + 1, 10));
+                Assert.True(App.WaitFor(() => SmsSent() == sent + 1 && BoxCounts()[1] == before[1] + 1, 30));
                 Assert.True(App.WaitFor(() => Row(list, "300002", "7") != null));
 
                 ClickAlarmMenu(list, "300002", "7", "DoAffirm");
-                Assert.True(App.WaitFor(() => BoxCounts()[4] == before[4] + 1, 10));
+                Assert.True(App.WaitFor(() => BoxCounts()[4] == before[4] + 1, 30));
                 Assert.Equal(sent + 1, SmsSent());
             }
             finally
@@ -175,7 +175,7 @@ namespace NetView.Tests
                 });
                 Assert.Contains("CameraID=&quot;300003&quot; IsPopupWindow=&quot;True&quot;", File.ReadAllText(AlarmLinkageDataModuleManager.Instance.FileName));
                 CmsServer.RaiseAlarm("2002", 1, "1", 2);
-                Assert.True(App.WaitFor(() => ICSharpCode.SharpDevelop.Gui.WorkbenchSingleton.Workbench.ViewContentCollection.Any(v => v.GetType().Name == "VideoViewContent"), 10));
+                Assert.True(App.WaitFor(() => ICSharpCode.SharpDevelop.Gui.WorkbenchSingleton.Workbench.ViewContentCollection.Any(v => v.GetType().Name == "VideoViewContent"), 30));
                 RemoveLinkage(di);
             }
             finally

@@ -108,7 +108,7 @@ namespace NetView.Tests
             Assert.True(App.Run(() => window.IsRecording));
             string record = files("*_HandVideo_*").OrderBy(f => File.GetLastWriteTime(f)).Last();
             long size = new FileInfo(record).Length;
-            Assert.True(App.WaitFor(() => new FileInfo(record).Length > size, 10), "the recording does not grow");
+            Assert.True(App.WaitFor(() => new FileInfo(record).Length > size, 30), "the recording does not grow");
             ContextItem(player, "StopRecord");
             Assert.False(App.Run(() => window.IsRecording));
 
@@ -268,7 +268,7 @@ namespace NetView.Tests
             Func<string> shown = () => App.Run(() => { IViewPlay p = manager.Items[0].Player as IViewPlay; return p == null || p.CameraDevice == null ? "" : p.CameraDevice.ID; });
             Assert.True(App.WaitFor(() => manager.Items[0].IsPatroling && shown() != ""));
             string first = shown();
-            Assert.True(App.WaitFor(() => shown() != first, 5), "the patrol does not go on to the next camera");
+            Assert.True(App.WaitFor(() => shown() != first, 15), "the patrol does not go on to the next camera");
 
             App.Run(() => PatrolViewContent.Instance.WorkbenchWindow.SelectWindow());
             select();

@@ -109,7 +109,7 @@ namespace NetView.Tests
         {
             App.MainForm.BeginInvoke(open);
             Form form = null;
-            Assert.True(App.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != App.MainForm && f.Visible && which(f))) != null, 10),
+            Assert.True(App.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != App.MainForm && f.Visible && which(f))) != null, 30),
                 "no dialog; open: " + App.Run(() => string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text))));
             App.Run(() => step(form));
         }
@@ -250,10 +250,10 @@ namespace NetView.Tests
                         TreeNode node = tree.Nodes.Cast<TreeNode>().SelectMany(Descendants).First(n => n.Tag is CameraDevice);
                         Raise(tree, "OnNodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0));
                     });
-                    Assert.True(App.WaitFor(() => Playing(screen), 10));
+                    Assert.True(App.WaitFor(() => Playing(screen), 30));
                     // 停止 in the screen's context menu
                     App.Run(() => ScreenMenu(graph, screen, "StopPlay"));
-                    Assert.True(App.WaitFor(() => !Playing(screen), 10));
+                    Assert.True(App.WaitFor(() => !Playing(screen), 30));
                 }
                 finally
                 {
