@@ -54,6 +54,11 @@ namespace NetView.Tests
             ui.Start();
             shown.WaitOne(TimeSpan.FromSeconds(60));
             if (error != null) throw new InvalidOperationException("start failed", error);
+            // The command-line login runs once the window is shown; tests begin when it has loaded the offices.
+            if (!WaitFor(() => TORTAVIA.NetView.Module.ModuleManager.Instance.Context.LoginState == TORTAVIA.NetView.Module.LoginState.Logined
+                && TORTAVIA.NetView.Module.ModuleManager.Instance.RootOffice != null
+                && TORTAVIA.NetView.Module.ModuleManager.Instance.RootOffice.Items.Count > 0, 60))
+                throw new InvalidOperationException("the command-line login did not finish");
         }
 
         /// <summary>Runs a step on the UI thread and returns its result.</summary>

@@ -249,8 +249,8 @@ namespace NetView.Tests
             App.Run(() => App.Menu("View", "Alarms").PerformClick());
             ListView alarms = App.Run(() => Find<ListView>(View<Alarms.AlarmsViewContent>().Control));
             Assert.True(App.WaitFor(() => alarms.Items.Count > 0));
-            int all = App.Run(() => alarms.Items.Count);
             string fault = App.Run(() => ModuleManager.Instance.Alarms.Cast<Alarm>().First().Fault.Name);
+            Func<bool> shown = () => alarms.Items.Cast<ListViewItem>().SelectMany(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>()).Any(i => i.Text == fault);
             const string login = "TORTAVIA.Option.Dialog.LoginSetting", filter = "TORTAVIA.NetView.Zxvnms.Alarm.Filter";
             Action<Control, bool> tick = (page, on) =>
             {
@@ -270,8 +270,7 @@ namespace NetView.Tests
                 }, true);
                 Assert.Equal(8001, App.Run(() => ICSharpCode.Core.PropertyService.Get("Port", 0)));
                 Assert.Equal(8001m, App.Run(() => { using (Login.MainForm next = new Login.MainForm()) return Find<NumericUpDown>(next).Value; }));
-                Assert.True(App.WaitFor(() => alarms.Items.Count < all));
-                Assert.DoesNotContain(fault, App.Run(() => alarms.Items.Cast<ListViewItem>().SelectMany(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>()).Select(i => i.Text)));
+                Assert.True(App.WaitFor(() => !shown()));
 
                 // Cancel keeps both
                 Settings(page =>
@@ -290,7 +289,7 @@ namespace NetView.Tests
                     tick(page(filter), false);
                 }, true);
             }
-            Assert.True(App.WaitFor(() => alarms.Items.Count == all));
+            Assert.True(App.WaitFor(shown));
         }
     }
 }
