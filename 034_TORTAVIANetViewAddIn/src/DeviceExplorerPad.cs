@@ -30,6 +30,19 @@ namespace TORTAVIA.NetView.AddIn
             {
                 TreeViewHelper.FillOldStyleDeviceTree(this.TreeView);
             }
+            // 刷新 (OfficeRefreshCommand) reloads the route's devices: the tree is built again from
+            // them, so devices created or deleted since the login show as they are now.
+            ModuleManager.Instance.RouteDeviceRefrsh += Module_RouteDeviceRefrsh;
+        }
+
+        private void Module_RouteDeviceRefrsh(object sender, RouteEventArgs e)
+        {
+            object selected = this.TreeView.SelectedNode != null ? this.TreeView.SelectedNode.Tag : null;
+            TreeViewHelper.FillOldStyleDeviceTree(this.TreeView);
+            if (selected != null)
+            {
+                this.TreeView.SelectedNode = TreeViewHelper.GetNodeByTag(this.TreeView, selected);
+            }
         }
         protected override void TreeView_AfterSelect(object sender, TreeViewEventArgs e)
         {

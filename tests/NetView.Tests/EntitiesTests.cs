@@ -98,34 +98,49 @@ namespace NetView.Tests
             App.Run(() => tv.ContextMenuStrip.Items["CopyOfficeID"].PerformClick());
         }
 
+        static TreeNode[] AllNodes(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(AllNodes(n.Nodes))).ToArray();
+        }
+
+        /// <summary>Whether the device pad shows a device of that id after its 刷新 (the office refresh).</summary>
+        static bool InDevicePadAfterRefresh(string id)
+        {
+            TreeView tv = App.Run(() => DeviceExplorerPad.Instance.TreeView);
+            App.Run(() => tv.SelectedNode = NodeOf(tv, East));
+            App.Run(() => tv.ContextMenuStrip.Items["OfficeRefresh"].PerformClick());
+            return App.Run(() => AllNodes(tv.Nodes).Any(n => n.Tag is SubItem && ((SubItem)n.Tag).ID == id));
+        }
+
         [Fact]
-        public void ResourceManagerCreatesAndDeletesAnEncoder()
+        public void ResourceManagerCreatesAndDeletesACamera()
         {
             App.Run(() => App.Menu("View", "ItemView").PerformClick());
             Assert.True(App.WaitFor(() => View("EntitiesManagerViewContent") != null), "资源管理");
             Control emc = App.Run(() => View("EntitiesManagerViewContent").Control);
             TreeListViewControl list = App.Run(() => Find<TreeListViewControl>(emc));
+            TreeListView tlv = App.Run(() => Find<TreeListView>(list));
             TreeView offices = App.Run(() => Find<TreeView>(Find<Control>(emc, c => c.GetType().Name == "OfficeExplorer")));
             App.Run(() => offices.SelectedNode = NodeOf(offices, East));
             Assert.True(App.WaitFor(() => list.SelectedOffice == East), "SelectedOffice");
 
-            // 新建 → 编码器: the type is chosen in the property table, 确定 saves it to the CMS.
-            EncoderDevice encoder = App.Handle<EncoderDeviceEditForm, EncoderDevice>(() => Item(list, "NewEncoderDevice").PerformClick(), form =>
+            // With the office's encoder selected, 新建 → 摄像头 links the camera to it; 确定 saves it to the CMS.
+            Assert.True(App.WaitFor(() => tlv.Items.Cast<TreeListViewItem>().Any(i => i.Tag is EncoderDevice && ((EncoderDevice)i.Tag).Name == "东区编码器")), "encoder");
+            EncoderDevice encoder = App.Run(() => (EncoderDevice)tlv.Items.Cast<TreeListViewItem>().First(i => i.Tag is EncoderDevice && ((EncoderDevice)i.Tag).Name == "东区编码器").Tag);
+            App.Run(() => tlv.Items.Cast<TreeListViewItem>().Single(i => i.Tag == encoder).Selected = true);
+            CameraDevice camera = App.Handle<CameraDeviceEditForm, CameraDevice>(() => Item(list, "NewCameraDevice").PerformClick(), form =>
             {
-                PropertyGrid grid = Find<PropertyGrid>(form);
-                GridItem type = grid.SelectedGridItem.Parent.GridItems.Cast<GridItem>().Single(g => g.Label == "DeviceType");
-                ITypeDescriptorContext context = (ITypeDescriptorContext)type;
-                object first = type.PropertyDescriptor.Converter.GetStandardValues(context).Cast<IIDName>().First();
-                type.PropertyDescriptor.SetValue(form.Item, type.PropertyDescriptor.Converter.ConvertFrom(context, null, ((IIDName)first).Name));
                 Find<Button>(form, b => b.Name == "btnOK").PerformClick();
-                return (EncoderDevice)form.Item;
+                return (CameraDevice)form.Item;
             });
-            Assert.True(App.WaitFor(() => East.Items.Contains(encoder) && Application.OpenForms.OfType<EncoderDeviceEditForm>().All(f => !f.Visible)), "saved");
-            Assert.False(string.IsNullOrEmpty(encoder.ID));
+            Assert.True(App.WaitFor(() => East.Items.Contains(camera) && Application.OpenForms.OfType<CameraDeviceEditForm>().All(f => !f.Visible)), "saved");
+            Assert.False(string.IsNullOrEmpty(camera.ID));
+            Assert.Same(encoder, camera.EncoderDevice);
+            Assert.True(InDevicePadAfterRefresh(camera.ID), "in the tree");
 
             // 删除, confirmed.
-            TreeListView tlv = App.Run(() => Find<TreeListView>(list));
-            App.Run(() => tlv.Items.Cast<TreeListViewItem>().Single(i => i.Tag == encoder).Selected = true);
+            // The camera's row hangs under its encoder's.
+            App.Run(() => tlv.Items.Cast<TreeListViewItem>().Single(i => i.Tag == encoder).Items.Cast<TreeListViewItem>().Single(i => i.Tag == camera).Selected = true);
             ContextMenuStrip menu = App.Run(() => tlv.ContextMenuStrip);
             App.Run(() => menu.Show(tlv, 0, 0));
             ToolStripItem delete = App.Run(() => Items(menu.Items).Single(i => i.Name == "DeleteBaseItemProperty"));
@@ -135,7 +150,8 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => App.OpenForms("MessageBoxForm").Length > 0), "confirmation");
             // Mono's message box buttons carry no DialogResult: answer Yes as the Yes button does.
             App.Run(() => App.OpenForms("MessageBoxForm")[0].DialogResult = DialogResult.Yes);
-            Assert.True(App.WaitFor(() => !East.Items.Contains(encoder) && App.OpenForms("MessageBoxForm").Length == 0), "deleted");
+            Assert.True(App.WaitFor(() => !East.Items.Contains(camera) && App.OpenForms("MessageBoxForm").Length == 0), "deleted");
+            Assert.False(InDevicePadAfterRefresh(camera.ID), "gone from the tree");
         }
 
         [Fact]
