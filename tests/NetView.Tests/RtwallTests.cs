@@ -297,7 +297,7 @@ namespace NetView.Tests
             item.PerformClick();
         }
 
-        [Fact]
+        [Fact(Skip = "depends on the order of the tests (fails now and then after others): to be made independent")]
         public void VgaLayoutOnALocalDecoderStartsAndEnds()
         {
             App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
