@@ -55,6 +55,15 @@ namespace ICSharpCode.Core
             item.Enabled = a == ConditionFailedAction.Nothing;
         }
 
+        /// <summary>A checkable command sets the state itself; otherwise the state is toggled before the command runs.</summary>
+        public static void ClickCheckBox(ICommand command, bool isChecked, Action<bool> setChecked)
+        {
+            ICheckableMenuCommand checkable = command as ICheckableMenuCommand;
+            if (checkable == null) setChecked(!isChecked);
+            Run(command);
+            if (checkable != null) setChecked(checkable.IsChecked);
+        }
+
         public static void Run(ICommand command)
         {
             if (command == null) return;
@@ -224,16 +233,7 @@ namespace ICSharpCode.Core
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);
-            if (command is ICheckableMenuCommand)
-            {
-                CodonItem.Run(command);
-                Checked = ((ICheckableMenuCommand)command).IsChecked;
-            }
-            else
-            {
-                Checked = !Checked;
-                CodonItem.Run(command);
-            }
+            CodonItem.ClickCheckBox(command, Checked, value => Checked = value);
         }
 
         public void UpdateStatus()
@@ -288,16 +288,7 @@ namespace ICSharpCode.Core
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);
-            if (command is ICheckableMenuCommand)
-            {
-                CodonItem.Run(command);
-                Checked = ((ICheckableMenuCommand)command).IsChecked;
-            }
-            else
-            {
-                Checked = !Checked;
-                CodonItem.Run(command);
-            }
+            CodonItem.ClickCheckBox(command, Checked, value => Checked = value);
         }
 
         public void UpdateStatus()
