@@ -84,7 +84,7 @@ namespace SearchAddIns.LogSearch
             get { return m_Split; }
         }
 
-        private static void AddLabel(Panel panel, string text, int x)
+        internal static void AddLabel(Panel panel, string text, int x)
         {
             Label label = new Label();
             label.Text = text;
@@ -93,7 +93,7 @@ namespace SearchAddIns.LogSearch
             panel.Controls.Add(label);
         }
 
-        private static void InitPicker(Panel panel, DateTimePicker picker, int x)
+        internal static void InitPicker(Panel panel, DateTimePicker picker, int x)
         {
             picker.Format = DateTimePickerFormat.Custom;
             picker.CustomFormat = TimeFormat;

@@ -38,11 +38,11 @@ namespace SearchAddIns.StatisticsReport
             Panel top = new Panel();
             top.Dock = DockStyle.Top;
             top.Height = 34;
-            AddLabel(top, "开始时间:", 4);
-            InitPicker(top, dtBegin, 64);
+            LogSearch.LogSearchViewContent.AddLabel(top, "开始时间:", 4);
+            LogSearch.LogSearchViewContent.InitPicker(top, dtBegin, 64);
             dtBegin.Value = DateTime.Today.AddDays(-30);
-            AddLabel(top, "结束时间:", 222);
-            InitPicker(top, dtEnd, 282);
+            LogSearch.LogSearchViewContent.AddLabel(top, "结束时间:", 222);
+            LogSearch.LogSearchViewContent.InitPicker(top, dtEnd, 282);
             dtEnd.Value = DateTime.Today.AddDays(1).AddSeconds(-1);
             btnStat.Text = "统计";
             btnStat.Location = new Point(442, 5);
@@ -61,24 +61,6 @@ namespace SearchAddIns.StatisticsReport
         public override Control Control
         {
             get { return m_Control; }
-        }
-
-        private static void AddLabel(Panel panel, string text, int x)
-        {
-            Label label = new Label();
-            label.Text = text;
-            label.AutoSize = true;
-            label.Location = new Point(x, 10);
-            panel.Controls.Add(label);
-        }
-
-        private static void InitPicker(Panel panel, DateTimePicker picker, int x)
-        {
-            picker.Format = DateTimePickerFormat.Custom;
-            picker.CustomFormat = TimeFormat;
-            picker.Location = new Point(x, 6);
-            picker.Width = 150;
-            panel.Controls.Add(picker);
         }
 
         /// <summary>
