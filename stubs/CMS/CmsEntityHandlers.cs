@@ -1,7 +1,7 @@
 // Stand-in for the CMS server, part 3: the requests of the entity model (036 Entity) beyond the device tree and
 // the plain saves: regions, enterprises and their quotas, user groups with their customers and device rights
 // (set UserGroup, GroupPrivilege), the camera's store, presets (set Preset), PTZ and control, the links of a
-// virtual server (set Access), ping and restart of a device.
+// virtual server (set Access), ping and restart of a device; and the PTZ commands the video player sends (ControlPtz).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,44 @@ namespace TORTAVIA.NetView.Proxy.DllImport
         {
             string[] state;
             return !StateFields.TryGetValue(d.Get("device_kind"), out state) || d.Get(state[0]) == state[1];
+        }
+
+        /// <summary>
+        /// A PTZ command of the video player, which sends it to the CMS at the address it was given: the CMS hands it to a
+        /// controllable camera, which keeps the last one (ptz_command; ptz_param 0 start, 1 stop, or the preset number;
+        /// ptz_speed); going to a preset (18) turns the camera to it. 0, or the error code of the refusal.
+        /// </summary>
+        public static int ControlPtz(string ip, int port, string cameraId, int command, int param, int speed)
+        {
+            lock (Sync)
+            {
+                EnsureLoaded();
+                if (ip != Config("ip") || port.ToString() != Config("port"))
+                {
+                    return CannotConnect;
+                }
+                if (m_Session == null)
+                {
+                    return NotLoggedIn;
+                }
+                Rec camera = Find("Device", cameraId);
+                if (camera == null || camera.Get("device_kind") != "4")
+                {
+                    return NotFound;
+                }
+                if (camera.Get("is_controlable") != "1")
+                {
+                    return Unsupported;
+                }
+                camera["ptz_command"] = command.ToString();
+                camera["ptz_param"] = param.ToString();
+                camera["ptz_speed"] = speed.ToString();
+                if (command == 18)
+                {
+                    camera["preset"] = param.ToString();
+                }
+                return 0;
+            }
         }
 
         static void EntityHandlers()

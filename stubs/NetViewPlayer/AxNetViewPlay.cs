@@ -9,7 +9,8 @@
 //   dragged in magnify mode, NotifySnapComplete after GetPicture, and the mouse and key events of the OCX.
 // GetPicture writes an image of what it draws (BMP, JPEG or PNG by extension); SaveVideoFile(1, path) starts a real
 // Motion-JPEG file that grows by two frames a second until SaveVideoFile(2, ...); a download writes such a file of
-// the requested span. PTZ commands move the drawn view; presets keep and restore positions.
+// the requested span. PTZ commands go to the CMS stand-in at the address given (CmsServer.ControlPtz); those it
+// accepts move the drawn view, and presets keep and restore positions.
 // There is no video decoding, sound output or network transfer.
 using System;
 using System.Collections.Generic;
@@ -20,6 +21,7 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using System.Windows.Forms;
+using TORTAVIA.NetView.Proxy.DllImport;
 
 namespace AxNETVIEWPLAYERADVLib
 {
@@ -278,13 +280,13 @@ namespace AxNETVIEWPLAYERADVLib
         #region 云台控制
         public void ControlCamera(string pszCameraID, string pszCenterIP, int nPort, int dwPTZCommand, int dwStop)
         {
-            Ptz(dwPTZCommand, dwStop, 0);
+            if (CmsServer.ControlPtz(pszCenterIP, nPort, pszCameraID, dwPTZCommand, dwStop, 0) == 0) Ptz(dwPTZCommand, dwStop, 0);
         }
 
         /// <summary>param1: 0 start, 1 stop (or the preset number for preset commands); param2: speed 1..100.</summary>
         public void ControlEncoderCamera(string pszCameraID, string pszCenterIP, int nPort, int dwPTZCommand, int param1, int param2, int param3, int param4)
         {
-            Ptz(dwPTZCommand, param1, param2);
+            if (CmsServer.ControlPtz(pszCenterIP, nPort, pszCameraID, dwPTZCommand, param1, param2) == 0) Ptz(dwPTZCommand, param1, param2);
         }
 
         void Ptz(int command, int param, int speed)

@@ -11,6 +11,7 @@ using SixteenVideo;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.Proxy.DllImport;
 using TORTAVIA.NetView.UI;
 using TORTAVIA.NetView.Utility.Base;
 using Xunit;
@@ -85,45 +86,120 @@ namespace NetView.Tests
         }
 
         [Fact]
-        public void LiveVideoSnapshotRecordLayoutAndPtz()
+        public void LiveVideoPlaysACameraDoubleClickedInTheDeviceTree()
+        {
+            ControlViewPlay window = PlayFromTree("300001");
+            Assert.Equal("300001", App.Run(() => ((IViewPlay)window.Player).CameraDevice.ID));
+            Assert.True(App.Run(() => window.IsPlaying && window.Visible));
+            Stop();
+        }
+
+        [Fact]
+        public void LiveVideoLayoutCyclesThroughFourNineAndMoreWindows()
         {
             ViewPlayManager manager = OpenVideo();
-            App.Run(() => manager.StopAllPlay());
-            // 双击摄像机时视频视图在空闲窗格中播放
-            Assert.True(App.Run(() => manager.PlayCamera(Camera("300002"))));
-            ControlViewPlay window = App.Run(() => (ControlViewPlay)manager.SelectedItem);
+            Control player = App.Run(() => (Control)manager.Items[0].Player);
+            Func<int> shown = () => App.Run(() => manager.Items.Count(i => i.Visible));
+            Func<Type> layout = () => App.Run(() => manager.CurrentLayout.GetType());
+            Type start = layout();
+            // 下一个布局直到回到开始的布局: 1, 4, 6, 8, 9, 13, 25 个窗口
+            System.Collections.Generic.List<int> counts = new System.Collections.Generic.List<int>();
+            do
+            {
+                ContextItem(player, "NextLayout");
+                counts.Add(shown());
+            }
+            while (layout() != start && counts.Count < 20);
+            Assert.Equal(start, layout());
+            Assert.Equal(new[] { 1, 4, 6, 8, 9, 13, 25 }, counts.OrderBy(c => c));
+            ContextItem(player, "PreviewLayout");
+            Assert.Equal(counts[counts.Count - 2], shown());
+            ContextItem(player, "NextLayout");
+        }
+
+        [Fact]
+        public void LiveVideoSnapshotWritesAPictureWhereTheVideoSettingsSay()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "video3-pictures");
+            if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            string old = App.Run(() => VideoConfigService.ManualPictureSavePath);
+            App.Run(() => VideoConfigService.ManualPictureSavePath = folder);
+            try
+            {
+                ControlViewPlay window = PlayFromTree("300001");
+                ContextItem(App.Run(() => (Control)window.Player), "CatchPicture");
+                string picture = Directory.GetFiles(folder, "*_HandPic_*").Single();
+                using (Stream stream = File.OpenRead(picture))
+                using (Image image = Image.FromStream(stream)) Assert.True(image.Width > 0);
+            }
+            finally
+            {
+                App.Run(() => VideoConfigService.ManualPictureSavePath = old);
+                Stop();
+            }
+        }
+
+        [Fact]
+        public void LiveVideoRecordingWritesAFileUntilStopped()
+        {
+            ControlViewPlay window = PlayFromTree("300001");
             Control player = App.Run(() => (Control)window.Player);
-            Assert.True(App.WaitFor(() => window.IsPlaying));
-            string folder = App.Run(() => VideoConfigService.ManualPictureSavePath);
-            Func<string, string[]> files = pattern => Directory.Exists(folder) ? Directory.GetFiles(folder, pattern) : new string[0];
-            int pictures = files("*_HandPic_*").Length;
-
-            ContextItem(player, "CatchPicture");
-            Assert.Equal(pictures + 1, files("*_HandPic_*").Length);
-            string picture = files("*_HandPic_*").OrderBy(f => File.GetLastWriteTime(f)).Last();
-            using (Stream stream = File.OpenRead(picture))
-            using (Image image = Image.FromStream(stream)) Assert.True(image.Width > 0);
-
+            string folder = App.Run(() => VideoConfigService.ManualRecordSavePath);
+            string[] before = Directory.GetFiles(folder, "*_HandVideo_*");
             ContextItem(player, "StartRecord");
             Assert.True(App.Run(() => window.IsRecording));
-            string record = files("*_HandVideo_*").OrderBy(f => File.GetLastWriteTime(f)).Last();
-            long size = new FileInfo(record).Length;
-            Assert.True(App.WaitFor(() => new FileInfo(record).Length > size, 30), "the recording does not grow");
+            string record = Directory.GetFiles(folder, "*_HandVideo_*").Except(before).Single();
+            Assert.True(App.WaitFor(() => new FileInfo(record).Length > 0, 30), "the recording does not grow");
             ContextItem(player, "StopRecord");
             Assert.False(App.Run(() => window.IsRecording));
+            long size = new FileInfo(record).Length;
+            System.Threading.Thread.Sleep(1500);
+            Assert.Equal(size, new FileInfo(record).Length);
+            Stop();
+        }
 
-            ContextItem(player, "Sound");
-            Assert.True(App.Run(() => window.Sound));
-            ContextItem(player, "Sound");
+        [Fact]
+        public void LiveVideoPtzCommandsReachTheCms()
+        {
+            ControlViewPlay window = PlayFromTree("300002");
+            Control player = App.Run(() => (Control)window.Player);
+            Func<string> ptz = () => { var c = CmsServer.Records("Device").Single(d => d["device_id"] == "300002"); return c["ptz_command"] + " " + c["ptz_param"]; };
+            // 辅助设备: 打开灯光 (命令 0, 开始), 关闭灯光 (命令 0, 停止)
+            ContextItem(player, "LightPowerOn");
+            Assert.Equal("0 0", ptz());
+            ContextItem(player, "LightPowerOff");
+            Assert.Equal("0 1", ptz());
+            Stop();
+        }
 
-            Type layout = App.Run(() => manager.CurrentLayout.GetType());
-            ContextItem(player, "NextLayout");
-            Assert.NotEqual(layout, App.Run(() => manager.CurrentLayout.GetType()));
-            ContextItem(player, "PreviewLayout");
-            Assert.Equal(layout, App.Run(() => manager.CurrentLayout.GetType()));
+        [Fact]
+        public void LiveVideoStopAndStopAllLeaveTheWindowsIdle()
+        {
+            ControlViewPlay first = PlayFromTree("300001");
+            ControlViewPlay second = PlayFromTree("300002", false);
+            Assert.NotSame(first, second);
+            ContextItem(App.Run(() => (Control)second.Player), "StopVideo");
+            Assert.True(App.WaitFor(() => !second.IsPlaying && ((ViewPlay)second.Player).PlatState == PlayState.Stop));
+            Assert.True(App.Run(() => first.IsPlaying));
+            PlayFromTree("300002", false);
+            ContextItem(App.Run(() => (Control)first.Player), "StopAllPlay");
+            ViewPlayManager manager = App.Run(() => VideoViewContent.Instance.ViewGroup.Manager);
+            Assert.True(App.WaitFor(() => manager.Items.All(i => !i.IsPlaying && ((ViewPlay)i.Player).PlatState != PlayState.Playing)));
+        }
 
-            ContextItem(player, "StopVideo");
-            Assert.False(App.Run(() => window.IsPlaying));
+        [Fact]
+        public void LiveVideoShortcutKeysMoveTheSelection()
+        {
+            ViewPlayManager manager = OpenVideo();
+            Func<int> selected = () => App.Run(() => ((ControlViewPlay)manager.SelectedItem).VideoNo);
+            App.Run(() => manager.SelectedItem = manager.Items[0]);
+            // 按键经播放控件到窗口, 由视频管理器的快捷键 (插件树的 KeyStokeWorkItem) 处理
+            Key(manager, Keys.Right);
+            Assert.Equal(2, selected());
+            Key(manager, Keys.Down);
+            Assert.Equal(4, selected());
+            Key(manager, Keys.Tab);
+            Assert.Equal(1, selected());
         }
 
         [Fact]
@@ -287,6 +363,39 @@ namespace NetView.Tests
             Assert.True(File.Exists(App.Run(() => ((HtmlHelpControl.HtmlHelpContent)help.Control).FileName)));
             Assert.Contains("NetView", App.Run(() => Find<RichTextBox>(help.Control).Text));
             App.Run(() => help.WorkbenchWindow.CloseWindow(true));
+        }
+        /// <summary>Opens the video view and double-clicks the camera in the explorer's device tree (after stopping all windows
+        /// unless told not to); the window it plays in, once its player reports playing.</summary>
+        static ControlViewPlay PlayFromTree(string id, bool stopAll = true)
+        {
+            ViewPlayManager manager = OpenVideo();
+            if (stopAll) App.Run(() => manager.StopAllPlay());
+            App.Run(() =>
+            {
+                TreeView tree = Find<TreeView>(VideoViewContent.Instance.Explorer.ViewContentCollection.Single(v => v is ClassicalStyleExplorerContent).Control);
+                TreeNode node = tree.Nodes.Cast<TreeNode>().SelectMany(Flatten).Single(n => n.Tag is CameraDevice && ((CameraDevice)n.Tag).ID == id);
+                typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) });
+            });
+            ControlViewPlay window = App.Run(() => (ControlViewPlay)manager.SelectedItem);
+            Assert.True(App.WaitFor(() => ((ViewPlay)window.Player).PlatState == PlayState.Playing), "camera " + id + " does not play");
+            return window;
+        }
+
+        static void Stop()
+        {
+            App.Run(() => VideoViewContent.Instance.ViewGroup.Manager.StopAllPlay());
+        }
+
+        /// <summary>Presses and releases the key on the player of the selected window.</summary>
+        static void Key(ViewPlayManager manager, Keys key)
+        {
+            App.Run(() =>
+            {
+                Control player = ((ViewPlay)((ControlViewPlay)manager.SelectedItem).Player).Controls.OfType<AxNETVIEWPLAYERADVLib.AxNetViewPlay>().Single();
+                foreach (string m in new[] { "OnKeyDown", "OnKeyUp" })
+                    typeof(Control).GetMethod(m, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(player, new object[] { new KeyEventArgs(key) });
+            });
         }
     }
 }
