@@ -71,18 +71,24 @@ namespace NetView.Tests
             Form box = null;
             Assert.True(App.WaitFor(() => (box = App.OpenForms("MessageBoxForm").FirstOrDefault(f => f.Visible)) != null
                 || done || WaitingForm.Instance.Visible && WaitingForm.Instance.Completed));
+            string text = null;
             if (box != null)
             {
-                return App.Run(() =>
+                text = App.Run(() =>
                 {
                     // Mono's message box paints its text itself
-                    string text = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
+                    string shown = (string)box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(box);
                     box.Close();
-                    return text;
+                    return shown;
                 });
             }
-            App.Run(() => { if (WaitingForm.Instance.Visible) WaitingForm.Instance.Close(); });
-            return null;
+            else
+            {
+                App.Run(() => { if (WaitingForm.Instance.Visible) WaitingForm.Instance.Close(); });
+            }
+            // a modal form is left only when the click returns: the next search can then show one again
+            Assert.True(App.WaitFor(() => done));
+            return text;
         }
 
         /// <summary>The times in a column of the result list.</summary>

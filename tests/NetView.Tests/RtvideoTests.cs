@@ -215,9 +215,12 @@ namespace NetView.Tests
                 search.SetTime(new DateTime(2024, 1, 1), DateTime.Now.AddDays(1));
             });
             ListView list = App.Run(() => search.fileSearchListView.listView1);
-            App.MainForm.BeginInvoke((Action)(() => search.Search()));
+            bool searched = false;
+            App.MainForm.BeginInvoke((Action)(() => { search.Search(); searched = true; }));
             Assert.True(App.WaitFor(() => list.Items.Count > 0 && Application.OpenForms.OfType<WaitingForm>().Any(f => f.Visible)));
             App.Run(() => Application.OpenForms.OfType<WaitingForm>().First().Close());
+            // 等模态的等待窗口真正退出, 下一次查询才能再显示它
+            Assert.True(App.WaitFor(() => searched));
 
             // 双击一行: 在视频视图的当前窗口回放
             App.Run(() => { list.Items[list.Items.Count - 1].Selected = true; search.fileSearchListView.PlaySelected(); });
