@@ -7,6 +7,7 @@ using SpeechLinkageNotify;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.SPLibrary.Configuration;
 using Xunit;
 
 namespace NetView.Tests
@@ -14,8 +15,8 @@ namespace NetView.Tests
     /// <summary>The settings pages that RtmapTests and RtloginTests leave out: video, alarm box, sound, language, external tools, local encoder types.</summary>
     public class Rtsettings2Tests
     {
-        /// <summary>Opens 系统设置 from the menu, runs the step with a page finder (by title) and closes the dialog with OK.</summary>
-        static void Settings(Action<Func<string, Control>> step)
+        /// <summary>Opens 系统设置 from the menu, runs the step with a page finder (by title), then the next step (from the test thread) if any, and closes the dialog with OK.</summary>
+        static void Settings(Action<Func<string, Control>> step, Action next = null)
         {
             App.MainForm.BeginInvoke((MethodInvoker)(() => App.Menu("Tools", "Setting").PerformClick()));
             Form form = null;
@@ -30,8 +31,9 @@ namespace NetView.Tests
                         pages.SelectedNode = pages.Nodes.Cast<TreeNode>().SelectMany(r => r.Nodes.Cast<TreeNode>()).Single(n => n.Text == ResourceService.GetString(title));
                         return form.Controls.OfType<Panel>().Single().Controls[0];
                     });
-                    form.AcceptButton.PerformClick();
                 });
+                if (next != null) next();
+                App.Run(() => form.AcceptButton.PerformClick());
                 Assert.True(App.WaitFor(() => !form.Visible));
             }
             finally
@@ -116,6 +118,37 @@ namespace NetView.Tests
                     AlarmSoundService.FaultTypeSound[fault] = "";
                     AlarmSoundService.Save();
                 });
+            }
+        }
+            [Fact]
+        public void AlarmDelayPageEditsTheShippedItemAndSavesItOnOk()
+        {
+            Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined));
+            Func<string> stored = () => ConfigurationService.LoadItems("AlarmDelay")[0][Key.func_value];
+            Assert.Equal("0", stored());
+            try
+            {
+                ListView list = null;
+                Settings(page =>
+                {
+                    list = (ListView)page("TORTAVIA.NetView.Galnolio.Alarm.AlarmDelay");
+                    Assert.Equal("告警延时(秒)", list.Items[0].Text);
+                    // 双击项目（输入框是模态的）
+                    System.Drawing.Rectangle r = list.Items[0].Bounds;
+                    list.BeginInvoke((MethodInvoker)(() => typeof(Control).GetMethod("OnMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 2, r.X + 2, r.Y + 2, 0) })));
+                }, () =>
+                {
+                    Form box = null;
+                    Assert.True(App.WaitFor(() => (box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "告警延时(秒)" && f.Visible)) != null), "no input box");
+                    App.Run(() => { box.Controls.OfType<TextBox>().Single().Text = "5"; box.AcceptButton.PerformClick(); });
+                    Assert.True(App.WaitFor(() => list.Items[0].SubItems[1].Text == "5"));
+                });
+                Assert.Equal("5", stored());
+            }
+            finally
+            {
+                ConfigurationService.SaveItems("AlarmDelay", new[] { ConfigurationService.LoadItems("AlarmDelay")[0] }.Select(i => { i[Key.func_value] = "0"; return i; }).ToList());
             }
         }
     }
