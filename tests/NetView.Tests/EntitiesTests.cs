@@ -200,5 +200,80 @@ namespace NetView.Tests
             TreeView tv = App.Run(() => Find<TreeView>(View("DeviceRelationMapViewContent").Control));
             Assert.True(App.Run(() => tv.Nodes.Cast<TreeNode>().Any(n => n.Text == "东区编码器" && n.Nodes.Cast<TreeNode>().Any(c => c.Text == "东区1号摄像机"))));
         }
+            [Fact]
+        public void TypePadNavigatesByOfficeOrTypeAndFiltersTypes()
+        {
+            Type padType = typeof(OfficeExplorerPad).Assembly.GetType("TORTAVIA.NetView.AddIn.Pads.ItemTypeBrower.ItemTypeExplorerPad");
+            TreeView tv = App.Run(() => (TreeView)padType.GetProperty("TreeView").GetValue(padType.GetProperty("Instance").GetValue(null)));
+            Control pad = App.Run(() => tv.Parent);
+            Func<bool> encoderShown = () => AllNodes(tv.Nodes).Any(n => n.Tag is EncoderDevice);
+            Assert.True(App.Run(() => tv.Nodes[0].Nodes.Cast<TreeNode>().Any(n => (Type)n.Tag == typeof(EncoderDevice))), "type view");
+            App.Run(() => Item(pad, "OfficeNavigation").PerformClick());
+            try
+            {
+                Assert.True(App.Run(() => tv.Nodes[0].Tag == ModuleManager.Instance.RootOffice && encoderShown()), "office view");
+                // 过滤: unticking the encoders drops them from the tree; ticking them brings them back
+                ToolStripMenuItem encoders = App.Run(() => ((ToolStripDropDownItem)Item(pad, "Filter")).DropDownItems.OfType<ToolStripMenuItem>().Single(i => (Type)i.Tag == typeof(EncoderDevice)));
+                App.Run(() => encoders.PerformClick());
+                Assert.False(App.Run(() => encoders.Checked || encoderShown()), "filtered");
+                App.Run(() => encoders.PerformClick());
+                Assert.True(App.Run(() => encoders.Checked && encoderShown()), "unfiltered");
+            }
+            finally
+            {
+                App.Run(() => Item(pad, "TypeNavigation").PerformClick());
+            }
+            Assert.Equal("所有类型", App.Run(() => tv.Nodes[0].Text));
+        }
+
+        /// <summary>Clicks the sort of that kind in the device pad's context menu (its entries are built when it opens).</summary>
+        static void SortBy(TreeView tv, string kind)
+        {
+            App.Run(() =>
+            {
+                tv.ContextMenuStrip.Show(tv, 0, 0);
+                ToolStripItem item = Items(tv.ContextMenuStrip.Items).Single(i => i.Tag != null && i.Tag.GetType().Name == kind);
+                tv.ContextMenuStrip.Close();
+                item.PerformClick();
+            });
+        }
+
+        [Fact]
+        public void DevicePadClassifiesAndSortsItsTree()
+        {
+            TreeView tv = App.Run(() => DeviceExplorerPad.Instance.TreeView);
+            Control pad = App.Run(() => tv.Parent);
+            // 分类: the input-server tree, then back to the office tree
+            App.Run(() => Item(pad, "Input").PerformClick());
+            Assert.True(App.Run(() => tv.Nodes.Cast<TreeNode>().All(n => n.Tag is InputServer) && AllNodes(tv.Nodes).Any(n => n.Tag is EncoderDevice)), "input tree");
+            App.Run(() => Item(pad, "OldStyle").PerformClick());
+            App.Run(() => tv.SelectedNode = NodeOf(tv, East));
+            TreeNode encoder = App.Run(() => AllNodes(tv.Nodes).First(n => n.Text == "东区编码器"));
+            Func<string[]> order = () => App.Run(() => encoder.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray());
+            try
+            {
+                SortBy(tv, "NameSort");
+                Assert.Equal(order().OrderBy(t => t, StringComparer.CurrentCulture).ToArray(), order());
+
+                // 设备顺序: the encoder's last device moved up to the top, then the user's own order
+                string last = order().Last();
+                App.ClickAndHandle<TreeViewSorting.SortTree, bool>(App.Run(() => (ToolStripItem)tv.ContextMenuStrip.Items["SetTree"]), f =>
+                {
+                    ListBox list = f.Controls.OfType<ListBox>().Single();
+                    list.SelectedIndex = list.Items.Cast<object>().ToList().FindIndex(i => i.ToString().StartsWith(last + " ("));
+                    Button up = f.Controls.OfType<Button>().Single(b => b.Text == "上移");
+                    while (list.SelectedIndex > 0) up.PerformClick();
+                    f.Controls.OfType<Button>().Single(b => b.Text == "确定").PerformClick();
+                    return true;
+                });
+                SortBy(tv, "CustomerSort");
+                Assert.Equal(last, order()[0]);
+            }
+            finally
+            {
+                SortBy(tv, "DefaultSort");
+                App.Run(() => TreeViewSorting.DeviceSequence.Instance.Save(new string[0]));
+            }
+        }
     }
 }
