@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using ICSharpCode.Core;
 using TORTAVIA.NetView.AddIn;
@@ -163,6 +164,55 @@ namespace NetView.Tests
             {
                 LoginTests.Restore();
             }
+        }
+            [DllImport("libX11")] static extern IntPtr XOpenDisplay(IntPtr name);
+        [DllImport("libX11")] static extern IntPtr XDefaultRootWindow(IntPtr display);
+        [DllImport("libX11")] static extern int XSelectInput(IntPtr display, IntPtr window, IntPtr mask);
+        [DllImport("libX11")] static extern IntPtr XInternAtom(IntPtr display, string name, bool onlyIfExists);
+        [DllImport("libX11")] static extern int XPending(IntPtr display);
+        [DllImport("libX11")] static extern int XNextEvent(IntPtr display, IntPtr xevent);
+        [DllImport("libX11")] static extern int XCloseDisplay(IntPtr display);
+
+        /// <summary>
+        /// 最小化/还原 sets the main window's WindowState; minimising is a request to the window manager
+        /// (WM_CHANGE_STATE, IconicState, sent to the root window), which the test watches, as there may be no window manager.
+        /// </summary>
+        [Fact]
+        public void MinimiseFromTheMenuAsksToIconifyTheMainWindow()
+        {
+            LoginTests.Restore();
+            Form main = App.MainForm;
+            // the frame window of Mono's X11 driver, which the request names
+            object hwnd = App.Run(() => Type.GetType("System.Windows.Forms.Hwnd, System.Windows.Forms").GetMethod("ObjectFromHandle").Invoke(null, new object[] { main.Handle }));
+            IntPtr frame = (IntPtr)hwnd.GetType().GetProperty("WholeWindow").GetValue(hwnd);
+            IntPtr display = XOpenDisplay(IntPtr.Zero), xevent = Marshal.AllocHGlobal(24 * 8);
+            try
+            {
+                XSelectInput(display, XDefaultRootWindow(display), (IntPtr)(1 << 19)); // SubstructureNotifyMask
+                IntPtr changeState = XInternAtom(display, "WM_CHANGE_STATE", false);
+                XPending(display);
+                App.Run(() => App.Menu("System", "ToggleMainForm").PerformClick());
+                bool iconify = false;
+                for (DateTime end = DateTime.Now.AddSeconds(5); !iconify && DateTime.Now < end; System.Threading.Thread.Sleep(50))
+                {
+                    while (!iconify && XPending(display) > 0)
+                    {
+                        XNextEvent(display, xevent);
+                        // XClientMessageEvent: type, ..., window at 32, message_type at 40, data.l[0] at 56
+                        iconify = Marshal.ReadInt32(xevent) == 33 && Marshal.ReadIntPtr(xevent, 32) == frame
+                            && Marshal.ReadIntPtr(xevent, 40) == changeState && Marshal.ReadInt64(xevent, 56) == 3;
+                    }
+                }
+                Assert.True(iconify, "no iconify request");
+            }
+            finally
+            {
+                XCloseDisplay(display);
+                Marshal.FreeHGlobal(xevent);
+                // with a window manager the window is minimised now: the same menu item restores it
+                if (App.Run(() => main.WindowState) == FormWindowState.Minimized) App.Run(() => App.Menu("System", "ToggleMainForm").PerformClick());
+            }
+            Assert.True(App.WaitFor(() => main.WindowState != FormWindowState.Minimized));
         }
     }
 }
