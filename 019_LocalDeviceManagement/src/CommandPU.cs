@@ -50,7 +50,7 @@ namespace LocalDeviceManagement
                     //删除编码器及其子摄像 或者摄像机 若正在预览，则需要先关闭
                     CloseCameraVideo(ed);
                     ed.Delete();
-                    tn.Parent.Nodes.Remove(tn);
+                    tn.Remove();
                 }
             }
         }
@@ -142,7 +142,7 @@ namespace LocalDeviceManagement
                 {
                     CloseCameraVideo(cd);
                     cd.Delete();
-                    tn.Parent.Nodes.Remove(tn);
+                    tn.Remove();
                 }
             }
         }

@@ -28,14 +28,14 @@ namespace LocalDeviceManagement
                 LocalEncoder pu = new LocalEncoder(ofc);                
 
                 // 多接入限制
-                string NewIntAndEncode = PassWordEncrypt.Encrypting("100");
-                //写入配置文件
-                PropertyService.Get("MaxEncoderCount", NewIntAndEncode);
-                // Falls back to a limit of 100 when the stored value cannot be decrypted or
-                // parsed. The error is logged.
+                // Falls back to a limit of 100 when the value cannot be encrypted (DES refuses
+                // the all-zero key as weak), decrypted or parsed. The error is logged.
                 int EncoderCount = 100;
                 try
                 {
+                    string NewIntAndEncode = PassWordEncrypt.Encrypting("100");
+                    //写入配置文件
+                    PropertyService.Get("MaxEncoderCount", NewIntAndEncode);
                     EncoderCount = int.Parse(PassWordEncrypt.Decrypting(PropertyService.Get("MaxEncoderCount", NewIntAndEncode)));
                 }
                 catch (Exception ex)

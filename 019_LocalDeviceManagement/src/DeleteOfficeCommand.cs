@@ -30,7 +30,7 @@ namespace LocalDeviceManagement
                     // deleted office.
                     this.CloseCameraVideo(ofc);
                     ofc.Delete();
-                    node.Parent.Nodes.Remove(node);
+                    node.Remove();
                 }                
             }
         }

@@ -26,12 +26,12 @@ namespace NetView.Tests
             return null;
         }
 
-        /// <summary>Opens the modal form that the action opens (the first visible one other than the main window) and runs the step on it.</summary>
-        static void Dialog(Action open, Action<Form> step)
+        /// <summary>Runs the step on the modal form of type T that the action opens, and waits until it closes.</summary>
+        static void Dialog<T>(Action open, Action<T> step) where T : Form
         {
             App.MainForm.BeginInvoke(open);
-            Form f = null;
-            Assert.True(App.WaitFor(() => (f = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x != App.MainForm && x.Visible)) != null), "no dialog");
+            T f = null;
+            Assert.True(App.WaitFor(() => (f = Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible)) != null), "no " + typeof(T).Name);
             App.Run(() => step(f));
             Assert.True(App.WaitFor(() => !f.Visible), "the dialog stays open: " + f.Text);
         }
@@ -45,7 +45,7 @@ namespace NetView.Tests
         static void Login(string user, bool local)
         {
             App.Run(() => { if (ModuleManager.Instance.Context.LoginState == LoginState.Logined) ModuleManager.Instance.Logout(); });
-            Dialog(() => App.Menu("System", "Login").PerformClick(), f =>
+            Dialog<Login.MainForm>(() => App.Menu("System", "Login").PerformClick(), f =>
             {
                 TextBox[] boxes = f.Controls.OfType<TextBox>().ToArray();
                 boxes[1].Text = user;
@@ -71,7 +71,7 @@ namespace NetView.Tests
             ListView list = App.Run(() => LocalCustomManager.CustomManagerView.Instance.Controls.OfType<ListView>().Single());
             if (App.Run(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == name))) return;
             ToolStrip bar = App.Run(() => LocalCustomManager.CustomManagerView.Instance.Controls.OfType<ToolStrip>().Single());
-            Dialog(() => bar.Items["Add"].PerformClick(), f =>
+            Dialog<LocalCustomManager.LocalCustomForm>(() => bar.Items["Add"].PerformClick(), f =>
             {
                 TextBox[] boxes = f.Controls.OfType<TextBox>().ToArray();
                 boxes[0].Text = name;
@@ -108,6 +108,17 @@ namespace NetView.Tests
             });
         }
 
+        /// <summary>
+        /// Downloads the centre's devices and models (下载到本地 in the device pad's context menu), makes the local
+        /// administrator (admin, same name as the central user, so it shares the download) and logs in with it offline.
+        /// </summary>
+        static void EnterLocal()
+        {
+            TreeMenu(App.Run(() => Tree.Nodes[0]), "DownLoad");
+            AddLocalUser(App.User, 0);
+            Login(App.User, true);
+        }
+
         [Fact]
         public void LocalUserCreatedInTheUserManagerLogsInOffline()
         {
@@ -128,6 +139,64 @@ namespace NetView.Tests
                     LocalDBApplocation.Instance.ExeCommandNoQuery("DELETE FROM LocalUser WHERE UserName = @p0", name);
                     LocalClientApplication.Instance.CloseDBConnect();
                 });
+            }
+        }
+
+        /// <summary>Shows the local database's devices in the device pad (显示本地设备, at the centre) and returns the node of the local root office.</summary>
+        static TreeNode ShowLocal()
+        {
+            TreeMenu(App.Run(() => Tree.Nodes[0]), "ShowLocal");
+            TreeNode route = null;
+            Assert.True(App.WaitFor(() => (route = Tree.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Tag is TORTAVIA.NetView.Module.LocalDBRoute)) != null && route.Nodes.Count > 0));
+            return App.Run(() => route.Nodes[0]);
+        }
+
+        static void Edit(string menu, TreeNode node, string name)
+        {
+            Dialog<TORTAVIA.NetView.UI.Base.LocalEditForm>(() => TreeMenu(node, menu), f =>
+            {
+                f.Controls.OfType<TextBox>().First().Text = name;
+                TextBox ip = f.Controls.OfType<TextBox>().ElementAtOrDefault(1);
+                if (f is TORTAVIA.NetView.UI.Base.LocalEncderForm && ip.Text == "") ip.Text = "127.0.0.1";
+                Ok(f);
+            });
+        }
+
+        static string[] LocalDevices(string tag)
+        {
+            return App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<Device>().Where(d => d.Name.StartsWith(tag)).Select(d => d.GetType().Name + ":" + d.Name.Substring(tag.Length)).OrderBy(n => n).ToArray());
+        }
+
+        [Fact]
+        public void LocalEncoderAndCameraAreCreatedEditedAndDeletedAndKeptAfterLoggingInAgain()
+        {
+            string tag = "lt" + DateTime.Now.Ticks % 100000;
+            try
+            {
+                EnterLocal();
+                Login(App.User, false);
+                TreeNode root = ShowLocal();
+                Edit("LocalCreatePUTop", root, tag + "enc");
+                TreeNode enc = Node(t => t is LocalEncoder && ((LocalEncoder)t).Name == tag + "enc");
+                Edit("LocalCreateCamera", enc, tag + "cam");
+                Edit("LocalModifyPU", enc, tag + "enc2");
+                Edit("LocalModifyCamera", Node(t => t is LocalCamera && ((LocalCamera)t).Name == tag + "cam"), tag + "cam2");
+                Login(App.User, true);
+                Assert.Equal(new[] { "LocalCamera:cam2", "LocalEncoder:enc2" }, LocalDevices(tag));
+                Login(App.User, false);
+                ShowLocal();
+                foreach (string menu in new[] { "LocalDeleteCamera", "LocalDeletePU" })
+                {
+                    TreeNode n = Node(t => t is Device && ((Device)t).Name.StartsWith(tag) && (t is LocalCamera) == (menu == "LocalDeleteCamera"));
+                    App.MainForm.BeginInvoke((Action)(() => TreeMenu(n, menu)));
+                    LoginTests.Answer(DialogResult.Yes);
+                }
+                Login(App.User, true);
+                Assert.Empty(LocalDevices(tag));
+            }
+            finally
+            {
+                Central();
             }
         }
     }
