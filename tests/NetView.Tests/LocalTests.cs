@@ -120,6 +120,24 @@ namespace NetView.Tests
         }
 
         [Fact]
+        public void LocalAdministratorLogsInOfflineWithTheDevicesDownloadedFromTheCentre()
+        {
+            string[] central = App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<CameraDevice>().Select(c => c.Name).ToArray());
+            try
+            {
+                EnterLocal();
+                Assert.Null(TORTAVIA.NetView.Proxy.DllImport.CmsServer.LoggedInUser); // no session at the CMS stand-in
+                CameraDevice[] local = App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<CameraDevice>().ToArray());
+                Assert.All(local, c => Assert.IsType<LocalCamera>(c));
+                Assert.Contains(local, c => central.Contains(c.Name));
+            }
+            finally
+            {
+                Central();
+            }
+        }
+
+        [Fact]
         public void LocalUserCreatedInTheUserManagerLogsInOffline()
         {
             string name = "local" + DateTime.Now.Ticks % 100000;
@@ -196,6 +214,43 @@ namespace NetView.Tests
             }
             finally
             {
+                Central();
+            }
+        }
+
+        [Fact]
+        public void CreatingAnEncoderPastTheLimitIsRefused()
+        {
+            string tag = "lm" + DateTime.Now.Ticks % 100000;
+            try
+            {
+                EnterLocal();
+                Login(App.User, false);
+                Office root = (Office)ShowLocal().Tag;
+                // fill the local database up to the limit of 100 encoders (MaxEncoderCount) that CreatePUCommand counts
+                App.Run(() =>
+                {
+                    var type = EncoderDevice.EncoderDeviceType.EncoderDeviceTypes.First(t => LocalPUTypeHelper.IsPUTypeLocal(t.ID));
+                    for (int i = TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<EncoderDevice>().Count; i < 100; i++)
+                        TORTAVIA.NetView.NLMProxy.LocalEncoderOperation.Instance.CreatePU(new LocalEncoder(root) { Name = tag + i, IP = "127.0.0.1", DeviceType = type });
+                });
+                root = (Office)ShowLocal().Tag; // read again from the database
+                Assert.Equal(100, App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<EncoderDevice>().Count));
+                App.MainForm.BeginInvoke((Action)(() => TreeMenu(Node(t => t == root), "LocalCreatePUTop")));
+                Assert.True(App.WaitFor(() => App.OpenForms("MessageBoxForm").Length > 0));
+                Assert.Equal("Error", App.Run(() => App.OpenForms("MessageBoxForm")[0].Text)); // LocalDeviceManagement.MaxCount
+                LoginTests.Answer(DialogResult.OK);
+                Assert.Empty(App.Run(() => Application.OpenForms.OfType<TORTAVIA.NetView.UI.Base.LocalEditForm>().ToArray()));
+            }
+            finally
+            {
+                App.Run(() =>
+                {
+                    LocalClientApplication.Instance.ConnectUserDBFile();
+                    LocalDBApplocation.Instance.ExeCommandNoQuery("DELETE FROM Encoder WHERE ID IN (SELECT ID FROM Device WHERE Name LIKE @p0)", tag + "%");
+                    LocalDBApplocation.Instance.ExeCommandNoQuery("DELETE FROM Device WHERE Name LIKE @p0", tag + "%");
+                    LocalClientApplication.Instance.CloseDBConnect();
+                });
                 Central();
             }
         }

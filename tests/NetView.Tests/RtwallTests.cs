@@ -181,22 +181,6 @@ namespace NetView.Tests
         }
 
         [Fact]
-        public void LocalLoginShowsTheDevicesDownloadedFromTheCentre()
-        {
-            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
-            EnterLocal();
-            try
-            {
-                Console.WriteLine(App.Run(() => string.Join(",", TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<CameraDevice>().Select(c => c.Name + ":" + c.GetType().Name))));
-                Assert.NotEmpty(App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<CameraDevice>()));
-            }
-            finally
-            {
-                LeaveLocal();
-            }
-        }
-
-        [Fact]
         public void LocalWallConfigurationKeepsDecodersAndWalls()
         {
             App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
