@@ -224,8 +224,6 @@ namespace NetView.Tests
             string tag = "lm" + DateTime.Now.Ticks % 100000;
             try
             {
-                EnterLocal();
-                Login(App.User, false);
                 Office root = (Office)ShowLocal().Tag;
                 // fill the local database up to the limit of 100 encoders (MaxEncoderCount) that CreatePUCommand counts
                 App.Run(() =>
