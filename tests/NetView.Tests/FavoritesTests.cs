@@ -66,13 +66,15 @@ namespace NetView.Tests
             return null;
         }
 
-        /// <summary>Runs the item without waiting (it opens a modal form), then the step on that form (by type name).</summary>
-        internal static void Modal(Control owner, string id, string formType, Action<Form> step)
+        /// <summary>Runs the item without waiting (it opens a modal form), then the step on that form (by type name); returns whether the item's command has finished.</summary>
+        internal static Func<bool> Modal(Control owner, string id, string formType, Action<Form> step)
         {
-            App.MainForm.BeginInvoke((Action)(() => ContextItem(owner, id)));
+            bool done = false;
+            App.MainForm.BeginInvoke((Action)(() => { ContextItem(owner, id); done = true; }));
             Form form = null;
             Assert.True(App.WaitFor(() => (form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == formType)) != null), "no " + formType);
             App.Run(() => step(form));
+            return () => done;
         }
 
         static ViewPlayManager OpenVideo()

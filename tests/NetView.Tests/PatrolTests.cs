@@ -104,14 +104,14 @@ namespace NetView.Tests
             ListView list = OpenPatrols();
             Modal(list, "AddPatrol", "PatrolPropertyForm", f => { Fill(f, "fav3轮巡", 5); OK(f).PerformClick(); });
             Assert.Equal("5", Select(list, "fav3轮巡").SubItems[2].Text);
-            // 属性...: 对话框显示该组, 改间隔后确定
-            Modal(list, "EditPatrol", "PatrolPropertyForm", f =>
+            // 属性...: 对话框显示该组, 改间隔后确定 (对话框返回后才保存)
+            Assert.True(App.WaitFor(Modal(list, "EditPatrol", "PatrolPropertyForm", f =>
             {
                 Assert.Equal("fav3轮巡", f.Controls.OfType<TextBox>().First().Text);
                 f.Controls.OfType<NumericUpDown>().Single().Value = 3;
                 OK(f).PerformClick();
-            });
-            Assert.True(App.WaitFor(() => list.Items.Cast<ListViewItem>().Any(i => i.SubItems[1].Text == "fav3轮巡" && i.SubItems[2].Text == "3")));
+            })));
+            Assert.Equal("3", Select(list, "fav3轮巡").SubItems[2].Text);
             // 关闭视图再打开: 从轮巡配置文件读回
             App.Run(() => PatrolViewContent.Instance.WorkbenchWindow.CloseWindow(true));
             list = OpenPatrols();
