@@ -20,6 +20,10 @@ namespace VideoWallConfigure
         internal MultiSelectTreeview tvDecoder = new MultiSelectTreeview();
         private FocusTree focusTree = FocusTree.Wall;
         private bool initialized;
+        /// <summary>
+        /// 正在重建电视墙列表：清空列表时树会自己选中别的节点，这些选中不换编辑的墙
+        /// </summary>
+        private bool filling;
 
         public event EventHandler<IDNameEventArgs> ItemSelected;
         public event EventHandler<IDNameEventArgs> ItemDoAction;
@@ -80,6 +84,7 @@ namespace VideoWallConfigure
         private void FillWalls()
         {
             LocalScreenWall current = VideoWallConfigureControl.Instance.wall.wallAbstract.Wall;
+            filling = true;
             tvWall.BeginUpdate();
             tvWall.Nodes.Clear();
             tvWall.ImageList = ImageListHelperEx.ImageList16X16;
@@ -97,12 +102,13 @@ namespace VideoWallConfigure
                 }
             }
             tvWall.EndUpdate();
+            filling = false;
         }
 
         private void tvWall_AfterSelect(object sender, TreeViewEventArgs e)
         {
             LocalScreenWall wall = e.Node.Tag as LocalScreenWall;
-            if (wall != null && wall != VideoWallConfigureControl.Instance.wall.wallAbstract.Wall)
+            if (wall != null && !filling && wall != VideoWallConfigureControl.Instance.wall.wallAbstract.Wall)
             {
                 VideoWallConfigureControl.Instance.wall.wallAbstract.Wall = wall;
             }

@@ -145,7 +145,7 @@ namespace NetView.Tests
         /// Makes a local decoder (on a wpdecoder) and a 2x2 wall in the wall configuration (View / 电视墙配置), puts the
         /// decoder's first output on the first screen and saves the wall.
         /// </summary>
-        static LocalScreenWall ConfigureWall(int port)
+        static LocalScreenWall ConfigureWall(int port, bool fourChannels = false)
         {
             App.Run(() => App.Menu("View", "VideoWallConfigure").PerformClick());
             Control cfg = View<VideoWallConfigure.VideoWallConfigureViewContent>();
@@ -155,13 +155,10 @@ namespace NetView.Tests
                 d.DeviceType = DecoderDevice.DecoderDeviceType.DecoderDeviceTypes.Cast<DecoderDevice.DecoderDeviceType>().First();
             });
             LocalScreenWall wall = EditEntity<LocalScreenWall>(Tool(cfg, "NewWall"), w => { w.Name = "rtwall" + port; w.Rows = 2; w.Columns = 2; });
-            // pick the new wall in the wall tree, as a user does before splitting it
-            TreeNode wallNode = null;
-            Assert.True(App.WaitFor(() => (wallNode = Find<TreeView>(cfg, t => t.Nodes.Count > 0 && t.Nodes[0].Tag is LocalScreenWall)?.Nodes.Cast<TreeNode>().SingleOrDefault(n => n.Tag == wall)) != null));
-            App.Run(() => wallNode.TreeView.SelectedNode = wallNode);
+            // the panel edits the new wall (not an older one): 快速分屏 offers its rows and columns
             HandleForm(() => Tool(cfg, "NewQuickScreen").PerformClick(), f => f.Controls.OfType<TextBox>().Any(), f =>
             {
-                f.Controls.OfType<TextBox>().Single().Text = "2x2";
+                Assert.Equal("2x2", f.Controls.OfType<TextBox>().Single().Text);
                 f.DialogResult = DialogResult.OK; // the input box's OK button
             });
             GraphLib.UI.GraphControl graph = App.Run(() => Find<GraphLib.UI.GraphControl>(cfg));
@@ -176,6 +173,16 @@ namespace NetView.Tests
                 var drop = new DragEventArgs(new DataObject(output.Tag), 0, at.X, at.Y, DragDropEffects.Copy, DragDropEffects.Copy);
                 typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(graph, new object[] { drop });
             });
+            if (fourChannels)
+            {
+                // 4画面 in the screen's context menu: the screen's output takes the decoder's channels 1..4
+                App.Run(() =>
+                {
+                    Raise(graph, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, (int)(graph.Shapes[0].Location.X + 5), (int)(graph.Shapes[0].Location.Y + 5), 0));
+                    ICSharpCode.Core.MenuService.UpdateStatus(graph.ContextMenuStrip.Items);
+                    graph.ContextMenuStrip.Items.Find("Set4Screen", true).Single().PerformClick();
+                });
+            }
             HandleForm(() => Tool(cfg, "SaveScreenWall").PerformClick(), f => f.GetType().Name == "MessageBoxForm", f => f.Close());
             return wall;
         }
@@ -242,14 +249,8 @@ namespace NetView.Tests
                 {
                     GraphLib.UI.GraphControl graph;
                     VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph);
-                    Control play = View<VideoWallPlay.VideoWallPlayViewContent>();
-                    App.Run(() =>
-                    {
-                        // double-click a camera (downloaded from the centre) in the wall view's device tree
-                        TreeView tree = Find<TreeView>(play, t => t.Parent is SixteenVideo.ClassicalStyleExplorerControl);
-                        TreeNode node = tree.Nodes.Cast<TreeNode>().SelectMany(Descendants).First(n => n.Tag is CameraDevice);
-                        Raise(tree, "OnNodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0));
-                    });
+                    // double-click a camera (downloaded from the centre) in the wall view's device tree
+                    PlayFirstCamera(View<VideoWallPlay.VideoWallPlayViewContent>());
                     Assert.True(App.WaitFor(() => Playing(screen), 30));
                     // 停止 in the screen's context menu
                     App.Run(() => ScreenMenu(graph, screen, "StopPlay"));
@@ -268,9 +269,9 @@ namespace NetView.Tests
         /// Configures a wall (ConfigureWall), opens the wall view (View / 电视墙监控) on it and clicks its screen that has a
         /// decoder output.
         /// </summary>
-        static VideoWallPlay.ScreenShape OpenWallPlay(int port, out GraphLib.UI.GraphControl graph)
+        static VideoWallPlay.ScreenShape OpenWallPlay(int port, out GraphLib.UI.GraphControl graph, bool fourChannels = false)
         {
-            ConfigureWall(port);
+            ConfigureWall(port, fourChannels);
             App.Run(() => App.Menu("View", "VideoWallPlay").PerformClick());
             Control play = View<VideoWallPlay.VideoWallPlayViewContent>();
             TabControl tabs = App.Run(() => Find<TabControl>(play));
@@ -297,7 +298,7 @@ namespace NetView.Tests
             item.PerformClick();
         }
 
-        [Fact(Skip = "depends on the order of the tests (fails now and then after others): to be made independent")]
+        [Fact]
         public void VgaLayoutOnALocalDecoderStartsAndEnds()
         {
             App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
@@ -310,6 +311,8 @@ namespace NetView.Tests
                 {
                     GraphLib.UI.GraphControl graph;
                     VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph);
+                    // the VGA items are offered once the decoder has answered GetDecodeState (asynchronous) with its OnWallType
+                    Assert.True(App.WaitFor(() => screen.DecodeChannel.OutputChannel.DecoderDevice.OnWallType == OnWallType.VGA));
                     foreach (string id in new[] { "StartLayoutLocal", "EscapeMulti" })
                     {
                         // the decoder's answer is shown in a message box
@@ -383,6 +386,71 @@ namespace NetView.Tests
                 }
             }
             Assert.Contains("SetDecodeConfig 0", log);
+        }
+
+        /// <summary>Double-clicks the first camera in the wall view's device tree; returns it.</summary>
+        static CameraDevice PlayFirstCamera(Control play)
+        {
+            return App.Run(() =>
+            {
+                TreeView tree = Find<TreeView>(play, t => t.Parent is SixteenVideo.ClassicalStyleExplorerControl);
+                TreeNode node = tree.Nodes.Cast<TreeNode>().SelectMany(Descendants).First(n => n.Tag is CameraDevice);
+                Raise(tree, "OnNodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0));
+                return (CameraDevice)node.Tag;
+            });
+        }
+
+        [Fact]
+        public void ServerWallPlaysACameraOnAnOutputThroughTheCmsWhichKeepsIt()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            Func<TORTAVIA.NetView.AddIn.ScreenWallUnit> unit = () =>
+            {
+                // View / 电视墙监控 at the centre: the server's wall (cms-data.xml), its first screen selected
+                App.Run(() => App.Menu("View", "VideoWallPlay").PerformClick());
+                TabControl tabs = App.Run(() => Find<TabControl>(View<VideoWallPlay.VideoWallPlayViewContent>()));
+                return App.Run(() =>
+                {
+                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "指挥中心电视墙");
+                    return Find<TORTAVIA.NetView.AddIn.ScreenWallUnitManager>(tabs.SelectedTab).SelectedItem;
+                });
+            };
+            Assert.NotNull(unit().DecodeChannel);
+            CameraDevice camera = PlayFirstCamera(View<VideoWallPlay.VideoWallPlayViewContent>());
+            // closed and opened again, the view asks the CMS what the output plays (GetDecodeState)
+            App.Run(() => WorkbenchSingleton.Workbench.ViewContentCollection.Cast<IViewContent>().Single(v => v is VideoWallPlay.VideoWallPlayViewContent).WorkbenchWindow.CloseWindow(true));
+            TORTAVIA.NetView.AddIn.ScreenWallUnit reopened = unit();
+            Assert.True(App.WaitFor(() => reopened.Camera != null && reopened.Camera.ID == camera.ID));
+        }
+
+        [Fact]
+        public void LocalWallOutputSplitsIntoFourAndJoinsThroughTheAgency()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            int port;
+            string log;
+            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            {
+                EnterLocal();
+                try
+                {
+                    GraphLib.UI.GraphControl graph;
+                    VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph, true);
+                    // 4画面 and 取消多画面 in the screen's context menu
+                    App.Run(() => ScreenMenu(graph, screen, "Set4Screen"));
+                    Assert.True(App.WaitFor(() => screen.ChildScreens.Count == 3));
+                    App.Run(() => ScreenMenu(graph, screen, "UnSetMuilti"));
+                    Assert.True(App.WaitFor(() => screen.ChildScreens.Count == 0 && graph.Shapes.Count == 4));
+                }
+                finally
+                {
+                    LeaveLocal();
+                    decoder.Kill();
+                    log = decoder.StandardOutput.ReadToEnd();
+                }
+            }
+            Assert.Contains("BindPuChannels 0", log);
+            Assert.Contains("UnBindPuChannel 0", log);
         }
 
         static bool Playing(VideoWallPlay.ScreenShape screen)
