@@ -130,6 +130,13 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                 {
                     c[field] = Param(rq, field);
                 }
+                if (c.Get("puIp") == "")
+                {
+                    // a central client sends no encoder address: the server knows it from the encoder
+                    Rec pu = Get("Device", c.Get("puId"));
+                    c["puIp"] = pu.Get("ip_address");
+                    c["puPort"] = pu.Get("listen_port");
+                }
                 c["decoder_id"] = decoder.Get("device_id");
                 c["decType"] = Param(rq, "decType") == "1" ? "1" : "0";
                 c["decState"] = "0";

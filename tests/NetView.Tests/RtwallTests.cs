@@ -155,6 +155,9 @@ namespace NetView.Tests
                 d.DeviceType = DecoderDevice.DecoderDeviceType.DecoderDeviceTypes.Cast<DecoderDevice.DecoderDeviceType>().First();
             });
             LocalScreenWall wall = EditEntity<LocalScreenWall>(Tool(cfg, "NewWall"), w => { w.Name = "rtwall" + port; w.Rows = 2; w.Columns = 2; });
+            // the new wall is picked in the wall tree once the editor has closed
+            TreeView walls = App.Run(() => Find<TreeView>(cfg, t => t.Nodes.Count > 0 && t.Nodes[0].Tag is LocalScreenWall));
+            Assert.True(App.WaitFor(() => walls.SelectedNode != null && walls.SelectedNode.Tag == wall));
             // the panel edits the new wall (not an older one): 快速分屏 offers its rows and columns
             HandleForm(() => Tool(cfg, "NewQuickScreen").PerformClick(), f => f.Controls.OfType<TextBox>().Any(), f =>
             {
