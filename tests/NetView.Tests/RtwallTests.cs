@@ -16,6 +16,13 @@ namespace NetView.Tests
     public class RtwallTests
     {
         static bool downloaded;
+        /// <summary>The local walls stay in the local DB over runs: a wall's name holds the run and the decoder's port.</summary>
+        static readonly string run = DateTime.Now.ToString("HHmmssfff");
+
+        static string WallName(int port)
+        {
+            return "rtwall" + port + "-" + run;
+        }
 
         static T Find<T>(Control c, Func<T, bool> f = null) where T : Control
         {
@@ -154,7 +161,7 @@ namespace NetView.Tests
                 d.Name = "rtdecoder"; d.IP = "127.0.0.1"; d.ListenPort = port; d.OutportCount = 4;
                 d.DeviceType = DecoderDevice.DecoderDeviceType.DecoderDeviceTypes.Cast<DecoderDevice.DecoderDeviceType>().First();
             });
-            LocalScreenWall wall = EditEntity<LocalScreenWall>(Tool(cfg, "NewWall"), w => { w.Name = "rtwall" + port; w.Rows = 2; w.Columns = 2; });
+            LocalScreenWall wall = EditEntity<LocalScreenWall>(Tool(cfg, "NewWall"), w => { w.Name = WallName(port); w.Rows = 2; w.Columns = 2; });
             // the new wall is picked in the wall tree once the editor has closed
             TreeView walls = App.Run(() => Find<TreeView>(cfg, t => t.Nodes.Count > 0 && t.Nodes[0].Tag is LocalScreenWall));
             Assert.True(App.WaitFor(() => walls.SelectedNode != null && walls.SelectedNode.Tag == wall));
@@ -278,11 +285,11 @@ namespace NetView.Tests
             App.Run(() => App.Menu("View", "VideoWallPlay").PerformClick());
             Control play = View<VideoWallPlay.VideoWallPlayViewContent>();
             TabControl tabs = App.Run(() => Find<TabControl>(play));
-            Assert.True(App.WaitFor(() => tabs.TabPages.Cast<TabPage>().Any(t => t.Text == "rtwall" + port)),
+            Assert.True(App.WaitFor(() => tabs.TabPages.Cast<TabPage>().Any(t => t.Text == WallName(port))),
                 "tabs " + App.Run(() => string.Join(",", tabs.TabPages.Cast<TabPage>().Select(t => t.Text))) + " walls " + App.Run(() => string.Join(",", TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<LocalScreenWall>().Select(w => w.Name))));
             GraphLib.UI.GraphControl g = graph = App.Run(() =>
             {
-                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "rtwall" + port);
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == WallName(port));
                 return Find<GraphLib.UI.GraphControl>(tabs.SelectedTab);
             });
             Assert.True(App.WaitFor(() => g.Shapes.Count == 4));
