@@ -192,6 +192,9 @@ namespace NetView.Tests
         {
             ViewPlayManager manager = OpenVideo();
             Func<int> selected = () => App.Run(() => ((ControlViewPlay)manager.SelectedItem).VideoNo);
+            // 2x2 的四画面布局 (其他测试可能留下别的布局)
+            Control player = App.Run(() => (Control)manager.Items[0].Player);
+            for (int i = 0; i < 10 && App.Run(() => manager.Items.Count(w => w.Visible)) != 4; i++) ContextItem(player, "NextLayout");
             App.Run(() => manager.SelectedItem = manager.Items[0]);
             // 按键经播放控件到窗口, 由视频管理器的快捷键 (插件树的 KeyStokeWorkItem) 处理
             Key(manager, Keys.Right);
@@ -260,10 +263,13 @@ namespace NetView.Tests
         {
             ViewPlayManager manager = OpenVideo();
             if (stopAll) App.Run(() => manager.StopAllPlay());
+            TreeView tree = null;
+            TreeNode node = null;
+            // 登录后设备树可能还在装载
+            Assert.True(App.WaitFor(() => (node = (tree = Find<TreeView>(VideoViewContent.Instance.Explorer.ViewContentCollection.Single(v => v is ClassicalStyleExplorerContent).Control))
+                .Nodes.Cast<TreeNode>().SelectMany(Flatten).SingleOrDefault(n => n.Tag is CameraDevice && ((CameraDevice)n.Tag).ID == id)) != null), "camera " + id + " is not in the device tree");
             App.Run(() =>
             {
-                TreeView tree = Find<TreeView>(VideoViewContent.Instance.Explorer.ViewContentCollection.Single(v => v is ClassicalStyleExplorerContent).Control);
-                TreeNode node = tree.Nodes.Cast<TreeNode>().SelectMany(Flatten).Single(n => n.Tag is CameraDevice && ((CameraDevice)n.Tag).ID == id);
                 typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
                     .Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) });
             });
