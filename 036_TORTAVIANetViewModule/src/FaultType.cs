@@ -44,10 +44,13 @@ namespace TORTAVIA.NetView.Module
             set { m_ID = value; }
         }
 
+        /// <summary>
+        /// 名称。设置的名称（如服务器110061返回的名称）不再随界面语言改变。
+        /// </summary>
         public string Name
         {
             get { return m_Name; }
-            set { m_Name = value; }
+            set { m_Name = value; m_NameKey = null; }
         }
 
         /// <summary>
@@ -60,7 +63,7 @@ namespace TORTAVIA.NetView.Module
         }
 
         /// <summary>
-        /// 界面语言改变时重新读取名称
+        /// 界面语言改变时重新读取内置名称
         /// </summary>
         protected virtual void ResourceService_LanguageChanged(object sender, EventArgs e)
         {

@@ -49,7 +49,7 @@ namespace NetView.Tests
             }
         }
 
-        [Fact(Skip = "fails when it is the first test of the run: to be made independent of the order")]
+        [Fact]
         public void AlarmLevelConfigurationIsKeptWhenTheUserLogsInAgain()
         {
             App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
@@ -89,7 +89,7 @@ namespace NetView.Tests
             Assert.Equal(after, level());
         }
 
-        [Fact(Skip = "fails when it is the first test of the run: to be made independent of the order")]
+        [Fact]
         public void SoundLinkageIsKeptWhenTheUserLogsInAgainAndPlaysItsFileOnRaiseAndClear()
         {
             string wav = Path.Combine(Path.GetTempPath(), "netview-test-alarm.wav");
