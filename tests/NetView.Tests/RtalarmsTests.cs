@@ -7,6 +7,7 @@ using TORTAVIA.NetView.Controls;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.Proxy.DllImport;
+using TORTAVIA.NetView.UI;
 using Xunit;
 
 namespace NetView.Tests
@@ -89,25 +90,36 @@ namespace NetView.Tests
         }
 
         [Fact]
-        public void LinkageConfiguredFromTheDeviceMenuFiresTheAlarmBoxAndPopsUpTheVideo()
+        public void LinkageConfiguredFromTheDeviceMenuFiresTheAlarmBoxAndPlaysTheVideoUntilTheAlarmIsCleared()
         {
             Func<bool> videoOpen = () => ICSharpCode.SharpDevelop.Gui.WorkbenchSingleton.Workbench.ViewContentCollection.Any(v => v.GetType().Name == "VideoViewContent");
+            Func<bool> playing = () => videoOpen() && SixteenVideo.SixteenVideoViewContentHelper.Manager.Items.OfType<ControlViewPlay>()
+                .Any(w => w.IsPlaying && (w.Player as IViewPlay)?.CameraDevice?.ID == "300001");
             Device camera = ConfigureLinkage("300001", "视频丢失", register => register.StartsWith("AlarmBox") || register.StartsWith("Camera"), "Camera", edit =>
             {
                 All(edit).OfType<CheckBox>().Single(c => c.Text.EndsWith("PopupVideoWindowWhenAlarmOccurs")).Checked = true;
+                All(edit).OfType<CheckBox>().Single(c => c.Text.EndsWith("CloseVideoWindowWhenAlarmIsEliminated")).Checked = true;
                 All(edit).OfType<Button>().Single(b => b.Text.EndsWith(".Ok")).PerformClick();
             });
             bool wasOpen = App.Run(videoOpen);
+            IIDName stop = AlarmBoxLinkageNotify.AlarmBoxLinkageNotifyConfigService.SoundStopType;
             try
             {
                 Assert.Contains("<AlarmBoxLinkageNotify", File.ReadAllText(AlarmLinkageDataModuleManager.Instance.FileName));
+                AlarmBoxLinkageNotify.AlarmBoxLinkageNotifyConfigService.SoundStopType = ICSharpCode.Core.AddInTree
+                    .BuildItems<IIDName>("/AlarmBoxSoundStopSetting", null, false).Single(s => s.ID == "0");
                 int[] before = BoxCounts(false);
                 CmsServer.RaiseAlarm("2001", 1, "2", 2);
                 Assert.True(App.WaitFor(() => BoxCounts()[1] == before[1] + 1, 30));
-                Assert.True(App.WaitFor(videoOpen, 30));
+                Assert.True(App.WaitFor(playing, 30));
+                // Both notifiers take the clear: the box stops (rule: after the clear), the camera stops its video.
+                CmsServer.ClearAlarm("2001", 1, "2");
+                Assert.True(App.WaitFor(() => BoxCounts()[4] == before[4] + 1, 30));
+                Assert.True(App.WaitFor(() => !playing(), 30));
             }
             finally
             {
+                AlarmBoxLinkageNotify.AlarmBoxLinkageNotifyConfigService.SoundStopType = stop;
                 CmsServer.ClearAlarm("2001", 1, "2");
                 RemoveLinkage(camera);
                 if (!wasOpen)
@@ -118,13 +130,14 @@ namespace NetView.Tests
         }
 
         [Fact]
-        public void AcknowledgeStopsTheAlarmBoxButSendsNoSms()
+        public void AcknowledgeStopsTheAlarmBoxButSendsNoSmsNorDoesAClearUnlessChosen()
         {
             ListView list = OpenAlarmList();
             IIDName stop = AlarmBoxLinkageNotify.AlarmBoxLinkageNotifyConfigService.SoundStopType;
             Device camera = ConfigureLinkage("300002", "视频遮挡", register => register.StartsWith("AlarmBox") || register.StartsWith("MessageLinkage"), "MessageLinkage", edit =>
             {
                 edit.Controls.OfType<TextBox>().First().Text = "13800000000";
+                edit.Controls.OfType<CheckBox>().Single(c => c.Text == "告警清除时也发送短信").Checked = false;
                 edit.Controls.OfType<Button>().First(b => b.Text == "确定").PerformClick();
             });
             try
@@ -140,6 +153,11 @@ namespace NetView.Tests
                 ClickAlarmMenu(list, "300002", "7", "DoAffirm");
                 Assert.True(App.WaitFor(() => BoxCounts()[4] == before[4] + 1, 30));
                 Assert.Equal(sent + 1, SmsSent());
+
+                // The SMS notifier was set not to take clears: none goes when the alarm is cleared.
+                CmsServer.ClearAlarm("2001", 2, "7");
+                Assert.True(App.WaitFor(() => Row(list, "300002", "7") == null));
+                Assert.False(App.WaitFor(() => SmsSent() != sent + 1, 2));
             }
             finally
             {
