@@ -55,6 +55,42 @@ namespace NetView.Tests
         }
 
         [Fact]
+        public void PrintFromTheAlarmListSendsAJobToTheDefaultPrinter()
+        {
+            // Needs the print queue of stubs/print/start.sh (the command prints with no dialog).
+            Func<int> jobs = () =>
+            {
+                using (System.Diagnostics.Process lpstat = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("lpstat", "-W all -o") { UseShellExecute = false, RedirectStandardOutput = true }))
+                {
+                    return lpstat.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length;
+                }
+            };
+            ListView list = OpenAlarmList();
+            int before = jobs();
+            ToolStripItem print = App.Run(() =>
+            {
+                ContextMenuStrip menu = list.ContextMenuStrip;
+                menu.Show(App.MainForm, 0, 0);
+                ToolStripItem item = menu.Items.Cast<ToolStripItem>().Single(i => i.Name == "Print");
+                menu.Close();
+                return item;
+            });
+            App.MainForm.BeginInvoke((Action)(() => print.PerformClick()));
+            try
+            {
+                Assert.True(App.WaitFor(() => jobs() == before + 1, 30));
+                Assert.Empty(App.OpenForms("MessageBoxForm"));
+            }
+            finally
+            {
+                foreach (Form box in App.OpenForms("MessageBoxForm"))
+                {
+                    App.Run(() => box.Close());
+                }
+            }
+        }
+
+        [Fact]
         public void ServerPushesDeviceStateAnnunciationsAndForcedLogout()
         {
             App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
