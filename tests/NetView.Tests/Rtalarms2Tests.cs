@@ -63,6 +63,9 @@ namespace NetView.Tests
                 }
             });
             string before = level();
+            // 确定 stores a level for every fault type of the device: the test puts back what was stored before.
+            string[] keys = App.Run(() => Alarm.GetFaultTypes(typeof(CameraDevice)).Cast<FaultType>().Select(f => "AlarmLevelConfig.300001." + f.ID).ToArray());
+            string[] saved = App.Run(() => keys.Select(k => ModuleManager.Instance.Context.User.PropertyService.Get<string>(k, null)).ToArray());
             App.Handle<TORTAVIA.NetView.AddIn.Alarms.AlarmLevelConfigForm, bool>(() =>
             {
                 using (TORTAVIA.NetView.AddIn.Alarms.AlarmLevelConfigForm dialog = new TORTAVIA.NetView.AddIn.Alarms.AlarmLevelConfigForm())
@@ -84,9 +87,22 @@ namespace NetView.Tests
                 return true;
             });
             string after = before == "高" ? "低" : "高";
-            LogInAgain();
-            Assert.Contains("AlarmLevelConfig.300001.", File.ReadAllText(Path.Combine(ModuleManager.Instance.Context.User.PropertyService.ConfigDirectory, "Properties.xml")));
-            Assert.Equal(after, level());
+            try
+            {
+                LogInAgain();
+                Assert.Contains("AlarmLevelConfig.300001.", File.ReadAllText(Path.Combine(ModuleManager.Instance.Context.User.PropertyService.ConfigDirectory, "Properties.xml")));
+                Assert.Equal(after, level());
+            }
+            finally
+            {
+                App.Run(() =>
+                {
+                    for (int i = 0; i < keys.Length; i++)
+                    {
+                        ModuleManager.Instance.Context.User.PropertyService.Set<string>(keys[i], saved[i]);
+                    }
+                });
+            }
         }
 
         [Fact]
