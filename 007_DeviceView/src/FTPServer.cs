@@ -61,6 +61,11 @@ namespace DeviceView
         private bool isGetFromFtp = false;
 
         public bool IsInited = false;
+        /// <summary>
+        /// 本地设置文件的读写锁：打开地图时后台线程从服务器读取设置后会重写这个文件，
+        /// 界面线程同时在读（FenveRix.MapPictureServerInfo 也用这个锁）
+        /// </summary>
+        internal static readonly object FileLock = new object();
         public FTPServer(string UserID)
         {
             path = FileUtility.Combine(ModuleManager.Instance.Context.User.PropertyService.DataDirectory, "MapPictureServerInfo", UserID + ".xml");
@@ -76,7 +81,8 @@ namespace DeviceView
         {
             if (File.Exists(path))
             {
-                Properties properties = Properties.Load(path);
+                Properties properties;
+                lock (FileLock) { properties = Properties.Load(path); }
                 if (properties != null)
                 {
                     this.SetMemento(properties);
@@ -101,7 +107,7 @@ namespace DeviceView
             {
                 Directory.CreateDirectory(directoryName);
             }
-            properties.Save(path);
+            lock (FileLock) { properties.Save(path); }
         }
 
 

@@ -64,11 +64,11 @@ namespace FenveRix
 			Properties properties = null;
 			try
 			{
-				properties = Properties.Load(path);
+				lock (DeviceView.FTPServer.FileLock) { properties = Properties.Load(path); }
 			}
 			catch (System.Xml.XmlException)
 			{
-				// FTPServer 在后台线程中正在写这个文件：沿用默认值
+				// 文件不完整：沿用默认值
 			}
 			if (properties != null)
 			{

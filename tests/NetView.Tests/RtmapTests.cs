@@ -97,7 +97,7 @@ namespace NetView.Tests
             }
         }
 
-        [Fact(Skip = "depends on the order of the tests (its picture-server dialog does not open after some of them): to be made independent")]
+        [Fact]
         public void MapPictureServerComesFromTheServerAndDeviceInfoIsKeptThereAndPopsUp()
         {
             LoggedIn();
