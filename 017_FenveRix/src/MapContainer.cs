@@ -994,13 +994,14 @@ namespace FenveRix
                         // Navigation history: a new office is appended after the current index,
                         // and any forward entries are dropped first. Example: history [A, B, C] at
                         // index 1 (B); going to D gives [A, B, D] at index 2.
-                        if (roolBackOffices.Count == 0)
+                        // Refresh assigns null first: that step is not recorded.
+                        if (m_Office != null && roolBackOffices.Count == 0)
                         {
                             roolBackOffices.Add(m_Office);
                             roolBackIndex = roolBackOffices.Count - 1;
                         }
                         else
-                            if (!m_Office.Equals(roolBackOffices[roolBackIndex]))
+                            if (m_Office != null && !m_Office.Equals(roolBackOffices[roolBackIndex]))
                             {
                                 // Back and forward move the index before assigning, so the office
                                 // then equals the entry at the index and the history is left

@@ -40,60 +40,128 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined));
         }
 
-        [Fact]
-        public void MapPlacesACameraSavesItToTheServerAndOpensItsVideoAndInfo()
+        /// <summary>Opens the map (视图 > 电子地图) on office 东区分局 (2) and returns its container.</summary>
+        static MapContainer OpenMap(out Office east)
         {
-            LoggedIn();
             App.Run(() => App.Menu("View", "EditFlatMap").PerformClick());
             MapContainer map = App.Run(() => ((MapViewControl)FlatMapViewContent.Instance.Control).MapContainer);
-            Office east = App.Run(() => ModuleManager.Instance.RootOffice.Items["2"] as Office);
-            CameraDevice camera = App.Run(() => east.Items["300001"] as CameraDevice);
-            ImageMapControl.ImageMapControl image = App.Run(() => map.Controls.OfType<ImageMapControl.ImageMapControl>().Single());
-            // the office's map picture, as 选择地图 leaves it in the picture folder
-            string picture = App.Run(() => PictureFileManager.Instance.LocalPictureDirectory) + "rtmap-east.png";
-            using (Bitmap bitmap = new Bitmap(400, 300)) bitmap.Save(picture);
-            App.Run(() => { if (east.MapPath == "") east.MapPath = picture; map.Office = east; });
-            Assert.NotNull(App.Run(() => image.Map));
-            // the encoder placed at the server comes up on the office's map
-            Assert.True(App.Run(() => image.Layers.Any(l => (l.LayerInfo as SubItem).ID == "2001")));
+            Office office = east = App.Run(() => ModuleManager.Instance.RootOffice.Items["2"] as Office);
+            App.Run(() => map.Office = office);
+            return map;
+        }
 
-            // edit, drag the camera in from the tree, save to the server
-            App.Run(() => MapTool(map, "Edit").PerformClick());
-            Assert.True(App.Run(() => map.Editable));
-            App.Run(() =>
-            {
-                DataObject data = new DataObject(DataFormats.Text, camera.ID);
-                Point screen = image.PointToScreen(new Point(60, 50));
-                MethodInfo enter = typeof(Control).GetMethod("OnDragEnter", BindingFlags.NonPublic | BindingFlags.Instance);
-                MethodInfo drop = typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance);
-                DragEventArgs e = new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.None);
-                enter.Invoke(image, new object[] { e });
-                Assert.Equal(DragDropEffects.Copy, e.Effect);
-                drop.Invoke(image, new object[] { e });
-            });
-            IMapLayer layer = App.Run(() => image.Layers.Single(l => l.LayerInfo == camera));
-            App.Run(() => map.BeginInvoke((MethodInvoker)(() => MapTool(map, "Save").PerformClick())));
-            AnswerMessageBox(DialogResult.OK);
-            Assert.False(App.Run(() => map.Editable));
+        /// <summary>Closes what a test opened and left open (dialogs, message boxes) when it failed half way.</summary>
+        static void CloseOpened(Form[] before)
+        {
+            App.Run(() => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != App.MainForm && f.Visible && !before.Contains(f)).ToArray()) f.Close(); });
+        }
+
+        [Fact]
+        public void MapPictureIsChosenCamerasArePlacedSavedLocallyAndToTheServerAndAreThereAfterLoggingInAgain()
+        {
+            LoggedIn();
+            Form[] before = App.Run(() => Application.OpenForms.Cast<Form>().ToArray());
+            Office east;
+            MapContainer map = OpenMap(out east);
+            string name = "rtmap" + DateTime.Now.Ticks + ".png", source = System.IO.Path.Combine(System.IO.Path.GetTempPath(), name);
+            using (Bitmap bitmap = new Bitmap(400, 300)) bitmap.Save(source);
+            string picture = App.Run(() => PictureFileManager.Instance.LocalPictureDirectory) + name;
             try
             {
+                // 编辑, then 选择地图: the file dialog copies the picture into the picture folder
+                App.Run(() => MapTool(map, "Edit").PerformClick());
+                App.MainForm.BeginInvoke((MethodInvoker)(() => MapTool(map, "SelectMap").PerformClick()));
+                Form dialog = null;
+                Assert.True(App.WaitFor(() => (dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == "DialogForm")) != null), "no file dialog");
+                App.Run(() =>
+                {
+                    Find<ComboBox>(dialog, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = source;
+                    ((IButtonControl)(dialog.AcceptButton ?? Find<Button>(dialog, b => b.Text == "Open"))).PerformClick();
+                });
+                Assert.True(App.WaitFor(() => !dialog.Visible));
+                ImageMapControl.ImageMapControl image = App.Run(() => map.Controls.OfType<ImageMapControl.ImageMapControl>().Single());
+                Assert.True(System.IO.File.Exists(picture));
+                Assert.NotNull(App.Run(() => image.Map));
+
+                // the camera dragged in from the tree, then 保存 (locally and to the server)
+                CameraDevice camera = App.Run(() => east.Items["300001"] as CameraDevice);
+                App.Run(() =>
+                {
+                    DataObject data = new DataObject(DataFormats.Text, camera.ID);
+                    Point screen = image.PointToScreen(new Point(60, 50));
+                    DragEventArgs e = new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.None);
+                    typeof(Control).GetMethod("OnDragEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(image, new object[] { e });
+                    Assert.Equal(DragDropEffects.Copy, e.Effect);
+                    typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(image, new object[] { e });
+                });
+                App.Run(() => map.BeginInvoke((MethodInvoker)(() => MapTool(map, "Save").PerformClick())));
+                AnswerMessageBox(DialogResult.OK);
                 Point placed = App.Run(() => camera.Location);
                 Assert.NotEqual(Point.Empty, placed);
-                Assert.Equal(placed, App.Run(() => { camera.Refresh(true); return camera.Location; }));
 
-                // play the camera from its menu on the map; the device info form
-                Assert.True(App.Handle<PlayVideoForm, bool>(() => ((UCLayer)layer).ContextMenuStrip.Items["PlayVideo"].PerformClick(), f => { f.Close(); return true; }));
+                // log out and in: the map re-reads the picture and the camera from the server, the local file holds them too
+                App.Run(() => ModuleManager.Instance.Logout());
+                App.Run(() => ModuleManager.Instance.Login(App.User, App.Password));
+                LoggedIn();
+                map = OpenMap(out east);
+                image = App.Run(() => map.Controls.OfType<ImageMapControl.ImageMapControl>().Single());
+                Assert.NotNull(App.Run(() => image.Map));
+                Assert.Equal(new PointF(placed.X, placed.Y), App.Run(() => image.Layers.Single(l => (l.LayerInfo as SubItem).ID == "300001").LayerLocation), new PointFComparer());
+                OfficeMap local = App.Run(() => { OfficeMap m = new OfficeMap(east); m.LocalLoad(); return m; });
+                Assert.EndsWith(name, local.MapPath);
+                Assert.Contains(local.ItemLocation, kv => kv.Key.ID == "300001");
+            }
+            finally
+            {
+                CloseOpened(before);
+                App.Run(() =>
+                {
+                    SubItem camera = east.Items["300001"];
+                    camera.Location = Point.Empty;
+                    camera.Save();
+                    east.MapPath = "";
+                    east.Save();
+                    if (map.IsDisposed) return;
+                    map.Controls.OfType<ImageMapControl.ImageMapControl>().Single().IsEdited = false;
+                    map.Editable = false;
+                    MapTool(map, "Refresh").PerformClick();
+                });
+                System.IO.File.Delete(source);
+                System.IO.File.Delete(picture);
+            }
+        }
+
+        /// <summary>Layer points are floats rounded on the way to the server.</summary>
+        class PointFComparer : System.Collections.Generic.IEqualityComparer<PointF>
+        {
+            public bool Equals(PointF a, PointF b) { return Math.Abs(a.X - b.X) <= 1 && Math.Abs(a.Y - b.Y) <= 1; }
+            public int GetHashCode(PointF p) { return 0; }
+        }
+
+        [Fact]
+        public void CameraOnTheMapPlaysItsVideoAndOpensItsInfo()
+        {
+            LoggedIn();
+            Office east;
+            MapContainer map = OpenMap(out east);
+            ImageMapControl.ImageMapControl image = App.Run(() => map.Controls.OfType<ImageMapControl.ImageMapControl>().Single());
+            CameraDevice camera = App.Run(() => east.Items["300001"] as CameraDevice);
+            // a camera placed at the server comes up as a layer of the office's map
+            App.Run(() => { camera.Location = new Point(60, 50); camera.Save(); MapTool(map, "Refresh").PerformClick(); });
+            try
+            {
+                UCLayer layer = App.Run(() => (UCLayer)image.Layers.Single(l => l.LayerInfo == camera));
+                Assert.True(App.Handle<PlayVideoForm, bool>(() => layer.ContextMenuStrip.Items["PlayVideo"].PerformClick(), f => { f.Close(); return true; }));
                 // 播放选中视频: the selected camera plays in the video view
                 Assert.True(App.WaitFor(() => !camera.IsPlaying));
                 App.Run(() => { layer.IsSelected = true; MapTool(map, "PlayAll").PerformClick(); });
                 Assert.True(App.WaitFor(() => camera.IsPlaying));
                 App.Run(() => SixteenVideo.SixteenVideoViewContentHelper.Manager.StopAllPlay());
-                Assert.True(App.Handle<DeviceView.FrmEditDeviceView, bool>(() => ((UCLayer)layer).ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f => { f.Close(); return f.Text.Contains(camera.Name); }));
+                Assert.True(App.Handle<DeviceView.FrmEditDeviceView, bool>(() => layer.ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f => { f.Close(); return f.Text.Contains(camera.Name); }));
             }
             finally
             {
-                App.Run(() => { camera.Location = Point.Empty; camera.Save(); east.MapPath = ""; east.Save(); });
-                System.IO.File.Delete(picture);
+                App.Run(() => { camera.Location = Point.Empty; camera.Save(); MapTool(map, "Refresh").PerformClick(); });
             }
         }
 
@@ -101,45 +169,49 @@ namespace NetView.Tests
         public void MapPictureServerComesFromTheServerAndDeviceInfoIsKeptThereAndPopsUp()
         {
             LoggedIn();
-            App.Run(() => App.Menu("View", "EditFlatMap").PerformClick());
-            MapContainer map = App.Run(() => ((MapViewControl)FlatMapViewContent.Instance.Control).MapContainer);
-            Office east = App.Run(() => ModuleManager.Instance.RootOffice.Items["2"] as Office);
+            Form[] before = App.Run(() => Application.OpenForms.Cast<Form>().ToArray());
+            Office east;
+            MapContainer map = OpenMap(out east);
             ImageMapControl.ImageMapControl image = App.Run(() => map.Controls.OfType<ImageMapControl.ImageMapControl>().Single());
-            App.Run(() => map.Office = east);
-
-            // 图片服务器: the dialog shows the picture server the CMS keeps for the user
-            Assert.True(App.WaitFor(() => MapTool(map, "Ftp").Available));
-            string shown = App.Handle<DeviceView.FrmFTPServerSetting, string>(() => MapTool(map, "Ftp").PerformClick(), f =>
+            ToolStripDropDown popup = null;
+            try
             {
-                string s = f.IP + ":" + f.Port + " " + f.User;
-                f.AcceptButton.PerformClick();
-                return s;
-            });
-            Assert.Equal("127.0.0.1:21 netview", shown);
+                // 图片服务器: the dialog shows the picture server the CMS keeps for the user
+                Assert.True(App.WaitFor(() => MapTool(map, "Ftp").Available));
+                App.MainForm.BeginInvoke((MethodInvoker)(() => MapTool(map, "Ftp").PerformClick()));
+                DeviceView.FrmFTPServerSetting setting = null;
+                Assert.True(App.WaitFor(() => (setting = Application.OpenForms.OfType<DeviceView.FrmFTPServerSetting>().FirstOrDefault(f => f.Visible && f.Modal)) != null), "no picture-server dialog");
+                Assert.Equal("127.0.0.1:21 netview", App.Run(() => setting.IP + ":" + setting.Port + " " + setting.User));
+                App.Run(() => setting.AcceptButton.PerformClick());
 
-            // 设备信息 of the placed encoder: saved and sent to the picture server, then shown on hover
-            UCLayer layer = App.Run(() => (UCLayer)image.Layers.Single(l => (l.LayerInfo as SubItem).ID == "2001"));
-            string describe = "rtmap " + DateTime.Now.Ticks;
-            App.Handle<DeviceView.FrmEditDeviceView, bool>(() => layer.ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f =>
+                // 设备信息 of the placed encoder: saved and sent to the picture server, then shown on hover
+                UCLayer layer = App.Run(() => (UCLayer)image.Layers.Single(l => (l.LayerInfo as SubItem).ID == "2001"));
+                string describe = "rtmap " + DateTime.Now.Ticks;
+                App.Handle<DeviceView.FrmEditDeviceView, bool>(() => layer.ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f =>
+                {
+                    f.Controls.OfType<DeviceView.UCDeviceView>().Single().Describe = describe;
+                    f.Controls.OfType<Panel>().Single().Controls.OfType<Button>().Single(b => b.Text == "保存").PerformClick();
+                    return true;
+                });
+                Assert.True(App.WaitFor(() => !Application.OpenForms.OfType<DeviceView.FrmEditDeviceView>().Any(f => f.Visible)));
+                DeviceView.FTPServer ftp = new DeviceView.FTPServer(App.Run(() => ModuleManager.Instance.Context.User.ID));
+                Assert.True(ftp.ReadLocal());
+                string local = System.IO.Path.Combine(Application.StartupPath, "AddIns/Misc/DeviceView/Devices/2001.xml");
+                System.IO.File.Delete(local);
+                Assert.True(ftp.DownLoadFile("2001.xml"));
+                Assert.Contains(describe, System.IO.File.ReadAllText(local));
+
+                App.Run(() => typeof(Control).GetMethod("OnMouseHover", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(layer, new object[] { EventArgs.Empty }));
+                // the pop-up (a drop-down the map keeps) shows the device's description
+                object tip = typeof(MapContainer).GetField("deviceToolTip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(map);
+                popup = (ToolStripDropDown)tip.GetType().GetField("tsdd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip);
+                Assert.True(App.Run(() => popup.Visible && ((DeviceView.UCDeviceView)((ToolStripControlHost)popup.Items[0]).Control).Describe == describe));
+            }
+            finally
             {
-                f.Controls.OfType<DeviceView.UCDeviceView>().Single().Describe = describe;
-                f.Controls.OfType<Panel>().Single().Controls.OfType<Button>().Single(b => b.Text == "保存").PerformClick();
-                return true;
-            });
-            Assert.True(App.WaitFor(() => !Application.OpenForms.OfType<DeviceView.FrmEditDeviceView>().Any(f => f.Visible)));
-            DeviceView.FTPServer ftp = new DeviceView.FTPServer(App.Run(() => ModuleManager.Instance.Context.User.ID));
-            Assert.True(ftp.ReadLocal());
-            string local = System.IO.Path.Combine(Application.StartupPath, "AddIns/Misc/DeviceView/Devices/2001.xml");
-            System.IO.File.Delete(local);
-            Assert.True(ftp.DownLoadFile("2001.xml"));
-            Assert.Contains(describe, System.IO.File.ReadAllText(local));
-
-            App.Run(() => typeof(Control).GetMethod("OnMouseHover", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(layer, new object[] { EventArgs.Empty }));
-            // the pop-up (a drop-down the map keeps) shows the device's description
-            object tip = typeof(MapContainer).GetField("deviceToolTip", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(map);
-            ToolStripDropDown popup = (ToolStripDropDown)tip.GetType().GetField("tsdd", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tip);
-            Assert.True(App.Run(() => popup.Visible && ((DeviceView.UCDeviceView)((ToolStripControlHost)popup.Items[0]).Control).Describe == describe));
-            App.Run(() => popup.Close());
+                if (popup != null) App.Run(() => popup.Close());
+                CloseOpened(before);
+            }
         }
 
         static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
