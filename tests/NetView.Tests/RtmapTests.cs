@@ -236,7 +236,7 @@ namespace NetView.Tests
         }
 
         [Fact]
-        public void LocationConfigurationCreatesAProvinceWithACityAndDeletesThem()
+        public void LocationConfigurationCreatesRenamesAndDeletesAProvinceAndACity()
         {
             LoggedIn();
             string city = "rtmap" + DateTime.Now.Ticks % 100000;
@@ -255,12 +255,24 @@ namespace NetView.Tests
                 node.EndEdit(false);
                 Province province = (Province)node.Tag;
                 Assert.Same(province, list.Tag);
+                // 重命名省份: the name typed in the node's edit box is saved
+                ToolbarUpdate(provinceTools);
+                provinceTools.Items["RenameProvince"].PerformClick();
+                Find<TextBox>(tree).Text = city + "省";
+                node.EndEdit(false);
+                Assert.Contains(city + "省", Regions(""));
                 // 新建城市 in the province's list, named in the new row
                 ToolbarUpdate(cityTools);
                 cityTools.Items["CreateCity"].PerformClick();
                 typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new LabelEditEventArgs(0, city) });
                 Assert.Equal(new[] { city }, Regions(province.ID));
                 Assert.Equal(before.Length + 1, Regions("").Length);
+                // 重命名城市
+                list.Items[0].Selected = true;
+                ToolbarUpdate(cityTools);
+                cityTools.Items["RenameCity"].PerformClick();
+                typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new LabelEditEventArgs(0, city + "市") });
+                Assert.Equal(new[] { city + "市" }, Regions(province.ID));
                 // 删除城市, then 删除省份
                 list.Items[0].Selected = true;
                 ToolbarUpdate(cityTools);
