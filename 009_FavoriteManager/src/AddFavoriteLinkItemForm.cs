@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.Utility;
 
 namespace FavoriteManager
 {
@@ -85,22 +86,10 @@ namespace FavoriteManager
             }
         }
 
-        private void CollectChecked(TreeNodeCollection nodes, System.Collections.Generic.List<Device> devices)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                if (node.Checked && node.Tag is Device)
-                {
-                    devices.Add(node.Tag as Device);
-                }
-                CollectChecked(node.Nodes, devices);
-            }
-        }
-
         void btnOK_Click(object sender, EventArgs e)
         {
             System.Collections.Generic.List<Device> devices = new System.Collections.Generic.List<Device>();
-            CollectChecked(treeView.Nodes, devices);
+            TreeViewHelper.GetCheckedNodeList<Device, Device>(treeView, devices);
             foreach (Device device in devices)
             {
                 bool exists = false;

@@ -95,30 +95,13 @@ namespace FavoriteManager
             }
             return node;
         }
-
-        private TreeNode FindNode(TreeNodeCollection nodes, object tag)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                if (node.Tag == tag)
-                {
-                    return node;
-                }
-                TreeNode found = FindNode(node.Nodes, tag);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
         #endregion
 
         #region 收藏夹事件
         void FavoriteService_ItemCreated(object sender, FavoriteItemEventArgs e)
         {
-            TreeNode parent = FindNode(treeView.Nodes, e.Item.Parent);
-            if (parent != null && FindNode(parent.Nodes, e.Item) == null)
+            TreeNode parent = TreeViewHelper.GetNodeByTag(treeView, e.Item.Parent);
+            if (parent != null && TreeViewHelper.GetNodeByTag(parent, e.Item, true) == null)
             {
                 TreeNode node = CreateNode(e.Item);
                 parent.Nodes.Add(node);
@@ -129,7 +112,7 @@ namespace FavoriteManager
 
         void FavoriteService_ItemDeleted(object sender, FavoriteItemEventArgs e)
         {
-            TreeNode node = FindNode(treeView.Nodes, e.Item);
+            TreeNode node = TreeViewHelper.GetNodeByTag(treeView, e.Item);
             if (node != null)
             {
                 node.Remove();
@@ -138,7 +121,7 @@ namespace FavoriteManager
 
         void FavoriteService_ItemUpdated(object sender, FavoriteItemEventArgs e)
         {
-            TreeNode node = FindNode(treeView.Nodes, e.Item);
+            TreeNode node = TreeViewHelper.GetNodeByTag(treeView, e.Item);
             if (node != null && node.Text != e.Item.Name)
             {
                 node.Text = e.Item.Name;

@@ -166,42 +166,22 @@ namespace TORTAVIA.NetView.AddIn
 
         public void Play()
         {
-            IVideoDecode decode = GetDecode();
-            if (decode != null)
-            {
-                decode.Callback = delegate { Raise(PlayedAfterPause); };
-                decode.Play();
-            }
+            Command(delegate { Raise(PlayedAfterPause); }, delegate(IVideoDecode decode) { decode.Play(); });
         }
 
         public void Stop()
         {
-            IVideoDecode decode = GetDecode();
-            if (decode != null)
-            {
-                decode.Callback = delegate { Raise(Stoped); };
-                decode.Stop();
-            }
+            Command(delegate { Raise(Stoped); }, delegate(IVideoDecode decode) { decode.Stop(); });
         }
 
         public void Pause()
         {
-            IVideoDecode decode = GetDecode();
-            if (decode != null)
-            {
-                decode.Callback = delegate { Raise(Paused); };
-                decode.Pause();
-            }
+            Command(delegate { Raise(Paused); }, delegate(IVideoDecode decode) { decode.Pause(); });
         }
 
         public void Restart()
         {
-            IVideoDecode decode = GetDecode();
-            if (decode != null)
-            {
-                decode.Callback = delegate { Raise(Restarted); };
-                decode.Restart();
-            }
+            Command(delegate { Raise(Restarted); }, delegate(IVideoDecode decode) { decode.Restart(); });
         }
 
         /// <summary>
@@ -264,6 +244,19 @@ namespace TORTAVIA.NetView.AddIn
                     }
                 };
                 decode.Speed(speed);
+            }
+        }
+
+        /// <summary>
+        /// 向通道上的解码对象发送命令，解码器应答成功后执行 callback
+        /// </summary>
+        private void Command(VideoDecodeCallBack callback, Action<IVideoDecode> send)
+        {
+            IVideoDecode decode = GetDecode();
+            if (decode != null)
+            {
+                decode.Callback = callback;
+                send(decode);
             }
         }
 
