@@ -12,22 +12,15 @@ namespace SearchAddIns.AlarmSearch
     /// 告警查询视图，Instance 为最近建立的一个
     /// </summary>
     [LogoutClosed]
-    public class AlarmViewContent : AbstractViewContent, ISearchView
+    public class AlarmViewContent : SearchViewContent<AlarmViewContent>
     {
-        private static AlarmViewContent m_Instance;
         protected AlarmControl m_AlarmControl;
 
         public AlarmViewContent()
         {
-            m_Instance = this;
             m_AlarmControl = new AlarmControl();
             m_AlarmControl.Avc = this;
             TitleName = "告警查询";
-        }
-
-        public static AlarmViewContent Instance
-        {
-            get { return m_Instance; }
         }
 
         public override Control Control
@@ -35,21 +28,7 @@ namespace SearchAddIns.AlarmSearch
             get { return m_AlarmControl; }
         }
 
-        public event EventHandler CancelSearch;
-
-        /// <summary>
-        /// 用户取消正在进行的查询
-        /// </summary>
-        public void OnCancelSearch(EventArgs e)
-        {
-            EventHandler handler = CancelSearch;
-            if (handler != null)
-            {
-                handler(this, e);
-            }
-        }
-
-        public void ShowResult(IConditions condition, DataSet result)
+        public override void ShowResult(IConditions condition, DataSet result)
         {
             m_AlarmControl.alrmListControl.AddResult(condition, result);
         }
@@ -60,16 +39,6 @@ namespace SearchAddIns.AlarmSearch
         public void OutInterfewrSetDetail(SubItem si, DateTime dt)
         {
             m_AlarmControl.SetOutInterfer(si, dt);
-        }
-
-        public override void Dispose()
-        {
-            if (m_Instance == this)
-            {
-                m_Instance = null;
-            }
-            m_AlarmControl.Dispose();
-            base.Dispose();
         }
     }
 

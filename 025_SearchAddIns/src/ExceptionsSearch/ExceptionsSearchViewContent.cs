@@ -12,27 +12,20 @@ namespace SearchAddIns.ExceptionsSearch
     /// 异常查询视图，Instance 为最近建立的一个
     /// </summary>
     [LogoutClosed]
-    public class ExceptionsSearchViewContent : AbstractViewContent, ISearchView
+    public class ExceptionsSearchViewContent : SearchViewContent<ExceptionsSearchViewContent>
     {
         /// <summary>
         /// 55125 应答中的结果表
         /// </summary>
         public const string ResultTable = "DEVICE_EXCEPTION_QUERY_RES";
 
-        private static ExceptionsSearchViewContent m_Instance;
         private ExceptionsSearchCtrl m_Control;
 
         public ExceptionsSearchViewContent()
         {
-            m_Instance = this;
             m_Control = new ExceptionsSearchCtrl();
             m_Control.ExpSearchViewContent = this;
             TitleName = "异常查询";
-        }
-
-        public static ExceptionsSearchViewContent Instance
-        {
-            get { return m_Instance; }
         }
 
         public override Control Control
@@ -40,37 +33,13 @@ namespace SearchAddIns.ExceptionsSearch
             get { return m_Control; }
         }
 
-        public event EventHandler CancelSearch;
-
-        /// <summary>
-        /// 用户取消正在进行的查询
-        /// </summary>
-        public void OnCancelSearch(EventArgs e)
-        {
-            EventHandler handler = CancelSearch;
-            if (handler != null)
-            {
-                handler(this, e);
-            }
-        }
-
-        public void ShowResult(IConditions condition, DataSet result)
+        public override void ShowResult(IConditions condition, DataSet result)
         {
             DataTable table = result.Tables[ResultTable];
             if (table != null)
             {
                 m_Control.UpdateDate(table, condition.Owner);
             }
-        }
-
-        public override void Dispose()
-        {
-            if (m_Instance == this)
-            {
-                m_Instance = null;
-            }
-            m_Control.Dispose();
-            base.Dispose();
         }
     }
 }

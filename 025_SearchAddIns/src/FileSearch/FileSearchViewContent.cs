@@ -11,22 +11,15 @@ namespace SearchAddIns.FileSearch
     /// 录像查询视图（查询、回放和下载录像文件），Instance 为最近建立的一个
     /// </summary>
     [LogoutClosed]
-    public class FileSearchViewContent : AbstractViewContent, ISearchView
+    public class FileSearchViewContent : SearchViewContent<FileSearchViewContent>
     {
-        private static FileSearchViewContent m_Instance;
         public FileSearchControl fileSearchControl;
 
         public FileSearchViewContent()
         {
-            m_Instance = this;
             fileSearchControl = new FileSearchControl();
             fileSearchControl.View = this;
             TitleName = "录像查询";
-        }
-
-        public static FileSearchViewContent Instance
-        {
-            get { return m_Instance; }
         }
 
         public override Control Control
@@ -34,34 +27,13 @@ namespace SearchAddIns.FileSearch
             get { return fileSearchControl; }
         }
 
-        public event EventHandler CancelSearch;
-
-        public void OnCancelSearch(EventArgs e)
-        {
-            EventHandler handler = CancelSearch;
-            if (handler != null)
-            {
-                handler(this, e);
-            }
-        }
-
-        public void ShowResult(IConditions condition, DataSet result)
+        public override void ShowResult(IConditions condition, DataSet result)
         {
             DataTable table = result.Tables[FileConditions.ResultTable];
             if (table != null)
             {
                 fileSearchControl.fileSearchListView.AddFiles(table, condition.Owner as TORTAVIA.NetView.Module.Entity.CameraDevice);
             }
-        }
-
-        public override void Dispose()
-        {
-            if (m_Instance == this)
-            {
-                m_Instance = null;
-            }
-            fileSearchControl.Dispose();
-            base.Dispose();
         }
     }
 }
