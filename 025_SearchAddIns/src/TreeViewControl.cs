@@ -138,30 +138,13 @@ namespace SearchAddIns
         /// </summary>
         public void SetTreeNodeByTag(SubItem item)
         {
-            TreeNode node = FindNode(treeView.Nodes, item);
+            TreeNode node = TreeViewHelper.GetNodeByTag(treeView, item);
             if (node != null)
             {
                 node.Checked = true;
                 treeView.SelectedNode = node;
                 node.EnsureVisible();
             }
-        }
-
-        private TreeNode FindNode(TreeNodeCollection nodes, object tag)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                if (node.Tag == tag)
-                {
-                    return node;
-                }
-                TreeNode found = FindNode(node.Nodes, tag);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
         }
     }
 }

@@ -9,6 +9,7 @@ using TORTAVIA.NetView.LocalDBService;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Collection;
 using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.Utility;
 using TORTAVIA.NetView.Utility.Base;
 using VideoWallPlay;
 
@@ -258,23 +259,6 @@ namespace VideoWallPatrol
             };
             return node;
         }
-
-        private TreeNode FindNode(TreeNodeCollection nodes, object tag)
-        {
-            foreach (TreeNode node in nodes)
-            {
-                if (node.Tag == tag)
-                {
-                    return node;
-                }
-                TreeNode found = FindNode(node.Nodes, tag);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
         #endregion
 
         #region 目录
@@ -297,7 +281,7 @@ namespace VideoWallPatrol
             folder.ScreenWall = parent.ScreenWall;
             folder.Save();
             parent.ChildItems.Add(folder);
-            tree.SelectedNode = AddNode(FindNode(tree.Nodes, parent), folder);
+            tree.SelectedNode = AddNode(TreeViewHelper.GetNodeByTag(tree, parent), folder);
         }
 
         public void DelFolder()
@@ -338,7 +322,7 @@ namespace VideoWallPatrol
             {
                 parent.ChildItems.Remove(item);
             }
-            TreeNode node = FindNode(tree.Nodes, item);
+            TreeNode node = TreeViewHelper.GetNodeByTag(tree, item);
             if (node != null)
             {
                 node.Remove();
@@ -381,7 +365,7 @@ namespace VideoWallPatrol
             }
             queue.Save();
             parent.ChildItems.Add(queue);
-            tree.SelectedNode = AddQueue(FindNode(tree.Nodes, parent), queue);
+            tree.SelectedNode = AddQueue(TreeViewHelper.GetNodeByTag(tree, parent), queue);
         }
 
         public void EditQueue()
@@ -399,7 +383,7 @@ namespace VideoWallPatrol
                 }
             }
             queue.Save();
-            TreeNode node = FindNode(tree.Nodes, queue);
+            TreeNode node = TreeViewHelper.GetNodeByTag(tree, queue);
             if (node != null)
             {
                 node.Text = queue.Name;
