@@ -163,8 +163,9 @@ namespace NetView.Tests
             });
             LocalScreenWall wall = EditEntity<LocalScreenWall>(Tool(cfg, "NewWall"), w => { w.Name = WallName(port); w.Rows = 2; w.Columns = 2; });
             // the new wall is picked in the wall tree once the editor has closed
-            TreeView walls = App.Run(() => Find<TreeView>(cfg, t => t.Nodes.Count > 0 && t.Nodes[0].Tag is LocalScreenWall));
-            Assert.True(App.WaitFor(() => walls.SelectedNode != null && walls.SelectedNode.Tag == wall));
+            TreeView walls = null;
+            Assert.True(App.WaitFor(() => (walls = Find<TreeView>(cfg, t => t.Nodes.Count > 0 && t.Nodes[0].Tag is LocalScreenWall)) != null
+                && walls.SelectedNode != null && walls.SelectedNode.Tag == wall));
             // the panel edits the new wall (not an older one): 快速分屏 offers its rows and columns
             HandleForm(() => Tool(cfg, "NewQuickScreen").PerformClick(), f => f.Controls.OfType<TextBox>().Any(), f =>
             {
@@ -210,7 +211,6 @@ namespace NetView.Tests
                     LocalScreenWall wall = ConfigureWall(port);
                     Assert.Equal(4, wall.Screens.Count);
                     Assert.Equal("1", wall.Screens.Single(sc => sc.OutputChannel != null).OutputChannel.ID);
-                    Console.WriteLine(App.Run(() => string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Text))));
                 }
                 finally
                 {
