@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using AlarmLinkage;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
 
@@ -10,10 +11,8 @@ namespace CameraLinkageNotify
 	/// 摄像头联动的编辑窗口：告警产生时弹出视频窗口、告警清除时关闭窗口、抓拍和录像。
 	/// 确定后写回联动对象，并记入CameraLinkageNotifyConfigService，作为下次新建联动的默认值。
 	/// </summary>
-	public class CameraLinkageNotifyEditorForm : Form, ILinkageNotifyEditor
+	public class CameraLinkageNotifyEditorForm : LinkageNotifyEditorForm<CameraLinkageNotify>
 	{
-		private CameraLinkageNotify m_Notify;
-
 		private CheckBox m_PopupWindow = new CheckBox();
 		private CheckBox m_CloseWindow = new CheckBox();
 		private CheckBox m_Capture = new CheckBox();
@@ -125,7 +124,7 @@ namespace CameraLinkageNotify
 
 		#region ILinkageNotifyEditor 成员
 
-		public void Init(ILinkageNotify bi)
+		public override void Init(ILinkageNotify bi)
 		{
 			m_Notify = bi as CameraLinkageNotify;
 			if (m_Notify == null)
@@ -142,24 +141,6 @@ namespace CameraLinkageNotify
 			m_Record.Checked = m_Notify.IsRecord;
 			m_MaxRecord.Value = InRange(m_MaxRecord, m_Notify.MaxRecord);
 			UpdateEnabled(this, EventArgs.Empty);
-		}
-
-		public DialogResult ShowEditor()
-		{
-			return this.ShowDialog();
-		}
-
-		public void ShowEditor(Point Location)
-		{
-			this.StartPosition = FormStartPosition.Manual;
-			this.Location = Location;
-			this.ShowDialog();
-		}
-
-		public void UnInit()
-		{
-			m_Notify = null;
-			this.Dispose();
 		}
 
 		#endregion

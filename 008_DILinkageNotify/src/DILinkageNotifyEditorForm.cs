@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using AlarmLinkage;
 using ICSharpCode.Core;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
@@ -11,11 +12,10 @@ namespace DILinkageNotify
     /// 开关量联动的编辑窗口：设备树中列出所有摄像头，单击某一列切换该摄像头的弹出窗口、抓拍、录像。
     /// 右键菜单（插件树路径ContextMenuPath，Owner是设备树）提供全选、清除、复制、粘贴和应用到编码器、局站、所有设备。
     /// </summary>
-    public class DILinkageNotifyEditorForm : Form, ILinkageNotifyEditor
+    public class DILinkageNotifyEditorForm : LinkageNotifyEditorForm<DILinkageNotify>
     {
         public const string ContextMenuPath = "/Zxvnms/AlarmLinkage/DILinkageNotify/ContextMenu";
 
-        private DILinkageNotify m_Notify;
         private TreeListView m_TreeListView = new TreeListView();
         private Button m_Ok = new Button();
         private Button m_Cancel = new Button();
@@ -83,7 +83,7 @@ namespace DILinkageNotify
 
         #region ILinkageNotifyEditor 成员
 
-        public void Init(ILinkageNotify bi)
+        public override void Init(ILinkageNotify bi)
         {
             m_Notify = bi as DILinkageNotify;
             m_TreeListView.Items.Clear();
@@ -97,24 +97,6 @@ namespace DILinkageNotify
             {
                 item.ExpandAll();
             }
-        }
-
-        public DialogResult ShowEditor()
-        {
-            return this.ShowDialog();
-        }
-
-        public void ShowEditor(Point Location)
-        {
-            this.StartPosition = FormStartPosition.Manual;
-            this.Location = Location;
-            this.ShowDialog();
-        }
-
-        public void UnInit()
-        {
-            m_Notify = null;
-            this.Dispose();
         }
 
         #endregion

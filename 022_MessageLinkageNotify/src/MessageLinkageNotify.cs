@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using AlarmLinkage;
 using ICSharpCode.Core;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
@@ -230,9 +231,8 @@ namespace MessageLinkageNotify
     /// <summary>
     /// 短信联动的编辑窗口：手机号、发送方式和告警清除时是否发送。
     /// </summary>
-    public class MessageLinkageNotifyEditorForm : Form, ILinkageNotifyEditor
+    public class MessageLinkageNotifyEditorForm : LinkageNotifyEditorForm<MessageLinkageNotify>
     {
-        private MessageLinkageNotify m_Notify;
         private TextBox m_PhoneNO = new TextBox();
         private RadioButton m_GateWay = new RadioButton();
         private RadioButton m_Modem = new RadioButton();
@@ -274,7 +274,7 @@ namespace MessageLinkageNotify
             this.CancelButton = m_Cancel;
         }
 
-        public void Init(ILinkageNotify bi)
+        public override void Init(ILinkageNotify bi)
         {
             m_Notify = bi as MessageLinkageNotify;
             if (m_Notify == null)
@@ -285,24 +285,6 @@ namespace MessageLinkageNotify
             m_GateWay.Checked = m_Notify.Mode == MessageSendMode.GateWay;
             m_Modem.Checked = m_Notify.Mode == MessageSendMode.Modem;
             m_Elimination.Checked = m_Notify.IsNotifyAlarmElimination;
-        }
-
-        public DialogResult ShowEditor()
-        {
-            return this.ShowDialog();
-        }
-
-        public void ShowEditor(Point Location)
-        {
-            this.StartPosition = FormStartPosition.Manual;
-            this.Location = Location;
-            this.ShowDialog();
-        }
-
-        public void UnInit()
-        {
-            m_Notify = null;
-            this.Dispose();
         }
 
         private void Ok_Click(object sender, EventArgs e)

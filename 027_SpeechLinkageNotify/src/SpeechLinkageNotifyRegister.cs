@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using AlarmLinkage;
 using ICSharpCode.Core;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
@@ -105,9 +106,8 @@ namespace SpeechLinkageNotify
     /// <summary>
     /// 语音联动的编辑窗口：使用系统默认配置（按告警类型的声音），或者指定语音文件。
     /// </summary>
-    public class SpeechLinkageNotifyEditForm : Form, ILinkageNotifyEditor
+    public class SpeechLinkageNotifyEditForm : LinkageNotifyEditorForm<SpeechLinkageNotify>
     {
-        private SpeechLinkageNotify m_Notify;
         private RadioButton m_Default = new RadioButton();
         private RadioButton m_UserDefine = new RadioButton();
         private TextBox m_SoundFile = new TextBox();
@@ -177,7 +177,7 @@ namespace SpeechLinkageNotify
 
         #region ILinkageNotifyEditor 成员
 
-        public void Init(ILinkageNotify bi)
+        public override void Init(ILinkageNotify bi)
         {
             m_Notify = bi as SpeechLinkageNotify;
             if (m_Notify == null)
@@ -189,24 +189,6 @@ namespace SpeechLinkageNotify
             m_SoundFile.Text = m_Notify.SoundFile;
             m_Elimination.Checked = m_Notify.IsNotifyAlarmElimination;
             UserDefine_CheckedChanged(this, EventArgs.Empty);
-        }
-
-        public DialogResult ShowEditor()
-        {
-            return this.ShowDialog();
-        }
-
-        public void ShowEditor(Point Location)
-        {
-            this.StartPosition = FormStartPosition.Manual;
-            this.Location = Location;
-            this.ShowDialog();
-        }
-
-        public void UnInit()
-        {
-            m_Notify = null;
-            this.Dispose();
         }
 
         #endregion
