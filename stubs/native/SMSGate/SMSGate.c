@@ -7,25 +7,11 @@
  *   SMSSend from=<corporator> to=<phone> text=<content>
  * Build: gcc -shared -fPIC -O2 -o libSMSGate.so SMSGate.c
  */
-#include <stdarg.h>
-#include <stdio.h>
-#include <stdlib.h>
+#define LOG_ENV "SMS_LOG"
+#define LOG_FILE "sms.log"
+#include "../log_line.h"
 
 static int inited;
-
-static void log_line(const char *format, ...)
-{
-    const char *file = getenv("SMS_LOG");
-    FILE *f = fopen(file && *file ? file : "sms.log", "a");
-    if (!f)
-        return;
-    va_list args;
-    va_start(args, format);
-    vfprintf(f, format, args);
-    va_end(args);
-    fputc('\n', f);
-    fclose(f);
-}
 
 /* Returns 0 on success. The password is not written to the log. */
 int InitSendDll(const char *url, const char *companyId, const char *companyPassword, unsigned int port)

@@ -7,25 +7,11 @@
  *   SendMsg to=<number> text=<content>
  * Build: gcc -shared -fPIC -O2 -o libSmsAT.so SmsAT.c
  */
-#include <stdarg.h>
-#include <stdio.h>
-#include <stdlib.h>
+#define LOG_ENV "SMS_LOG"
+#define LOG_FILE "sms.log"
+#include "../log_line.h"
 
 static int opened;
-
-static void log_line(const char *format, ...)
-{
-    const char *file = getenv("SMS_LOG");
-    FILE *f = fopen(file && *file ? file : "sms.log", "a");
-    if (!f)
-        return;
-    va_list args;
-    va_start(args, format);
-    vfprintf(f, format, args);
-    va_end(args);
-    fputc('\n', f);
-    fclose(f);
-}
 
 int InitCommu(void)
 {

@@ -8,10 +8,10 @@
  *   DealAlarmEventEx to=<devicebp> device=<devicename> clear=<0|1> time=<yyyy-mm-dd hh:mm:ss>
  * Build: gcc -shared -fPIC -O2 -o libSmsCfg.so SmsCfg.c
  */
-#include <stdarg.h>
 #include <stdint.h>
-#include <stdio.h>
-#include <stdlib.h>
+#define LOG_ENV "SMS_LOG"
+#define LOG_FILE "sms.log"
+#include "../log_line.h"
 
 typedef struct { uint16_t year, month, dayofweek, day, hour, minute, second, milliseconds; } SYSTEMTIME_T;
 
@@ -25,20 +25,6 @@ typedef struct {
 } MODEMMESSAGE;
 
 static int inited;
-
-static void log_line(const char *format, ...)
-{
-    const char *file = getenv("SMS_LOG");
-    FILE *f = fopen(file && *file ? file : "sms.log", "a");
-    if (!f)
-        return;
-    va_list args;
-    va_start(args, format);
-    vfprintf(f, format, args);
-    va_end(args);
-    fputc('\n', f);
-    fclose(f);
-}
 
 int InitModule(void)
 {

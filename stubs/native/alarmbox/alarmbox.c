@@ -8,11 +8,11 @@
  *   DealAlarmEvent event=<n> alarm=<low>,<middle>,<high> confirm=<low>,<middle>,<high> total=<..> level=<n> device=<name>
  * Build: gcc -shared -fPIC -O2 -o libalarmbox.so alarmbox.c
  */
-#include <stdarg.h>
-#include <stdio.h>
-#include <stdlib.h>
 #include <stdint.h>
 #include <string.h>
+#define LOG_ENV "ALARMBOX_LOG"
+#define LOG_FILE "alarmbox.log"
+#include "../log_line.h"
 
 #pragma pack(push, 1)
 typedef struct { uint16_t year, month, dayofweek, day, hour, minute, second, milliseconds; } SYSTEMTIME_T;
@@ -59,20 +59,6 @@ typedef struct {
 #pragma pack(pop)
 
 static int inited;
-
-static void log_line(const char *format, ...)
-{
-    const char *file = getenv("ALARMBOX_LOG");
-    FILE *f = fopen(file && *file ? file : "alarmbox.log", "a");
-    if (!f)
-        return;
-    va_list args;
-    va_start(args, format);
-    vfprintf(f, format, args);
-    va_end(args);
-    fputc('\n', f);
-    fclose(f);
-}
 
 int InitModule(void)
 {
