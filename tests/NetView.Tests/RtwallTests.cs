@@ -418,6 +418,43 @@ namespace NetView.Tests
         }
 
         [Fact]
+        public void ServerVgaLayoutStartsAndIsLeftThroughTheCms()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            // View / 电视墙监控 at the centre, the wall on the VGA decoder (cms-data.xml), its first screen selected
+            App.Run(() => App.Menu("View", "VideoWallPlay").PerformClick());
+            TabControl tabs = App.Run(() => Find<TabControl>(View<VideoWallPlay.VideoWallPlayViewContent>()));
+            TORTAVIA.NetView.AddIn.ScreenWallUnit unit = App.Run(() =>
+            {
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "VGA拼接墙");
+                return Find<TORTAVIA.NetView.AddIn.ScreenWallUnitManager>(tabs.SelectedTab).SelectedItem;
+            });
+            // the VGA items are offered once the CMS has answered GetDecodeState with the decoder's OnWallType
+            Assert.True(App.WaitFor(() => unit.DecodeChannel.OutputChannel.DecoderDevice.OnWallType == OnWallType.VGA));
+            Func<Func<ToolStripItem, bool>, string> click = which =>
+            {
+                string shown = null;
+                HandleForm(() =>
+                {
+                    ICSharpCode.Core.MenuService.UpdateStatus(unit.ContextMenuStrip.Items);
+                    unit.ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Available && which(i)).PerformClick();
+                }, f => f.GetType().Name == "MessageBoxForm", f =>
+                {
+                    shown = (string)f.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(f);
+                    f.Close();
+                });
+                return shown;
+            };
+            string ok = ICSharpCode.Core.ResourceService.GetString("VGAOpration.Success");
+            // 按屏上墙, 退出分屏, the 启动上墙 of the layout submenu, 退出分屏; then nothing is left to leave
+            Assert.Equal(ok, click(i => i.Name == "StartLayout"));
+            Assert.Equal(ok, click(i => i.Name == "EscapeMulti"));
+            Assert.Equal(ok, click(i => i.Text == "启动上墙"));
+            Assert.Equal(ok, click(i => i.Name == "EscapeMulti"));
+            Assert.NotEqual(ok, click(i => i.Name == "EscapeMulti"));
+        }
+
+        [Fact]
         public void LocalWallOutputSplitsIntoFourAndJoinsThroughTheAgency()
         {
             App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
