@@ -47,6 +47,7 @@ namespace VideoWallPlay
         internal VideoWallControl videoControl;
         private ClassicStyleControl deviceTree;
         private VideoWallNavigation navigation;
+        private ScreenWallUnit selectedUnit;
 
         private VideoWallPlayControl()
         {
@@ -96,12 +97,40 @@ namespace VideoWallPlay
 
         private void videoControl_SelectedUnitChanged(object sender, EventArgs e)
         {
+            // 选中的单元换了摄像机时，导航页（云镜控制等）也跟着换
+            if (selectedUnit != null)
+            {
+                selectedUnit.CameraChanged -= new EventHandler<IDNameEventArgs>(selectedUnit_CameraChanged);
+            }
+            selectedUnit = SelectedUnit;
+            if (selectedUnit != null)
+            {
+                selectedUnit.CameraChanged += new EventHandler<IDNameEventArgs>(selectedUnit_CameraChanged);
+            }
             List<object> items = new List<object>();
             if (SelectedUnit != null)
             {
                 items.Add(SelectedUnit);
             }
             navigation.SelectItem(items);
+        }
+
+        private void selectedUnit_CameraChanged(object sender, IDNameEventArgs e)
+        {
+            videoControl_SelectedUnitChanged(sender, e);
+        }
+
+        /// <summary>
+        /// 关闭后不再跟随单元（单元仍挂在共用的解码通道上）
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (selectedUnit != null)
+            {
+                selectedUnit.CameraChanged -= new EventHandler<IDNameEventArgs>(selectedUnit_CameraChanged);
+                selectedUnit = null;
+            }
+            base.Dispose(disposing);
         }
 
         /// <summary>

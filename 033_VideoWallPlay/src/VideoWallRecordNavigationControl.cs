@@ -1,10 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Windows.Forms;
 using ICSharpCode.Core;
 using SixteenVideo;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.Proxy;
 using TORTAVIA.NetView.UI;
 
 namespace VideoWallPlay
@@ -57,17 +60,34 @@ namespace VideoWallPlay
         }
 
         /// <summary>
-        /// 查询电视墙选中的单元正在播放的摄像机的录像：交给录像查询窗口（查当天的录像）
+        /// 查询电视墙选中的单元正在播放的摄像机当天的录像，填入文件列表
         /// </summary>
         public override void Search()
         {
             ScreenWallUnit unit = VideoWallPlayControl.Instance.SelectedUnit;
-            List<CameraDevice> cameras = new List<CameraDevice>();
+            Files.Clear();
             if (unit != null && unit.Camera != null)
             {
-                cameras.Add(unit.Camera);
+                SearchAddIns.FileSearch.FileConditions conditions = new SearchAddIns.FileSearch.FileConditions();
+                conditions.Add("camera_id", unit.Camera.ID);
+                conditions.Add("begin_time", DateTime.Today.ToString("yyyy-MM-dd HH:mm:ss"));
+                conditions.Add("end_time", DateTime.Today.ToString("yyyy-MM-dd 23:59:59"));
+                conditions.Add("record_type", "0");
+                conditions.Add("store_position", "0");
+                DataTable table = DataService.Proxy.ProcessToDataSet(conditions.Protocol).Tables[SearchAddIns.FileSearch.FileConditions.ResultTable];
+                if (table != null)
+                {
+                    foreach (DataRow row in table.Rows)
+                    {
+                        int size;
+                        int.TryParse(row["file_size"].ToString(), out size);
+                        // store_position 2 前端，否则中心存储服务器
+                        Files.Add(new VideoFile(unit.Camera, row["file_name"].ToString(), row["begin_time"].ToString(),
+                            row["store_position"].ToString() == "2" ? FileStorePostion.OtherPosition : FileStorePostion.OnStoreServer, size, ""));
+                    }
+                }
             }
-            SearchAddIns.SearchAddinOutInterfer.QueryFileOuter(cameras, cameras.Count > 0);
+            RefreshFileList();
         }
 
         /// <summary>

@@ -382,13 +382,13 @@ namespace NetView.Tests
             Assert.Contains("SetDecodeConfig 0", log);
         }
 
-        /// <summary>Double-clicks the first camera in the wall view's device tree; returns it.</summary>
-        static CameraDevice PlayFirstCamera(Control play)
+        /// <summary>Double-clicks the first camera (or the camera with that id) in the wall view's device tree; returns it.</summary>
+        static CameraDevice PlayFirstCamera(Control play, string id = null)
         {
             return App.Run(() =>
             {
                 TreeView tree = Find<TreeView>(play, t => t.Parent is SixteenVideo.ClassicalStyleExplorerControl);
-                TreeNode node = tree.Nodes.Cast<TreeNode>().SelectMany(Descendants).First(n => n.Tag is CameraDevice);
+                TreeNode node = tree.Nodes.Cast<TreeNode>().SelectMany(Descendants).First(n => n.Tag is CameraDevice && (id == null || ((CameraDevice)n.Tag).ID == id));
                 Raise(tree, "OnNodeMouseDoubleClick", new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0));
                 return (CameraDevice)node.Tag;
             });
@@ -415,6 +415,93 @@ namespace NetView.Tests
             App.Run(() => WorkbenchSingleton.Workbench.ViewContentCollection.Cast<IViewContent>().Single(v => v is VideoWallPlay.VideoWallPlayViewContent).WorkbenchWindow.CloseWindow(true));
             TORTAVIA.NetView.AddIn.ScreenWallUnit reopened = unit();
             Assert.True(App.WaitFor(() => reopened.Camera != null && reopened.Camera.ID == camera.ID));
+        }
+
+        /// <summary>
+        /// Opens View / 电视墙监控 at the centre on the server's wall (cms-data.xml), waits until it shows what its second
+        /// screen plays (GetDecodeState), selects that screen, plays the camera on it (double-click in the device tree)
+        /// and shows the navigation page of that type.
+        /// </summary>
+        static TORTAVIA.NetView.AddIn.ScreenWallUnit ServerUnitPlaying(string cameraId, string pageType, out Control page)
+        {
+            DecodeChannel channel = App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<ScreenWall>()
+                .Single(w => w.Name == "指挥中心电视墙").Screens.ElementAt(1).OutputChannel.DecodeChannels[0]);
+            int answers = 0;
+            EventHandler answered = (s, e) => answers++;
+            channel.VideoDecodeChanged += answered;
+            App.Run(() => App.Menu("View", "VideoWallPlay").PerformClick());
+            Control play = View<VideoWallPlay.VideoWallPlayViewContent>();
+            TORTAVIA.NetView.AddIn.ScreenWallUnit unit = App.Run(() =>
+            {
+                TabControl tabs = Find<TabControl>(play);
+                tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(t => t.Text == "指挥中心电视墙");
+                var manager = Find<TORTAVIA.NetView.AddIn.ScreenWallUnitManager>(tabs.SelectedTab);
+                return manager.SelectedItem = manager.Controls.Cast<TORTAVIA.NetView.AddIn.ScreenWallUnit>().Single(u => u.DecodeChannel == channel);
+            });
+            Assert.True(App.WaitFor(() => answers > 0));
+            channel.VideoDecodeChanged -= answered;
+            PlayFirstCamera(play, cameraId);
+            Assert.True(App.WaitFor(() => unit.Camera != null && unit.Camera.ID == cameraId));
+            page = App.Run(() =>
+            {
+                var bar = Find<MT.WindowsUI.NavigationPane.NavigateBar>(play);
+                bar.SelectedButton = bar.NavigateBarButtons.Single(b => b.Tag.GetType().Name == pageType);
+                return bar.SelectedButton.RelatedControl;
+            });
+            return unit;
+        }
+
+        /// <summary>Closes the wall view (the next test opens it afresh, its first screen selected).</summary>
+        static void CloseWallView()
+        {
+            App.Run(() => { foreach (IViewContent v in WorkbenchSingleton.Workbench.ViewContentCollection.Cast<IViewContent>().Where(v => v is VideoWallPlay.VideoWallPlayViewContent).ToArray()) v.WorkbenchWindow.CloseWindow(true); });
+        }
+
+        [Fact]
+        public void ServerWallPlaysARecordedFileOfItsCameraAndStopsIt()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            try
+            {
+                Control page;
+                var unit = ServerUnitPlaying("300001", "VideoWallRecordNavigationContent", out page);
+                // 查询 in the 录像 page: today's files of the unit's camera (cms-data.xml: plan_2, alarm_1)
+                App.Run(() => Tool(page, "SearchFile").PerformClick());
+                ListView list = App.Run(() => Find<ListView>(page));
+                Assert.Equal(new[] { "/record/300001/plan_2.zv", "/record/300001/alarm_1.zv" }, App.Run(() => list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray()));
+                // 上墙回放 of the first file, then 停止回放
+                App.Run(() => { list.Items[0].Selected = true; Tool(page, "PlayFile").PerformClick(); });
+                Assert.True(App.WaitFor(() => unit.Kind == TORTAVIA.NetView.AddIn.PlayerKind.PlayingFile && unit.VideoFile != null && unit.VideoFile.Name == "/record/300001/plan_2.zv"));
+                App.Run(() => Tool(page, "StopFilePlay").PerformClick());
+                Assert.True(App.WaitFor(() => unit.Kind == TORTAVIA.NetView.AddIn.PlayerKind.Vacant && unit.VideoFile == null));
+            }
+            finally
+            {
+                CloseWallView();
+            }
+        }
+
+        [Fact]
+        public void ServerWallCallsAPresetOfTheCameraOnAnOutput()
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            CameraDevice camera = null;
+            try
+            {
+                Control page;
+                camera = ServerUnitPlaying("300002", "VideoWallControlNavigationContent", out page).Camera;
+                // the 云镜控制 page's preset button lists the camera's presets (cms-data.xml); 大门 takes control and turns it
+                ToolStripDropDownButton presets = App.Run(() => (ToolStripDropDownButton)Find<ToolStrip>(page).Items[0]);
+                App.Run(() => presets.ShowDropDown());
+                Assert.Equal(new[] { "大门", "停车场" }, App.Run(() => presets.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray()));
+                App.Run(() => { presets.DropDownItems[0].PerformClick(); presets.HideDropDown(); });
+                Assert.True(camera.Captured);
+            }
+            finally
+            {
+                if (camera != null) App.Run(() => camera.Release());
+                CloseWallView();
+            }
         }
 
         [Fact]
@@ -447,11 +534,18 @@ namespace NetView.Tests
             };
             string ok = ICSharpCode.Core.ResourceService.GetString("VGAOpration.Success");
             // 按屏上墙, 退出分屏, the 启动上墙 of the layout submenu, 退出分屏; then nothing is left to leave
-            Assert.Equal(ok, click(i => i.Name == "StartLayout"));
-            Assert.Equal(ok, click(i => i.Name == "EscapeMulti"));
-            Assert.Equal(ok, click(i => i.Text == "启动上墙"));
-            Assert.Equal(ok, click(i => i.Name == "EscapeMulti"));
-            Assert.NotEqual(ok, click(i => i.Name == "EscapeMulti"));
+            try
+            {
+                Assert.Equal(ok, click(i => i.Name == "StartLayout"));
+                Assert.Equal(ok, click(i => i.Name == "EscapeMulti"));
+                Assert.Equal(ok, click(i => i.Text == "启动上墙"));
+                Assert.Equal(ok, click(i => i.Name == "EscapeMulti"));
+                Assert.NotEqual(ok, click(i => i.Name == "EscapeMulti"));
+            }
+            finally
+            {
+                CloseWallView();
+            }
         }
 
         [Fact]
