@@ -121,5 +121,48 @@ namespace NetView.Tests
         {
             return Run(() => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == typeName).ToArray());
         }
+
+        /// <summary>The first control of type T (matching f) under the control, depth first.</summary>
+        public static T Find<T>(Control c, Func<T, bool> f = null) where T : Control
+        {
+            foreach (Control k in c.Controls)
+            {
+                T t = k as T;
+                if (t != null && (f == null || f(t))) return t;
+                T r = Find<T>(k, f);
+                if (r != null) return r;
+            }
+            return null;
+        }
+
+        public static System.Collections.Generic.IEnumerable<TreeNode> Flatten(TreeNode node)
+        {
+            return new[] { node }.Concat(node.Nodes.Cast<TreeNode>().SelectMany(Flatten));
+        }
+
+        /// <summary>Runs the item of the control's context menu (the conditions of each menu on its way updated first, as opening them does), on the UI thread.</summary>
+        public static void ContextItem(Control owner, string id)
+        {
+            App.Run(() =>
+            {
+                ContextMenuStrip menu = owner.ContextMenuStrip;
+                ToolStripItem item = Item(menu.Items, id);
+                if (item == null || !item.Available || !item.Enabled) throw new InvalidOperationException("no menu item " + id + " in " + string.Join(",", menu.Items.Cast<ToolStripItem>().Where(i => i.Available).Select(i => i.Name)));
+                item.PerformClick();
+            });
+        }
+
+        /// <summary>The item of that id in the items or their submenus (null when there is none), their conditions updated first.</summary>
+        public static ToolStripItem Item(ToolStripItemCollection items, string id)
+        {
+            ICSharpCode.Core.MenuService.UpdateStatus(items);
+            foreach (ToolStripItem i in items)
+            {
+                ToolStripDropDownItem menu = i as ToolStripDropDownItem;
+                ToolStripItem found = i.Name == id ? i : menu == null ? null : Item(menu.DropDownItems, id);
+                if (found != null) return found;
+            }
+            return null;
+        }
     }
 }

@@ -10,6 +10,7 @@ using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.Utility.Base;
 using TORTAVIA.NetView.Utility.DefaultEditor;
 using Xunit;
+using static NetView.Tests.App;
 
 namespace NetView.Tests
 {
@@ -21,18 +22,6 @@ namespace NetView.Tests
         {
             Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined
                 && ModuleManagerHelper.GetItems<Office>().Any(o => o.Name == "东区分局")));
-        }
-
-        static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                T t = c as T;
-                if (t != null && (match == null || match(t))) return t;
-                t = Find(c, match);
-                if (t != null) return t;
-            }
-            return null;
         }
 
         /// <summary>The toolbar or drop-down item of that id in any tool strip under the control (Mono's Find doesn't search drop-downs).</summary>

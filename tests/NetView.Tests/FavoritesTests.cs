@@ -12,6 +12,7 @@ using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.UI;
 using Xunit;
+using static NetView.Tests.App;
 
 namespace NetView.Tests
 {
@@ -23,47 +24,6 @@ namespace NetView.Tests
         public FavoritesTests()
         {
             Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined && ModuleManager.Instance.RootOffice != null, 60));
-        }
-
-        internal static T Find<T>(Control c, Func<T, bool> f = null) where T : Control
-        {
-            foreach (Control k in c.Controls)
-            {
-                T t = k as T;
-                if (t != null && (f == null || f(t))) return t;
-                T r = Find<T>(k, f);
-                if (r != null) return r;
-            }
-            return null;
-        }
-
-        internal static IEnumerable<TreeNode> Flatten(TreeNode node)
-        {
-            return new[] { node }.Concat(node.Nodes.Cast<TreeNode>().SelectMany(Flatten));
-        }
-
-        /// <summary>Runs the item of the control's context menu (the conditions of each menu on its way updated first, as opening them does), on the UI thread.</summary>
-        internal static void ContextItem(Control owner, string id)
-        {
-            App.Run(() =>
-            {
-                ContextMenuStrip menu = owner.ContextMenuStrip;
-                ToolStripItem item = Item(menu.Items, id);
-                if (item == null || !item.Available || !item.Enabled) throw new InvalidOperationException("no menu item " + id + " in " + string.Join(",", menu.Items.Cast<ToolStripItem>().Where(i => i.Available).Select(i => i.Name)));
-                item.PerformClick();
-            });
-        }
-
-        static ToolStripItem Item(ToolStripItemCollection items, string id)
-        {
-            MenuService.UpdateStatus(items);
-            foreach (ToolStripItem i in items)
-            {
-                ToolStripDropDownItem menu = i as ToolStripDropDownItem;
-                ToolStripItem found = i.Name == id ? i : menu == null ? null : Item(menu.DropDownItems, id);
-                if (found != null) return found;
-            }
-            return null;
         }
 
         /// <summary>Runs the item without waiting (it opens a modal form), then the step on that form (by type name); returns whether the item's command has finished.</summary>

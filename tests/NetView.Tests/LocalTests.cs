@@ -5,6 +5,7 @@ using TORTAVIA.NetView.LocalDBService;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
 using Xunit;
+using static NetView.Tests.App;
 
 namespace NetView.Tests
 {
@@ -14,18 +15,6 @@ namespace NetView.Tests
     /// </summary>
     public class LocalTests
     {
-        static T Find<T>(Control c, Func<T, bool> f) where T : Control
-        {
-            foreach (Control k in c.Controls)
-            {
-                T t = k as T;
-                if (t != null && f(t)) return t;
-                T r = Find<T>(k, f);
-                if (r != null) return r;
-            }
-            return null;
-        }
-
         /// <summary>Runs the step on the modal form of type T that the action opens, and waits until it closes.</summary>
         static void Dialog<T>(Action open, Action<T> step) where T : Form
         {

@@ -8,6 +8,7 @@ using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.UI;
 using Xunit;
 using static NetView.Tests.FavoritesTests;
+using static NetView.Tests.App;
 
 namespace NetView.Tests
 {

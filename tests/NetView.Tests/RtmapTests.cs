@@ -8,6 +8,7 @@ using ImageMapControl;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
 using Xunit;
+using static NetView.Tests.App;
 
 namespace NetView.Tests
 {
@@ -212,18 +213,6 @@ namespace NetView.Tests
                 if (popup != null) App.Run(() => popup.Close());
                 CloseOpened(before);
             }
-        }
-
-        static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                T t = c as T;
-                if (t != null && (match == null || match(t))) return t;
-                t = Find<T>(c, match);
-                if (t != null) return t;
-            }
-            return null;
         }
 
         /// <summary>The names of the regions the CMS keeps under a province ("" for the provinces).</summary>

@@ -5,6 +5,7 @@ using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
 using Xunit;
+using static NetView.Tests.App;
 
 namespace NetView.Tests
 {
@@ -15,18 +16,6 @@ namespace NetView.Tests
     public class Rtsearch2Tests
     {
         static readonly DateTime Yesterday = DateTime.Today.AddDays(-1), Empty = DateTime.Today.AddDays(-10);
-
-        static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                T t = c as T;
-                if (t != null && (match == null || match(t))) return t;
-                t = Find<T>(c, match);
-                if (t != null) return t;
-            }
-            return null;
-        }
 
         static Control Open<T>(string menu) where T : ICSharpCode.SharpDevelop.Gui.IViewContent
         {

@@ -15,6 +15,7 @@ using TORTAVIA.NetView.Proxy.DllImport;
 using TORTAVIA.NetView.UI;
 using TORTAVIA.NetView.Utility.Base;
 using Xunit;
+using static NetView.Tests.App;
 
 namespace NetView.Tests
 {
@@ -28,46 +29,9 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined && ModuleManager.Instance.RootOffice != null, 60));
         }
 
-        static T Find<T>(Control c, Func<T, bool> f = null) where T : Control
-        {
-            foreach (Control k in c.Controls)
-            {
-                T t = k as T;
-                if (t != null && (f == null || f(t))) return t;
-                T r = Find<T>(k, f);
-                if (r != null) return r;
-            }
-            return null;
-        }
-
         static CameraDevice Camera(string id)
         {
             return App.Run(() => ModuleManagerHelper.GetItems(typeof(CameraDevice)).Cast<CameraDevice>().Single(c => c.ID == id));
-        }
-
-        /// <summary>Runs the item of the control's context menu (the conditions of each menu on its way updated first, as opening them does), on the UI thread.</summary>
-        static void ContextItem(Control owner, string id)
-        {
-            App.Run(() =>
-            {
-                ContextMenuStrip menu = owner.ContextMenuStrip;
-                ToolStripItem item = Item(menu.Items, id);
-                if (item == null || !item.Available || !item.Enabled) throw new InvalidOperationException("no menu item " + id + " in " + string.Join(",", menu.Items.Cast<ToolStripItem>().Where(i => i.Available).Select(i => i.Name)));
-                item.PerformClick();
-            });
-        }
-
-        /// <summary>The item of that id in the items or their submenus (null when there is none).</summary>
-        static ToolStripItem Item(ToolStripItemCollection items, string id)
-        {
-            MenuService.UpdateStatus(items);
-            foreach (ToolStripItem i in items)
-            {
-                ToolStripDropDownItem menu = i as ToolStripDropDownItem;
-                ToolStripItem found = i.Name == id ? i : menu == null ? null : Item(menu.DropDownItems, id);
-                if (found != null) return found;
-            }
-            return null;
         }
 
         /// <summary>Runs the item without waiting (it opens a modal form), then the step on that form (by type name).</summary>
@@ -252,11 +216,6 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => StaticCollection.Instance.Collection.Cast<DownloadState>()
                 .Any(s => s.FileDetail.DownLoadPath == target && s.DownLoadingState == DownLoadingState.Downloaded), 30));
             Assert.True(new FileInfo(target).Length > 0);
-        }
-
-        static System.Collections.Generic.IEnumerable<TreeNode> Flatten(TreeNode node)
-        {
-            return new[] { node }.Concat(node.Nodes.Cast<TreeNode>().SelectMany(Flatten));
         }
 
         static ControlViewPlay PlayFromTree(string id, bool stopAll = true)

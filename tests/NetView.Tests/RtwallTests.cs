@@ -6,6 +6,7 @@ using ICSharpCode.SharpDevelop.Gui;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
 using Xunit;
+using static NetView.Tests.App;
 
 namespace NetView.Tests
 {
@@ -22,18 +23,6 @@ namespace NetView.Tests
         static string WallName(int port)
         {
             return "rtwall" + port + "-" + run;
-        }
-
-        static T Find<T>(Control c, Func<T, bool> f = null) where T : Control
-        {
-            foreach (Control k in c.Controls)
-            {
-                T t = k as T;
-                if (t != null && (f == null || f(t))) return t;
-                T r = Find<T>(k, f);
-                if (r != null) return r;
-            }
-            return null;
         }
 
         static ToolStripItem Tool(Control c, string id)
