@@ -197,9 +197,14 @@ namespace NetView.Tests
                 EnterLocal();
                 try
                 {
-                    LocalScreenWall wall = ConfigureWall(port);
-                    Assert.Equal(4, wall.Screens.Count);
-                    Assert.Equal("1", wall.Screens.Single(sc => sc.OutputChannel != null).OutputChannel.ID);
+                    LocalScreenWall saved = ConfigureWall(port);
+                    // a restart: log out and in again, the wall is read back from the local database
+                    App.Run(() => ModuleManager.Instance.Logout());
+                    LoginByDialog(App.User, true);
+                    LocalScreenWall wall = App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<LocalScreenWall>().Single(w => w.Name == WallName(port)));
+                    Assert.NotSame(saved, wall);
+                    Assert.Equal(4, App.Run(() => wall.Screens.Count));
+                    Assert.Equal("1", App.Run(() => wall.Screens.Single(sc => sc.OutputChannel != null).OutputChannel.ID));
                 }
                 finally
                 {
