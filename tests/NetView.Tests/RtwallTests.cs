@@ -271,7 +271,12 @@ namespace NetView.Tests
                 return Find<GraphLib.UI.GraphControl>(tabs.SelectedTab);
             });
             Assert.True(App.WaitFor(() => g.Shapes.Count == 4));
-            VideoWallPlay.ScreenShape screen = App.Run(() => g.Shapes.Cast<VideoWallPlay.ScreenShape>().Single(sh => sh.Screen.OutputChannel != null));
+            // the screen of the output (not the child screens of a split that the wall may already show)
+            VideoWallPlay.ScreenShape screen = App.Run(() =>
+            {
+                VideoWallPlay.ScreenShape[] shapes = g.Shapes.Cast<VideoWallPlay.ScreenShape>().ToArray();
+                return shapes.Single(sh => sh.Screen.OutputChannel != null && !shapes.Any(p => p.ChildScreens.Contains(sh)));
+            });
             App.Run(() => ClickScreen(g, screen));
             return screen;
         }
