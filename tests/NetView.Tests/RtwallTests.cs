@@ -110,6 +110,31 @@ namespace NetView.Tests
             App.Run(() => step(form));
         }
 
+        /// <summary>
+        /// Runs the steps logged in locally, with a decoder stand-in on a free port (handed to the steps); then logs in
+        /// centrally again, stops the decoder and returns what it logged.
+        /// </summary>
+        static string WithLocalDecoder(Action<int> steps)
+        {
+            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
+            int port;
+            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            {
+                EnterLocal();
+                try
+                {
+                    steps(port);
+                }
+                finally
+                {
+                    LeaveLocal();
+                    Thread.Sleep(300);
+                    decoder.Kill();
+                }
+                return decoder.StandardOutput.ReadToEnd();
+            }
+        }
+
         /// <summary>A decoder stand-in (wpdecoder, built beside the tests) on a free loopback port.</summary>
         static System.Diagnostics.Process StartDecoder(out int port)
         {
@@ -190,28 +215,17 @@ namespace NetView.Tests
         [Fact]
         public void LocalWallConfigurationKeepsDecodersAndWalls()
         {
-            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
-            int port;
-            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            WithLocalDecoder(port =>
             {
-                EnterLocal();
-                try
-                {
-                    LocalScreenWall saved = ConfigureWall(port);
-                    // a restart: log out and in again, the wall is read back from the local database
-                    App.Run(() => ModuleManager.Instance.Logout());
-                    LoginByDialog(App.User, true);
-                    LocalScreenWall wall = App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<LocalScreenWall>().Single(w => w.Name == WallName(port)));
-                    Assert.NotSame(saved, wall);
-                    Assert.Equal(4, App.Run(() => wall.Screens.Count));
-                    Assert.Equal("1", App.Run(() => wall.Screens.Single(sc => sc.OutputChannel != null).OutputChannel.ID));
-                }
-                finally
-                {
-                    LeaveLocal();
-                    decoder.Kill();
-                }
-            }
+                LocalScreenWall saved = ConfigureWall(port);
+                // a restart: log out and in again, the wall is read back from the local database
+                App.Run(() => ModuleManager.Instance.Logout());
+                LoginByDialog(App.User, true);
+                LocalScreenWall wall = App.Run(() => TORTAVIA.NetView.Utility.Base.ModuleManagerHelper.GetItems<LocalScreenWall>().Single(w => w.Name == WallName(port)));
+                Assert.NotSame(saved, wall);
+                Assert.Equal(4, App.Run(() => wall.Screens.Count));
+                Assert.Equal("1", App.Run(() => wall.Screens.Single(sc => sc.OutputChannel != null).OutputChannel.ID));
+            });
         }
 
         static void Raise(Control c, string method, EventArgs e)
@@ -228,29 +242,17 @@ namespace NetView.Tests
         [Fact]
         public void LocalWallPlayPlaysACameraOnTheDecoderOutputAndStops()
         {
-            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
-            int port;
-            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            WithLocalDecoder(port =>
             {
-                EnterLocal();
-                try
-                {
-                    GraphLib.UI.GraphControl graph;
-                    VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph);
-                    // double-click a camera (downloaded from the centre) in the wall view's device tree
-                    PlayFirstCamera(View<VideoWallPlay.VideoWallPlayViewContent>());
-                    Assert.True(App.WaitFor(() => Playing(screen), 30));
-                    // 停止 in the screen's context menu
-                    App.Run(() => ScreenMenu(graph, screen, "StopPlay"));
-                    Assert.True(App.WaitFor(() => !Playing(screen), 30));
-                }
-                finally
-                {
-                    LeaveLocal();
-                    decoder.Kill();
-                    Console.WriteLine(decoder.StandardOutput.ReadToEnd());
-                }
-            }
+                GraphLib.UI.GraphControl graph;
+                VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph);
+                // double-click a camera (downloaded from the centre) in the wall view's device tree
+                PlayFirstCamera(View<VideoWallPlay.VideoWallPlayViewContent>());
+                Assert.True(App.WaitFor(() => Playing(screen), 30));
+                // 停止 in the screen's context menu
+                App.Run(() => ScreenMenu(graph, screen, "StopPlay"));
+                Assert.True(App.WaitFor(() => !Playing(screen), 30));
+            });
         }
 
         /// <summary>
@@ -294,31 +296,18 @@ namespace NetView.Tests
         [Fact]
         public void VgaLayoutOnALocalDecoderStartsAndEnds()
         {
-            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
-            int port;
-            string log;
-            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            string log = WithLocalDecoder(port =>
             {
-                EnterLocal();
-                try
+                GraphLib.UI.GraphControl graph;
+                VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph);
+                // the VGA items are offered once the decoder has answered GetDecodeState (asynchronous) with its OnWallType
+                Assert.True(App.WaitFor(() => screen.DecodeChannel.OutputChannel.DecoderDevice.OnWallType == OnWallType.VGA));
+                foreach (string id in new[] { "StartLayoutLocal", "EscapeMulti" })
                 {
-                    GraphLib.UI.GraphControl graph;
-                    VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph);
-                    // the VGA items are offered once the decoder has answered GetDecodeState (asynchronous) with its OnWallType
-                    Assert.True(App.WaitFor(() => screen.DecodeChannel.OutputChannel.DecoderDevice.OnWallType == OnWallType.VGA));
-                    foreach (string id in new[] { "StartLayoutLocal", "EscapeMulti" })
-                    {
-                        // the decoder's answer is shown in a message box
-                        HandleForm(() => ScreenMenu(graph, screen, id), f => f.GetType().Name == "MessageBoxForm", f => f.Close());
-                    }
+                    // the decoder's answer is shown in a message box
+                    HandleForm(() => ScreenMenu(graph, screen, id), f => f.GetType().Name == "MessageBoxForm", f => f.Close());
                 }
-                finally
-                {
-                    LeaveLocal();
-                    decoder.Kill();
-                    log = decoder.StandardOutput.ReadToEnd();
-                }
-            }
+            });
             Assert.Equal(2, log.Split('\n').Count(l => l.Contains("LayoutChange 0")));
         }
 
@@ -332,52 +321,38 @@ namespace NetView.Tests
         [Fact]
         public void WallPatrolQueuePlaysPausesAndStops()
         {
-            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
-            int port;
-            string log;
-            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            string log = WithLocalDecoder(port =>
             {
-                EnterLocal();
-                try
+                LocalScreenWall wall = ConfigureWall(port);
+                App.Run(() => App.Menu("View", "VideoWallPatrol").PerformClick());
+                Control patrol = View<VideoWallPatrol.VideoWallPatrolViewContent>();
+                TreeView tree = App.Run(() => Find<TreeView>(patrol, t => t.ContextMenuStrip != null));
+                App.Run(() => tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == wall.Name));
+                // 新建队列 on the wall: the queue's window is the screen with the decoder output
+                HandleForm(() => TreeMenu(tree, "AddQueue"), f => f.Text == "VideoWallPatrol.PatrolQueue", f =>
                 {
-                    LocalScreenWall wall = ConfigureWall(port);
-                    App.Run(() => App.Menu("View", "VideoWallPatrol").PerformClick());
-                    Control patrol = View<VideoWallPatrol.VideoWallPatrolViewContent>();
-                    TreeView tree = App.Run(() => Find<TreeView>(patrol, t => t.ContextMenuStrip != null));
-                    App.Run(() => tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == wall.Name));
-                    // 新建队列 on the wall: the queue's window is the screen with the decoder output
-                    HandleForm(() => TreeMenu(tree, "AddQueue"), f => f.Text == "VideoWallPatrol.PatrolQueue", f =>
-                    {
-                        Find<TextBox>(f, t => !(t.Parent is UpDownBase)).Text = "rtqueue";
-                        GraphLib.UI.GraphControl graph = Find<GraphLib.UI.GraphControl>(f);
-                        ClickScreen(graph, graph.Shapes.Cast<VideoWallPlay.ScreenShape>().Single(sh => sh.Screen.OutputChannel != null));
-                        Find<Button>(f, b => b.Text == "确定").PerformClick();
-                    });
-                    VideoWallPatrol.PatrolQueue queue = null;
-                    Assert.True(App.WaitFor(() => (queue = VideoWallPatrol.PatrolManager.Instance.SelectedItem as VideoWallPatrol.PatrolQueue) != null));
-                    Assert.Single(queue.TVPlayerList);
-                    // 选择摄像机 in the queue's toolbar
-                    HandleForm(() => Tool(patrol, "EditCameraArr").PerformClick(), f => f.Controls.OfType<CheckedListBox>().Any(), f =>
-                    {
-                        f.Controls.OfType<CheckedListBox>().Single().SetItemChecked(0, true);
-                        Find<Button>(f, b => b.Text == "确定").PerformClick();
-                    });
-                    Assert.True(App.WaitFor(() => queue.PatrolCameraList.Count == 1));
-                    App.Run(() => TreeMenu(tree, "PlayQueue"));
-                    Assert.Equal("Playing", queue.PlayManager.PlayState.ToString());
-                    App.Run(() => TreeMenu(tree, "PausePlayQueue"));
-                    Assert.Equal("Pause", queue.PlayManager.PlayState.ToString());
-                    App.Run(() => TreeMenu(tree, "StopPlayQueue"));
-                    Assert.Equal("Stop", queue.PlayManager.PlayState.ToString());
-                }
-                finally
+                    Find<TextBox>(f, t => !(t.Parent is UpDownBase)).Text = "rtqueue";
+                    GraphLib.UI.GraphControl graph = Find<GraphLib.UI.GraphControl>(f);
+                    ClickScreen(graph, graph.Shapes.Cast<VideoWallPlay.ScreenShape>().Single(sh => sh.Screen.OutputChannel != null));
+                    Find<Button>(f, b => b.Text == "确定").PerformClick();
+                });
+                VideoWallPatrol.PatrolQueue queue = null;
+                Assert.True(App.WaitFor(() => (queue = VideoWallPatrol.PatrolManager.Instance.SelectedItem as VideoWallPatrol.PatrolQueue) != null));
+                Assert.Single(queue.TVPlayerList);
+                // 选择摄像机 in the queue's toolbar
+                HandleForm(() => Tool(patrol, "EditCameraArr").PerformClick(), f => f.Controls.OfType<CheckedListBox>().Any(), f =>
                 {
-                    LeaveLocal();
-                    Thread.Sleep(300);
-                    decoder.Kill();
-                    log = decoder.StandardOutput.ReadToEnd();
-                }
-            }
+                    f.Controls.OfType<CheckedListBox>().Single().SetItemChecked(0, true);
+                    Find<Button>(f, b => b.Text == "确定").PerformClick();
+                });
+                Assert.True(App.WaitFor(() => queue.PatrolCameraList.Count == 1));
+                App.Run(() => TreeMenu(tree, "PlayQueue"));
+                Assert.Equal("Playing", queue.PlayManager.PlayState.ToString());
+                App.Run(() => TreeMenu(tree, "PausePlayQueue"));
+                Assert.Equal("Pause", queue.PlayManager.PlayState.ToString());
+                App.Run(() => TreeMenu(tree, "StopPlayQueue"));
+                Assert.Equal("Stop", queue.PlayManager.PlayState.ToString());
+            });
             Assert.Contains("SetDecodeConfig 0", log);
         }
 
@@ -550,29 +525,16 @@ namespace NetView.Tests
         [Fact]
         public void LocalWallOutputSplitsIntoFourAndJoinsThroughTheAgency()
         {
-            App.WaitFor(() => ModuleManager.Instance.Context.LoginState == LoginState.Logined);
-            int port;
-            string log;
-            using (System.Diagnostics.Process decoder = StartDecoder(out port))
+            string log = WithLocalDecoder(port =>
             {
-                EnterLocal();
-                try
-                {
-                    GraphLib.UI.GraphControl graph;
-                    VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph, true);
-                    // 4画面 and 取消多画面 in the screen's context menu
-                    App.Run(() => ScreenMenu(graph, screen, "Set4Screen"));
-                    Assert.True(App.WaitFor(() => screen.ChildScreens.Count == 3));
-                    App.Run(() => ScreenMenu(graph, screen, "UnSetMuilti"));
-                    Assert.True(App.WaitFor(() => screen.ChildScreens.Count == 0 && graph.Shapes.Count == 4));
-                }
-                finally
-                {
-                    LeaveLocal();
-                    decoder.Kill();
-                    log = decoder.StandardOutput.ReadToEnd();
-                }
-            }
+                GraphLib.UI.GraphControl graph;
+                VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph, true);
+                // 4画面 and 取消多画面 in the screen's context menu
+                App.Run(() => ScreenMenu(graph, screen, "Set4Screen"));
+                Assert.True(App.WaitFor(() => screen.ChildScreens.Count == 3));
+                App.Run(() => ScreenMenu(graph, screen, "UnSetMuilti"));
+                Assert.True(App.WaitFor(() => screen.ChildScreens.Count == 0 && graph.Shapes.Count == 4));
+            });
             Assert.Contains("BindPuChannels 0", log);
             Assert.Contains("UnBindPuChannel 0", log);
         }
