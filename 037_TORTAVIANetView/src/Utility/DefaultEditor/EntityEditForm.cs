@@ -22,8 +22,8 @@ namespace TORTAVIA.NetView.Utility.DefaultEditor
 
         static EntityEditForm()
         {
-            // 设备类型、厂家在属性表中从列表中选择
-            foreach (Type t in new Type[] { typeof(EncoderDevice.EncoderDeviceType), typeof(DecoderDevice.DecoderDeviceType), typeof(CameraDevice.CameraDeviceType), typeof(Manufacture) })
+            // 设备类型、厂家、解码器的电视墙服务器在属性表中从列表中选择
+            foreach (Type t in new Type[] { typeof(EncoderDevice.EncoderDeviceType), typeof(DecoderDevice.DecoderDeviceType), typeof(CameraDevice.CameraDeviceType), typeof(Manufacture), typeof(TVSServer) })
             {
                 TypeDescriptor.AddAttributes(t, new TypeConverterAttribute(typeof(IDNameListConverter)));
             }

@@ -5,12 +5,14 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Reflection;
 using TORTAVIA.NetView.Module;
+using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.Utility.Base;
 
 namespace TORTAVIA.NetView.Utility.DefaultEditor
 {
     /// <summary>
-    /// 编辑窗口属性表中引用类型属性（设备类型、厂家）的下拉选择：可选值取自该类型的公共静态列表
-    /// （如 EncoderDeviceTypes、Manufactures），按名称显示和选择。
+    /// 编辑窗口属性表中引用类型属性（设备类型、厂家、服务器）的下拉选择：可选值取自该类型的公共静态列表
+    /// （如 EncoderDeviceTypes、Manufactures），没有时取已载入的该类型的对象（如 TVSServer），按名称显示和选择。
     /// </summary>
     public class IDNameListConverter : TypeConverter
     {
@@ -22,6 +24,10 @@ namespace TORTAVIA.NetView.Utility.DefaultEditor
                 {
                     return p.GetValue(null, null) as IEnumerable;
                 }
+            }
+            if (typeof(SubItem).IsAssignableFrom(type))
+            {
+                return ModuleManagerHelper.GetItems(type);
             }
             return new object[0];
         }
