@@ -6,6 +6,7 @@ namespace TORTAVIA.NetView.Module.Collection
     /// <summary>
     /// 类型的集合，同一类型只保存一次。加入或移去类型时触发Added、Removed事件；
     /// 在BeginUpdate和EndUpdate之间的改变在EndUpdate时合为一次Added事件（Type为空）。
+    /// Contains对类型本身或其任一基类在集合中都为真，所以注册的基类（如PlatformDevice）包括其子类。
     /// </summary>
     public class TypeSet : Collection<Type>
     {
@@ -30,9 +31,21 @@ namespace TORTAVIA.NetView.Module.Collection
             }
         }
 
+        public new bool Contains(Type item)
+        {
+            for (Type t = item; t != null; t = t.BaseType)
+            {
+                if (Items.Contains(t))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         protected override void InsertItem(int index, Type item)
         {
-            if (Contains(item))
+            if (Items.Contains(item))
             {
                 return;
             }
