@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ICSharpCode.Core;
+using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
 using System.Windows.Forms;
 using TORTAVIA.NetView.Utility;
@@ -55,12 +56,24 @@ namespace TORTAVIA.NetView.AddIn
             // whichever office is selected when the editor closes.
             if (SelectedOffice != null)
             {
-                SubItem item = SelectedOffice.Create(GetEntityType());
-                // With the sub-item view open, its ItemCreating listener has already shown the
-                // editor and saved the item: it is not edited a second time.
-                if (item != null && !item.IsNew)
+                // The sub-item view's ItemCreating listener would show and save the editor before
+                // PreShowEditor has set the links: while creating, this command shows it itself.
+                SubItemViewContent view = SubItemViewContent.Instance;
+                if (view != null)
                 {
-                    return;
+                    ModuleManager.Instance.ItemCreating -= view.Instance_ItemCreating;
+                }
+                SubItem item;
+                try
+                {
+                    item = SelectedOffice.Create(GetEntityType());
+                }
+                finally
+                {
+                    if (view != null)
+                    {
+                        ModuleManager.Instance.ItemCreating += view.Instance_ItemCreating;
+                    }
                 }
                 // Exceptions from PreShowEditor are swallowed. The editor still opens, with
                 // whatever values were set before the failure.
@@ -91,7 +104,7 @@ namespace TORTAVIA.NetView.AddIn
         }
         /// <summary>
         /// Returns the first selected row's Tag as a SubItem. It returns null when the owner is not
-        /// a TreeListView, no row is selected, or the Tag is not a SubItem.
+        /// a TreeListView or the sub-item view's drop-down, no row is selected, or the Tag is not a SubItem.
         /// </summary>
         protected SubItem GetSelectedItem()
         {
@@ -104,6 +117,15 @@ namespace TORTAVIA.NetView.AddIn
                     {
                         return lv.SelectedItems[0].Tag as SubItem;
                     }
+                }
+            }
+            else if (this.Owner is CreateSubItemCommand && SubItemViewContent.Instance != null)
+            {
+                // From the sub-item view's "create" drop-down: the row selected in its list.
+                ListView lv = (SubItemViewContent.Instance.Control as SubItemViewControl).listView;
+                if (lv.SelectedItems.Count > 0)
+                {
+                    return lv.SelectedItems[0].Tag as SubItem;
                 }
             }
             return null;

@@ -62,7 +62,7 @@ namespace TORTAVIA.NetView.AddIn
 
         #endregion
 
-        private void Instance_ItemCreating(object sender, ItemCreatingEventArgs e)
+        internal void Instance_ItemCreating(object sender, ItemCreatingEventArgs e)
         {
             // Creation goes ahead only when the editor returns OK; closing or cancelling the
             // dialog cancels it.
