@@ -171,10 +171,33 @@ namespace Garnebex.UI.GraphLib.Connections
         public Connector From { get; private set; }
         public Connector To { get; private set; }
         public Color LineColor { get; set; }
-        public DashStyle LineStyle { get; set; }
+        DashStyle lineStyle;
+        string text;
+
+        /// <summary>A new style repaints the chart that holds the connection.</summary>
+        public DashStyle LineStyle
+        {
+            get { return lineStyle; }
+            set
+            {
+                lineStyle = value;
+                if (Host != null) Host.Invalidate();
+            }
+        }
+
         public float LineWeight { get; set; }
         public bool ShowLabel { get; set; }
-        public string Text { get; set; }
+
+        /// <summary>A new label repaints the chart that holds the connection.</summary>
+        public string Text
+        {
+            get { return text; }
+            set
+            {
+                text = value;
+                if (Host != null) Host.Invalidate();
+            }
+        }
         public Font Font { get; set; }
 
         public void Paint(Graphics g, Font defaultFont)
