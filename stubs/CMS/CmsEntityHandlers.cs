@@ -242,12 +242,14 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                 }
             });
 
-            // Ping: 0 on line, 1 off line; time in ms.
+            // Ping: one row for each device node1..nodeN, in order: 0 on line, 1 off line; time in ms.
             On("55971", delegate (CmsRequest rq, CmsReply rp)
             {
-                XmlElement node = rq.Nodes.Count == 0 ? null : rq.Nodes[0]["node1"];
-                Rec d = Get("Device", node == null ? "" : node.GetAttribute("device_id").Trim());
-                rp.Add("Ping", new string[] { "errorcode", "time" }, Online(d) ? "0" : "1", Config("latency_ms"));
+                for (int i = 1; rq.Nodes.Count > 0 && rq.Nodes[0]["node" + i] != null; i++)
+                {
+                    Rec d = Get("Device", rq.Nodes[0]["node" + i].GetAttribute("device_id").Trim());
+                    rp.Add("Ping", new string[] { "errorcode", "time" }, Online(d) ? "0" : "1", Config("latency_ms"));
+                }
             });
 
             // 编码器重启 (sub_type 50829): an on-line encoder drops off line and comes back.
