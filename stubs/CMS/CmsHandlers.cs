@@ -195,6 +195,11 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             {
                 if (Set("User").Any(u => u.Get("user_name") == rq["user_name"] && u.Get("user_id") != rq["user_id"] && u.Get("user_state") != "3"))
                 {
+                    // 50051 answers a refusal with its id table too (the id sent), the refusal in the error code.
+                    if (type == "50051")
+                    {
+                        rp.Add(resultTable, new string[] { "user_id" }, rq["user_id"]);
+                    }
                     throw new CmsError(NameExists);
                 }
                 Rec fields = new Rec(rq.Body);
