@@ -162,6 +162,88 @@ namespace NetView.Tests
             {
                 App.Run(() => create.HideDropDown());
             }
+
+            // With the encoder's row selected, 新建 → 摄像头 links the camera to it before the editor saves it.
+            ListView lv = App.Run(() => Find<ListView>(view));
+            App.Run(() => lv.Items.Cast<ListViewItem>().First(i => i.Tag is EncoderDevice).Selected = true);
+            EncoderDevice encoder = App.Run(() => (EncoderDevice)lv.SelectedItems[0].Tag);
+            CameraDevice camera = App.Handle<CameraDeviceEditForm, CameraDevice>(() => create.DropDownItems["NewCameraDevice"].PerformClick(), form =>
+            {
+                Find<Button>(form, b => b.Name == "btnOK").PerformClick();
+                return (CameraDevice)form.Item;
+            });
+            try
+            {
+                Assert.True(App.WaitFor(() => !camera.IsNew && Application.OpenForms.OfType<CameraDeviceEditForm>().All(f => !f.Visible)), "saved");
+                Assert.Same(encoder, camera.EncoderDevice);
+            }
+            finally
+            {
+                App.Run(() => camera.Delete());
+            }
+
+            // The platform servers (registered as PlatformDevice) are listed with the head office's items.
+            App.Run(() => tv.SelectedNode = NodeOf(tv, ModuleManager.Instance.RootOffice));
+            Assert.True(App.WaitFor(() => lv.Items.Cast<ListViewItem>().Any(i => i.Tag is InputServer)), "servers");
+        }
+
+        static GridItem[] GridItems(GridItem item)
+        {
+            return item.GridItems.Cast<GridItem>().SelectMany(g => new[] { g }.Concat(GridItems(g))).ToArray();
+        }
+
+        [Fact]
+        public void ResourceManagerCreatesADecoderOnATvsServer()
+        {
+            App.Run(() => App.Menu("View", "ItemView").PerformClick());
+            Assert.True(App.WaitFor(() => View("EntitiesManagerViewContent") != null), "资源管理");
+            TreeListViewControl list = App.Run(() => Find<TreeListViewControl>(View("EntitiesManagerViewContent").Control));
+            Assert.True(App.WaitFor(() => list.SelectedOffice != null), "SelectedOffice");
+            // 新建 → 解码器: the editor offers the CMS's TVS servers for its TVSServer property.
+            DecoderDevice decoder = App.Handle<DecoderDeviceEditForm, DecoderDevice>(() => Item(list, "NewDecoderDevice").PerformClick(), form =>
+            {
+                DecoderDevice d = (DecoderDevice)form.Item;
+                GridItem root = Find<PropertyGrid>(form).SelectedGridItem;
+                while (root.Parent != null) root = root.Parent;
+                GridItem server = GridItems(root).Single(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name == "TVSServer");
+                server.PropertyDescriptor.SetValue(d, server.PropertyDescriptor.Converter.GetStandardValues((ITypeDescriptorContext)server).Cast<TVSServer>().Single());
+                d.DeviceType = DecoderDevice.DecoderDeviceType.DecoderDeviceTypes.Cast<DecoderDevice.DecoderDeviceType>().First();
+                d.IP = "127.0.0.9";
+                Find<Button>(form, b => b.Name == "btnOK").PerformClick();
+                return d;
+            });
+            try
+            {
+                Assert.True(App.WaitFor(() => !decoder.IsNew && Application.OpenForms.OfType<DecoderDeviceEditForm>().All(f => !f.Visible)), "saved");
+                Assert.Equal("1005", decoder.TVSServer.ID);
+            }
+            finally
+            {
+                App.Run(() => decoder.Delete());
+            }
+        }
+
+        [Fact]
+        public void ARefusedUserSaveCarriesTheServersCode()
+        {
+            // A new user named like an existing one: the CMS refuses it, and the refusal's code is raised.
+            TORTAVIAException e = App.Run(() =>
+            {
+                PlatformUser u = (PlatformUser)Activator.CreateInstance(typeof(PlatformUser));
+                typeof(PlatformUser).GetProperty("ParentOffice").SetValue(u, East);
+                u.Name = "operator";
+                try
+                {
+                    u.Save();
+                    return null;
+                }
+                catch (TORTAVIAException ex)
+                {
+                    return ex;
+                }
+            });
+            Assert.NotNull(e);
+            Assert.Equal(-536861920, e.ExceptionID);
         }
 
         [Fact]
