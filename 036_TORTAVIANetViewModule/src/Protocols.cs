@@ -21,13 +21,13 @@ namespace TORTAVIA.NetView.Module
     internal static class Protocols
     {
         /// <summary>
-        /// 获得错误代码，但是还没有给出实现代码。
+        /// 获得错误代码的错误信息（从system_message.xml中读出）。
         /// </summary>
         /// <param name="id"></param>
         /// <returns></returns>
         public static string V00003_ERROR_MESSAGE(int id)
         {
-            return "从xml中读出的错误信息，程序还没有实现！";
+            return TORTAVIA.NetView.Agency.CommonModuleDLL.FormatMsg(id);
         }
 
         /// <summary>
