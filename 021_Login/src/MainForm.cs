@@ -128,9 +128,11 @@ namespace Login
             catch (TORTAVIANeedRestartException ex)
             {
                 MessageService.ShowMessage(ex.Message);
+                // 对话框的模态循环结束后再关闭主窗口，程序随之退出并保存设置。
+                this.m_Logining = false;
                 this.DialogResult = DialogResult.Abort;
                 this.Close();
-                Application.Exit();
+                WorkbenchSingleton.MainForm.BeginInvoke((MethodInvoker)delegate { WorkbenchSingleton.MainForm.Close(); });
                 return;
             }
             catch (TORTAVIAException ex)
