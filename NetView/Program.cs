@@ -40,6 +40,9 @@ namespace TORTAVIA.NetView
                 {
                     foreach (ICommand command in AddInTree.BuildItems<ICommand>("/Zxvnms/Workbench/AutoStart", null, false))
                         command.Run();
+                    // Under X without a window manager Mono gives the keyboard back to no window when the login dialog
+                    // closes; the main window takes it, so that its shortcuts (Ctrl+L 锁定) work.
+                    mainForm.Focus();
                 });
             };
             return mainForm;
