@@ -45,9 +45,9 @@ namespace TreeViewSorting
             this.btnCancel.DialogResult = DialogResult.Cancel;
             this.btnCancel.Location = new Point(276, 304);
             this.btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
+            this.ClientSize = new Size(360, 336);
             this.Controls.AddRange(new Control[] { this.lbDevices, this.btnUp, this.btnDown, this.btnOK, this.btnCancel });
             this.CancelButton = this.btnCancel;
-            this.ClientSize = new Size(360, 336);
             this.StartPosition = FormStartPosition.CenterParent;
             this.ShowInTaskbar = false;
             this.MinimizeBox = false;
