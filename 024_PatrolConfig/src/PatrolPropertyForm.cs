@@ -302,11 +302,13 @@ namespace PatrolConfig
             }
             try
             {
+                // 间隔按框中的文字取：Mono 的 NumericUpDown 在校验后会漏记下一次改动，Value 仍是旧值
+                int interval = (int)decimal.Parse(numInterval.Text);
                 if (m_Patrol == null)
                 {
-                    m_Patrol = new PatrolGroup(name, (int)numInterval.Value);
+                    m_Patrol = new PatrolGroup(name, interval);
                 }
-                m_Patrol.PatrolInterval = (int)numInterval.Value;
+                m_Patrol.PatrolInterval = interval;
             }
             catch (Exception ex)
             {
