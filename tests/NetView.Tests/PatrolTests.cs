@@ -71,18 +71,16 @@ namespace NetView.Tests
         {
             ListView list = OpenPatrols();
             int count = App.Run(() => list.Items.Count);
-            Modal(list, "AddPatrol", "PatrolPropertyForm", f => Fill(f, "rtvideo轮巡", 0));
-            // 间隔为 0: 提示后对话框不关闭
+            // 间隔框中键入 0: 提示后对话框不关闭
+            Modal(list, "AddPatrol", "PatrolPropertyForm", f => { Fill(f, "rtvideo轮巡", 15); f.Controls.OfType<NumericUpDown>().Single().Text = "0"; });
             Form form = App.Run(() => Application.OpenForms.OfType<PatrolPropertyForm>().Single());
             App.MainForm.BeginInvoke((Action)(() => OK(form).PerformClick()));
             Assert.True(App.WaitFor(() => Application.OpenForms.Cast<Form>().Any(f => f.Visible && f.GetType().Name == "MessageBoxForm")));
             App.Run(() => Application.OpenForms.Cast<Form>().First(f => f.GetType().Name == "MessageBoxForm").Close());
             Assert.True(App.Run(() => form.Visible));
-            App.Run(() =>
-            {
-                form.Controls.OfType<NumericUpDown>().Single().Value = 1;
-                OK(form).PerformClick();
-            });
+            // 改键入 1 后取改正的值
+            App.Run(() => form.Controls.OfType<NumericUpDown>().Single().Text = "1");
+            App.MainForm.BeginInvoke((Action)(() => OK(form).PerformClick()));
             Assert.True(App.WaitFor(() => list.Items.Count == count + 1));
             Assert.Equal("1", Select(list, "rtvideo轮巡").SubItems[2].Text);
             ContextItem(list, "StartPatrol");
