@@ -27,7 +27,7 @@ namespace VideoWallPatrol
 
             Panel buttons = new Panel();
             buttons.Dock = DockStyle.Bottom;
-            buttons.Height = 40;
+            buttons.Size = new Size(this.ClientSize.Width, 40);
             btnOK.Text = "确定";
             btnOK.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             btnOK.SetBounds(312, 8, 75, 26);

@@ -54,10 +54,10 @@ namespace VideoWallPatrol
 			// 
 			// gBNormal
 			// 
+			this.gBNormal.Controls.Add(this.tbPatrolName);
 			this.gBNormal.Controls.Add(this.labelPatrolName);
 			this.gBNormal.Controls.Add(this.patrolInterval);
 			this.gBNormal.Controls.Add(this.labelPatrolTime);
-			this.gBNormal.Controls.Add(this.tbPatrolName);
 			this.gBNormal.Dock = System.Windows.Forms.DockStyle.Top;
 			this.gBNormal.Location = new System.Drawing.Point(0, 0);
 			this.gBNormal.Name = "gBNormal";
