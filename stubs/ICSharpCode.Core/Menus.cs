@@ -239,7 +239,7 @@ namespace ICSharpCode.Core
         public void UpdateStatus()
         {
             CodonItem.UpdateConditions(this, codon, caller);
-            if (command is ICheckableMenuCommand) Checked = ((ICheckableMenuCommand)command).IsChecked;
+            if (Enabled && command is ICheckableMenuCommand) Checked = ((ICheckableMenuCommand)command).IsChecked;
         }
     }
 

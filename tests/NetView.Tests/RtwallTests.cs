@@ -188,6 +188,13 @@ namespace NetView.Tests
             });
             GraphLib.UI.GraphControl graph = App.Run(() => Find<GraphLib.UI.GraphControl>(cfg));
             Assert.True(App.WaitFor(() => graph.Shapes.Count == 4));
+            // a screen with no output yet: its context menu opens with the split items disabled
+            Assert.False(App.Run(() =>
+            {
+                Raise(graph, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, (int)(graph.Shapes[0].Location.X + 5), (int)(graph.Shapes[0].Location.Y + 5), 0));
+                ICSharpCode.Core.MenuService.UpdateStatus(graph.ContextMenuStrip.Items);
+                return graph.ContextMenuStrip.Items.Find("Set4Screen", true).Single().Enabled;
+            }));
             App.Run(() =>
             {
                 // drop the decoder's first output (dragged from the decoder tree) on the first screen
@@ -331,6 +338,9 @@ namespace NetView.Tests
                 // 新建队列 on the wall: the queue's window is the screen with the decoder output
                 HandleForm(() => TreeMenu(tree, "AddQueue"), f => f.Text == "VideoWallPatrol.PatrolQueue", f =>
                 {
+                    // 确定 and 取消 lie inside the dialog
+                    foreach (Button b in new[] { "确定", "取消" }.Select(text => Find<Button>(f, x => x.Text == text)))
+                        Assert.True(f.ClientRectangle.Contains(f.RectangleToClient(b.RectangleToScreen(b.ClientRectangle))), b.Text);
                     Find<TextBox>(f, t => !(t.Parent is UpDownBase)).Text = "rtqueue";
                     GraphLib.UI.GraphControl graph = Find<GraphLib.UI.GraphControl>(f);
                     ClickScreen(graph, graph.Shapes.Cast<VideoWallPlay.ScreenShape>().Single(sh => sh.Screen.OutputChannel != null));
