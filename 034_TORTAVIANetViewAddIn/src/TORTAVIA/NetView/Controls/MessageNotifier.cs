@@ -172,7 +172,7 @@ namespace TORTAVIA.NetView.Controls
             {
                 return;
             }
-            this.timer.Stop();
+            // 模态对话框(如选项菜单打开的)显示时 Close 不起作用：计时器不停，下次再关闭
             this.Close();
         }
 
