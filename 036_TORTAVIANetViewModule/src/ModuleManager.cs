@@ -1299,10 +1299,12 @@ namespace TORTAVIA.NetView.Module
 
                 #region
 
+                bool affirmed = false;
                 foreach (Alarm alarm in relatedDevice.Alarms)
                 {
                     if (alarm.Fault.ID == table.Rows[0]["type"].ToString())
                     {
+                        affirmed = true;
                         alarm.AffirmedDateTime = Convert.ToDateTime(table.Rows[0]["affirm_time"].ToString());
                         alarm.AffirmedUser = new Role();
                         alarm.AffirmedUser.ID = table.Rows[0]["affirm_people_id"].ToString();
@@ -1317,6 +1319,23 @@ namespace TORTAVIA.NetView.Module
                         this.OnAlarmAffirmed(eventArgs);
                         break;
                     }
+                }
+                //已清除的告警不在设备的告警中：以已清除并确认的同一告警(设备和故障类型)通知告警列表
+                if (!affirmed)
+                {
+                    Alarm cleaned = new Alarm();
+                    cleaned.Device = relatedDevice;
+                    cleaned.Fault = faultType;
+                    cleaned.AffirmedDateTime = Convert.ToDateTime(table.Rows[0]["affirm_time"].ToString());
+                    cleaned.AffirmedUser = new Role();
+                    cleaned.AffirmedUser.ID = table.Rows[0]["affirm_people_id"].ToString();
+                    cleaned.AffirmedUser.Name = table.Rows[0]["affirm_people_name"].ToString();
+                    cleaned.State = AlarmState.CleanedAlarm;
+                    AlarmEventArgs cleanedArgs = new AlarmEventArgs();
+                    cleanedArgs.Alarm = cleaned;
+                    cleanedArgs.State = true;
+                    cleanedArgs.IsConfirmAction = true;
+                    this.OnAlarmAffirmed(cleanedArgs);
                 }
 
                 #endregion

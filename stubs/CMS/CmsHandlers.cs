@@ -416,6 +416,9 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             On("51425", delegate (CmsRequest rq, CmsReply rp)
             {
                 List<Rec> alarms = FindAlarms(rq["device_id"], rq["channel"], rq["type"]).ToList();
+                List<Rec> cleared = FindAlarms(rq["device_id"], rq["channel"], rq["type"], "ClearedAlarm").ToList();
+                Set("ClearedAlarm").RemoveAll(cleared.Contains);
+                alarms.AddRange(cleared);
                 foreach (Rec a in alarms)
                 {
                     a["affirm_state"] = "1";

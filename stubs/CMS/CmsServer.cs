@@ -458,13 +458,15 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                 {
                     a["alarm_time"] = Now;
                     PushAlarm(a, "0");
+                    // 未确认的告警清除后仍可确认, 确认时才不再保留
+                    if (a.Get("affirm_state") != "1") Set("ClearedAlarm").Add(a);
                 }
             }
         }
 
-        internal static IEnumerable<Rec> FindAlarms(string encoderId, string channel, string faultType)
+        internal static IEnumerable<Rec> FindAlarms(string encoderId, string channel, string faultType, string set = "Alarm")
         {
-            return Set("Alarm").Where(a => a.Get("encoder_deviceid") == encoderId && a.Get("di_port") == channel && a.Get("alarm_flag") == faultType);
+            return Set(set).Where(a => a.Get("encoder_deviceid") == encoderId && a.Get("di_port") == channel && a.Get("alarm_flag") == faultType);
         }
 
         static void PushAlarm(Rec a, string action)
