@@ -85,6 +85,7 @@ namespace AlarmBoxLinkageNotify
             label.Location = new Point(10, top + 3);
             label.Size = new Size(135, 20);
             comboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            comboBox.FormattingEnabled = true;
             comboBox.Location = new Point(150, top);
             comboBox.Width = 240;
             parent.Controls.Add(label);

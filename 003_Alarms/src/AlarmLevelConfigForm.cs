@@ -44,6 +44,7 @@ namespace TORTAVIA.NetView.AddIn.Alarms
             label.AutoSize = true;
             label.Location = new Point(10, 263);
             m_LevelComboBox.DropDownStyle = ComboBoxStyle.DropDownList;
+            m_LevelComboBox.FormattingEnabled = true;
             m_LevelComboBox.Location = new Point(80, 260);
             m_LevelComboBox.Width = 120;
             m_LevelComboBox.Items.AddRange(new object[] { AlarmLevel.High, AlarmLevel.Middle, AlarmLevel.Low });
