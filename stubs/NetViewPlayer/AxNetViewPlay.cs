@@ -191,10 +191,12 @@ namespace AxNETVIEWPLAYERADVLib
                 mode = PlayMode.None;
                 return;
             }
-            Schedule(2, 1);
-            Schedule(3, 3);
-            Schedule(7, 5);
-            Schedule(9, 7);
+            // no network to wait for: the camera plays as soon as it is opened, even while the UI thread is busy
+            Schedule(2, 0);
+            Schedule(3, 0);
+            Schedule(7, 0);
+            Schedule(9, 0);
+            timer_Tick(timer, EventArgs.Empty);
         }
 
         public void StopVideo()

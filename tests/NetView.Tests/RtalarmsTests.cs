@@ -135,9 +135,12 @@ namespace NetView.Tests
             {
                 All(edit).OfType<CheckBox>().Single(c => c.Text.EndsWith("PopupVideoWindowWhenAlarmOccurs")).Checked = true;
                 All(edit).OfType<CheckBox>().Single(c => c.Text.EndsWith("CloseVideoWindowWhenAlarmIsEliminated")).Checked = true;
+                All(edit).OfType<CheckBox>().Single(c => c.Text.EndsWith("CaptureWhenAlarmOccurs")).Checked = true;
                 All(edit).OfType<Button>().Single(b => b.Text.EndsWith(".Ok")).PerformClick();
             });
             bool wasOpen = App.Run(videoOpen);
+            string pictures = App.Run(() => TORTAVIA.NetView.AddIn.VideoConfigService.AlarmPictureSavePath);
+            string[] taken = Directory.GetFiles(pictures, "*AlarmPic*");
             IIDName stop = AlarmBoxLinkageNotify.AlarmBoxLinkageNotifyConfigService.SoundStopType;
             try
             {
@@ -148,6 +151,13 @@ namespace NetView.Tests
                 CmsServer.RaiseAlarm("2001", 1, "2", 2);
                 Assert.True(App.WaitFor(() => BoxCounts()[1] == before[1] + 1, 30));
                 Assert.True(App.WaitFor(playing, 30));
+                // The snapshot taken when the window opens shows the camera's picture, not the idle player.
+                string picture = null;
+                Assert.True(App.WaitFor(() => (picture = Directory.GetFiles(pictures, "*AlarmPic*").Except(taken).FirstOrDefault()) != null, 10));
+                using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(picture))
+                {
+                    Assert.NotEqual(System.Drawing.Color.Black.ToArgb(), b.GetPixel(b.Width / 2, b.Height / 4).ToArgb());
+                }
                 // Both notifiers take the clear: the box stops (rule: after the clear), the camera stops its video.
                 CmsServer.ClearAlarm("2001", 1, "2");
                 Assert.True(App.WaitFor(() => BoxCounts()[4] == before[4] + 1, 30));
