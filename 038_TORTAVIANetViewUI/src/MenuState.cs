@@ -20,6 +20,8 @@ namespace TORTAVIA.NetView.UI
 
         private readonly string m_MenuPath;
 
+        private ContextMenuStrip m_Menu;
+
         protected MenuState(ViewPlay v, string MenuPath)
             : base(v)
         {
@@ -28,8 +30,10 @@ namespace TORTAVIA.NetView.UI
 
         public override void Run()
         {
+            // 本状态的菜单仍在使用(可能正打开)时不重建
+            if (m_Menu != null && m_Owner.ContextMenuStrip == m_Menu) return;
             ContextMenuStrip old = m_Owner.ContextMenuStrip;
-            m_Owner.ContextMenuStrip = MenuService.CreateContextMenu(m_Owner, m_MenuPath);
+            m_Owner.ContextMenuStrip = m_Menu = MenuService.CreateContextMenu(m_Owner, m_MenuPath);
             if (old != null) old.Dispose();
         }
 

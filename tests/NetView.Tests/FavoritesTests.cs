@@ -139,7 +139,12 @@ namespace NetView.Tests
                 Func<string> shown = () => App.Run(() => { IViewPlay p = window.Player as IViewPlay; return p == null || p.CameraDevice == null ? "" : p.CameraDevice.ID; });
                 Assert.True(App.WaitFor(() => (window = manager.Items.Cast<ControlViewPlay>().FirstOrDefault(i => i.IsPatroling)) != null && shown() != ""));
                 string first = shown();
+                // 巡回的下一步不销毁打开着的右键菜单
+                ContextMenuStrip menu = App.Run(() => ((Control)window.Player).ContextMenuStrip);
+                App.Run(() => menu.Show(App.MainForm, 0, 0));
                 Assert.True(App.WaitFor(() => shown() != first, 15), "the patrol does not go on to the next camera");
+                Assert.False(App.Run(() => menu.IsDisposed));
+                App.Run(() => menu.Close());
                 // 巡回中窗口的右键菜单: 停止巡回
                 ContextItem(App.Run(() => (Control)window.Player), "StopPatrol");
                 Assert.False(App.Run(() => window.IsPatroling));
