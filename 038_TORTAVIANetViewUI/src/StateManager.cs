@@ -66,9 +66,8 @@ namespace TORTAVIA.NetView.UI
         public ViewPlayStates State
         {
             get { return m_CurrentState; }
-            // The change event fires only when the value actually changes. The menu is rerun on
-            // every assignment, so assigning the same value again refreshes the menu without
-            // raising the event.
+            // The change event fires only when the value actually changes. The menu state runs on
+            // every assignment; it keeps its menu while that is still the window's.
             set
             {
                 //判断是否已经改变
