@@ -88,8 +88,9 @@ namespace Microsoft.Reporting.WinForms
                 grid.DataSource = table;
                 grid.Width = System.Math.Max(pages.ClientSize.Width - 24, 200);
                 grid.Height = System.Math.Max(pages.ClientSize.Height - 8, 100);
-                grid.Anchor = AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Top;
                 pages.Controls.Add(grid);
+                // under Mono the columns fit their cells only when asked once the grid is placed
+                grid.AutoResizeColumns();
             }
         }
     }
