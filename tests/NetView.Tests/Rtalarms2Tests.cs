@@ -39,6 +39,9 @@ namespace NetView.Tests
                 App.WaitFor(() => selected() != "", 5);
                 Assert.Equal("东区2号云台", App.Run(selected));
 
+                // Acknowledged after the clear, the alarm leaves the list.
+                ClickAlarmMenu(list, "300002", "7", "DoAffirm");
+                Assert.True(App.WaitFor(() => Row(list, "300002", "7") == null));
             }
             finally
             {
@@ -66,7 +69,7 @@ namespace NetView.Tests
             // 确定 stores a level for every fault type of the device: the test puts back what was stored before.
             string[] keys = App.Run(() => Alarm.GetFaultTypes(typeof(CameraDevice)).Cast<FaultType>().Select(f => "AlarmLevelConfig.300001." + f.ID).ToArray());
             string[] saved = App.Run(() => keys.Select(k => ModuleManager.Instance.Context.User.PropertyService.Get<string>(k, null)).ToArray());
-            App.Handle<TORTAVIA.NetView.AddIn.Alarms.AlarmLevelConfigForm, bool>(() =>
+            string shown = App.Handle<TORTAVIA.NetView.AddIn.Alarms.AlarmLevelConfigForm, string>(() =>
             {
                 using (TORTAVIA.NetView.AddIn.Alarms.AlarmLevelConfigForm dialog = new TORTAVIA.NetView.AddIn.Alarms.AlarmLevelConfigForm())
                 {
@@ -83,12 +86,14 @@ namespace NetView.Tests
                 }
                 levels.SelectedItem = before == "高" ? AlarmLevel.Low : AlarmLevel.High;
                 typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(levels, new object[] { EventArgs.Empty });
+                string text = levels.Text;
                 form.Controls.OfType<Button>().Single(b => b.Text == "确定").PerformClick();
-                return true;
+                return text;
             });
             string after = before == "高" ? "低" : "高";
             try
             {
+                Assert.Equal(after, shown);
                 LogInAgain();
                 Assert.Contains("AlarmLevelConfig.300001.", File.ReadAllText(Path.Combine(ModuleManager.Instance.Context.User.PropertyService.ConfigDirectory, "Properties.xml")));
                 Assert.Equal(after, level());

@@ -32,12 +32,13 @@ namespace NetView.Tests
             ToolStripItem view = App.Run(() => popup.OptionsMenu.Items.Cast<ToolStripItem>().Single(i => i.Name == "ViewAlarm"));
             try
             {
-                Assert.Equal("东区2号云台", App.Handle<TORTAVIA.NetView.AddIn.Alarms.AlarmInfoForm, string>(() => view.PerformClick(), f =>
-                {
-                    string device = f.Alarm.Device.Name;
-                    f.Close();
-                    return device;
-                }));
+                App.Run(() => popup.DisplayTime = 200);
+                Form info = App.Handle<TORTAVIA.NetView.AddIn.Alarms.AlarmInfoForm, Form>(() => view.PerformClick(), f => f);
+                Assert.Equal("东区2号云台", App.Run(() => ((TORTAVIA.NetView.AddIn.Alarms.AlarmInfoForm)info).Alarm.Device.Name));
+                // The pop-up stays while the dialog its menu opened is up, and closes by itself once that is closed.
+                Assert.False(App.WaitFor(() => !App.OpenForms("MessageNotifier").Contains(popup), 1));
+                App.Run(() => info.Close());
+                Assert.True(App.WaitFor(() => !App.OpenForms("MessageNotifier").Contains(popup), 5));
 
                 ClickAlarmMenu(list, "300002", "7", "DoAffirm");
                 Assert.True(App.WaitFor(() => Row(list, "300002", "7").SubItems[4].Text == "已确认"));
