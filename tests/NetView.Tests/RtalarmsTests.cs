@@ -32,12 +32,13 @@ namespace NetView.Tests
             ToolStripItem view = App.Run(() => popup.OptionsMenu.Items.Cast<ToolStripItem>().Single(i => i.Name == "ViewAlarm"));
             try
             {
-                Assert.Equal("东区2号云台", App.Handle<TORTAVIA.NetView.AddIn.Alarms.AlarmInfoForm, string>(() => view.PerformClick(), f =>
-                {
-                    string device = f.Alarm.Device.Name;
-                    f.Close();
-                    return device;
-                }));
+                App.Run(() => popup.DisplayTime = 200);
+                Form info = App.Handle<TORTAVIA.NetView.AddIn.Alarms.AlarmInfoForm, Form>(() => view.PerformClick(), f => f);
+                Assert.Equal("东区2号云台", App.Run(() => ((TORTAVIA.NetView.AddIn.Alarms.AlarmInfoForm)info).Alarm.Device.Name));
+                // The pop-up stays while the dialog its menu opened is up, and closes by itself once that is closed.
+                Assert.False(App.WaitFor(() => !App.OpenForms("MessageNotifier").Contains(popup), 1));
+                App.Run(() => info.Close());
+                Assert.True(App.WaitFor(() => !App.OpenForms("MessageNotifier").Contains(popup), 5));
 
                 ClickAlarmMenu(list, "300002", "7", "DoAffirm");
                 Assert.True(App.WaitFor(() => Row(list, "300002", "7").SubItems[4].Text == "已确认"));
@@ -135,9 +136,12 @@ namespace NetView.Tests
             {
                 All(edit).OfType<CheckBox>().Single(c => c.Text.EndsWith("PopupVideoWindowWhenAlarmOccurs")).Checked = true;
                 All(edit).OfType<CheckBox>().Single(c => c.Text.EndsWith("CloseVideoWindowWhenAlarmIsEliminated")).Checked = true;
+                All(edit).OfType<CheckBox>().Single(c => c.Text.EndsWith("CaptureWhenAlarmOccurs")).Checked = true;
                 All(edit).OfType<Button>().Single(b => b.Text.EndsWith(".Ok")).PerformClick();
             });
             bool wasOpen = App.Run(videoOpen);
+            string pictures = App.Run(() => TORTAVIA.NetView.AddIn.VideoConfigService.AlarmPictureSavePath);
+            string[] taken = Directory.GetFiles(pictures, "*AlarmPic*");
             IIDName stop = AlarmBoxLinkageNotify.AlarmBoxLinkageNotifyConfigService.SoundStopType;
             try
             {
@@ -148,6 +152,13 @@ namespace NetView.Tests
                 CmsServer.RaiseAlarm("2001", 1, "2", 2);
                 Assert.True(App.WaitFor(() => BoxCounts()[1] == before[1] + 1, 30));
                 Assert.True(App.WaitFor(playing, 30));
+                // The snapshot taken when the window opens shows the camera's picture, not the idle player.
+                string picture = null;
+                Assert.True(App.WaitFor(() => (picture = Directory.GetFiles(pictures, "*AlarmPic*").Except(taken).FirstOrDefault()) != null, 10));
+                using (System.Drawing.Bitmap b = new System.Drawing.Bitmap(picture))
+                {
+                    Assert.NotEqual(System.Drawing.Color.Black.ToArgb(), b.GetPixel(b.Width / 2, b.Height / 4).ToArgb());
+                }
                 // Both notifiers take the clear: the box stops (rule: after the clear), the camera stops its video.
                 CmsServer.ClearAlarm("2001", 1, "2");
                 Assert.True(App.WaitFor(() => BoxCounts()[4] == before[4] + 1, 30));
