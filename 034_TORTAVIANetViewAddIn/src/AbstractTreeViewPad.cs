@@ -253,6 +253,14 @@ namespace TORTAVIA.NetView.AddIn
         {
             // Logout empties the tree. Module_Logined in the derived pad refills it.
             m_TreeView.Nodes.Clear();
+            // The history conditions follow the empty tree too.
+            if (ToolBars != null)
+            {
+                foreach (ToolStrip toolBar in ToolBars)
+                {
+                    ToolbarService.UpdateToolbar(toolBar);
+                }
+            }
         }
 
         /// <summary>

@@ -42,13 +42,25 @@ namespace TORTAVIA.NetView.AddIn
         }
 
         /// <summary>
+        /// 节点是否仍在树中：清空树后，旧节点仍记得原来的 TreeView 和上级节点。
+        /// </summary>
+        private bool InTree(TreeNode node)
+        {
+            while (node.Parent != null)
+            {
+                node = node.Parent;
+            }
+            return this.m_TreeView.Nodes.Contains(node);
+        }
+
+        /// <summary>
         /// 去掉已不在树中的节点。
         /// </summary>
         private void Prune()
         {
             for (int i = this.m_Nodes.Count - 1; i >= 0; i--)
             {
-                if (this.m_Nodes[i].TreeView != this.m_TreeView)
+                if (!this.InTree(this.m_Nodes[i]))
                 {
                     this.m_Nodes.RemoveAt(i);
                     if (i <= this.m_Index)
@@ -86,7 +98,7 @@ namespace TORTAVIA.NetView.AddIn
             get
             {
                 TreeNode node = this.m_TreeView.SelectedNode;
-                return node != null && node.Parent != null;
+                return node != null && node.Parent != null && this.InTree(node);
             }
         }
 
