@@ -100,6 +100,7 @@ namespace LocationConfiguration
                 return;
             }
             lv.LabelEdit = true;
+            lv.SelectedItems.Clear();
             ListViewItem item = lv.Items.Add(LocationConfigurationString.NewCity);
             item.Selected = true;
             item.Focused = true;
