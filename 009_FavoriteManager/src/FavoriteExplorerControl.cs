@@ -29,7 +29,7 @@ namespace FavoriteManager
             imageList.Images.Add("Group", ResourceService.GetBitmap("Icons.16x16.OpenFolderBitmap"));
             treeView.ImageList = imageList;
             treeView.ContextMenuStrip = MenuService.CreateContextMenu(treeView, ContextMenuPath);
-            treeView.NodeMouseClick += new TreeNodeMouseClickEventHandler(treeView_NodeMouseClick);
+            treeView.MouseDown += new MouseEventHandler(treeView_MouseDown);
             treeView.BeforeLabelEdit += new NodeLabelEditEventHandler(treeView_BeforeLabelEdit);
             treeView.AfterLabelEdit += new NodeLabelEditEventHandler(treeView_AfterLabelEdit);
             this.Controls.Add(treeView);
@@ -140,12 +140,13 @@ namespace FavoriteManager
         #endregion
 
         #region 树操作
-        void treeView_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
+        void treeView_MouseDown(object sender, MouseEventArgs e)
         {
-            // 右键先选中节点，菜单命令作用于选中项
-            if (e.Button == MouseButtons.Right)
+            // 右键在菜单打开之前先选中节点，菜单命令作用于选中项
+            TreeNode node = treeView.GetNodeAt(e.Location);
+            if (e.Button == MouseButtons.Right && node != null)
             {
-                treeView.SelectedNode = e.Node;
+                treeView.SelectedNode = node;
             }
         }
 
