@@ -85,7 +85,10 @@ namespace FenveRix
 
 		void mapContainer_SetItemChange(object sender, IDNameEventArgs e)
 		{
+			// 地图上的选中只同步到树，不再回头在地图上定位，否则多选只剩一个
+			treeViewControl.TreeView.AfterSelect -= new TreeViewEventHandler(TreeView_AfterSelect);
 			treeViewControl.SelectItem(e.Item);
+			treeViewControl.TreeView.AfterSelect += new TreeViewEventHandler(TreeView_AfterSelect);
 		}
 
 		void mapContainer_DeviceTreeVisableChanged(object sender, EventArgs e)
