@@ -109,6 +109,13 @@ namespace NetView.Tests
             TreeView tree = Favorites();
             TreeNode group = AddGroup(tree, "rtvideo组", true);
             ViewPlayManager manager = OpenVideo();
+            // 选中摄像机时右键点组: 菜单打开前组已选中, 是组的菜单
+            App.Run(() =>
+            {
+                tree.SelectedNode = group.Nodes[0];
+                MouseEventArgs right = new MouseEventArgs(MouseButtons.Right, 1, group.Bounds.X + 2, group.Bounds.Y + 2, 0);
+                typeof(Control).GetMethod("OnMouseDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(tree, new object[] { right });
+            });
             ContextItem(tree, "BrowseCameras");
             Assert.True(App.Run(() => manager.IsBrowse && manager.Items[0].IsPlaying && manager.Items[1].IsPlaying));
             App.Run(() => manager.StopAllPlay());

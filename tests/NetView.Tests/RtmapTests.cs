@@ -146,23 +146,23 @@ namespace NetView.Tests
             Office east;
             MapContainer map = OpenMap(out east);
             ImageMapControl.ImageMapControl image = App.Run(() => map.Controls.OfType<ImageMapControl.ImageMapControl>().Single());
-            CameraDevice camera = App.Run(() => east.Items["300001"] as CameraDevice);
-            // a camera placed at the server comes up as a layer of the office's map
-            App.Run(() => { camera.Location = new Point(60, 50); camera.Save(); MapTool(map, "Refresh").PerformClick(); });
+            CameraDevice camera = App.Run(() => east.Items["300001"] as CameraDevice), second = App.Run(() => east.Items["300002"] as CameraDevice);
+            // cameras placed at the server come up as layers of the office's map
+            App.Run(() => { camera.Location = new Point(60, 50); camera.Save(); second.Location = new Point(120, 50); second.Save(); MapTool(map, "Refresh").PerformClick(); });
             try
             {
                 UCLayer layer = App.Run(() => (UCLayer)image.Layers.Single(l => l.LayerInfo == camera));
                 Assert.True(App.Handle<PlayVideoForm, bool>(() => layer.ContextMenuStrip.Items["PlayVideo"].PerformClick(), f => { f.Close(); return true; }));
-                // 播放选中视频: the selected camera plays in the video view
+                // 播放选中视频: both selected cameras stay selected and play in the video view
                 Assert.True(App.WaitFor(() => !camera.IsPlaying));
-                App.Run(() => { layer.IsSelected = true; MapTool(map, "PlayAll").PerformClick(); });
-                Assert.True(App.WaitFor(() => camera.IsPlaying));
+                App.Run(() => { layer.IsSelected = true; image.Layers.Single(l => l.LayerInfo == second).IsSelected = true; MapTool(map, "PlayAll").PerformClick(); });
+                Assert.True(App.WaitFor(() => camera.IsPlaying && second.IsPlaying));
                 App.Run(() => SixteenVideo.SixteenVideoViewContentHelper.Manager.StopAllPlay());
                 Assert.True(App.Handle<DeviceView.FrmEditDeviceView, bool>(() => layer.ContextMenuStrip.Items["EditDeviceView"].PerformClick(), f => { f.Close(); return f.Text.Contains(camera.Name); }));
             }
             finally
             {
-                App.Run(() => { camera.Location = Point.Empty; camera.Save(); MapTool(map, "Refresh").PerformClick(); });
+                App.Run(() => { camera.Location = second.Location = Point.Empty; camera.Save(); second.Save(); MapTool(map, "Refresh").PerformClick(); });
             }
         }
 
@@ -250,19 +250,25 @@ namespace NetView.Tests
                 Find<TextBox>(tree).Text = city + "省";
                 node.EndEdit(false);
                 Assert.Contains(city + "省", Regions(""));
-                // 新建城市 in the province's list, named in the new row
-                ToolbarUpdate(cityTools);
-                cityTools.Items["CreateCity"].PerformClick();
-                typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new LabelEditEventArgs(0, city) });
-                Assert.Equal(new[] { city }, Regions(province.ID));
+                // 新建城市 twice in the province's list, each named in its new row: only the newer row stays selected
+                Action<int, string> label = (i, name) => typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new LabelEditEventArgs(i, name) });
+                for (int i = 0; i < 2; i++)
+                {
+                    ToolbarUpdate(cityTools);
+                    cityTools.Items["CreateCity"].PerformClick();
+                    label(i, city + i);
+                }
+                Assert.Equal(new[] { city + "0", city + "1" }, Regions(province.ID).OrderBy(n => n, StringComparer.Ordinal));
                 Assert.Equal(before.Length + 1, Regions("").Length);
-                // 重命名城市
-                list.Items[0].Selected = true;
+                Assert.Equal(new[] { list.Items[1] }, list.SelectedItems.Cast<ListViewItem>());
+                // 重命名城市 and 删除城市 act on the selected city alone
                 ToolbarUpdate(cityTools);
                 cityTools.Items["RenameCity"].PerformClick();
-                typeof(ListView).GetMethod("OnAfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new LabelEditEventArgs(0, city + "市") });
-                Assert.Equal(new[] { city + "市" }, Regions(province.ID));
-                // 删除城市, then 删除省份
+                label(1, city + "市");
+                Assert.Equal(new[] { city + "0", city + "市" }, Regions(province.ID).OrderBy(n => n, StringComparer.Ordinal));
+                ToolbarUpdate(cityTools);
+                cityTools.Items["DeleteCity"].PerformClick();
+                Assert.Equal(new[] { city + "0" }, Regions(province.ID));
                 list.Items[0].Selected = true;
                 ToolbarUpdate(cityTools);
                 cityTools.Items["DeleteCity"].PerformClick();
