@@ -290,8 +290,10 @@ namespace PatrolConfig
         /// </summary>
         public void Clear()
         {
-            // Raises no PropertyChanged and does not mark the nodes for deletion.
+            // Raises no PropertyChanged and does not mark the nodes for deletion. The stored count
+            // goes too, so an emptied group reports no nodes.
             m_Nodes.Clear();
+            m_PatrolNodeCount = 0;
         }
 
         protected virtual void OnPropertyChanged(EventArgs e)

@@ -124,9 +124,8 @@ namespace PatrolConfig
             patrolgroup.PropertyChanged += new EventHandler(item_PropertyChanged);
             ListViewItem item = new ListViewItem();
 
-            // SubItems[0] is the number column (item.Text), so name, interval and windows land at
-            // SubItems 1 to 3. RefreshListViewItem writes to those same indexes. This path adds no
-            // camera count column.
+            // SubItems[0] is the number column (item.Text), so name, interval, windows and the
+            // camera count land at SubItems 1 to 4. RefreshListViewItem writes to those same indexes.
             item.SubItems.Add(patrolgroup.Name);
             item.SubItems.Add(patrolgroup.PatrolInterval.ToString());
             StringBuilder sb = new StringBuilder();
@@ -137,6 +136,7 @@ namespace PatrolConfig
                 sb.Append(Convert.ToString(i + 1) + ",");
             }
             item.SubItems.Add(sb.ToString());
+            item.SubItems.Add(patrolgroup.PatrolNodeCount.ToString());
             listView1.Items.Add(item);
             // The order of the two bitmaps added in InitializeIcon fixes the icon indexes: 0 marks
             // an idle group and 1 a running one.
@@ -442,6 +442,7 @@ namespace PatrolConfig
                                 sb.Append(Convert.ToString(i + 1) + ",");
                             }
                             item.SubItems[3].Text = sb.ToString();
+                            item.SubItems[4].Text = PatrolGroup.PatrolNodeCount.ToString();
                             break;
                         }
                     }

@@ -314,8 +314,6 @@ namespace PatrolConfig
                 MessageService.ShowMessage(ex.Message);
                 return;
             }
-            // 改名使组的状态为 Update，保存时整组重写
-            m_Patrol.Name = name;
             m_Patrol.Clear();
             int step = 1;
             foreach (ListViewItem item in lvNodes.Items)
@@ -324,6 +322,8 @@ namespace PatrolConfig
                 node.StepNO = step++;
                 m_Patrol.Add(node);
             }
+            // 改名使组的状态为 Update，保存时整组重写；在巡视节点之后改名，列表随之显示新的节点数
+            m_Patrol.Name = name;
             m_Patrol.ClearViewPlayItems();
             foreach (IViewPanel vp in layoutPanel.SelectedItems)
             {

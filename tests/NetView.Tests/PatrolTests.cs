@@ -110,13 +110,18 @@ namespace NetView.Tests
             {
                 Assert.Equal("fav3轮巡", f.Controls.OfType<TextBox>().First().Text);
                 f.Controls.OfType<NumericUpDown>().Single().Value = 3;
+                // 去掉一个巡视节点: 摄像机数一列随之变为 1
+                f.Controls.OfType<ListView>().Single().Items[0].Selected = true;
+                f.Controls.OfType<Button>().Single(b => b.Text == "<").PerformClick();
                 OK(f).PerformClick();
             })));
             Assert.Equal("3", Select(list, "fav3轮巡").SubItems[2].Text);
+            Assert.Equal("1", Select(list, "fav3轮巡").SubItems[4].Text);
             // 关闭视图再打开: 从轮巡配置文件读回
             App.Run(() => PatrolViewContent.Instance.WorkbenchWindow.CloseWindow(true));
             list = OpenPatrols();
             Assert.Equal("3", Select(list, "fav3轮巡").SubItems[2].Text);
+            Assert.Equal("1", Select(list, "fav3轮巡").SubItems[4].Text);
             Remove(list, "fav3轮巡");
         }
     }
