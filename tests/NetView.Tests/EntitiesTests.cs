@@ -85,6 +85,13 @@ namespace NetView.Tests
             Assert.Equal(servers, App.Run(() => ModuleManagerHelper.GetItems<PlatformDevice>().Count));
 
             App.Run(() => tv.ContextMenuStrip.Items["CopyOfficeID"].PerformClick());
+
+            // 注销清空树: 后退和向上都不可用 (不再回到上次登录的局站)
+            App.Run(() => { tv.SelectedNode = tv.Nodes[0]; tv.SelectedNode = NodeOf(tv, East); });
+            Assert.True(App.Run(() => Item(pad, "Back").Enabled && Item(pad, "Up").Enabled));
+            App.Run(() => ModuleManager.Instance.Logout());
+            Assert.False(App.Run(() => Item(pad, "Back").Enabled || Item(pad, "Up").Enabled));
+            App.Run(() => ModuleManager.Instance.Login(App.User, App.Password));
         }
 
         static TreeNode[] AllNodes(TreeNodeCollection nodes)
