@@ -162,13 +162,7 @@ namespace TORTAVIA.NetView.AddIn
         protected virtual void TreeView_AfterSelect(object sender, TreeViewEventArgs e)
         {
             // The toolbar conditions (history, selection) follow the selected node.
-            if (ToolBars != null)
-            {
-                foreach (ToolStrip toolBar in ToolBars)
-                {
-                    ToolbarService.UpdateToolbar(toolBar);
-                }
-            }
+            UpdateToolBars();
             // Nodes without a Tag change neither the property grid nor the document view.
             if (e.Node.Tag == null) return;
 
@@ -254,6 +248,14 @@ namespace TORTAVIA.NetView.AddIn
             // Logout empties the tree. Module_Logined in the derived pad refills it.
             m_TreeView.Nodes.Clear();
             // The history conditions follow the empty tree too.
+            UpdateToolBars();
+        }
+
+        /// <summary>
+        /// 按当前条件刷新窗格的工具栏（历史、选中项）。
+        /// </summary>
+        private void UpdateToolBars()
+        {
             if (ToolBars != null)
             {
                 foreach (ToolStrip toolBar in ToolBars)
