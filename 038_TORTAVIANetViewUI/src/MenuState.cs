@@ -34,7 +34,10 @@ namespace TORTAVIA.NetView.UI
             if (m_Menu != null && m_Owner.ContextMenuStrip == m_Menu) return;
             ContextMenuStrip old = m_Owner.ContextMenuStrip;
             m_Owner.ContextMenuStrip = m_Menu = MenuService.CreateContextMenu(m_Owner, m_MenuPath);
-            if (old != null) old.Dispose();
+            if (old == null) return;
+            // 打开着的旧菜单在它关闭(放开键盘)之后再销毁
+            if (old.Visible) old.Closed += delegate { old.BeginInvoke(new MethodInvoker(old.Dispose)); };
+            else old.Dispose();
         }
 
         public override void Flash()

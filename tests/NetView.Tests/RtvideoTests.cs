@@ -203,6 +203,13 @@ namespace NetView.Tests
             Assert.Equal(FilePlayBackState.Playing, App.Run(() => file.FilePlayState));
             ContextItem(player, "StopFilePlayBack");
             Assert.False(App.Run(() => window.IsPlaying));
+            // 状态改变时开着的右键菜单关闭后才销毁(先销毁它, 下一次点击就让程序退出), 下一次右键给出新状态的菜单
+            ContextMenuStrip open = App.Run(() => player.ContextMenuStrip);
+            App.Run(() => { open.Show(player, 0, 0); search.fileSearchListView.PlaySelected(); });
+            Assert.False(App.Run(() => open.IsDisposed));
+            App.Run(() => open.Close());
+            Assert.True(App.WaitFor(() => open.IsDisposed));
+            ContextItem(player, "StopFilePlayBack");
 
             // 下载到另存为对话框给出的文件
             string target = Path.Combine(Path.GetTempPath(), "rtvideo-download.zv");
