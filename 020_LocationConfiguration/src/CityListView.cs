@@ -69,10 +69,6 @@ namespace LocationConfiguration
                 }
                 else if (this.Province != null)
                 {
-                    if (name.Length == 0)
-                    {
-                        name = item.Text;
-                    }
                     item.Tag = this.Province.CreateCity(name);
                     item.Text = name;
                 }

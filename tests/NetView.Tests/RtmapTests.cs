@@ -274,6 +274,23 @@ namespace NetView.Tests
                 cityTools.Items["DeleteCity"].PerformClick();
                 Assert.Empty(list.Items);
                 Assert.Empty(Regions(province.ID));
+                // 新建城市 with the name erased: the save's refusal is shown and no city is kept
+                ToolbarUpdate(cityTools);
+                cityTools.Items["CreateCity"].PerformClick();
+                string refusal = null;
+                System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer { Interval = 100 };
+                closer.Tick += delegate
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                    if (box != null) { refusal = box.Text; box.Close(); closer.Dispose(); }
+                };
+                closer.Start();
+                object items = typeof(ListView).GetField("item_control", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(list);
+                TextBox edit = (TextBox)items.GetType().GetField("edit_text_box", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(items);
+                edit.Text = "";
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(edit, new object[] { new KeyEventArgs(Keys.Enter) });
+                Assert.Equal("Error", refusal);
+                Assert.Empty(Regions(province.ID));
                 tree.SelectedNode = node;
                 ToolbarUpdate(provinceTools);
                 provinceTools.Items["DeleteProvince"].PerformClick();
