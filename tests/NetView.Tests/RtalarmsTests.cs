@@ -241,6 +241,11 @@ namespace NetView.Tests
                 Assert.Contains("CameraID=&quot;300003&quot; IsPopupWindow=&quot;True&quot;", File.ReadAllText(AlarmLinkageDataModuleManager.Instance.FileName));
                 CmsServer.RaiseAlarm("2002", 1, "1", 2);
                 Assert.True(App.WaitFor(() => ICSharpCode.SharpDevelop.Gui.WorkbenchSingleton.Workbench.ViewContentCollection.Any(v => v.GetType().Name == "VideoViewContent"), 30));
+                // A customer's screen lists the alarm in its pop-up window; acknowledging it takes it out and the window closes.
+                Form popup = App.OpenForms("AlarmPopupForm").Single();
+                Assert.Equal("西区门磁", App.Run(() => App.Find<ListView>(popup).Items[0].Text));
+                ClickAlarmMenu(OpenAlarmList(), "4002", "1", "DoAffirm");
+                Assert.True(App.WaitFor(() => popup.IsDisposed));
                 RemoveLinkage(di);
             }
             finally
