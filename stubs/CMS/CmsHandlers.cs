@@ -431,7 +431,9 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                     a["user_name"] = rq["affirm_people_name"];
                     a["affirm_time"] = Now;
                 }
-                foreach (Rec e in FindExceptions(rq["device_id"], rq["type"]))
+                List<Rec> clearedExceptions = FindExceptions(rq["device_id"], rq["type"], "ClearedException").ToList();
+                Set("ClearedException").RemoveAll(clearedExceptions.Contains);
+                foreach (Rec e in FindExceptions(rq["device_id"], rq["type"]).Concat(clearedExceptions))
                 {
                     e["affirm_state"] = "1";
                     e["confirm_user"] = rq["affirm_people_id"];

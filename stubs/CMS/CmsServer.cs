@@ -439,7 +439,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             }
         }
 
-        /// <summary>Clears an alarm raised by RaiseAlarm (or in the data file) and pushes 51401 with Action 0.</summary>
+        /// <summary>Clears an alarm raised by RaiseAlarm (or in the data file), keeps it in the history and pushes 51401 with Action 0.</summary>
         public static void ClearAlarm(string encoderId, int channel, string faultType)
         {
             lock (Sync)
@@ -456,8 +456,9 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                 Set("Alarm").Remove(a);
                 if (push)
                 {
-                    a["alarm_time"] = Now;
-                    PushAlarm(a, "0");
+                    a["clear_time"] = Now;
+                    PushAlarm(With(a, "alarm_time", a.Get("clear_time")), "0");
+                    Set("AlarmHistory").Add(a);
                     // 未确认的告警清除后仍可确认, 确认时才不再保留
                     if (a.Get("affirm_state") != "1") Set("ClearedAlarm").Add(a);
                 }
@@ -499,7 +500,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             }
         }
 
-        /// <summary>Clears a device exception and pushes 55003 with Exeption_State 0.</summary>
+        /// <summary>Clears a device exception, keeps it in the history and pushes 55003 with Exeption_State 0.</summary>
         public static void ClearException(string deviceId, string faultType)
         {
             lock (Sync)
@@ -516,15 +517,17 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                 Set("Exception").Remove(e);
                 if (push)
                 {
-                    e["occur_time"] = Now;
-                    PushException(e, "0");
+                    e["clear_time"] = Now;
+                    PushException(With(e, "occur_time", e.Get("clear_time")), "0");
+                    Set("ExceptionHistory").Add(e);
+                    if (e.Get("affirm_state") != "1") Set("ClearedException").Add(e);
                 }
             }
         }
 
-        internal static IEnumerable<Rec> FindExceptions(string deviceId, string faultType)
+        internal static IEnumerable<Rec> FindExceptions(string deviceId, string faultType, string set = "Exception")
         {
-            return Set("Exception").Where(e => e.Get("device_id") == deviceId && e.Get("exception_type") == faultType);
+            return Set(set).Where(e => e.Get("device_id") == deviceId && e.Get("exception_type") == faultType);
         }
 
         static void PushException(Rec e, string state)

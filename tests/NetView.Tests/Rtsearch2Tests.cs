@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using TORTAVIA.NetView.AddIn;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.Proxy.DllImport;
 using Xunit;
 using static NetView.Tests.App;
 
@@ -86,6 +87,25 @@ namespace NetView.Tests
             return App.Run(() => list.Items.Cast<ListViewItem>().Select(i => DateTime.Parse(i.SubItems[column].Text)).ToArray());
         }
 
+        /// <summary>The texts of the result list's row of the fault.</summary>
+        static string[] Row(ListView list, string fault)
+        {
+            return App.Run(() => list.Items.Cast<ListViewItem>().Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(c => c.Text).ToArray()).Single(r => r[1] == fault));
+        }
+
+        /// <summary>Raises an alarm or exception of the device from the server, clears it, then acknowledges it; returns it.</summary>
+        static Alarm RaisedClearedAcknowledged(string deviceId, string faultId, Action raise, Action clear)
+        {
+            Device device = App.Run(() => ModuleManager.Instance.RootOffice.GetItems<Device>().Single(d => d.ID == deviceId));
+            Alarm alarm = null;
+            raise();
+            Assert.True(App.WaitFor(() => (alarm = device.Alarms.FirstOrDefault(a => a.Fault.ID == faultId)) != null));
+            clear();
+            Assert.True(App.WaitFor(() => !device.Alarms.Contains(alarm)));
+            App.Run(alarm.DoAffirm);
+            return alarm;
+        }
+
         static void Refused(Control view, string deviceId)
         {
             Assert.Contains("开始时间不能晚于结束时间", Search(view, deviceId, Yesterday.AddHours(1), Yesterday));
@@ -104,10 +124,19 @@ namespace NetView.Tests
                 Assert.Null(Search(view, "300001", Empty, Empty.AddDays(1)));
                 Assert.Empty(Rows(list, 0));
                 Refused(view, "300001");
+
+                // An alarm raised, cleared and then acknowledged in the run: its own time, its clear time, who acknowledged it.
+                Alarm alarm = RaisedClearedAcknowledged("300001", "7", () => CmsServer.RaiseAlarm("2001", 1, "7", 3), () => CmsServer.ClearAlarm("2001", 1, "7"));
+                Assert.Null(Search(view, "300001", alarm.DateTime, DateTime.Today.AddDays(1).AddSeconds(-1)));
+                string[] row = Row(list, "视频遮挡");
+                Assert.Equal(alarm.DateTime, DateTime.Parse(row[3]));
+                Assert.True(DateTime.Parse(row[4]) >= alarm.DateTime);
+                Assert.Equal("admin", row[6]);
             }
             finally
             {
                 App.Run(() => Tick(Find<TreeView>(view).Nodes, null));
+                RtalarmsTests.ClosePopups();
             }
         }
 
@@ -132,10 +161,18 @@ namespace NetView.Tests
                 Assert.Null(Search(view, "2001", Empty, Empty.AddDays(1)));
                 Assert.Empty(Rows(result.lvResultShow, 4));
                 Refused(view, "2001");
+
+                Alarm exception = RaisedClearedAcknowledged("2001", "102", () => CmsServer.RaiseException("2001", "102", 3), () => CmsServer.ClearException("2001", "102"));
+                Assert.Null(Search(view, "2001", exception.DateTime, DateTime.Today.AddDays(1).AddSeconds(-1)));
+                string[] row = Row(result.lvResultShow, "内存占用过高");
+                Assert.Equal(exception.DateTime, DateTime.Parse(row[4]));
+                Assert.True(DateTime.Parse(row[5]) >= exception.DateTime);
+                Assert.Equal("admin", row[7]);
             }
             finally
             {
                 App.Run(() => Tick(Find<TreeView>(view).Nodes, null));
+                RtalarmsTests.ClosePopups();
             }
         }
 
