@@ -199,6 +199,28 @@ namespace NetView.Tests
             return item.GridItems.Cast<GridItem>().SelectMany(g => new[] { g }.Concat(GridItems(g))).ToArray();
         }
 
+        /// <summary>Opens the property's list in the editor's grid (as its ▾ does) and takes its first value with Enter; false when the list could not be focused.</summary>
+        static bool PickFirst(Form form, string property)
+        {
+            Control view = App.Run(() =>
+            {
+                GridItem root = Find<PropertyGrid>(form).SelectedGridItem;
+                while (root.Parent != null) root = root.Parent;
+                GridItems(root).Single(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name == property).Select();
+                return Find<Control>(form, c => c.GetType().Name == "PropertyGridView");
+            });
+            App.MainForm.BeginInvoke((Action)(() => view.GetType().GetMethod("DropDownEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null)));
+            ListBox box = null;
+            Assert.True(App.WaitFor(() => (box = form.OwnedForms.Where(f => f.Visible).Select(f => Find<ListBox>(f)).FirstOrDefault()) != null), "no list");
+            return App.Run(() =>
+            {
+                bool focusable = box.CanFocus;
+                box.SelectedIndex = 0;
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { new KeyEventArgs(Keys.Enter) });
+                return focusable;
+            });
+        }
+
         [Fact]
         public void ResourceManagerCreatesADecoderOnATvsServer()
         {
@@ -206,15 +228,26 @@ namespace NetView.Tests
             Assert.True(App.WaitFor(() => View("EntitiesManagerViewContent") != null), "资源管理");
             TreeListViewControl list = App.Run(() => Find<TreeListViewControl>(View("EntitiesManagerViewContent").Control));
             Assert.True(App.WaitFor(() => list.SelectedOffice != null), "SelectedOffice");
-            // 新建 → 解码器: the editor offers the CMS's TVS servers for its TVSServer property.
-            DecoderDevice decoder = App.Handle<DecoderDeviceEditForm, DecoderDevice>(() => Item(list, "NewDecoderDevice").PerformClick(), form =>
+            // 新建 → 解码器 twice, the first cancelled: each time the type is taken from its list (Mono had left the second's disabled)
+            DecoderDeviceEditForm form = null;
+            for (int run = 0; run < 2; run++)
+            {
+                if (form != null)
+                {
+                    App.Run(() => Find<Button>(form, b => b.Name == "btnCancel").PerformClick());
+                    Assert.True(App.WaitFor(() => !form.Visible));
+                }
+                form = App.Handle<DecoderDeviceEditForm, DecoderDeviceEditForm>(() => Item(list, "NewDecoderDevice").PerformClick(), f => f);
+                Assert.True(PickFirst(form, "DeviceType"), "the type list takes no pick, run " + run);
+            }
+            // The editor offers the CMS's TVS servers for its TVSServer property.
+            DecoderDevice decoder = App.Run(() =>
             {
                 DecoderDevice d = (DecoderDevice)form.Item;
                 GridItem root = Find<PropertyGrid>(form).SelectedGridItem;
                 while (root.Parent != null) root = root.Parent;
                 GridItem server = GridItems(root).Single(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name == "TVSServer");
                 server.PropertyDescriptor.SetValue(d, server.PropertyDescriptor.Converter.GetStandardValues((ITypeDescriptorContext)server).Cast<TVSServer>().Single());
-                d.DeviceType = DecoderDevice.DecoderDeviceType.DecoderDeviceTypes.Cast<DecoderDevice.DecoderDeviceType>().First();
                 d.IP = "127.0.0.9";
                 Find<Button>(form, b => b.Name == "btnOK").PerformClick();
                 return d;

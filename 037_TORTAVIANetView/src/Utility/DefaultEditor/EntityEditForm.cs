@@ -56,7 +56,19 @@ namespace TORTAVIA.NetView.Utility.DefaultEditor
         public virtual DialogResult ShowEditor()
         {
             this.DialogResult = DialogResult.None;
+            // Mono 的 ShowDialog 禁用其它已打开的窗口，也禁用了本窗口上次打开过（隐藏着）的属性表下拉窗口，
+            // 再次编辑时下拉列表就选不了值：下拉窗口显示时重新启用它
+            foreach (Form f in this.OwnedForms)
+            {
+                f.VisibleChanged -= this.DropDown_VisibleChanged;
+                f.VisibleChanged += this.DropDown_VisibleChanged;
+            }
             return this.ShowDialog();
+        }
+
+        private void DropDown_VisibleChanged(object sender, EventArgs e)
+        {
+            ((Form)sender).Enabled = true;
         }
 
         public virtual void UnInit()
