@@ -1299,44 +1299,38 @@ namespace TORTAVIA.NetView.Module
 
                 #region
 
-                bool affirmed = false;
-                foreach (Alarm alarm in relatedDevice.Alarms)
+                Alarm alarm = null;
+                foreach (Alarm a in relatedDevice.Alarms)
                 {
-                    if (alarm.Fault.ID == table.Rows[0]["type"].ToString())
+                    if (a.Fault.ID == table.Rows[0]["type"].ToString())
                     {
-                        affirmed = true;
-                        alarm.AffirmedDateTime = Convert.ToDateTime(table.Rows[0]["affirm_time"].ToString());
-                        alarm.AffirmedUser = new Role();
-                        alarm.AffirmedUser.ID = table.Rows[0]["affirm_people_id"].ToString();
-                        alarm.AffirmedUser.Name = table.Rows[0]["affirm_people_name"].ToString();
-                        alarm.State = AlarmState.AffirmedAlarm;
-
-                        AlarmEventArgs eventArgs = new AlarmEventArgs();
-                        eventArgs.Alarm = alarm;
-                        eventArgs.State = true;
-                        eventArgs.IsConfirmAction = true;
-                        device.OnAlarmAffirmed(eventArgs);
-                        this.OnAlarmAffirmed(eventArgs);
+                        alarm = a;
                         break;
                     }
                 }
                 //已清除的告警不在设备的告警中：以已清除并确认的同一告警(设备和故障类型)通知告警列表
-                if (!affirmed)
+                bool cleaned = alarm == null;
+                if (cleaned)
                 {
-                    Alarm cleaned = new Alarm();
-                    cleaned.Device = relatedDevice;
-                    cleaned.Fault = faultType;
-                    cleaned.AffirmedDateTime = Convert.ToDateTime(table.Rows[0]["affirm_time"].ToString());
-                    cleaned.AffirmedUser = new Role();
-                    cleaned.AffirmedUser.ID = table.Rows[0]["affirm_people_id"].ToString();
-                    cleaned.AffirmedUser.Name = table.Rows[0]["affirm_people_name"].ToString();
-                    cleaned.State = AlarmState.CleanedAlarm;
-                    AlarmEventArgs cleanedArgs = new AlarmEventArgs();
-                    cleanedArgs.Alarm = cleaned;
-                    cleanedArgs.State = true;
-                    cleanedArgs.IsConfirmAction = true;
-                    this.OnAlarmAffirmed(cleanedArgs);
+                    alarm = new Alarm();
+                    alarm.Device = relatedDevice;
+                    alarm.Fault = faultType;
                 }
+                alarm.AffirmedDateTime = Convert.ToDateTime(table.Rows[0]["affirm_time"].ToString());
+                alarm.AffirmedUser = new Role();
+                alarm.AffirmedUser.ID = table.Rows[0]["affirm_people_id"].ToString();
+                alarm.AffirmedUser.Name = table.Rows[0]["affirm_people_name"].ToString();
+                alarm.State = cleaned ? AlarmState.CleanedAlarm : AlarmState.AffirmedAlarm;
+
+                AlarmEventArgs eventArgs = new AlarmEventArgs();
+                eventArgs.Alarm = alarm;
+                eventArgs.State = true;
+                eventArgs.IsConfirmAction = true;
+                if (!cleaned)
+                {
+                    device.OnAlarmAffirmed(eventArgs);
+                }
+                this.OnAlarmAffirmed(eventArgs);
 
                 #endregion
             }
