@@ -421,9 +421,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             On("51425", delegate (CmsRequest rq, CmsReply rp)
             {
                 List<Rec> alarms = FindAlarms(rq["device_id"], rq["channel"], rq["type"]).ToList();
-                List<Rec> cleared = FindAlarms(rq["device_id"], rq["channel"], rq["type"], "ClearedAlarm").ToList();
-                Set("ClearedAlarm").RemoveAll(cleared.Contains);
-                alarms.AddRange(cleared);
+                alarms.AddRange(Take("ClearedAlarm", FindAlarms(rq["device_id"], rq["channel"], rq["type"], "ClearedAlarm")));
                 foreach (Rec a in alarms)
                 {
                     a["affirm_state"] = "1";
@@ -431,9 +429,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
                     a["user_name"] = rq["affirm_people_name"];
                     a["affirm_time"] = Now;
                 }
-                List<Rec> clearedExceptions = FindExceptions(rq["device_id"], rq["type"], "ClearedException").ToList();
-                Set("ClearedException").RemoveAll(clearedExceptions.Contains);
-                foreach (Rec e in FindExceptions(rq["device_id"], rq["type"]).Concat(clearedExceptions))
+                foreach (Rec e in FindExceptions(rq["device_id"], rq["type"]).Concat(Take("ClearedException", FindExceptions(rq["device_id"], rq["type"], "ClearedException"))))
                 {
                     e["affirm_state"] = "1";
                     e["confirm_user"] = rq["affirm_people_id"];

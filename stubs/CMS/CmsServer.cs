@@ -465,6 +465,14 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             }
         }
 
+        /// <summary>Takes the records found out of the named set (a cleared record is kept there until it is acknowledged).</summary>
+        internal static List<Rec> Take(string set, IEnumerable<Rec> found)
+        {
+            List<Rec> taken = found.ToList();
+            Set(set).RemoveAll(taken.Contains);
+            return taken;
+        }
+
         internal static IEnumerable<Rec> FindAlarms(string encoderId, string channel, string faultType, string set = "Alarm")
         {
             return Set(set).Where(a => a.Get("encoder_deviceid") == encoderId && a.Get("di_port") == channel && a.Get("alarm_flag") == faultType);
