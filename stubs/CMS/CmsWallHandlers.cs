@@ -227,12 +227,18 @@ namespace TORTAVIA.NetView.Proxy.DllImport
 
             On("UnBindPuChannel", delegate (CmsRequest rq, CmsReply rp)
             {
-                Rec b = Output("Binding", Decoder(rq), Param(rq, "OutputChannel"));
-                if (b == null)
+                Rec decoder = Decoder(rq);
+                string output = Param(rq, "OutputChannel");
+                Rec b = Output("Binding", decoder, output);
+                if (b != null)
+                {
+                    Set("Binding").Remove(b);
+                }
+                // a channel of a split: the request of the split's own output that follows ends it
+                else if (!Set("Binding").Any(s => s.Get("decoder_id") == decoder.Get("device_id") && s.Get("channels").Split(',').Contains(output)))
                 {
                     throw new CmsError(NotFound);
                 }
-                Set("Binding").Remove(b);
             });
 
             // VGA 布局: a layout on an output, or with action escape the output leaves its layout.

@@ -539,14 +539,14 @@ namespace NetView.Tests
             {
                 GraphLib.UI.GraphControl graph;
                 VideoWallPlay.ScreenShape screen = OpenWallPlay(port, out graph, true);
-                // 4画面 and 取消多画面 in the screen's context menu
+                // 4画面 in the screen's context menu, 取消多画面 in sub-screen 2's: its channel, then the screen's output
                 App.Run(() => ScreenMenu(graph, screen, "Set4Screen"));
                 Assert.True(App.WaitFor(() => screen.ChildScreens.Count == 3));
-                App.Run(() => ScreenMenu(graph, screen, "UnSetMuilti"));
+                App.Run(() => ScreenMenu(graph, screen.ChildScreens[0], "UnSetMuilti"));
                 Assert.True(App.WaitFor(() => screen.ChildScreens.Count == 0 && graph.Shapes.Count == 4));
             });
             Assert.Contains("BindPuChannels 0", log);
-            Assert.Contains("UnBindPuChannel 0", log);
+            Assert.Equal(2, log.Split('\n').Count(l => l.Contains("UnBindPuChannel 0")));
         }
 
         static bool Playing(VideoWallPlay.ScreenShape screen)

@@ -165,6 +165,21 @@ static output_t *find_output(output_t *set, int port, const char *output, int cr
     return &set[free_slot];
 }
 
+/* the bound output whose split shows the given channel, or NULL */
+static output_t *find_split(int port, const char *channel)
+{
+    char list[TEXT + 2], item[20];
+    int i;
+    snprintf(item, sizeof item, ",%s,", channel);
+    for (i = 0; i < MAXITEMS; i++)
+    {
+        if (!g_bindings[i].used || g_bindings[i].port != port) continue;
+        snprintf(list, sizeof list, ",%s,", g_bindings[i].channels);
+        if (strstr(list, item) != NULL) return &g_bindings[i];
+    }
+    return NULL;
+}
+
 #define COPY(field, name) param(xml, name, c->field, sizeof c->field)
 
 /* Answers one request of the decoder on port (vga: its OnWallType); the error code, or 0 with tables in body. */
@@ -273,7 +288,8 @@ static int handle(const char *xml, int port, int vga, const char *type, reply_t 
     {
         param(xml, "OutputChannel", channel, sizeof channel);
         o = find_output(g_bindings, port, channel, 0);
-        if (o == NULL) return E_NOTFOUND;
+        /* a channel of a split: the request of the split's own output that follows ends it */
+        if (o == NULL) return find_split(port, channel) != NULL ? 0 : E_NOTFOUND;
         o->used = 0;
         return 0;
     }
