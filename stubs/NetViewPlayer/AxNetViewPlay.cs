@@ -496,11 +496,12 @@ namespace AxNETVIEWPLAYERADVLib
             }
         }
 
-        /// <summary>1 pauses, 0 resumes.</summary>
+        /// <summary>1 pauses, 0 resumes; either goes back to the normal speed.</summary>
         public void PauseVideoFilePlay(int PauseFlag)
         {
             if (mode != PlayMode.File) return;
             filePaused = PauseFlag != 0;
+            fileSpeed = 1.0;
             Schedule(filePaused ? 21 : 9, 0);
         }
 

@@ -196,11 +196,15 @@ namespace NetView.Tests
             IFilePlayBack file = App.Run(() => window.Player as IFilePlayBack);
             Assert.NotNull(file);
             Control player = (Control)file;
+            ContextItem(player, "SpeedUp");
             ContextItem(player, "Pause");
             Assert.Equal(FilePlayBackState.Pause, App.Run(() => file.FilePlayState));
             ContextItem(player, "PlayFile");
-            ContextItem(player, "SpeedUp");
             Assert.Equal(FilePlayBackState.Playing, App.Run(() => file.FilePlayState));
+            // 暂停后继续: 显示的速度就是播放的速度
+            object played = App.Run(() => typeof(AxNETVIEWPLAYERADVLib.AxNetViewPlay).GetField("fileSpeed", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .GetValue(player.Controls.OfType<AxNETVIEWPLAYERADVLib.AxNetViewPlay>().Single()));
+            Assert.Equal(App.Run(() => ((ViewPlay)player).FilePlaySpeed), played);
             ContextItem(player, "StopFilePlayBack");
             Assert.False(App.Run(() => window.IsPlaying));
             // 状态改变时开着的右键菜单关闭后才销毁(先销毁它, 下一次点击就让程序退出), 下一次右键给出新状态的菜单
