@@ -264,6 +264,41 @@ namespace NetView.Tests
         }
 
         [Fact]
+        public void ResourceManagerCreatesAnEncoderOfATypeItsMakerIncludes()
+        {
+            App.Run(() => App.Menu("View", "ItemView").PerformClick());
+            Assert.True(App.WaitFor(() => View("EntitiesManagerViewContent") != null), "资源管理");
+            TreeListViewControl list = App.Run(() => Find<TreeListViewControl>(View("EntitiesManagerViewContent").Control));
+            Assert.True(App.WaitFor(() => list.SelectedOffice != null), "SelectedOffice");
+            EncoderDeviceEditForm form = App.Handle<EncoderDeviceEditForm, EncoderDeviceEditForm>(() => Item(list, "NewEncoderDevice").PerformClick(), f => f);
+            // 新建 → 编码器: each type its list offers is kept (the maker is left at its first), and the encoder is saved
+            EncoderDevice encoder = App.Run(() =>
+            {
+                EncoderDevice d = (EncoderDevice)form.Item;
+                GridItem root = Find<PropertyGrid>(form).SelectedGridItem;
+                while (root.Parent != null) root = root.Parent;
+                GridItem type = GridItems(root).Single(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name == "DeviceType");
+                foreach (EncoderDevice.EncoderDeviceType t in type.PropertyDescriptor.Converter.GetStandardValues((ITypeDescriptorContext)type))
+                {
+                    type.PropertyDescriptor.SetValue(d, t);
+                    Assert.Same(t, d.DeviceType);
+                }
+                d.Name = "新编码器";
+                d.IP = "127.0.0.8";
+                Find<Button>(form, b => b.Name == "btnOK").PerformClick();
+                return d;
+            });
+            try
+            {
+                Assert.True(App.WaitFor(() => !encoder.IsNew && Application.OpenForms.OfType<EncoderDeviceEditForm>().All(f => !f.Visible)), "saved");
+            }
+            finally
+            {
+                App.Run(() => encoder.Delete());
+            }
+        }
+
+        [Fact]
         public void ARefusedUserSaveCarriesTheServersCode()
         {
             // A new user named like an existing one: the CMS refuses it, and the refusal's code is raised.

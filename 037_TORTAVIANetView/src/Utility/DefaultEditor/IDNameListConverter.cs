@@ -16,8 +16,14 @@ namespace TORTAVIA.NetView.Utility.DefaultEditor
     /// </summary>
     public class IDNameListConverter : TypeConverter
     {
-        private static IEnumerable GetList(Type type)
+        private static IEnumerable GetList(ITypeDescriptorContext context, Type type)
         {
+            // 编码器的设备类型取自它的厂家包含的类型：EncoderDevice.DeviceType 经厂家取回类型
+            EncoderDevice encoder = context.Instance as EncoderDevice;
+            if (type == typeof(EncoderDevice.EncoderDeviceType) && encoder != null)
+            {
+                return encoder.Manufacture.EncoderIncludedTypes;
+            }
             foreach (PropertyInfo p in type.GetProperties(BindingFlags.Public | BindingFlags.Static))
             {
                 if (typeof(IEnumerable<>).MakeGenericType(type).IsAssignableFrom(p.PropertyType) && p.GetIndexParameters().Length == 0)
@@ -53,7 +59,7 @@ namespace TORTAVIA.NetView.Utility.DefaultEditor
             Type type = GetItemType(context);
             if (type != null)
             {
-                foreach (object o in GetList(type))
+                foreach (object o in GetList(context, type))
                 {
                     values.Add(o);
                 }
@@ -74,7 +80,7 @@ namespace TORTAVIA.NetView.Utility.DefaultEditor
             {
                 return base.ConvertFrom(context, culture, value);
             }
-            foreach (object o in GetList(type))
+            foreach (object o in GetList(context, type))
             {
                 IIDName item = o as IIDName;
                 if (item != null && item.Name == name)
