@@ -199,14 +199,30 @@ namespace NetView.Tests
             return item.GridItems.Cast<GridItem>().SelectMany(g => new[] { g }.Concat(GridItems(g))).ToArray();
         }
 
+        /// <summary>Opens the resource manager (View / 资源管理) and waits until its list shows an office.</summary>
+        static TreeListViewControl OpenResourceManager()
+        {
+            App.Run(() => App.Menu("View", "ItemView").PerformClick());
+            Assert.True(App.WaitFor(() => View("EntitiesManagerViewContent") != null), "资源管理");
+            TreeListViewControl list = App.Run(() => Find<TreeListViewControl>(View("EntitiesManagerViewContent").Control));
+            Assert.True(App.WaitFor(() => list.SelectedOffice != null), "SelectedOffice");
+            return list;
+        }
+
+        /// <summary>The row of the property in the editor's grid.</summary>
+        static GridItem Property(Form form, string property)
+        {
+            GridItem root = Find<PropertyGrid>(form).SelectedGridItem;
+            while (root.Parent != null) root = root.Parent;
+            return GridItems(root).Single(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name == property);
+        }
+
         /// <summary>Opens the property's list in the editor's grid (as its ▾ does) and takes its first value with Enter; false when the list could not be focused.</summary>
         static bool PickFirst(Form form, string property)
         {
             Control view = App.Run(() =>
             {
-                GridItem root = Find<PropertyGrid>(form).SelectedGridItem;
-                while (root.Parent != null) root = root.Parent;
-                GridItems(root).Single(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name == property).Select();
+                Property(form, property).Select();
                 return Find<Control>(form, c => c.GetType().Name == "PropertyGridView");
             });
             App.MainForm.BeginInvoke((Action)(() => view.GetType().GetMethod("DropDownEdit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(view, null)));
@@ -224,10 +240,7 @@ namespace NetView.Tests
         [Fact]
         public void ResourceManagerCreatesADecoderOnATvsServer()
         {
-            App.Run(() => App.Menu("View", "ItemView").PerformClick());
-            Assert.True(App.WaitFor(() => View("EntitiesManagerViewContent") != null), "资源管理");
-            TreeListViewControl list = App.Run(() => Find<TreeListViewControl>(View("EntitiesManagerViewContent").Control));
-            Assert.True(App.WaitFor(() => list.SelectedOffice != null), "SelectedOffice");
+            TreeListViewControl list = OpenResourceManager();
             // 新建 → 解码器 twice, the first cancelled: each time the type is taken from its list (Mono had left the second's disabled)
             DecoderDeviceEditForm form = null;
             for (int run = 0; run < 2; run++)
@@ -244,9 +257,7 @@ namespace NetView.Tests
             DecoderDevice decoder = App.Run(() =>
             {
                 DecoderDevice d = (DecoderDevice)form.Item;
-                GridItem root = Find<PropertyGrid>(form).SelectedGridItem;
-                while (root.Parent != null) root = root.Parent;
-                GridItem server = GridItems(root).Single(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name == "TVSServer");
+                GridItem server = Property(form, "TVSServer");
                 server.PropertyDescriptor.SetValue(d, server.PropertyDescriptor.Converter.GetStandardValues((ITypeDescriptorContext)server).Cast<TVSServer>().Single());
                 d.IP = "127.0.0.9";
                 Find<Button>(form, b => b.Name == "btnOK").PerformClick();
@@ -266,18 +277,13 @@ namespace NetView.Tests
         [Fact]
         public void ResourceManagerCreatesAnEncoderOfATypeItsMakerIncludes()
         {
-            App.Run(() => App.Menu("View", "ItemView").PerformClick());
-            Assert.True(App.WaitFor(() => View("EntitiesManagerViewContent") != null), "资源管理");
-            TreeListViewControl list = App.Run(() => Find<TreeListViewControl>(View("EntitiesManagerViewContent").Control));
-            Assert.True(App.WaitFor(() => list.SelectedOffice != null), "SelectedOffice");
+            TreeListViewControl list = OpenResourceManager();
             EncoderDeviceEditForm form = App.Handle<EncoderDeviceEditForm, EncoderDeviceEditForm>(() => Item(list, "NewEncoderDevice").PerformClick(), f => f);
             // 新建 → 编码器: each type its list offers is kept (the maker is left at its first), and the encoder is saved
             EncoderDevice encoder = App.Run(() =>
             {
                 EncoderDevice d = (EncoderDevice)form.Item;
-                GridItem root = Find<PropertyGrid>(form).SelectedGridItem;
-                while (root.Parent != null) root = root.Parent;
-                GridItem type = GridItems(root).Single(g => g.PropertyDescriptor != null && g.PropertyDescriptor.Name == "DeviceType");
+                GridItem type = Property(form, "DeviceType");
                 foreach (EncoderDevice.EncoderDeviceType t in type.PropertyDescriptor.Converter.GetStandardValues((ITypeDescriptorContext)type))
                 {
                     type.PropertyDescriptor.SetValue(d, t);
