@@ -78,6 +78,7 @@ namespace AlarmBoxLinkageNotify
                 LoggingService.Debug("AlarmBox Linkage: ExitModule Successfully");
             else
                 LoggingService.Debug("AlarmBox Linkage: ExitModule UnSuccessfully");
+            AlarmBoxInit.IsAlarmBoxInited = false;
         }
 
         /// <summary>
