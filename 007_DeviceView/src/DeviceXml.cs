@@ -105,7 +105,7 @@ namespace DeviceView
                 // device folder prefixed, so "a.png" becomes the folder path plus "a.png". A value
                 // already holding the folder is returned as is.
                 string path = this.pictureName;
-                if(!pictureName.Contains(localDirectory))
+                if(!pictureName.Contains(localDirectory) && !Path.IsPathRooted(pictureName))
                 {
                     path = this.localDirectory + this.pictureName;
                 }
