@@ -116,7 +116,7 @@ namespace DeviceView
             FrmFTPServerSetting frmFtp = new FrmFTPServerSetting();
 
             frmFtp.OKCilck += new EventHandler(frmFtp_OKCilck);
-            frmFtp.Show();
+            frmFtp.ShowDialog();
             if (frmFtp.DialogResult == DialogResult.OK)
             {
                 return true;
@@ -138,7 +138,10 @@ namespace DeviceView
                 this.SaveServer(true);
                 IsInited = true;
             }
-            IsInited = false;
+            else
+            {
+                IsInited = false;
+            }
         }
 
 
