@@ -189,6 +189,12 @@ namespace FavoriteManager
         /// </summary>
         public override void Remove()
         {
+            // A group without a parent is handed to the base method before any child is touched.
+            if (Parent == null)
+            {
+                base.Remove();
+                return;
+            }
             //删除收藏组的所有子项
             while(this.Items.Count>0)
             {

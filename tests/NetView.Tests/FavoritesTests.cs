@@ -93,6 +93,14 @@ namespace NetView.Tests
             Assert.Equal(groups, App.Run(() => tree.Nodes[0].Nodes.Count));
             TreeNode group = AddGroup(tree, "fav3组", false);
 
+            // 根组不能删除: 确认后只报错, 其下的组都还在
+            App.Run(() => tree.SelectedNode = tree.Nodes[0]);
+            Func<bool> done = Modal(tree, "Delete", "MessageBoxForm", f => { f.DialogResult = DialogResult.Yes; f.Close(); });
+            LoginTests.Answer(DialogResult.OK);
+            Assert.True(App.WaitFor(done));
+            Assert.Equal(groups + 1, App.Run(() => tree.Nodes[0].Nodes.Count));
+            App.Run(() => tree.SelectedNode = group);
+
             // 重命名: 在树上就地编辑, 输入新名称后回车
             ContextItem(tree, "Rename");
             App.Run(() => { Find<TextBox>(tree).Text = "fav3改名"; group.EndEdit(false); });
