@@ -156,12 +156,17 @@ namespace FavoriteManager
             // A failed save is only logged, so the group below is still cleared.
             try
             {
-                Save();
+                // A group whose existing file failed to load is not written back over that file.
+                if (!m_LoadFailed)
+                {
+                    Save();
+                }
             }
             catch (Exception ex)
             {
                 LoggingService.Error("收藏夹保存出错.", ex);
             }
+            m_LoadFailed = false;
             // Clearing it makes the next access after the next login reload from that user's file.
             m_FavoriteGroup = null;
         }
@@ -176,6 +181,7 @@ namespace FavoriteManager
         #endregion
         #region 对外方法和操作
         static FavoriteGroup m_FavoriteGroup;
+        static bool m_LoadFailed = false;
         /// <summary>
         /// 收藏夹组
         /// </summary>
@@ -201,6 +207,7 @@ namespace FavoriteManager
                         }
                         catch
                         {
+                            m_LoadFailed = System.IO.File.Exists(FileUtility.Combine(ModuleManager.Instance.Context.User.PropertyService.ConfigDirectory, FileName));
                         }
                         finally
                         {
