@@ -19,7 +19,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
     /// <param name="p">协议</param>
     /// <param name="Len">协议长度</param>
     /// <param name="ptr">其它数据，一般用作识别数据</param>
-    internal delegate void OnGetDataByString([MarshalAs(UnmanagedType.AsAny)] string p, int Len, IntPtr ptr);
+    internal delegate void OnGetDataByString([MarshalAs(UnmanagedType.LPStr)] string p, int Len, IntPtr ptr);
 
     /// <summary>
     /// 以动态数组的形式返回协议
