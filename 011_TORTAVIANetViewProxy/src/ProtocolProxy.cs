@@ -46,8 +46,8 @@ namespace TORTAVIA.NetView.Proxy
         /// <returns>是否登录成功</returns>
         public override bool Login(string ip, int port, string name, string passWord, string routeName, IVerifyLoginInfo verifyLoginInfo)
         {
-            // Both branches throw on a native failure instead of returning false, so the only
-            // value this method ever returns is true.
+            // Both branches throw on a native failure instead of returning false; false is
+            // returned only when the verifier rejects the login.
             LoggingService.Info("开始InitSession");
             int i;
             if (verifyLoginInfo == null)
@@ -80,8 +80,8 @@ namespace TORTAVIA.NetView.Proxy
             }
             else
             {
-                // The verifier's result is only logged: a false return does not stop the login,
-                // and the user id is still read below.
+                // The verifier's result is logged; a false return stops the login before the
+                // user id is read below.
                 if (verifyLoginInfo.VerifyLoginInfo(ip, port, name, passWord, routeName))
                 {
                     LoggingService.Info("InitSessionEx Succeed");
@@ -89,6 +89,7 @@ namespace TORTAVIA.NetView.Proxy
                 else
                 {
                     LoggingService.Info("InitSessionEx Failed");
+                    return false;
                 }
 
 
@@ -321,7 +322,10 @@ namespace TORTAVIA.NetView.Proxy
                 pUnkOuter = Marshal.GetIUnknownForObject(data);
             }
 
-            int i = ClientProxyDLL.SendToMultiLevel(strData, bytes.Length, id, this.AsyncCallback, pUnkOuter, TimeOut,m_ProxyRoute);
+            int i;
+            lock (this)
+            {
+            i = ClientProxyDLL.SendToMultiLevel(strData, bytes.Length, id, this.AsyncCallback, pUnkOuter, TimeOut,m_ProxyRoute);
             // A negative return is an error code rather than a handle, so the handler is invoked
             // at once and nothing is stored; the same code is also returned.
             if (i < 0)
@@ -335,6 +339,7 @@ namespace TORTAVIA.NetView.Proxy
                 // Add throws if the library reuses a handle that is still pending.
                 m_Map.Add(i, eh);
             }
+            }
 
             return i;
         }
@@ -344,9 +349,12 @@ namespace TORTAVIA.NetView.Proxy
             ClientProxyDLL.Cancel(handler);
             // The entry is removed after Cancel, so a reply that arrives later only logs a
             // warning.
-            if (m_Map.ContainsKey(handler))
+            lock (this)
             {
-                m_Map.Remove(handler);
+                if (m_Map.ContainsKey(handler))
+                {
+                    m_Map.Remove(handler);
+                }
             }
         }
 

@@ -223,7 +223,10 @@ namespace TORTAVIA.NetView.Module
                     }
                 }
             }
-            Proxy.DataService.Proxy.Login(ModuleManager.Instance.Context.IP, ModuleManager.Instance.Context.Port, localName, localPassword, ModuleManager.Instance.Context.RouteName, verifyLoginInfo);
+            if (!Proxy.DataService.Proxy.Login(ModuleManager.Instance.Context.IP, ModuleManager.Instance.Context.Port, localName, localPassword, ModuleManager.Instance.Context.RouteName, verifyLoginInfo))
+            {
+                return false;
+            }
 
             //step 1 验证客户端版本和服务器版本是否匹配
             VerifyServerVersion();
