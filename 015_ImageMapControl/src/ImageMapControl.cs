@@ -475,8 +475,8 @@ namespace ImageMapControl
 
                     // Converts the drag in control pixels into a change of the 0..100 scroll
                     // value, scaled by the current zoom.
-                    int newHValue = ucToolControl.HValue - (int)((100 * dvalueX) / ((this.Width - imageSize.Width) * ucToolControl.CurrZoon));
-                    int newVValue = ucToolControl.VValue - (int)((100 * dvalueY) / ((this.Height - imageSize.Height) * ucToolControl.CurrZoon));
+                    int newHValue = ucToolControl.HValue - (int)((100d * dvalueX * imageSize.Width) / ((double)this.Width * (currBitmap.Width - imageSize.Width)));
+                    int newVValue = ucToolControl.VValue - (int)((100d * dvalueY * imageSize.Height) / ((double)this.Height * (currBitmap.Height - imageSize.Height)));
                     // Results are clamped to the 0..100 scroll range.
                     if (newHValue < 0)
                     {
@@ -1185,7 +1185,7 @@ namespace ImageMapControl
             {
                 Point p = this.PointToClient(Control.MousePosition);
                 PointF floatLocation = PointF.Empty;
-                if (this.Bounds.Contains(p))
+                if (this.ClientRectangle.Contains(p))
                 {                   
                     floatLocation = PointToImageLocation(p);
                 }
