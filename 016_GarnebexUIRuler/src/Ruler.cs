@@ -69,6 +69,10 @@ namespace Garnebex.UI.Ruler
                 {
                     // The old document goes back to the ruler's own parent, so Parent must be set
                     // when a document is replaced.
+                    mDocument.Scroll -= new ScrollEventHandler(DocumentScroll);
+                    mDocument.MouseWheel -= new MouseEventHandler(mDocumentMouseWheel);
+                    mDocument.MouseMove -= new MouseEventHandler(mDocumentMouseMove);
+                    mDocument.RefreshRuler -= new EventHandler(mDocumentRefreshRuler);
                     Controls.Remove(mDocument);
                     mDocument.Dock = DockStyle.None;
                     Parent.Controls.Add(mDocument);
@@ -194,8 +198,7 @@ namespace Garnebex.UI.Ruler
             vRule.Height = this.Height - RulerWidth;
             if (mDocument!=null)
             {
-                mDocument.Width = this.Width - RulerWidth;
-                mDocument.Height = this.Height - RulerWidth;
+                SerRulersDocument();
             }
         }
 
@@ -204,7 +207,7 @@ namespace Garnebex.UI.Ruler
         /// </summary>
         private void SerRulersDocument()
         {
-            // Requires mDocument to be non-null; both callers check this first.
+            // Requires mDocument to be non-null; every caller checks this first.
             switch (mRulers)
             {
                 case Rulers.Both:
