@@ -39,12 +39,12 @@ namespace FenveRix
 					mapViewControl.Dock = DockStyle.Fill;
 					current.Text = ResourceService.GetString("TORTAVIA.NetView.FenveRix.BitMap");
 				}
+				Screen selfScreen = Screen.FromControl(selfForm);
 				foreach (Screen two in Screen.AllScreens)
 				{
 					LoggingService.Debug(two.Bounds);
-					// Use the first screen whose bounds do not contain the workbench form's
-					// top-left corner.
-					if (!two.Bounds.Contains(selfForm.Location))
+					// Use the first screen other than the one that shows the workbench form.
+					if (!two.Equals(selfScreen))
 					{			
 						current.Show();
 						current.Location = two.Bounds.Location;
