@@ -350,16 +350,19 @@ namespace DeviceView
             string localFilePath = Application.StartupPath + "\\AddIns\\Misc\\DeviceView\\Devices\\" + fileName;
             if (!this.IsInDevicesFolder(localFilePath)) { return false; }
             string url = "ftp://" + ip + ":" + port + "/DeviceView/Devices/" + fileName;
+            FtpWebResponse response = null;
+            Stream ftpStream = null;
+            FileStream outputStream = null;
             try
             {
                 FtpWebRequest reqFtp = (FtpWebRequest)WebRequest.Create(new Uri(url));
                 reqFtp.Method = WebRequestMethods.Ftp.DownloadFile;
                 reqFtp.UseBinary = true;
                 reqFtp.Credentials = new NetworkCredential(user, pwd);
-                FtpWebResponse response = (FtpWebResponse)reqFtp.GetResponse();
-                Stream ftpStream = response.GetResponseStream();
+                response = (FtpWebResponse)reqFtp.GetResponse();
+                ftpStream = response.GetResponseStream();
                 long cl = response.ContentLength;
-                FileStream outputStream = new FileStream(localFilePath, FileMode.Create);
+                outputStream = new FileStream(localFilePath, FileMode.Create);
                 int bufferSize = 2048;
                 byte[] buffer = new byte[bufferSize];
                 int readCount;
@@ -376,6 +379,9 @@ namespace DeviceView
             }
             catch (Exception ex)
             {
+                if (ftpStream != null) ftpStream.Close();
+                if (outputStream != null) outputStream.Close();
+                if (response != null) response.Close();
                 throw ex;
             }
         }
@@ -423,6 +429,7 @@ namespace DeviceView
             }
             catch (Exception ex)
             {
+                fs.Close();
                 throw ex;
             }
         }

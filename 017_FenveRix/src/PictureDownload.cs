@@ -54,10 +54,13 @@ namespace FenveRix
 		/// </summary>
 		public bool Download()
 		{
+			FileStream file = null;
+			FtpWebResponse response = null;
+			Stream stream = null;
 			try {
 				Uri uri = new Uri(m_FileDownload.RemoteFileName);
 				// FileMode.Create replaces an existing file at the local path.
-				FileStream file = new FileStream(m_FileDownload.LocalFilePath, FileMode.Create); //创建下载到本地的文件
+				file = new FileStream(m_FileDownload.LocalFilePath, FileMode.Create); //创建下载到本地的文件
 				request = WebRequest.Create(uri) as FtpWebRequest; //创建 FtpWebRequest 对象
 				request.Method = WebRequestMethods.Ftp.DownloadFile; //设置 FTP 协议，这里为文件下载
 				// Binary mode transfers the archive bytes unchanged; ASCII mode may rewrite line
@@ -70,8 +73,8 @@ namespace FenveRix
 
 				request.Credentials = new NetworkCredential(m_FileDownload.UseName, m_FileDownload.Password); //通过用户名和密码登陆 FTP 服务器
 
-				FtpWebResponse response = request.GetResponse() as FtpWebResponse;//创建FtpWebResponse对象
-				Stream stream = response.GetResponseStream();
+				response = request.GetResponse() as FtpWebResponse;//创建FtpWebResponse对象
+				stream = response.GetResponseStream();
 				long responseLength = response.ContentLength;
 
 				// Copies in 2048-byte chunks until Read returns 0, which marks the end of the
@@ -92,6 +95,9 @@ namespace FenveRix
 				return true;
 			} catch (Exception e) {
 				LoggingService.Error(e);
+				if (stream != null) stream.Close();
+				if (file != null) file.Close();
+				if (response != null) response.Close();
 				return false;
 			}
 		}
