@@ -49,6 +49,13 @@ namespace LocationConfiguration
             // Handlers are removed with new delegate instances; this works because delegates
             // compare equal by target and method.
             EventHandlerOperation(false);
+            if (m_Timer != null)
+            {
+                m_Timer.Stop();
+                m_Timer.Tick -= new EventHandler(Timer_Tick);
+                m_Timer.Dispose();
+                m_Timer = null;
+            }
             base.UnInit();
         }
 

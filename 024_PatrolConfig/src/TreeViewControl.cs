@@ -67,11 +67,13 @@ namespace PatrolConfig
             this.Toolbars = CreateToolBars(ToolbarPath);
             // Refreshes the toolbar every 100 ms, about ten times a second. This keeps button
             // states current even when no tree or patrol event fires.
-            Timer t = new Timer();
+            t = new Timer();
             t.Interval = 100;
             t.Tick += new EventHandler(t_Tick);
             t.Enabled = true;
         }
+
+        Timer t;
 
         private void t_Tick(object sender, EventArgs e)
         {
@@ -427,6 +429,11 @@ namespace PatrolConfig
         /// <param name="disposing">如果应释放托管资源，为 true；否则为 false。</param>
         protected override void Dispose(bool disposing)
         {
+            if (t != null)
+            {
+                t.Tick -= new EventHandler(t_Tick);
+                t.Enabled = false;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
