@@ -56,11 +56,9 @@ namespace MessageLinkageNotify
           try
           {
               //加载AT
-              DLLImportor.InitCommu();
-
-              // Set only after InitCommu returns without throwing, so a throw leaves the object
+              // Set only when InitCommu returns true, so a failure or a throw leaves the object
               // uninitialized and the next call tries again.
-              m_IsInitialized = true;
+              m_IsInitialized = DLLImportor.InitCommu();
           }
           catch (Exception ex)
           {
