@@ -124,14 +124,14 @@ namespace PatrolConfig
             doc.XmlResolver = null;
             if (!File.Exists(FileName))
             {
-                // The list is cleared only when the file is missing. A successful load appends to
-                // whatever the list already holds.
+                // The list is cleared when the file is missing, and before every load.
                 m_PatrolItems.Clear();//文件不存在
                 return false;
             }
             try
             {
                 doc.Load(FileName);
+                m_PatrolItems.Clear();
                 ReadPatrolInformation(doc);
                 return true;
             }
