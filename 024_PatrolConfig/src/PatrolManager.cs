@@ -274,6 +274,10 @@ namespace PatrolConfig
             // patrol.
             foreach (PatrolGroup patrolGroup in m_UserPatrolGroup.PatrolItems)
             {
+                if (patrolGroup.IsPatroling)
+                {
+                    Stoppatrol(patrolGroup);
+                }
                 patrolGroup.State = State.Delete;
             }
             m_Patrolors.Clear();
