@@ -515,6 +515,10 @@ namespace PatrolConfig
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                ResourceService.LanguageChanged -= new EventHandler(ResourceService_LanguageChanged);
+            }
             // The timer is not owned by components, so it is stopped here whether or not disposing
             // is true.
             if (t != null)
@@ -577,7 +581,7 @@ namespace PatrolConfig
 
         /// <summary>
         /// The class lists IDisposable again, so calls through IDisposable reach this method. The
-        /// static LanguageChanged handler is detached only here; Dispose(bool) leaves it attached.
+        /// static LanguageChanged handler is detached here and in Dispose(bool).
         /// </summary>
         public new void Dispose()
         {

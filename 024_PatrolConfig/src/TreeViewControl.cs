@@ -429,6 +429,10 @@ namespace PatrolConfig
         /// <param name="disposing">如果应释放托管资源，为 true；否则为 false。</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                ICSharpCode.Core.ResourceService.LanguageChanged -= new EventHandler(ResourceService_LanguageChanged);
+            }
             if (t != null)
             {
                 t.Tick -= new EventHandler(t_Tick);
