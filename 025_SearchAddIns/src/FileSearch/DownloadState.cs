@@ -112,6 +112,8 @@ namespace SearchAddIns.FileSearch
                 // Downloading is set before anything else, so DownloadingCount counts this task
                 // from here on.
                 this.DownLoadingState = DownLoadingState.Downloading;
+                try
+                {
                 viewPlay = new ViewPlay();                
                 viewPlay.Initialize(ModuleManager.Instance.Context.IP,
                     ModuleManager.Instance.Context.Port, ModuleManager.Instance.Context.User.ID);
@@ -153,6 +155,19 @@ namespace SearchAddIns.FileSearch
                     filetemp.IsN1Back = m_FileDetail.IsN1Bak;
 
                     viewPlay.DownLoadWithTime(filetemp);
+                }
+                }
+                catch
+                {
+                    if (viewPlay != null)
+                    {
+                        viewPlay.FilePlayingPercent -= new EventHandler<PlayFilePercentArgs>(viewPlay_FilePlayingPercent);
+                        viewPlay.FileDownloadingPara -= new EventHandler<FileDownloadingParatArgs>(viewPlay_FileDownloadingPara);
+                        viewPlay.AfterStopAction -= new EventHandler(viewPlay_AfterStopAction);
+                        this.Dispose();
+                    }
+                    this.DownLoadingState = DownLoadingState.Stop;
+                    throw;
                 }
                 return true;
             }
