@@ -65,7 +65,7 @@ namespace TreeViewSorting
 
                 // Sequences are compared as integers, so "2" comes before "10". int.Parse throws
                 // on text that is not a number.
-                retval = (int.Parse(xSeq)) < (int.Parse(ySeq)) ? -1 : 1;
+                retval = (int.Parse(xSeq)).CompareTo(int.Parse(ySeq));
             }
 
             return retval;
