@@ -29,7 +29,7 @@ namespace VGAOpration
                 ScreenWallUnit unit = Owner as ScreenWallUnit;
                 channel = unit.DecodeChannel;
             }
-            else if (Owner is GraphLib.UI.GraphControl)
+            else if (Owner is GraphLib.UI.GraphControl || (Owner is Control && ((Control)Owner).Parent is GraphControl))
             {
                 GraphControl gc = Owner as GraphControl;
                 if (gc == null)
