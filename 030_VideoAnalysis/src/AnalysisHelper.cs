@@ -29,8 +29,8 @@ namespace VideoAnalysis
 		/// </summary>
 		static VideoCallback.VideoCallback.VideoCallBackPtototype m_VideoCallBack;
 		/// <summary>
-		/// Replaced in InitAnalysis and on every StartAnalysis iteration; ModifyAnalysisObject
-		/// registers whatever instance this holds at that moment.
+		/// Created once, by InitAnalysis or StartAnalysis, whichever runs first; StartAnalysis
+		/// and ModifyAnalysisObject register whatever instance this holds at that moment.
 		/// </summary>
 		static VideoAnalysisDll.AnalysisCallBack m_AnalysisCallback;
 
@@ -84,7 +84,10 @@ namespace VideoAnalysis
 		/// </summary>
 		public static void InitAnalysis()
 		{
-			m_AnalysisCallback = new VideoAnalysisDll.AnalysisCallBack(OnAnalysisCallBack);
+			if (null == m_AnalysisCallback)
+			{
+				m_AnalysisCallback = new VideoAnalysisDll.AnalysisCallBack(OnAnalysisCallBack);
+			}
 			StartServer();
 		}
 
@@ -157,7 +160,10 @@ namespace VideoAnalysis
                     int nInitRet = analysis.Initialize(analysis.Handle);
                     LoggingService.Debug("Initialize: " + nInitRet.ToString());
 
-                    m_AnalysisCallback = new VideoAnalysisDll.AnalysisCallBack(OnAnalysisCallBack);
+                    if (null == m_AnalysisCallback)
+                    {
+                        m_AnalysisCallback = new VideoAnalysisDll.AnalysisCallBack(OnAnalysisCallBack);
+                    }
                     int nSetCallBackRet = analysis.SetCallBack(analysis.Handle, analysis.Mode, m_AnalysisCallback);
                     LoggingService.Debug("SetCallBack: " + nSetCallBackRet.ToString());
                 }
