@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using TORTAVIA.NetView.Module;
 using TORTAVIA.NetView.Module.Entity;
 using TORTAVIA.NetView.Proxy;
@@ -13,6 +14,7 @@ namespace VideoAnalysis
     /// </summary>
     public class ProtocolSender
     {
+        static readonly List<CameraAnalysis> resending = new List<CameraAnalysis>();
         /// <summary>
         /// Returns an empty string when the handle has no camera or its alarm type is -1, and the
         /// sender treats that as "don't send".
@@ -89,20 +91,44 @@ namespace VideoAnalysis
 
         /// <summary>
         /// On error the message is rebuilt, with a new AlarmTime and the current AlarmStatus, and
-        /// sent again. No limit is applied here, so each failed completion triggers another send.
+        /// sent again once. If that resend also fails, the error is logged and not sent again.
         /// </summary>
         public static void AsyncCallBack(object sender, AsyncProcessCompletedEventArgs ex)
         {
             if (null == ex.Error)
             {
                 LoggingService.Debug("Analysis async callBack succeed");
+                CameraAnalysis done = ex.UserState as CameraAnalysis;
+                if (null != done)
+                {
+                    lock (resending)
+                    {
+                        resending.Remove(done);
+                    }
+                }
             }
             else
             {
                 CameraAnalysis ca = ex.UserState as CameraAnalysis;
                 if (null != ca)
                 {
-                    SendProtocolAsync(ex.UserState as CameraAnalysis);
+                    bool resent;
+                    lock (resending)
+                    {
+                        resent = resending.Remove(ca);
+                        if (!resent)
+                        {
+                            resending.Add(ca);
+                        }
+                    }
+                    if (resent)
+                    {
+                        LoggingService.Warn("Analysis async resend failed: " + ex.Error.Message);
+                    }
+                    else
+                    {
+                        SendProtocolAsync(ex.UserState as CameraAnalysis);
+                    }
                 }
             }
         }
