@@ -60,8 +60,8 @@ namespace VideoWallPlay
                 int rows = (int)Math.Sqrt((double)count);
                 int cols = count / rows;
 
-                int width = (int)(this.screen.Size.Width / rows);
-                int height = (int)(this.screen.Size.Height / cols);
+                int width = (int)(this.screen.Size.Width / cols);
+                int height = (int)(this.screen.Size.Height / rows);
                 // The parent shape shrinks to one cell and stays as cell (0, 0), which is why the
                 // loop skips that cell.
                 this.screen.Size = new System.Drawing.SizeF(width, height);
@@ -115,7 +115,7 @@ namespace VideoWallPlay
                 int rows = (int)Math.Sqrt((double)counts);
                 int cols = counts / rows;
 
-                this.screen.Size = new System.Drawing.SizeF(this.screen.Size.Width * rows, this.screen.Size.Height * cols);
+                this.screen.Size = new System.Drawing.SizeF(this.screen.Size.Width * cols, this.screen.Size.Height * rows);
                 int i = 0;
                 // The index stays at 0; each Remove shifts the list down, so the loop ends when it
                 // is empty.
