@@ -261,9 +261,9 @@ namespace VideoWallPlay
             // Mouse presses on the preview control are forwarded to the shape, so the graph
             // handles them as a press on the shape itself.
             GraphControl graphControl = this.Site as GraphControl;
-            Point mouseLocation = graphControl.PointToClient(e.Location);
+            Point mouseLocation = graphControl.PointToClient(viewPlay.PointToScreen(e.Location));
             graphControl.HitHover(mouseLocation);//当菜单弹出后，焦点可能会丢掉，故在操作前抢占焦点
-            this.DoMouseDown(e.Button, e.Clicks, e.X, e.Y, e.Delta);
+            this.DoMouseDown(e.Button, e.Clicks, mouseLocation.X, mouseLocation.Y, e.Delta);
         }
 
         #endregion
@@ -453,6 +453,13 @@ namespace VideoWallPlay
                 this.decodeChannel.VideoDecodeChanged -= new EventHandler(decodeChannel_VideoDecodeChanged);
                 this.decodeChannel.GetDecodeStateFailed -= new EventHandler<DecodeExceptionEventArgs>(decodeChannel_GetDecodeStateFailed);
             }
+            playerControl.CameraPlayed -= new EventHandler<IDNameEventArgs>(playerControl_CameraPlayed);
+            playerControl.Stoped -= new EventHandler(playerControl_Stoped);
+            if (viewPlay.Parent != null)
+            {
+                viewPlay.Parent.Controls.Remove(viewPlay);
+            }
+            viewPlay.Dispose();
             
             base.Dispose();
 
