@@ -21,9 +21,11 @@ namespace TORTAVIA.NetView.AddIn
         protected System.Windows.Forms.TreeView treeView;
         ToolStrip[] TreeViewToolBars;
         TreeViewNodeHistory m_NodeHistory;
+        private bool m_Disposing;
 
         protected override void Dispose(bool disposing)
         {
+            m_Disposing = true;
             UnInit();
             ClearEventHandler();
             if (disposing && (components != null))
@@ -184,7 +186,6 @@ namespace TORTAVIA.NetView.AddIn
         void Instance_Logouted(object sender, EventArgs e)
         {
             UnInit();
-            ClearEventHandler();
         }
 
         /// <summary>
@@ -209,7 +210,10 @@ namespace TORTAVIA.NetView.AddIn
                 if (treeView != null && !this.treeView.IsDisposed)
                 {
                     treeView.Nodes.Clear();
-                    treeView.Dispose();
+                    if (m_Disposing)
+                    {
+                        treeView.Dispose();
+                    }
                 }
             }
             catch(Exception ex)
