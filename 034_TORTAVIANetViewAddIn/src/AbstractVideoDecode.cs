@@ -95,7 +95,7 @@ namespace TORTAVIA.NetView.AddIn
                     dataSet = (e as AsyncProcessCompletedEventArgs).DataSet;
                 }
                 // The Speed table is optional. Replies without it skip straight to Callback.
-                if ((dataSet != null) && (dataSet.Tables.Contains("Speed") && (dataSet.Tables["Speed"].Rows[0]["Value"] != null)))
+                if ((dataSet != null) && (dataSet.Tables.Contains("Speed") && (dataSet.Tables["Speed"].Rows.Count > 0) && !Convert.IsDBNull(dataSet.Tables["Speed"].Rows[0]["Value"])))
                 {
                     // Convert accepts a numeric or string cell. For example, a Value of "2"
                     // reaches ParamCallback as 2.
