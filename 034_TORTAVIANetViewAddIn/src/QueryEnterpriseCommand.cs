@@ -29,6 +29,8 @@ namespace TORTAVIA.NetView.AddIn
                 return;
 
             Device device = tlv.SelectedItems[0].Tag as Device;
+            if (device == null)
+                return;
 
             ProtocolBuilder protocol = new ProtocolBuilder(52081);
             ProtocolNode node = protocol.CreateNode("IE_DEVICE_ENTERPRISE_QUERY");
