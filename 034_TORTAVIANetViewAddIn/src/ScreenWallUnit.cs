@@ -359,6 +359,7 @@ namespace TORTAVIA.NetView.AddIn
                 if (control is ScreenUnitContainer)
                 {
                     this.Controls.Remove(control);
+                    control.Dispose();
                     // This restores the first decode channel of the output. It assumes the output
                     // channel has at least one. The field is assigned directly, so no channel
                     // events are attached here.
