@@ -264,6 +264,12 @@ namespace TORTAVIA.NetView.AddIn
 
         public override void Dispose()
         {
+            ModuleManager.Instance.Logouted -= new EventHandler<EventArgs>(Module_Logouted);
+            ModuleManager.Instance.ItemCreated -= new EventHandler<ItemEventArgs>(Instance_ItemCreated);
+            ModuleManager.Instance.ItemDeleted -= new EventHandler<ItemEventArgs>(Instance_ItemDeleted);
+            ModuleManager.Instance.ItemUpdated -= new EventHandler<ItemEventArgs>(Instance_ItemUpdated);
+            ModuleManager.Instance.ItemCreating -= new EventHandler<ItemCreatingEventArgs>(Instance_ItemCreating);
+            ResourceService.LanguageChanged -= new EventHandler(ResourceService_LanguageChanged);
             lv.Dispose();
             // Cleared so Instance does not hand out a disposed view.
             m_Instance = null;
