@@ -119,6 +119,9 @@ namespace TORTAVIA.NetView.AddIn
                 components.Dispose();
                 if (t != null)
                     t.Enabled = false;
+                ModuleManager.Instance.DeviceDisConnected -= new EventHandler<ConnectionStateEventArgs>(Instance_DeviceDisConnected);
+                ModuleManager.Instance.Logined -= new EventHandler<EventArgs>(Instance_Logined);
+                ResourceService.LanguageChanged -= new EventHandler(ResourceService_LanguageChanged);
             }
             base.Dispose(disposing);
         }
@@ -552,7 +555,8 @@ namespace TORTAVIA.NetView.AddIn
         /// </summary>
         private void t_Tick(object sender, EventArgs e)
         {
-            
+            if (this.ToolBars == null)
+                return;
             foreach (ToolStrip t in this.ToolBars)
             {
                 try
@@ -795,7 +799,11 @@ namespace TORTAVIA.NetView.AddIn
                     }
                 }
                 this.countOfStoreServer = count;
-                this.DrawEncoderDeviceRelationForCamera(parentNode, stores, null,null);
+                ArrayList allParentOffice = new ArrayList();
+                ArrayList allSubItem = new ArrayList();
+                this.GetAllParentOffice(allParentOffice, sub.EncoderDevice);
+                allSubItem.Add(sub.EncoderDevice);
+                this.DrawEncoderDeviceRelationForCamera(parentNode, stores, allParentOffice, allSubItem);
             }
         }
 
@@ -1691,7 +1699,7 @@ namespace TORTAVIA.NetView.AddIn
 
         /// <summary>
         /// Draws encoder→input server (input relation) and input server→center (master relation).
-        /// The encoder must have an input server.
+        /// An encoder without an input server gets no relation.
         /// </summary>
         private void DrawEncoderDeviceRelationForDIDO(ImageNode encoderNode )
         {
@@ -1699,6 +1707,8 @@ namespace TORTAVIA.NetView.AddIn
                 return;
             EncoderDevice encoder = encoderNode.Data as EncoderDevice;
             InputServer input = encoder.InputServer;
+            if (input == null)
+                return;
             CenterServer center = ModuleManager.Instance.CenterServer;
 
             IDeviceRelation inputMr = new MyInputRelation(input, encoder);
@@ -2093,14 +2103,18 @@ namespace TORTAVIA.NetView.AddIn
         {
             ImageNode encoderNode = this.GetNodeByData(ed);
             ed.Refresh();
-            ImageNode inputNode = this.GetNodeByData(ed.InputServer);
-            this.CreateConnectionForOffice(encoderNode, inputNode, new MyInputRelation(ed.InputServer,ed));
-            ImageNode dispatchNode = this.GetNodeByData(ed.DispatchServer);
-            this.CreateConnectionForOffice(encoderNode, dispatchNode, new MyDispatchRelation(ed.DispatchServer,ed));
+            ImageNode inputNode = ed.InputServer == null ? null : this.GetNodeByData(ed.InputServer);
+            if (inputNode != null)
+                this.CreateConnectionForOffice(encoderNode, inputNode, new MyInputRelation(ed.InputServer,ed));
+            ImageNode dispatchNode = ed.DispatchServer == null ? null : this.GetNodeByData(ed.DispatchServer);
+            if (dispatchNode != null)
+                this.CreateConnectionForOffice(encoderNode, dispatchNode, new MyDispatchRelation(ed.DispatchServer,ed));
             CenterServer center = ModuleManager.Instance.CenterServer;
             ImageNode centerNode = this.GetNodeByData(center);
-            this.CreateConnectionForOffice(inputNode, centerNode, new MyMasterRelation(center, ed.InputServer));
-            this.CreateConnectionForOffice(dispatchNode, centerNode, new MyMasterRelation(center, ed.DispatchServer));
+            if (inputNode != null)
+                this.CreateConnectionForOffice(inputNode, centerNode, new MyMasterRelation(center, ed.InputServer));
+            if (dispatchNode != null)
+                this.CreateConnectionForOffice(dispatchNode, centerNode, new MyMasterRelation(center, ed.DispatchServer));
         }
         //如果已经有了这个节点了直接返回 
         private ImageNode GetNodeForOffice(Office d, bool isRoot)
