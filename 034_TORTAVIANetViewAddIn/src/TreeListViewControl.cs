@@ -852,7 +852,10 @@ namespace TORTAVIA.NetView.AddIn
                 {
                     this.FillTreeListView();
                     TreeListViewItem lvi = GetTreeListViewItemByTag(item);
-                    lvi.ExpandAll();
+                    if (lvi != null)
+                    {
+                        lvi.ExpandAll();
+                    }
                 }
             }
 
