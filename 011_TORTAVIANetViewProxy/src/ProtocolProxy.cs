@@ -211,6 +211,7 @@ namespace TORTAVIA.NetView.Proxy
             if (ptr != IntPtr.Zero)
             {
                 objectForIUnknown = Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
            // An error code or an empty payload completes the request with an exception and no data
@@ -330,6 +331,7 @@ namespace TORTAVIA.NetView.Proxy
             // at once and nothing is stored; the same code is also returned.
             if (i < 0)
             {
+                if (pUnkOuter != IntPtr.Zero) Marshal.Release(pUnkOuter);
                 string reslutMsg = CommonModuleDLL.FormatMsg(i);
                 AsyncProcessCompletedEventArgs args = new AsyncProcessCompletedEventArgs(new Exception(reslutMsg), false, data, string.Empty, i);
                 InternalInvoke(eh, new object[] { null, args });
@@ -520,6 +522,7 @@ namespace TORTAVIA.NetView.Proxy
             int i = ClientProxyDLL.SendDataToScreenWallServer(strData, bytes.Length, this.AsyncScreenWallCallback, pUnkOuter, iUserId, TimeOut);
             if (i < 0)
             {
+                if (pUnkOuter != IntPtr.Zero) Marshal.Release(pUnkOuter);
                 string reslutMsg = CommonModuleDLL.FormatMsg(i);
                 AsyncProcessCompletedEventArgs args = new AsyncProcessCompletedEventArgs(new Exception(reslutMsg), false, data, string.Empty, i);
                 InternalInvoke(eh, new object[] { null, args });
@@ -556,6 +559,7 @@ namespace TORTAVIA.NetView.Proxy
             if (ptr != IntPtr.Zero)
             {
                 objectForIUnknown = Marshal.GetObjectForIUnknown(ptr);
+                Marshal.Release(ptr);
             }
 
             // A decode failure leaves str empty, and ReadXml then throws outside the try block

@@ -199,11 +199,15 @@ namespace TORTAVIA.NetView.Agency
             int ret = WebProxy.SendToIP(ip, port, strData, data.Length, SendCallback, ptr, TimeOut);
             if (ret < 0)
             {
+                Marshal.Release(ptr);
                 //失败发出失败通知，移除Map
-                if (this.m_Map.ContainsKey(ho.Handle))
+                lock (handleLockObject)
                 {
-                    m_Map.Remove(ho.Handle);
-                    LoggingService.Debug(string.Format("异步发送失败！m_Map移除了序列{0}", ho.Handle.ToString()));
+                    if (this.m_Map.ContainsKey(ho.Handle))
+                    {
+                        m_Map.Remove(ho.Handle);
+                        LoggingService.Debug(string.Format("异步发送失败！m_Map移除了序列{0}", ho.Handle.ToString()));
+                    }
                 }
                 string error = "";
                 // -1 gets the decoder-offline text; every other negative code is looked up in the
@@ -229,6 +233,7 @@ namespace TORTAVIA.NetView.Agency
         void AsynMsgCallbackReturn(IntPtr sb, int len, int handle, IntPtr ptr, int error)
         {
             HandleObject obj = (HandleObject)Marshal.GetObjectForIUnknown(ptr);   //从IntPtr中还原发出去的请求
+            Marshal.Release(ptr);
             int localHandle = obj.Handle;
             object uObj = obj.Object;
 
@@ -238,8 +243,11 @@ namespace TORTAVIA.NetView.Agency
             {
                 string Err = GetErrorMessage(error);//错误
                 EventHandler<AsyncProtocolEventArgs> callback;
-                m_Map.TryGetValue(localHandle, out callback);//取消保存的这一条
-                m_Map.Remove(localHandle);
+                lock (handleLockObject)
+                {
+                    m_Map.TryGetValue(localHandle, out callback);//取消保存的这一条
+                    m_Map.Remove(localHandle);
+                }
                 LoggingService.Debug(string.Format("m_Map移除了序列{0},对应错误{1}", localHandle.ToString(), Err));
 
                 if (callback != null)
@@ -256,15 +264,31 @@ namespace TORTAVIA.NetView.Agency
             Marshal.Copy(sb, msg, 0, len);
             string returnMsg = Encoding.UTF8.GetString(msg);
 
+            EventHandler<AsyncProtocolEventArgs> handle2;
+            bool pending;
+            lock (handleLockObject)
+            {
+                pending = this.m_Map.TryGetValue(localHandle, out handle2);
+                this.m_Map.Remove(localHandle);
+            }
             // A reply for a handle removed by CancelAsync is dropped here.
-            if (this.m_Map.ContainsKey(localHandle))
+            if (pending)
             {
                 DataSet getData = new DataSet();
-                StringReader sr = new StringReader(returnMsg);
-                getData.ReadXml(sr);
-                EventHandler<AsyncProtocolEventArgs> handle2 = this.m_Map[localHandle];
+                try
+                {
+                    StringReader sr = new StringReader(returnMsg);
+                    getData.ReadXml(sr);
+                }
+                catch (Exception ex)
+                {
+                    if (handle2 != null)
+                    {
+                        InternalInvoke(handle2, null, new AsyncProtocolEventArgs(ex, false, uObj, string.Empty));
+                    }
+                    return;
+                }
 
-                this.m_Map.Remove(localHandle);
                 LoggingService.Debug(string.Format("m_Map移除了序列{0},对应消息{1}", localHandle.ToString(), returnMsg));
 
                 if (handle2 != null)
@@ -280,9 +304,12 @@ namespace TORTAVIA.NetView.Agency
 
         public override void CancelAsync(int handler)
         {
-            if (this.m_Map.ContainsKey(handler))
+            lock (handleLockObject)
             {
-                this.m_Map.Remove(handler);
+                if (this.m_Map.ContainsKey(handler))
+                {
+                    this.m_Map.Remove(handler);
+                }
             }
         }
 
