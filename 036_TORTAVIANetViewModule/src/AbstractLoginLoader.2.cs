@@ -296,7 +296,7 @@ namespace TORTAVIA.NetView.Module
                     device.m_DBState = dr["login_state"].ToString();
                     device.IncludedRoute = this.m_Route;                    
                     //挂载辖区
-                    Office office = ModuleManager.Instance.Offices[dr["office_id"].ToString()];
+                    Office office = ModuleManager.Instance.Offices[RouteService.IDWithRoute(dr["office_id"].ToString(), this.m_Route)];
                     if (office != null)
                     {
                         device.ParentOffice = office;

@@ -208,14 +208,12 @@ namespace TORTAVIA.NetView.Module
                     else
                     {
                         device.Name = row["device_name"].ToString();
-                        // The device ID goes through RouteService.IDWithRoute, while the office
-                        // lookup below uses the raw office_id as the key.
                         device.ID = RouteService.IDWithRoute(row["device_id"].ToString(), m_Route);
                         device.m_DBState = row["login_state"].ToString();
                         device.IncludedRoute = m_Route;
                         // If no office matches, the device keeps a null ParentOffice and is not
                         // added to any office's Items.
-                        Office office = ModuleManager.Instance.Offices[row["office_id"].ToString()];
+                        Office office = ModuleManager.Instance.Offices[RouteService.IDWithRoute(row["office_id"].ToString(), m_Route)];
                         if (office != null)
                         {
                             device.ParentOffice = office;
