@@ -89,8 +89,11 @@ namespace TORTAVIA.NetView.Module
             // Saves before clearing, so dirty rules are written to the outgoing user's config
             // directory.
             Instance.Save();
-            Instance.m_DeviceAlarmRelationCollection.Clear();
-            m_IsHaveData = false;
+            lock (this)
+            {
+                Instance.m_DeviceAlarmRelationCollection.Clear();
+                m_IsHaveData = false;
+            }
         }
 
         /// <summary>
@@ -185,29 +188,35 @@ namespace TORTAVIA.NetView.Module
         /// <remarks>若字典对象中不存在此设备对象，那么新建一个返回</remarks>
         public DeviceAlarmRelation GetDeviceAlarmRelationByDevice(Entity.Device Device)
         {
-            // This marks the data dirty even on a plain lookup, and it creates and stores an empty
-            // relation for an unknown device, so later calls see that entry.
-            DeviceAlarmRelation AlarmRelation = null;
-            if (m_DeviceAlarmRelationCollection.ContainsKey(Device))
+            lock (this)
             {
-                AlarmRelation = m_DeviceAlarmRelationCollection[Device];
-                m_IsDirty = true;
+                // This marks the data dirty even on a plain lookup, and it creates and stores an empty
+                // relation for an unknown device, so later calls see that entry.
+                DeviceAlarmRelation AlarmRelation = null;
+                if (m_DeviceAlarmRelationCollection.ContainsKey(Device))
+                {
+                    AlarmRelation = m_DeviceAlarmRelationCollection[Device];
+                    m_IsDirty = true;
+                }
+                else
+                {
+                    AlarmRelation = new DeviceAlarmRelation(Device);
+                    m_DeviceAlarmRelationCollection.Add(Device, AlarmRelation);
+                    m_IsDirty = true;
+                }
+                return AlarmRelation;
             }
-            else
-            {
-                AlarmRelation = new DeviceAlarmRelation(Device);
-                m_DeviceAlarmRelationCollection.Add(Device, AlarmRelation);
-                m_IsDirty = true;
-            }
-            return AlarmRelation;
         }
 
         public void RemoveAlarmRelalationByDevice(Entity.Device Device)
         {
-            if (m_DeviceAlarmRelationCollection.ContainsKey(Device))
+            lock (this)
             {
-                m_IsDirty = true;
-                m_DeviceAlarmRelationCollection.Remove(Device);
+                if (m_DeviceAlarmRelationCollection.ContainsKey(Device))
+                {
+                    m_IsDirty = true;
+                    m_DeviceAlarmRelationCollection.Remove(Device);
+                }
             }
         }
 
@@ -217,14 +226,17 @@ namespace TORTAVIA.NetView.Module
         /// </summary>
         public void AddAlarmRelation(DeviceAlarmRelation Relation)
         {
-            if (m_DeviceAlarmRelationCollection.ContainsKey(Relation.Device))
+            lock (this)
             {
-                return;
-            }
-            else
-            {
-                m_IsDirty = true;
-                m_DeviceAlarmRelationCollection.Add(Relation.Device, Relation);
+                if (m_DeviceAlarmRelationCollection.ContainsKey(Relation.Device))
+                {
+                    return;
+                }
+                else
+                {
+                    m_IsDirty = true;
+                    m_DeviceAlarmRelationCollection.Add(Relation.Device, Relation);
+                }
             }
         }
         #endregion
@@ -294,8 +306,8 @@ namespace TORTAVIA.NetView.Module
                 doc.XmlResolver = null;
                 if (!File.Exists(FileName))
                     return;
-                // A load failure is only logged; parsing then runs on the empty document, finds no
-                // devices, and still marks data as present.
+                // A load failure is logged, and reading stops with no rules and data marked as
+                // absent.
                 try
                 {
                     doc.Load(FileName);
@@ -303,6 +315,8 @@ namespace TORTAVIA.NetView.Module
                 catch (Exception e)
                 {
                     LoggingService.Error(e);
+                    m_IsHaveData = false;
+                    return;
                 }
 
                 LoggingService.Debug("Loaded AlarmLinkage.xml successfully");
@@ -543,31 +557,37 @@ namespace TORTAVIA.NetView.Module
             // The element is named after the notify ID, which Read matches against register IDs on
             // reload.
             Writer.WriteStartElement(Notify.ID);
-            Type type = Notify.GetType();
-            PropertyInfo[] pinfos = type.GetProperties();
-            foreach (PropertyInfo pinfo in pinfos)
+            try
             {
-                object[] attributes = pinfo.GetCustomAttributes(typeof(LocalSaved), false);
-                foreach (object obj in attributes)
+                Type type = Notify.GetType();
+                PropertyInfo[] pinfos = type.GetProperties();
+                foreach (PropertyInfo pinfo in pinfos)
                 {
-                    if (obj is LocalSaved)
+                    object[] attributes = pinfo.GetCustomAttributes(typeof(LocalSaved), false);
+                    foreach (object obj in attributes)
                     {
-                        string Value = string.Empty;
-                        if (pinfo.PropertyType.IsEnum)
+                        if (obj is LocalSaved)
                         {
-                            // Enums are stored as their integer value to match the numeric parse
-                            // in ReadNotify; the cast assumes an int-sized enum.
-                            Value = Convert.ToString((int)pinfo.GetValue(Notify, null));
+                            string Value = string.Empty;
+                            if (pinfo.PropertyType.IsEnum)
+                            {
+                                // Enums are stored as their integer value to match the numeric parse
+                                // in ReadNotify; the cast assumes an int-sized enum.
+                                Value = Convert.ToString((int)pinfo.GetValue(Notify, null));
+                            }
+                            else
+                            {
+                                Value = pinfo.GetValue(Notify, null).ToString();
+                            }
+                            WriteAttribute(Writer, pinfo.Name, Value);
                         }
-                        else
-                        {
-                            Value = pinfo.GetValue(Notify, null).ToString();
-                        }
-                        WriteAttribute(Writer, pinfo.Name, Value);
                     }
                 }
             }
-            Writer.WriteEndElement();
+            finally
+            {
+                Writer.WriteEndElement();
+            }
         }
         #endregion 保存XML文件
         #region 告警联动实现
