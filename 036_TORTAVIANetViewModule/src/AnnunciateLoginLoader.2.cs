@@ -48,6 +48,10 @@ namespace TORTAVIA.NetView.Module
                             // fetched again for every alarm row.
                             list = ModuleManager.Instance.GetAllItems<AnnunciateDevice>();
                             item.AnnunciateDevice = list[row["device_id"].ToString()];//ID
+                            if (item.AnnunciateDevice == null)
+                            {
+                                continue;
+                            }
 
                             item.AnnuncuateReleaseTime = row["clear_time"].ToString();
                             item.CheckerID = row["check_people"].ToString();

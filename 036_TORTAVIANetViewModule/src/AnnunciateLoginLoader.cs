@@ -40,6 +40,10 @@ namespace TORTAVIA.NetView.Module
                             annunciate.AnnunciateTime = dr["annunciate_time"].ToString();
                             IDNameCollection<AnnunciateDevice> annunciteDevices = ModuleManager.Instance.GetAllItems<AnnunciateDevice>();
                             annunciate.AnnunciateDevice = annunciteDevices[dr["device_id"].ToString()];
+                            if (annunciate.AnnunciateDevice == null)
+                            {
+                                continue;
+                            }
                             annunciate.AnnuncuateReleaseTime = dr["clear_time"].ToString();
                             annunciate.CheckerID = dr["check_people"].ToString();
                             annunciate.Checker = dr["user_name"].ToString();
