@@ -11,6 +11,7 @@ namespace TORTAVIA.NetView.Module.Collection
     {
         #region 私有
         Collection<T> m_Collection = new Collection<T>();
+        bool m_IsEditing = false;
         #endregion
 
         #region 公共
@@ -18,6 +19,12 @@ namespace TORTAVIA.NetView.Module.Collection
         #region IEditableObject 成员
         public void BeginEdit()
         {
+            if (m_IsEditing)
+            {
+                return;
+            }
+            m_IsEditing = true;
+
             // 只记录Items集合中的对象
             foreach (T t in Items)
             {
@@ -34,6 +41,11 @@ namespace TORTAVIA.NetView.Module.Collection
 
         public void CancelEdit()
         {
+            if (!m_IsEditing)
+            {
+                return;
+            }
+
             // 将Collection点集合重新设置回Items集合
             Items.Clear();
 
@@ -52,6 +64,7 @@ namespace TORTAVIA.NetView.Module.Collection
             }
 
             m_Collection.Clear();
+            m_IsEditing = false;
         }
 
         public void EndEdit()
@@ -69,6 +82,7 @@ namespace TORTAVIA.NetView.Module.Collection
             }
 
             m_Collection.Clear();
+            m_IsEditing = false;
         }
         #endregion
 
