@@ -18,8 +18,8 @@ namespace TORTAVIA.NetView.Module
             m_Route = route;
         }
         /// <summary>
-        /// Adds switch-input devices for this route. Nothing is caught here, so one bad row or a
-        /// missing office aborts the load and the exception reaches the caller.
+        /// Adds switch-input devices for this route. Nothing is caught here, so one bad row aborts
+        /// the load and the exception reaches the caller; devices whose office is missing are skipped.
         /// </summary>
         public override void Load()
         {
@@ -61,9 +61,12 @@ namespace TORTAVIA.NetView.Module
                     int y = Convert.ToInt32(row["y"].ToString().Trim());
                     device.Location = new Point(x, y);
 
-                    // No null check: an office missing for this route throws at the Items.Add
-                    // below.
+                    // A device whose office is not loaded for this route is skipped.
                     Office office = ModuleManager.Instance.Offices[RouteService.IDWithRoute(row["office_id"].ToString(),m_Route)];
+                    if (office == null)
+                    {
+                        continue;
+                    }
                     device.ParentOffice = office;
                     office.Items.Add(device);
 

@@ -18,8 +18,8 @@ namespace TORTAVIA.NetView.Module
             m_Route = route;
         }
         /// <summary>
-        /// Mirrors the switch-input loader for outputs: no exception handling, so a bad row or a
-        /// missing office stops the load.
+        /// Mirrors the switch-input loader for outputs: no exception handling, so a bad row stops
+        /// the load; devices whose office is missing are skipped.
         /// </summary>
         public override void Load()
         {
@@ -54,9 +54,13 @@ namespace TORTAVIA.NetView.Module
                     int y = Convert.ToInt32(row["y"].ToString().Trim());
                     device.Location = new Point(x, y);
 
-                    // Office is looked up before the category, but nothing about it is checked
-                    // until Items.Add, which throws when it is null.
+                    // Office is looked up before the category; a device whose office is not
+                    // loaded is skipped.
                     Office office = ModuleManager.Instance.Offices[RouteService.IDWithRoute(row["office_id"].ToString(),m_Route)];
+                    if (office == null)
+                    {
+                        continue;
+                    }
                     if (dt.Columns.Contains("category_id") && m_Route.CmsType == CMSServerType.MainCMS)
                     {
                         device.Category = ModuleManager.Instance.AllCategories[row["category_id"].ToString()];
