@@ -15,10 +15,7 @@ namespace TORTAVIA.NetView.Module.Entity
 		{
 			get
 			{
-				// The "cbuilder" account, in any letter case, counts as super administrator; every
-				// other name counts as plain administrator.
-				if (Name.ToLower() == "cbuilder")
-					return AuthorityService.SuperAdministrator;					
+				// Every administrator counts as plain administrator.
 				return AuthorityService.Administrator;
 			}
 		}

@@ -11,15 +11,15 @@ namespace TORTAVIA.NetView.Module.Entity
 		#region IIdentity 成员
 
 		/// <summary>
-		/// The name check ignores case, so any casing of this one name reports the super
-		/// administrator type and every other name reports administrator.
+		/// A super administrator instance reports the super administrator type and every
+		/// other administrator reports administrator.
 		/// </summary>
 		string IIdentity.AuthenticationType
 		{
 			get 
 			{
-				//cbuilder是为了测试方便保留达超级管理员用户
-				if (this.Name.ToLower() == "cbuilder")
+				//超级管理员实例返回超级管理员类型
+				if (this is SuperAdministrator)
 				{
 					return AuthorityService.SuperAdministrator;
 				}
