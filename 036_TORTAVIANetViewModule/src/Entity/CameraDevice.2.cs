@@ -506,13 +506,13 @@ namespace TORTAVIA.NetView.Module.Entity
             allStoreServerFrom.AppendFrom<StoreServer>(ModuleManager.Instance.Context.User.GhostDevices.GetItems<StoreServer>());
 
 
-            // A DBNull value is not null, so this branch is taken whenever the column exists, and
-            // the query below runs only when the column is absent.
-            if (row["store_server_id"] != null)
+            // The column value is used when it exists and holds a value; otherwise the store
+            // server is queried below.
+            if (row.Table.Columns.Contains("store_server_id") && row["store_server_id"] != DBNull.Value)
             {
                 StoreServerID = row["store_server_id"].ToString();
             }
-            else
+            else if (this.EncoderDevice != null)
             {
                 ProtocolBuilder builder = new ProtocolBuilder(50347);
                 ProtocolNode node = builder.CreateNode("IE_D_STORE_QUERY");
@@ -970,8 +970,8 @@ namespace TORTAVIA.NetView.Module.Entity
             }
        
             item.AddAttribute("flag", i);
-            // IncludedRoute is read here without the null check used above.
-            string sXML = DataService.GetProxy(IncludedRoute.RoutePath).ProcessToString(builder.GetXML());
+            // Without a route the default proxy is used.
+            string sXML = IncludedRoute != null ? DataService.GetProxy(IncludedRoute.RoutePath).ProcessToString(builder.GetXML()) : DataService.Proxy.ProcessToString(builder.GetXML());
             DataSet set = new DataSet();
             StringReader sr = new StringReader(sXML);
             try
