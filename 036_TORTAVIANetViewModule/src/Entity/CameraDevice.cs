@@ -512,10 +512,10 @@ namespace TORTAVIA.NetView.Module.Entity {
             IDNameCollection<StoreServer> ssall = ModuleManager.Instance.GetAllItems<StoreServer>();
             ssall.AppendFrom<StoreServer>(ModuleManager.Instance.Context.User.AssignedDevices.GetItems<StoreServer>());
             ssall.AppendFrom<StoreServer>(ModuleManager.Instance.Context.User.GhostDevices.GetItems<StoreServer>());
-            if (item["store_server_id"] != null) {
+            if (!Convert.IsDBNull(item["store_server_id"]) && !string.IsNullOrEmpty(item["store_server_id"].ToString())) {
                 this.StoreServerID = item["store_server_id"].ToString();
             }
-            else {
+            else if (this.EncoderDevice != null) {
                 // The store server is looked up by the encoder ID and the connect port, and the
                 // first result row is used.
                 ProtocolBuilder builder = new ProtocolBuilder(50347);//外域查存储
