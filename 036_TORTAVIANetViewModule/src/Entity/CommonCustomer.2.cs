@@ -221,14 +221,15 @@ namespace TORTAVIA.NetView.Module.Entity
         /// <exception cref="System.ArgumentNullException">当参数gNull时</exception>
         public void ChangeGroup(Group g)
         {
-            // Unlike the Group setter, this assumes the customer already has a group, because the
-            // current group is used without a null check.
+            // Like the Group setter, this leaves the current group, if there is one, before
+            // joining the new one.
             if (g == null)
                 throw new ArgumentNullException("ChangeGroup's g can't null");
 
             if (m_Group != g)
             {
-                m_Group.Customers.Remove(this);
+                if (m_Group != null)
+                    m_Group.Customers.Remove(this);
                 m_Group = g;
                 g.Customers.Add(this);
             }
