@@ -31,7 +31,7 @@ namespace TORTAVIA.NetView.Module.Entity
                 if (m_AllRules == null)
                 {
                     m_DefaultRule = new DefaultKDecoderRule();
-                    m_AllRules = AddInTree.BuildItems<IDecoderLimitConfig>("DecoderLimitAddinPath",
+                    m_AllRules = AddInTree.BuildItems<IDecoderLimitConfig>(DecoderLimitAddinPath,
                         null, false);
                 }
 
