@@ -42,9 +42,8 @@ namespace TORTAVIA.NetView.Module.Entity
             {
                 get
                 {
-                    // The collection is assigned before the query runs. If the query throws, the
-                    // next read finds it non-null and returns it empty or part filled instead of
-                    // querying again.
+                    // The collection is assigned before the query runs. If the query throws, it is
+                    // set back to null so the next read queries again.
                     if (m_EncoderDeviceTypes == null)
                     {
                         m_EncoderDeviceTypes = new IDNameCollection<EncoderDeviceType>();
@@ -92,6 +91,7 @@ namespace TORTAVIA.NetView.Module.Entity
                         catch (Exception e)
                         {
                             LoggingService.Error("编码器类型查询协议不通50343" + e.ToString());
+                            m_EncoderDeviceTypes = null;
                             // The cause is logged, and the exception thrown here carries only a
                             // fixed message.
                             throw new Exception("编码器类型查询协议不通50343");
