@@ -220,6 +220,7 @@ namespace TORTAVIA.NetView.Module.Entity
 						{
 								// A null province is flagged as a broken rule but still stored.
 								RuleBroken("Province",value==null,ResourceService.GetString("TORTAVIA.NetView.Zxvnms.Office.ProvinceNull"));
+								InitProperties();
 								m_Province = value;
 						}
 				}
@@ -235,6 +236,7 @@ namespace TORTAVIA.NetView.Module.Entity
 						set
 						{
 								RuleBroken("City", value == null, ResourceService.GetString("TORTAVIA.NetView.Zxvnms.Office.CityNull"));
+								InitProperties();
 								m_City = value;
 						}
 				}
@@ -301,7 +303,7 @@ namespace TORTAVIA.NetView.Module.Entity
 								return m_MapPath;
 						}
 						// The map path is trimmed on set; a null value throws.
-						set { m_MapPath = value.Trim(); }
+						set { InitProperties(); m_MapPath = value.Trim(); }
 				}
 
 				private bool m_Init;
