@@ -345,6 +345,10 @@ namespace TORTAVIA.NetView.Module.Entity
             this.MemSummit = Convert.ToInt32(dr["iMemSummit"].ToString());
             this.SendSummit = Convert.ToInt32(dr["iSendSummit"].ToString());
             this.RecvSummit = Convert.ToInt32(dr["iRecvSummit"].ToString());
+            if (dr.Table.Columns.Contains("sip_port") && dr["sip_port"] != DBNull.Value)
+            {
+                this.SipPort = Convert.ToInt32(dr["sip_port"].ToString());
+            }
 
             return dr;
         }

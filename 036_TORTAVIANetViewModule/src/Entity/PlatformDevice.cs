@@ -289,6 +289,10 @@ namespace TORTAVIA.NetView.Module.Entity
             PrivateIP = dr["private_service_addr"].ToString();
             Port = Convert.ToInt32(dr["service_port"].ToString());
             Url = dr["web_page"].ToString();
+            if (dr.Table.Columns.Contains("sip_port") && dr["sip_port"] != DBNull.Value)
+            {
+                SipPort = Convert.ToInt32(dr["sip_port"].ToString());
+            }
             LoginState = (DeviceLoginState)(Convert.ToInt32(dr["login_state"].ToString()));
             CPUSummit = Convert.ToInt32(dr["iCPUSummit"].ToString());
             MemSummit = Convert.ToInt32(dr["iMemSummit"].ToString());
