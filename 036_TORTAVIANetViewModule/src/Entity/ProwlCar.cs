@@ -139,7 +139,7 @@ namespace TORTAVIA.NetView.Module.Entity
             // new plate.
             if (ID != "" && m_CarID != ID)
             {
-                Delete();//先删除，然后新建
+                base.Delete();//先删除，然后新建
                 ID = "";
             }
             return base.Save();
@@ -177,9 +177,9 @@ namespace TORTAVIA.NetView.Module.Entity
             ProtocolBuilder pb = new ProtocolBuilder("53015");
             ProtocolNode node = pb.CreateNode("IE_PROWLCAR_DELETE");
 
-            // The record is deleted by CarID, which is the current plate and not the stored ID.
+            // The record is deleted by the stored ID, which is the plate it was last saved under.
             // This order matters to Save, which calls Delete before clearing ID.
-            node.AddAttribute("prowlcar_id", this.CarID);
+            node.AddAttribute("prowlcar_id", this.ID);
 
             DataService.Proxy.ProcessToDataSet(pb.GetXML());
         }
