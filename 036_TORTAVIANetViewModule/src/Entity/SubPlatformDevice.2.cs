@@ -29,7 +29,7 @@ namespace TORTAVIA.NetView.Module.Entity
             node.AddAttribute("server_id", this.ID);
             node.AddAttribute("local_type", Convert.ToInt32(this.DeviceType));
             DataSet ds = DataService.Proxy.ProcessToDataSet(builder.GetXML());
-            if (ds != null)
+            if (ds != null && ds.Tables["param"] != null)
             {
                 DataTable dt = ds.Tables["param"];
                 foreach (DataRow dr in dt.Rows)
