@@ -555,7 +555,11 @@ namespace TORTAVIA.NetView.Module
             }
             catch (Exception ex)
             {
-                LoginFataled();
+                TORTAVIAException loginEx = ex as TORTAVIAException;
+                if (loginEx == null || loginEx.ExceptionID != TORTAVIAException.LoginAgain)
+                {
+                    LoginFataled();
+                }
                 ICSharpCode.Core.LoggingService.Error("登录发生异常...", ex);
                 throw ;
             }
@@ -694,13 +698,21 @@ namespace TORTAVIA.NetView.Module
         {
             try
             {
+                m_LocalRoute = new Route();
+                m_LocalRoute.DomainName = Context.RouteName;
+                m_LocalRoute.CmsType = CmsRelation.SELF;
+                RouteCollection.Add(m_LocalRoute);
+                m_LocalRoute.Refresh();
+                m_LocalRoute.InitSubRoute();
+
                 this.InternalLogin();
                 this.AfterLogined();
                 this.OnLogined(System.EventArgs.Empty);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 this.LoginFataled();
+                ICSharpCode.Core.LoggingService.Error("登录发生异常...", ex);
             }
         }
 

@@ -38,6 +38,21 @@ namespace NetView.Tests
         {
             Assert.True(App.WaitFor(LoggedIn));
             Assert.True(App.Run(() => ModuleManager.Instance.RootOffice != null && ModuleManager.Instance.RootOffice.Items.Count > 0));
+            // Logging in again while logged in is refused with LoginAgain, and the session goes on
+            TORTAVIAException again = App.Run(() =>
+            {
+                try { ModuleManager.Instance.Login(App.User, App.Password); return null; }
+                catch (TORTAVIAException ex) { return ex; }
+            });
+            Assert.Equal(TORTAVIAException.LoginAgain, again.ExceptionID);
+            try
+            {
+                Assert.True(App.Run(() => LoggedIn() && ModuleManager.Instance.RootOffice != null));
+            }
+            finally
+            {
+                Restore();
+            }
         }
 
         [Fact]
