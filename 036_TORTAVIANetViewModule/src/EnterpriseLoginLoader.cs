@@ -58,7 +58,7 @@ namespace TORTAVIA.NetView.Module
                             enterprise.m_CreatorID = row["creator_id"].ToString();
 
                         //设置企业建立时间
-                        if (resTable.Columns["create_time"] != null)
+                        if (resTable.Columns["create_time"] != null && row["create_time"].ToString().Trim() != "")
                             enterprise.CreateTime = Convert.ToDateTime(row["create_time"].ToString());
 
                         //设置企业名称

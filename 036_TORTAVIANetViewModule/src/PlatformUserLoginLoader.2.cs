@@ -35,7 +35,7 @@ namespace TORTAVIA.NetView.Module
                     {
                         user.m_CreatorID = row["creator_id"].ToString();
                     }
-                    if (dt.Columns["create_time"] != null)
+                    if (dt.Columns["create_time"] != null && row["create_time"].ToString().Trim() != "")
                     {
                         user.CreateTime = Convert.ToDateTime(row["create_time"].ToString());
                     }

@@ -37,7 +37,7 @@ namespace TORTAVIA.NetView.Module
                     if (resTable.Columns["creator_id"] != null)
                         plat.m_CreatorID = row["creator_id"].ToString();
 
-                    if (resTable.Columns["create_time"] != null)
+                    if (resTable.Columns["create_time"] != null && row["create_time"].ToString().Trim() != "")
                         plat.CreateTime = Convert.ToDateTime(row["create_time"].ToString());
 
                     plat.Name = row["user_name"].ToString();

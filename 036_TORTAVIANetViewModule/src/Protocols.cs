@@ -801,7 +801,7 @@ namespace TORTAVIA.NetView.Module
                         {
                             e.m_CreatorID = dr["creator_id"].ToString();
                         }
-                        if (dt.Columns["create_time"] != null)
+                        if (dt.Columns["create_time"] != null && dr["create_time"].ToString().Trim() != "")
                         {
                             System.Nullable<System.DateTime> t = Convert.ToDateTime((dr["create_time"]).ToString());
                             e.CreateTime = t;
@@ -860,7 +860,7 @@ namespace TORTAVIA.NetView.Module
                         {
                             admin.m_CreatorID = dr["creator_id"].ToString();
                         }
-                        if (dt.Columns["create_time"] != null)
+                        if (dt.Columns["create_time"] != null && dr["create_time"].ToString().Trim() != "")
                         {
                             System.Nullable<System.DateTime> t = Convert.ToDateTime((dr["create_time"]).ToString());
                             admin.CreateTime = t;
