@@ -31,8 +31,12 @@ namespace TORTAVIA.NetView.Module
 					if (annunciator != null)
 					{
 						// GetAnnunciate returns null when no alarm in the list belongs to this
-						// device, and the next line then throws.
+						// device, and the notice is then ignored.
 						Annunciate annunciate = GetAnnunciate(annunciator);					
+						if (annunciate == null)
+						{
+							return;
+						}
 						annunciate.AnnunciateAffirmTime = dataTable.Rows[0]["annunciate_affirm_time"].ToString();
 						annunciate.ChildType = dataTable.Rows[0]["annunciate_type"].ToString();
 						annunciate.AffirmUserName = dataTable.Rows[0]["affirm_username"].ToString();
