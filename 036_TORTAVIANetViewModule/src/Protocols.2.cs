@@ -535,7 +535,8 @@ namespace TORTAVIA.NetView.Module
                 DataTable devices = result.Tables["IE_PLATFORMTREE_QUERY_RES"];
 
                 foreach (DataRow row in devices.Rows) {
-                    PlatformDevice device = new PlatformDevice();
+                    string rowCenterID = row["center_server_id"].ToString().Trim();
+                    PlatformDevice device = (rowCenterID == "" || rowCenterID == row["DeviceID"].ToString().Trim()) ? new VirtualCenterServer() : new PlatformDevice();
                     device.Name = row["DeviceName"].ToString().Trim();
                     device.ID = row["DeviceID"].ToString().Trim();
                     device.IP = row["ServiceAddr"].ToString().Trim();

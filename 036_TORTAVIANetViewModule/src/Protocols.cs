@@ -645,7 +645,8 @@ namespace TORTAVIA.NetView.Module
                 foreach (DataRow dr in dt.Rows)
                 {
                     //发送协议使用传输对象，找到原对象进行赋值
-                    PlatformDevice platformDevice = new PlatformDevice();
+                    string rowCenterID = dr["center_server_id"].ToString().Trim();
+                    PlatformDevice platformDevice = (rowCenterID == "" || rowCenterID == dr["DeviceID"].ToString().Trim()) ? new VirtualCenterServer() : new PlatformDevice();
 
                     platformDevice.Name = dr["DeviceName"].ToString().Trim();
                     platformDevice.ID = dr["DeviceID"].ToString().Trim();
