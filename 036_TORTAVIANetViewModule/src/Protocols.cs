@@ -166,7 +166,7 @@ namespace TORTAVIA.NetView.Module
                         {//兼容8476 和 8449和8195
                             m.EncoderIncludedTypes.Add(type);
                         }
-                        else
+                        else if (tmp != null)
                         {
                             m.EncoderIncludedTypes.Add(tmp);
                         }
