@@ -67,7 +67,7 @@ namespace TORTAVIA.NetView.Module
         public int CurrentUsedSpace
         {
             get { return m_currentUsedSpace; }
-            set { if ((value > 0)) { m_currentUsedSpace = value; } }
+            set { if ((value >= 0)) { m_currentUsedSpace = value; } }
         }
         /// <summary>
         /// 起始报警门限
