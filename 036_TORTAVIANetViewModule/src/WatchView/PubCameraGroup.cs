@@ -56,8 +56,9 @@ namespace TORTAVIA.NetView.Module.WatchView
         {
             ProtocolBuilder conn = new ProtocolBuilder(50633);
             ProtocolNode in_node = conn.CreateNode("IE_SYSTEM_PARAMETER_SAVE");
-            // A group without a parent is saved at top level with up_parameter "0".
-            if (this.Parent == null)
+            // A group without a parent, or under the root that has no ID, is saved at top level
+            // with up_parameter "0".
+            if (this.Parent == null || this.Parent.ID == "")
             {
                 in_node.AddAttribute("up_parameter", "0");
             }

@@ -28,10 +28,11 @@ namespace TORTAVIA.NetView.Module.WatchView
             if(Initialized)
             {
                 // Allowed only after Init, which builds _PubCameraGroup. The new group has no
-                // Parent, so it is saved with up_parameter "0" before it joins the root's items.
+                // Parent yet, so it is saved with up_parameter "0" before it joins the root's items.
                 PubCameraGroup PCG = new PubCameraGroup();
                 PCG.Name = groupName;
                 PCG.Save();
+                PCG.Parent = _PubCameraGroup;
                 _PubCameraGroup.Items.Add(PCG);
                 return PCG;
             }

@@ -119,13 +119,13 @@ namespace TORTAVIA.NetView.Module.WatchView
 
             {
                 // The root is a local group with no ID and is not saved here. Every queried group
-                // becomes a direct child, but that child's Parent is left null, so saving it sends
-                // up_parameter "0".
+                // becomes a direct child of it.
                 PubCameraGroup pcg = new PubCameraGroup();
                 if (_PubCameraGroup == null)
                 {
                     foreach (PubCameraGroup i in Groups)
                     {
+                        i.Parent = pcg;
                         pcg.Items.Add(i);
                     }
                     _PubCameraGroup = pcg;
