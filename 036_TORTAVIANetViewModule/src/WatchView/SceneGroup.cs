@@ -76,7 +76,7 @@ namespace TORTAVIA.NetView.Module.WatchView
             {
                 // Loads on first read only while logged in; load errors are swallowed, so callers
                 // must handle null.
-                if (_SceneGroup == null
+                if (!_Initialized
                     && ModuleManager.Instance.Context.LoginState == LoginState.Logined)
                 {
                     try
@@ -130,6 +130,9 @@ namespace TORTAVIA.NetView.Module.WatchView
         {
             if (_Initialized) return;
 
+            Groups.Clear();
+            _SceneGroup = null;
+
 
             ProtocolBuilder proto = new ProtocolBuilder(50215);
             ProtocolNode node = proto.CreateNode("IE_SCENE_LOAD");
@@ -178,7 +181,7 @@ namespace TORTAVIA.NetView.Module.WatchView
             node.AddAttribute("scene_id", "");
             node.AddAttribute("login_user_id", ModuleManager.Instance.Context.User.ID);
             ds = DataService.Proxy.ProcessToDataSet(proto.GetXML());
-            if (ds != null)
+            if (ds != null && ds.Tables["IE_SCENE_DEVICE_LOAD_RES"] != null)
             {
                 DataTable table = ds.Tables["IE_SCENE_DEVICE_LOAD_RES"];
 
