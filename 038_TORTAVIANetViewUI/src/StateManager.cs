@@ -42,7 +42,7 @@ namespace TORTAVIA.NetView.UI
             States.Add(ViewPlayStates.FilePlayBack, new RealPlayMenuState(m_Owner));
 
             //运行默认状态的菜单方法
-            m_CurrentState = ViewPlayStates.RealPlay;
+            m_CurrentState = State;
 
             //判断是否需要显示菜单方法,如果不需要则不运行
             if (m_Owner.IsAutoContextMenu)
