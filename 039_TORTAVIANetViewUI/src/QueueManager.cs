@@ -114,9 +114,12 @@ namespace TORTAVIA.NetView.UI
                ICSharpCode.Core.Properties properties = ICSharpCode.Core.Properties.Load(path);
                foreach (string region in properties.Elements)
                {
-                   // A non-numeric value throws FormatException, and it does so inside the static
-                   // constructor.
-                   m_ExcludeList.Add(Convert.ToInt32(properties.Get(region)));
+                   // A value that is not a whole number is skipped.
+                   int window;
+                   if (int.TryParse(Convert.ToString(properties.Get(region)), out window))
+                   {
+                       m_ExcludeList.Add(window);
+                   }
                }
            }
         }
