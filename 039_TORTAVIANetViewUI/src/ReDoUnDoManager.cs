@@ -48,13 +48,16 @@ namespace TORTAVIA.NetView.UI
             {
                 if (undoControls.Count > 0)
                 {
-                    // Selects the popped control and moves it to the redo stack, so it can be
-                    // redone.
+                    // Moves the popped control to the redo stack, so it can be
+                    // redone, and selects the previous one.
                     Control c = undoControls.Pop();
                     if (null != c)
                     {
-                        c.Select();
                         redoControls.Push(c);
+                    }
+                    if (undoControls.Count > 0 && null != undoControls.Peek())
+                    {
+                        undoControls.Peek().Select();
                     }
                 }
             }
