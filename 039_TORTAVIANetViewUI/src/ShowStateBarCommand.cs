@@ -18,7 +18,7 @@ namespace TORTAVIA.NetView.UI
             set 
             {
                 base.IsChecked = value;
-                (((Owner as MenuCheckBox).Caller as Control).Parent as IPlay).IsShowStateBar = value;
+                ((((Owner as MenuCheckBox).Caller as Control).Parent as IPlay) ?? ((Owner as MenuCheckBox).Caller as IPlay)).IsShowStateBar = value;
 
             }
         }
