@@ -1,4 +1,4 @@
-// Stand-in for the native CMS client library (ClientProxy) that 011's ProtocolProxy calls as ClientProxyDLL:
+// Stand-in for the native CMS client library (ClientProxy) that TORTAVIA.NetView.Proxy's ProtocolProxy calls as ClientProxyDLL:
 // the session, the synchronous and asynchronous sends, server pushes, device-state watches, the config
 // parameters and the TV-wall server link. It talks to the in-process CmsServer instead of a network.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the CMS server, part 3: the requests of the entity model (036 Entity) beyond the device tree and
+// Stand-in for the CMS server, part 3: the requests of the entity model (TORTAVIA.NetView.Module Entity) beyond the device tree and
 // the plain saves: regions, enterprises and their quotas, user groups with their customers and device rights
 // (set UserGroup, GroupPrivilege), the camera's store, presets (set Preset), PTZ and control, the links of a
 // virtual server (set Access), ping and restart of a device; and the PTZ commands the video player sends (ControlPtz).

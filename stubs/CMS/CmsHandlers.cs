@@ -330,7 +330,7 @@ namespace TORTAVIA.NetView.Proxy.DllImport
             On("50057", (rq, rp) => rp.Rows("IE_D_USER_QUERY_RES", UserColumns,
                 Set("User").Where(u => PlatformUserTypes.Contains(u.Get("user_type")) && u.Get("user_state") != "3" && u.Get("office_id") == rq["office_id"])));
 
-            // parameter_type 1: log kinds; a kind's sub kinds have up_parameter = its group_type (025 LogSearch).
+            // parameter_type 1: log kinds; a kind's sub kinds have up_parameter = its group_type (SearchAddIns LogSearch).
             On("110061", (rq, rp) => rp.Rows("IE_KIND_PARAMETER_QUERY_RES", new string[] { "param_id", "param_name", "up_param", "up_parameter", "parameter_type=group_type" },
                 Set("Parameter").Where(p => p.Get("parameter_type") == rq["parameter_type"])));
 

@@ -1,6 +1,6 @@
 // Stand-in for the CMS server (the video-surveillance management server behind the ClientProxy library):
 // the messages it reads and writes. A request is <Message><Header Message_Type="…"/><NODE attr="…"/>…</Message>
-// as 011's ProtocolBuilder writes it; a reply or a push message has the same Header, an IE_RESULT row with the
+// as TORTAVIA.NetView.Proxy's ProtocolBuilder writes it; a reply or a push message has the same Header, an IE_RESULT row with the
 // ErrorCode (replies only) and one element per result row, attributes as columns. The reply carries an inline
 // schema, so an empty result still gives DataSet.ReadXml its table and columns.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the CMS server: its answers to the history queries of the search views (025_SearchAddIns) and to
+// Stand-in for the CMS server: its answers to the history queries of the search views (src/SearchAddIns) and to
 // the log settings. History is the records of the data file (ExceptionHistory, AlarmHistory, RecordFile, Log,
 // LogRegister) together with the exceptions and alarms cleared in the run and the current ones, which raises, clears
 // and affirms change.

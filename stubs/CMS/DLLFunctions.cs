@@ -1,6 +1,6 @@
 // Stand-in for the helper functions of the native CMS client library (ClientProxy) that the code calls as DLL:
 // the synchronous send, the text of an error code, and the repair of a reply that arrived garbled.
-// (011's DllImport/DLL.cs holds the callback delegates of the same library; this project compiles it.)
+// (TORTAVIA.NetView.Proxy's DllImport/DLL.cs holds the callback delegates of the same library; this project compiles it.)
 using System;
 using System.Text;
 

@@ -1,4 +1,4 @@
-// Stand-in for the HTML-Help viewer control (namespace HtmlHelpControl), written from its caller (014_HelpContent):
+// Stand-in for the HTML-Help viewer control (namespace HtmlHelpControl), written from its caller (src/HelpContent):
 // there is no compiled-help (.chm) viewer under Mono. OpenHelpFile shows the plain HTML page that ships in place of
 // the .chm (same path and name, extension .html or .htm) as text in a read-only RichTextBox: headings, paragraphs,
 // list items and line breaks become lines, the other tags are dropped and entities decoded.

@@ -298,7 +298,7 @@ namespace ICSharpCode.Core
         }
     }
 
-    /// <summary>A tool bar check box (codon type "CheckBoxEr"); 017's TreeVisableCommand takes its Owner as this type.</summary>
+    /// <summary>A tool bar check box (codon type "CheckBoxEr"); FenveRix's TreeVisableCommand takes its Owner as this type.</summary>
     public class ToolBarCheckBoxEr : ToolBarCheckBox
     {
         public ToolBarCheckBoxEr(Codon codon, object caller) : base(codon, caller)

@@ -1,5 +1,5 @@
 // Stand-in for Web Services Enhancements 3.0 (Microsoft.Web.Services3.dll), written from its callers in
-// 036 LocalClientApplication: a SOAP 1.2 client protocol (Url, Proxy, RequestSoapContext) whose requests
+// TORTAVIA.NetView.Module LocalClientApplication: a SOAP 1.2 client protocol (Url, Proxy, RequestSoapContext) whose requests
 // carry the tokens of RequestSoapContext.Security.Tokens as an OASIS WS-Security header. Only what the
 // callers use is here; the proxies in stubs/OnvifProxies send their calls through Invoke.
 using System;

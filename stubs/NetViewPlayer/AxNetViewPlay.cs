@@ -1,5 +1,5 @@
 // Stand-in for the ActiveX video player NETVIEWPLAYERADV as wrapped by AxImp (AxNETVIEWPLAYERADVLib.AxNetViewPlay),
-// written from its callers in 038_TORTAVIANetViewUI. A UserControl, because an AxHost cannot host the OCX under
+// written from its callers in src/TORTAVIA.NetView.UI. A UserControl, because an AxHost cannot host the OCX under
 // Mono. It draws the camera it is asked to play (the identifier, the display name and stream source the client
 // passes with SetParameter 1 and 2) and the player's state, and raises the player's events:
 // - NotifyPlatState with the client's state codes: 2 connecting, 3 connected, 7 requesting video, 9 playing,

@@ -1,5 +1,5 @@
 // Stand-in for the coclass interfaces of the NETVIEWPLAYERADV type library (Interop.NETVIEWPLAYERADVLib) that
-// 010_NETVIEWPLAYERADVLib names but does not hold. They carry no members of their own: the coclasses of 010
+// src/NETVIEWPLAYERADVLib names but does not hold. They carry no members of their own: the coclasses of NETVIEWPLAYERADVLib
 // implement the interfaces these extend and declare no event members.
 namespace NETVIEWPLAYERADVLib
 {

@@ -1,5 +1,5 @@
 // Stand-in for the mouse event argument classes of the AxImp wrapper (AxInterop.NETVIEWPLAYERADVLib) that
-// 005_AxNETVIEWPLAYERADVLib declares handlers for but does not hold: the pointer position in player pixels.
+// src/AxNETVIEWPLAYERADVLib declares handlers for but does not hold: the pointer position in player pixels.
 namespace AxNETVIEWPLAYERADVLib
 {
     public class _INetViewPlayEvents_LButtonDownEvent

@@ -1,5 +1,5 @@
 // Stand-in for the ONVIF client proxies that the program generated from the ONVIF device-management and
-// media WSDLs (namespaces devicemgmtproxy and mediaproxy), written from their callers in 036
+// media WSDLs (namespaces devicemgmtproxy and mediaproxy), written from their callers in TORTAVIA.NetView.Module
 // LocalClientApplication. Only the three operations it calls are here: GetCapabilities, GetProfiles and
 // GetStreamUri, each sent as SOAP 1.2 to the device through WebServicesClientProtocol.Invoke.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the third-party PictureButton control (PictureButton.dll), written from its callers in
-// 015_ImageMapControl: a picture box that shows Image normally, HotImage under the mouse, MouseDownImage
+// src/ImageMapControl: a picture box that shows Image normally, HotImage under the mouse, MouseDownImage
 // while pressed and DisabledImage when disabled (each falling back to Image), with a tool tip.
 using System;
 using System.ComponentModel;

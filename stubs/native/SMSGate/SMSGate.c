@@ -1,6 +1,6 @@
 /*
  * Stand-in for SMSGate.dll, the client of an operator's SMS gateway (an HTTP service), written from its
- * caller 022_MessageLinkageNotify/src/MessageSendByModem.cs (DLLImportor). Mono maps "SMSGate.dll" to
+ * caller src/MessageLinkageNotify/MessageSendByModem.cs (DLLImportor). Mono maps "SMSGate.dll" to
  * libSMSGate.so beside NetView.exe. No gateway is reached: each call is appended as one line to the log
  * file named by the environment variable SMS_LOG (default sms.log in the current directory):
  *   InitSendDll url=<url> company=<id> port=<port>

@@ -1,6 +1,6 @@
 /*
  * Stand-in for SmsAT.dll, which sends SMS through a GSM modem with AT commands, written from its caller
- * 022_MessageLinkageNotify/src/MessageSendByModem.cs (DLLImportor). Mono maps "SmsAT.dll" to libSmsAT.so
+ * src/MessageLinkageNotify/MessageSendByModem.cs (DLLImportor). Mono maps "SmsAT.dll" to libSmsAT.so
  * beside NetView.exe. There is no modem: each call is appended as one line to the log file named by the
  * environment variable SMS_LOG (default sms.log in the current directory):
  *   InitCommu | ConfigModule | ExitModule

@@ -1,6 +1,6 @@
 /*
  * Stand-in for SmsCfg.dll, the SMS modem module that takes alarm records, written from its declarations in
- * 022_MessageLinkageNotify/src/MessageSendByModem.cs (DLLImportor; the program declares it but sends
+ * src/MessageLinkageNotify/MessageSendByModem.cs (DLLImportor; the program declares it but sends
  * through SmsAT.dll). Mono maps "SmsCfg.dll" to libSmsCfg.so beside NetView.exe. There is no modem: each
  * call is appended as one line to the log file named by the environment variable SMS_LOG (default
  * sms.log in the current directory):

@@ -1,6 +1,6 @@
 /*
- * Stand-in for WebProxy.dll, the network library through which 035's AgencyService (StandAloneProtocalProxy)
- * talks straight to the decoders in local mode, written from its caller 035_TORTAVIANetViewAgency. Mono maps
+ * Stand-in for WebProxy.dll, the network library through which TORTAVIA.NetView.Agency's AgencyService (StandAloneProtocalProxy)
+ * talks straight to the decoders in local mode, written from its caller src/TORTAVIA.NetView.Agency. Mono maps
  * "WebProxy.dll" to libWebProxy.so beside NetView.exe. Each request is one TCP connection to the decoder's
  * address and listen port: the request XML goes out as a 4-byte big-endian length and the bytes, the reply comes
  * back the same way. A reply whose IE_RESULT ErrorCode is not 0 is reported to the callback as that error.

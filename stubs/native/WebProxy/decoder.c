@@ -1,7 +1,7 @@
 /*
  * Stand-in for the network video decoders that the client drives in local mode through WebProxy (libWebProxy.so,
  * built from WebProxy.c beside this file): one process serving one decoder per listen port on this machine
- * (127.0.0.1). It answers the decoder messages of 029, 033 and 034 from what earlier messages set, as the CMS
+ * (127.0.0.1). It answers the decoder messages of VGAOpration, VideoWallPlay and TORTAVIA.NetView.AddIn from what earlier messages set, as the CMS
  * stand-in does for the server mode: per decode channel what it plays (SetDecodeConfig, decodeControl,
  * GetDecodeState), the split of each output (BindPuChannels, UnBindPuChannel) and its VGA layout (LayoutChange).
  * The state lives as long as the process. Each request is one connection: a 4-byte big-endian length and the

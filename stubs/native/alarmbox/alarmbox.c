@@ -1,6 +1,6 @@
 /*
  * Stand-in for alarmbox.dll, the driver of the sound-and-light alarm box (a serial device), written from
- * its caller 001_AlarmBoxLinkageNotify/src/AlarmBox.cs. Mono maps "alarmbox.dll" to libalarmbox.so beside
+ * its caller src/AlarmBoxLinkageNotify/AlarmBox.cs. Mono maps "alarmbox.dll" to libalarmbox.so beside
  * NetView.exe. There is no device: each call is appended as one line to the log file named by the
  * environment variable ALARMBOX_LOG (default alarmbox.log in the current directory), so a test can read
  * what the box was told:

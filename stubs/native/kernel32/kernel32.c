@@ -1,6 +1,6 @@
 /*
  * Stand-in for the kernel32.dll calls of this program (Windows' INI file and disk space functions),
- * written from the callers in 001_AlarmBoxLinkageNotify/src/IniFile.cs and 006_CameraLinkageNotify/src/DiskInfo.cs.
+ * written from the callers in src/AlarmBoxLinkageNotify/IniFile.cs and src/CameraLinkageNotify/DiskInfo.cs.
  * Mono maps the DllImport names "kernel32" and "kernel32.dll" to libkernel32.so beside NetView.exe.
  *   GetPrivateProfileString / WritePrivateProfileString read and write real INI files:
  *     [section] lines and key=value lines, names compared without case, ';' comment lines kept.

@@ -270,7 +270,7 @@ namespace TORTAVIA.NetView.UI
         }
 
         /// <summary>
-        /// 标识为 id 的布局(普通屏、宽屏、全屏), 没有时为 null. 024 轮巡组按它恢复保存的布局
+        /// 标识为 id 的布局(普通屏、宽屏、全屏), 没有时为 null. PatrolConfig 的轮巡组按它恢复保存的布局
         /// </summary>
         public static LayoutEngine GetLayoutByID(string id)
         {
