@@ -13,7 +13,7 @@ using Xunit;
 namespace NetView.Tests
 {
     /// <summary>
-    /// Alarms (J11), server notifications (J12), alarm linkage (J13) and its notifiers (J14), driven from the
+    /// Alarms, server notifications, alarm linkage and its notifiers, driven from the
     /// menus of the running program with the CMS stand-in pushing alarms as the server.
     /// </summary>
     public class RtalarmsTests
