@@ -1,186 +1,174 @@
-using System.Collections.Generic;
-using ICSharpCode.Core;
-using TORTAVIA.NetView.Utility.Base;
-using TORTAVIA.NetView.Module;
-using TORTAVIA.NetView.Module.Collection;
-using TORTAVIA.NetView.Module.Entity;
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
-using TORTAVIA.NetView.Proxy;
+
+using ICSharpCode.Core;
+using ICSharpCode.SharpDevelop.Gui;
+
+using TORTAVIA.NetView.Module;
+using TORTAVIA.NetView.Module.Entity;
+using TORTAVIA.NetView.Module.Collection;
 using TORTAVIA.NetView.Utility;
-using UIInfo = TORTAVIA.NetView.Utility.Base.DefaultUIInfo.UIInfo;
+using TORTAVIA.NetView.Utility.Base;
 
 namespace TORTAVIA.NetView.AddIn.Pads.ItemTypeBrower
 {
-    public class NavigationMode : AbstractMenuCommand
+    internal class ItemTypeExplorerPad : AbstractTreeViewPad
     {
-        internal ToolBarDropDownButton dropDownButton;
+        /// <summary>
+        /// Refers to the last pad that ran PreConstruction or the constructor. Both set it, so it
+        /// is assigned as early as either runs.
+        /// </summary>
+        private static ItemTypeExplorerPad m_Instance;
 
-        public override void Run()
+        private TypeSet m_Filter = new TypeSet();
+        private ViewType m_ViewType = ViewType.Type;
+
+        public TypeSet Filter
         {
-            MessageService.ShowMessage("");
+            get { return m_Filter; }
         }
-        protected override void OnOwnerChanged(EventArgs e)
-        {
-            base.OnOwnerChanged(e);
-            dropDownButton = (ToolBarDropDownButton)this.Owner;
-
-            // Children come from the add-in tree path. Items that implement IStatusUpdate are
-            // refreshed before they are added, so they show the right state the first time the
-            // menu opens. The owner must be a ToolBarDropDownButton, or the cast throws.
-            System.Windows.Forms.ToolStripItem[] items = (System.Windows.Forms.ToolStripItem[])AddInTree.GetTreeNode("/Zxvnms/Workbench/Pads/ItemTypeExplorerPad/ToolBar/Standard/NavigationMode").BuildChildItems(this).ToArray(typeof(ToolStripItem));
-            foreach (ToolStripItem tsi in items)
-            {
-                if (tsi is IStatusUpdate)
-                {
-                    ((IStatusUpdate)tsi).UpdateStatus();
-                }
-            }
-            dropDownButton.DropDownItems.AddRange(items);
-        }
-    }
-	
-	public class OfficeNavigationCommand : AbstractMenuCommand
-	{
-		/// <summary>
-		/// The owner must be a NavigationMode. This sets the button caption to the chosen mode and
-		/// switches the pad to the office view.
-		/// </summary>
-		public override void Run()
-		{
-            (this.Owner as NavigationMode).dropDownButton.Text = "局站导航";
-            ItemTypeExplorerPad.Instance.ViewType = ViewType.Office;
-		}
-	}
-	
-	public class TypeNavigationCommand : AbstractMenuCommand
-	{
-		/// <summary>
-		/// Same as the office command, but switches the pad to the type view.
-		/// </summary>
-		public override void Run()
-		{
-            (this.Owner as NavigationMode).dropDownButton.Text = "类型导航";
-            ItemTypeExplorerPad.Instance.ViewType = ViewType.Type;
-		}
-	}
-
-    public class FilterCommand : AbstractMenuCommand
-    {
-        internal ToolBarDropDownButton dropDownButton;
 
         /// <summary>
-        /// The filter menu follows the session: it is built on login and cleared on logout, so the
-        /// next login does not add a second set of items.
+        /// Changing the view refills the tree at once. Assigning the current value does nothing.
         /// </summary>
-        public FilterCommand()
+        public ViewType ViewType
         {
-            ModuleManager.Instance.Logined += Instance_Logined;
-            ModuleManager.Instance.Logouted += Instance_Logouted;
-        }
-
-        private void Instance_Logouted(object sender, EventArgs e)
-        {
-            dropDownButton.DropDownItems.Clear();
-        }
-
-        private void Instance_Logined(object sender, EventArgs e)
-        {
-            BuildDropMenu();
-        }
-
-        public override void Run()
-        {
-            MessageService.ShowMessage("Test");
-        }
-        protected override void OnOwnerChanged(EventArgs e)
-        {
-            // 初始化顺序 ItemTypeExplorerPad->PadContent->FilterCommand:AbstractMenuCommand
-            // 当ItemTypeExplorerPad构造时，AbstractMenuCommand尚未创建
-            // AbstractMenuCommand首先在ItemTypeExplorerPad的ContextMenu及ToolBar内容中创建
-            // 然后通过ItemTypeExplorerPad.InitializeTreeNode()通过ItemTypeExplorerPad.ToolBar.PadContent.InitializeTreeNode创建
-            // 如果要在AbstractMenuCommand及其子类构造时执行方法，要在OnOwnerChanged中进行。
-            // ItemTypeExplorerPad->PadContent->FilterCommand:AbstractMenuCommand
-            // 多次初始化
-
-            if (ItemTypeExplorerPad.Instance == null)
+            get { return m_ViewType; }
+            set
             {
-                return;
-            }
-            // Before login nothing is built here; the Logined handler builds the menu instead.
-            if (ModuleManager.Instance.Context.LoginState != LoginState.已登录)
-            {
-                return;
-            }
-            base.OnOwnerChanged(e);
-            BuildDropMenu();
-        }
-
-        private void BuildDropMenu()
-        {
-            dropDownButton = (ToolBarDropDownButton)this.Owner;
-            foreach (Type t in Office.SubItemTypes)
-            {
-                // Every sub-item type except Office gets a checkable entry. With no saved choice
-                // it defaults to checked, and the filter is aligned with the stored value.
-                if (t != typeof(Office))
+                if (m_ViewType != value)
                 {
-                    ToolStripMenuItem tsi = new ToolStripMenuItem();
-                    UIInfo ui = ui = UIInfo.GetUIInfo(t);
-                    tsi.Text = ui.TypeName;
-                    tsi.Tag = t;
-                    // The key is the pad's ToString() plus the type name. String concatenation
-                    // calls ToString(), so this matches the key written in tsi_Click.
-                    tsi.Checked = PropertyService.Get(ItemTypeExplorerPad.Instance + t.ToString(), true);
-
-                    if (tsi.Checked)
-                    {
-                        ItemTypeExplorerPad.Instance.Filter.Add(t);
-                    }
-                    else
-                    {
-                        ItemTypeExplorerPad.Instance.Filter.Remove(t);
-                    }
-
-                    tsi.Click += tsi_Click;
-                    dropDownButton.DropDownItems.Add(tsi);
+                    m_ViewType = value;
+                    FillTree();
                 }
             }
-            // Any change to the filter rebuilds the tree for the current view type.
-            ItemTypeExplorerPad.Instance.Filter.Added += delegate { FillTree();};
-            ItemTypeExplorerPad.Instance.Filter.Removed += delegate { FillTree();};
         }
 
-        void FillTree()
+        public static ItemTypeExplorerPad Instance
         {
-            if (ItemTypeExplorerPad.Instance.ViewType == ViewType.Office)
-            {
-                TreeViewHelper.FillOfficeTree(ItemTypeExplorerPad.Instance.TreeView, ItemTypeExplorerPad.Instance.Filter);
-            }
-            else
-            {
-                TreeViewHelper.FillItemTypeTree(ItemTypeExplorerPad.Instance.TreeView, ItemTypeExplorerPad.Instance.Filter);
-            }
+            get { return m_Instance; }
         }
-        
-        void tsi_Click(object sender, EventArgs e)
+
+        protected override void PreConstruction()
         {
-            ToolStripMenuItem tsi = sender as ToolStripMenuItem;
-            Type t = tsi.Tag as Type;
+            m_Instance = this;
+        }
 
-            if (ItemTypeExplorerPad.Instance.Filter.Contains(t))
+        public ItemTypeExplorerPad()
+        {
+            m_Instance = this;
+
+            // Fills immediately when already logged in, because the Logined event that follows
+            // only covers later logins.
+            if (ModuleManager.Instance.Context.LoginState == LoginState.Logined)
             {
-                ItemTypeExplorerPad.Instance.Filter.Remove(t);
-            }
-            else
-            {
-                ItemTypeExplorerPad.Instance.Filter.Add(t);
+                FillTree();
             }
 
-            // The check mark is read back from the filter instead of being flipped. The result is
-            // then saved so the choice survives the next build.
-            tsi.Checked = ItemTypeExplorerPad.Instance.Filter.Contains(t);
-            PropertyService.Set<bool>(ItemTypeExplorerPad.Instance.ToString() + t.ToString(), tsi.Checked);
+            // These anonymous handlers cannot be detached, so ModuleManager keeps the pad
+            // referenced and it reacts to every later login and logout.
+            ModuleManager.Instance.Logined += delegate(object sender, EventArgs e)
+            {
+                FillTree();
+            };
+            ModuleManager.Instance.Logouted += delegate(object sender, EventArgs e)
+            {
+                TreeView.Nodes.Clear();
+            };
+        }
+
+        /// <summary>
+        /// Office view fills by office. Every other ViewType fills by item type.
+        /// </summary>
+        private void FillTree()
+        {
+            if (this.ViewType == ViewType.Office)
+            {
+                TreeViewHelper.FillOfficeTree(TreeView, Filter);
+                return;
+            }
+            TreeViewHelper.FillItemTypeTree(TreeView, Filter);
+        }
+
+        protected override IList<SubItem> GetSubItems(SubItem si)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// A Type node reuses the first open SubItemViewContent or opens one, then loads all items
+        /// of that type. Other nodes get the base handling.
+        /// </summary>
+        protected override void TreeView_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            if (e.Node.Tag is Type)
+            {
+                SubItemViewContent content = null;
+                foreach (IViewContent view in WorkbenchSingleton.Workbench.ViewContentCollection)
+                {
+                    if (view is SubItemViewContent)
+                    {
+                        content = view as SubItemViewContent;
+                        break;
+                    }
+                }
+
+                if (content == null)
+                {
+                    content = new SubItemViewContent();
+                    WorkbenchSingleton.Workbench.ShowView(content);
+                }
+                else
+                {
+                    content.WorkbenchWindow.SelectWindow();
+                }
+
+                Type type = e.Node.Tag as Type;
+                content.Items = ModuleManagerHelper.GetItems(type);
+                // The view is given a type's items, so no owning item applies.
+                content.Owner = null;
+                // Focus returns to the tree after the view is shown or activated.
+                TreeView.Select();
+                return;
+            }
+            base.TreeView_AfterSelect(sender, e);
+        }
+
+        /// <summary>
+        /// Only direct children with a Tag are collected. A Tag that is not a SubItem adds a null
+        /// entry. A null node yields an empty list.
+        /// </summary>
+        protected override IList<SubItem> GetSubItemsByNode(TreeNode tn)
+        {
+            IList<SubItem> items = new List<SubItem>();
+            if (tn != null)
+            {
+                foreach (TreeNode node in tn.Nodes)
+                {
+                    if (node.Tag != null)
+                    {
+                        items.Add(node.Tag as SubItem);
+                    }
+                }
+            }
+            return items;
+        }
+
+        public override void Module_Logined(object sender, EventArgs e)
+        {
+            TreeViewHelper.FillItemTypeTree(TreeView, Filter);
+        }
+
+        protected override string ContextMenuPath
+        {
+            // An empty path means the pad has no context menu.
+            get { return ""; }
+        }
+
+        protected override string ToolBarPath
+        {
+            get { return "/Zxvnms/Workbench/Pads/ItemTypeExplorerPad/ToolBar"; }
         }
     }
 }
