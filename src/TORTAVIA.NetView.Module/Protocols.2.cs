@@ -535,8 +535,9 @@ namespace TORTAVIA.NetView.Module
                 DataTable devices = result.Tables["IE_PLATFORMTREE_QUERY_RES"];
 
                 foreach (DataRow row in devices.Rows) {
-                    string rowCenterID = row["center_server_id"].ToString().Trim();
-                    PlatformDevice device = (rowCenterID == "" || rowCenterID == row["DeviceID"].ToString().Trim()) ? new VirtualCenterServer() : new PlatformDevice();
+                    //用来确定中心服务器！
+                    string linkCenterID = row["center_server_id"].ToString().Trim();
+                    PlatformDevice device = (linkCenterID == "" || linkCenterID == row["DeviceID"].ToString().Trim()) ? new VirtualCenterServer() : new PlatformDevice();
                     device.Name = row["DeviceName"].ToString().Trim();
                     device.ID = row["DeviceID"].ToString().Trim();
                     device.IP = row["ServiceAddr"].ToString().Trim();
@@ -559,15 +560,11 @@ namespace TORTAVIA.NetView.Module
                     device.DeviceModel = row["device_model"].ToString();
                     device.DeviceType = (DeviceType)Convert.ToInt32(row["device_type"].ToString());
                     device.DeviceUseState = (DeviceState)Convert.ToInt32(row["device_use_state"].ToString());
-                    //用来确定中心服务器！
-                    string linkCenterID = row["center_server_id"].ToString().Trim();
                     // A device whose center_server_id is empty or equal to its own ID is treated
                     // as a center server. Only the first such match is kept, and only while none
                     // is set yet.
                     if (linkCenterID == "" || linkCenterID == device.ID) {
                         if (ModuleManager.Instance.CenterServer == null) {
-                            // The as-cast gives null when the device is not a VirtualCenterServer,
-                            // which leaves CenterServer unset so a later row can fill it.
                             ModuleManager.Instance.CenterServer = device as VirtualCenterServer;
                         }
                     }

@@ -645,8 +645,8 @@ namespace TORTAVIA.NetView.Module
                 foreach (DataRow dr in dt.Rows)
                 {
                     //发送协议使用传输对象，找到原对象进行赋值
-                    string rowCenterID = dr["center_server_id"].ToString().Trim();
-                    PlatformDevice platformDevice = (rowCenterID == "" || rowCenterID == dr["DeviceID"].ToString().Trim()) ? new VirtualCenterServer() : new PlatformDevice();
+                    string center_server_id = dr["center_server_id"].ToString().Trim();
+                    PlatformDevice platformDevice = (center_server_id == "" || center_server_id == dr["DeviceID"].ToString().Trim()) ? new VirtualCenterServer() : new PlatformDevice();
 
                     platformDevice.Name = dr["DeviceName"].ToString().Trim();
                     platformDevice.ID = dr["DeviceID"].ToString().Trim();
@@ -674,7 +674,6 @@ namespace TORTAVIA.NetView.Module
 
                     platformDevice.DeviceUseState = (DeviceState)Convert.ToInt32(dr["device_use_state"].ToString());
 
-                    string center_server_id = dr["center_server_id"].ToString().Trim();
                     // The center server is set only once, from the first row whose
                     // center_server_id is empty or equal to its own DeviceID, and only while
                     // CenterServer is still null.
