@@ -542,12 +542,7 @@ namespace TORTAVIA.NetView.Module
                 //校验是否登陆过
                 this.PreLogin(username, password, verifyLoginInfo);
 
-                m_LocalRoute = new Route();
-                m_LocalRoute.DomainName = Context.RouteName;
-                m_LocalRoute.CmsType = CmsRelation.SELF;
-                RouteCollection.Add(m_LocalRoute);
-                m_LocalRoute.Refresh();
-                m_LocalRoute.InitSubRoute();
+                CreateLocalRoute();
 
                 this.InternalLogin();
                 this.AfterLogined();
@@ -692,18 +687,26 @@ namespace TORTAVIA.NetView.Module
         }
 
         /// <summary>
+        /// 建立登录服务器的本地路由，并载入其下级路由。
+        /// </summary>
+        private void CreateLocalRoute()
+        {
+            m_LocalRoute = new Route();
+            m_LocalRoute.DomainName = Context.RouteName;
+            m_LocalRoute.CmsType = CmsRelation.SELF;
+            RouteCollection.Add(m_LocalRoute);
+            m_LocalRoute.Refresh();
+            m_LocalRoute.InitSubRoute();
+        }
+
+        /// <summary>
         /// 异步登陆
         /// </summary>
         protected internal void InternalAsyncLogin()
         {
             try
             {
-                m_LocalRoute = new Route();
-                m_LocalRoute.DomainName = Context.RouteName;
-                m_LocalRoute.CmsType = CmsRelation.SELF;
-                RouteCollection.Add(m_LocalRoute);
-                m_LocalRoute.Refresh();
-                m_LocalRoute.InitSubRoute();
+                CreateLocalRoute();
 
                 this.InternalLogin();
                 this.AfterLogined();
