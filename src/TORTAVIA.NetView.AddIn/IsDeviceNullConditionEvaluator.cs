@@ -14,11 +14,11 @@ namespace TORTAVIA.NetView.AddIn
         {
             TopographicView topoview = caller as TopographicView;
             if (topoview == null) return true;
-            bool deviceIsNotNull = topoview.CurrentOffice != null;
+            bool deviceIsNull = topoview.CurrentOffice == null;
             bool conditionTrueAndDeciceIsNull = condition.Properties.Get<bool>("IsNull", true);
-            // True when (CurrentOffice != null) equals IsNull, which defaults to true. With IsNull
-            // absent, this holds only while an office is set.
-            return deviceIsNotNull == conditionTrueAndDeciceIsNull;
+            // True when (CurrentOffice == null) equals IsNull, which defaults to true. With IsNull
+            // absent, this holds only while no office is set.
+            return deviceIsNull == conditionTrueAndDeciceIsNull;
         }
 
         #endregion

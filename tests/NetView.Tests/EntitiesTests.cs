@@ -336,6 +336,8 @@ namespace NetView.Tests
             TreeView devices = App.Run(() => Find<TreeView>(Find<Control>(topo, c => c.GetType().Name == "DevicesExplorer")));
             App.Run(() => devices.SelectedNode = NodeOf(devices, East));
             Assert.True(App.WaitFor(() => Item(topo, "SaveToBitmap").Enabled));
+            // IsDeviceNull holds, with IsNull left at its default true, only while no office is shown
+            Assert.False(App.Run(() => new ICSharpCode.Core.Condition("IsDeviceNull", new ICSharpCode.Core.Properties()).IsValid(graph)));
             PropertyInfo zoom = typeof(TopographicView).GetProperty("Zoom", BindingFlags.NonPublic | BindingFlags.Instance);
             int before = App.Run(() => (int)zoom.GetValue(graph));
             App.Run(() => Item(topo, "ZoomIn").PerformClick());
