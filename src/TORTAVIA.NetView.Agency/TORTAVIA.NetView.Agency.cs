@@ -623,9 +623,9 @@ namespace TORTAVIA.NetView.Agency
                 XmlElement header = (XmlElement)node.FirstChild;
                 msg = header.GetAttribute(item);
                 XmlNode code = node.LastChild;
-                XmlNodeList nodeList = code.ChildNodes;
-                // Every child of the last root node must be an element. A comment or text node
-                // makes the cast throw and produces the fallback.
+                // Only the element children of the last root node are entries; a comment among
+                // them is passed over.
+                XmlNodeList nodeList = code.SelectNodes("*");
                 foreach (XmlNode n in nodeList)
                 {
                     XmlElement element = (XmlElement)n;

@@ -213,9 +213,9 @@ namespace TORTAVIA.NetView.UI
                     // A child that is not an element, such as a comment, fails this cast. A
                     // non-integer code fails the parse. Both are logged, and that entry alone is
                     // skipped.
-                    XmlElement error = (XmlElement)errorNodes;
                     try
                     {
+                        XmlElement error = (XmlElement)errorNodes;
                         if (int.Parse(error.GetAttribute("code")) < 0)
                             PlayState.m_PlayStateList.Add(
                                   new PlayState(int.Parse(error.GetAttribute("code")),

@@ -154,9 +154,9 @@ namespace TORTAVIA.NetView.UI
                 {
                     // A non-element child or a non-integer code throws here or in the parse. It is
                     // logged and only that entry is skipped.
-                    XmlElement error = (XmlElement)errorNodes;
                     try
                     {
+                        XmlElement error = (XmlElement)errorNodes;
                         // With the ContainsKey check, a code repeated in the file keeps its first
                         // text and is skipped quietly instead of throwing from Add.
                         if (int.Parse(error.GetAttribute("code")) < 0 && !m_BarState.ContainsKey(int.Parse(error.GetAttribute("code"))))
