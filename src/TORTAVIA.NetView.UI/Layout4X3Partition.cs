@@ -9,7 +9,7 @@ namespace TORTAVIA.NetView.UI
         /// </summary>
         public Layout4X3() : base(4, 3)
         {
-
+            LayoutID = "Layout4X3";
         }
 
     }

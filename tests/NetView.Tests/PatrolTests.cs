@@ -120,6 +120,8 @@ namespace NetView.Tests
             list = OpenPatrols();
             Assert.Equal("3", Select(list, "fav3轮巡").SubItems[2].Text);
             Assert.Equal("1", Select(list, "fav3轮巡").SubItems[4].Text);
+            // a group stored without a layout (empty layout ID) reads back with none
+            Assert.Null(App.Run(() => LayoutServices.GetLayoutByID("")));
             Remove(list, "fav3轮巡");
         }
     }
