@@ -166,6 +166,11 @@ namespace FenveRix
             // or alarms would keep reaching a disposed control. A new delegate for the same method
             // and target compares equal, so the removal works.
             ModuleManager.Instance.AlarmRaised -= new EventHandler<AlarmEventArgs>(Instance_AlarmRaised);
+            // The cameras on the map outlive it as well, so their PlayingChanged handlers go too.
+            if (imageControl.Layers != null)
+                foreach (IMapLayer layer in imageControl.Layers)
+                    if (layer.LayerInfo is CameraDevice)
+                        (layer.LayerInfo as CameraDevice).PlayingChanged -= new EventHandler<EventArgs>(MapContainer_PlayingChanged);
             if (disposing)
             {
                 if (components != null)
@@ -238,7 +243,7 @@ namespace FenveRix
         /// </summary>
         void imageControl_DragEnter(object sender, DragEventArgs e)
         {
-            string id = e.Data.GetData(DataFormats.Text).ToString();
+            string id = Convert.ToString(e.Data.GetData(DataFormats.Text));
             SubItem item = m_Office.Items[id];
             if (item != null)
             {
@@ -471,7 +476,11 @@ namespace FenveRix
         {
             IMapLayer layer = new UCLayer();
             if (item is CameraDevice)
+            {
+                // Detaching first keeps a camera laid out again, or dragged in again, at one handler.
+                (item as CameraDevice).PlayingChanged -= new EventHandler<EventArgs>(MapContainer_PlayingChanged);
                 (item as CameraDevice).PlayingChanged += new EventHandler<EventArgs>(MapContainer_PlayingChanged);
+            }
             //获取设备名称位置
             (layer as UCLayer).ImageHeight = ImgHeight;
 

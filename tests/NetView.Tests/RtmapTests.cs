@@ -94,6 +94,15 @@ namespace NetView.Tests
                     typeof(Control).GetMethod("OnDragEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(image, new object[] { e });
                     Assert.Equal(DragDropEffects.Copy, e.Effect);
                     typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(image, new object[] { e });
+                    // a file dragged over the map is refused; the camera dragged over it again is too, and keeps one playing handler
+                    foreach (DataObject again in new[] { new DataObject(DataFormats.FileDrop, new[] { source }), new DataObject(DataFormats.Text, camera.ID) })
+                    {
+                        e = new DragEventArgs(again, 0, screen.X, screen.Y, DragDropEffects.Copy, DragDropEffects.None);
+                        typeof(Control).GetMethod("OnDragEnter", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(image, new object[] { e });
+                        Assert.Equal(DragDropEffects.None, e.Effect);
+                    }
+                    Delegate playing = (Delegate)typeof(CameraDevice).GetField("PlayingChanged", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(camera);
+                    Assert.Single(playing.GetInvocationList(), d => d.Target == map);
                 });
                 App.Run(() => map.BeginInvoke((MethodInvoker)(() => MapTool(map, "Save").PerformClick())));
                 AnswerMessageBox(DialogResult.OK);
