@@ -513,21 +513,23 @@ namespace TORTAVIA.NetView.Proxy
                 pUnkOuter = Marshal.GetIUnknownForObject(data);
             }
 
-            // Only one handler, stored under key 0, can wait at a time; while one is pending, a
-            // later call's handler is not stored and the reply goes to the first handler.
-            if (!m_MapScreenWall.ContainsKey(0))
+            // Each handler waits under the handle of its own send, as in AsyncProcess, so several
+            // requests can be pending at once.
+            int i;
+            lock (this)
             {
-                m_MapScreenWall.Add(0, eh);
-            }
-            int i = ClientProxyDLL.SendDataToScreenWallServer(strData, bytes.Length, this.AsyncScreenWallCallback, pUnkOuter, iUserId, TimeOut);
+            i = ClientProxyDLL.SendDataToScreenWallServer(strData, bytes.Length, this.AsyncScreenWallCallback, pUnkOuter, iUserId, TimeOut);
             if (i < 0)
             {
                 if (pUnkOuter != IntPtr.Zero) Marshal.Release(pUnkOuter);
                 string reslutMsg = CommonModuleDLL.FormatMsg(i);
                 AsyncProcessCompletedEventArgs args = new AsyncProcessCompletedEventArgs(new Exception(reslutMsg), false, data, string.Empty, i);
                 InternalInvoke(eh, new object[] { null, args });
-                // A failed send clears the pending handler so the next call can register its own.
-                m_MapScreenWall.Clear();
+            }
+            else
+            {
+                m_MapScreenWall.Add(i, eh);
+            }
             }
            
             return i;
@@ -537,9 +539,9 @@ namespace TORTAVIA.NetView.Proxy
         private SendToScreenWallCallbackByIntPtr AsyncScreenWallCallback;
 
         /// <summary>
-        /// Unlike OnSendToCallback this is not synchronized, and the reply is routed by key 0
-        /// rather than by handle.
+        /// Synchronized like OnSendToCallback; the reply is routed by handle.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void OnSendToScreenWallCallback(IntPtr ip, int len, IntPtr ptr, int handle)
         {
             string str = string.Empty;
@@ -580,10 +582,9 @@ namespace TORTAVIA.NetView.Proxy
             }
             try
             {
-                if (m_MapScreenWall.ContainsKey(0))
+                if (m_MapScreenWall.ContainsKey(handle))
                 {
-                    EventHandler<AsyncProcessCompletedEventArgs> eh = m_MapScreenWall[0];
-                    LoggingService.Debug("i==0");
+                    EventHandler<AsyncProcessCompletedEventArgs> eh = m_MapScreenWall[handle];
                     if (eh != null)
                     {
                         AsyncProcessCompletedEventArgs e = new AsyncProcessCompletedEventArgs(exception, false, objectForIUnknown, str, handle);
@@ -591,7 +592,7 @@ namespace TORTAVIA.NetView.Proxy
 
                         InternalInvoke(eh, null, e);
                     }
-                    m_MapScreenWall.Remove(0);
+                    m_MapScreenWall.Remove(handle);
                 }
                 else 
                 {
