@@ -145,7 +145,8 @@ namespace TORTAVIA.NetView.Module.Entity
 		
 		public static Role UnKnownUser = new Role();
 
-		private static string m_DefaultPassWord = "888888";
+		// The password that a reset, or a new user, is given; a setting, "888888" unless set.
+		private static string m_DefaultPassWord = PropertyService.Get("TORTAVIA.NetView.DefaultPassWord", "888888");
 
 		#endregion
 
