@@ -58,7 +58,7 @@ namespace TORTAVIA.NetView.Module
                         device.Port = Convert.ToInt32(dr["ai_port"].ToString());
                         // Categories are assigned only on the main CMS and only when the reply has
                         // the column.
-                        if (table.Columns.Contains("category_id") && m_Route.CmsType == CmsType.MainCms)
+                        if (table.Columns.Contains("category_id") && m_Route.CmsType == CmsType.CD)
                             device.Category = ModuleManager.Instance.AllCategories[dr["category_id"].ToString()];
                         device.PrivilegeFlag = dr["privilege_flag"].ToString();
                         int x = Convert.ToInt32(dr["x"].ToString().Trim());

@@ -98,7 +98,7 @@ namespace TORTAVIA.NetView.Module
                 {
                     // Only CMS routes set the global root office. Every parentless office
                     // overwrites the route's root, so the last one wins.
-                    if (m_Route.CmsType == RouteType.CMS)
+                    if (m_Route.CmsType == Route.CmsEnum.Primary)
                     {
                         ModuleManager.Instance.m_RootOffice = office;                        
                     }

@@ -53,7 +53,7 @@ namespace TORTAVIA.NetView.Module
                     device.Port = Convert.ToInt32(row["inport"].ToString());
                     device.IncludedRoute = m_Route;
                     //设备类型
-                    if(dt.Columns.Contains("category_id") && m_Route.CmsType==CMSServerType.MainCMS)
+                    if(dt.Columns.Contains("category_id") && m_Route.CmsType==Route.CmsEnum.Primary)
                     {
                         device.Category = ModuleManager.Instance.AllCategories[row["category_id"].ToString()];
                     }

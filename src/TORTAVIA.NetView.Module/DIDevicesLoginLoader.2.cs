@@ -51,7 +51,7 @@ namespace TORTAVIA.NetView.Module
                     device.IncludedRoute = m_Route;
                     // Category is only read for the main CMS and only when the reply carries the
                     // column.
-                    if(dt.Columns.Contains("category_id") && m_Route.CmsType==CMSServerType.MainCMS)
+                    if(dt.Columns.Contains("category_id") && m_Route.CmsType==Route.CmsEnum.Primary)
                     {
                         device.Category = ModuleManager.Instance.AllCategories[row["category_id"].ToString()];
                     }

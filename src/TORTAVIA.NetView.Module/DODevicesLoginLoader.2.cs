@@ -61,7 +61,7 @@ namespace TORTAVIA.NetView.Module
                     {
                         continue;
                     }
-                    if (dt.Columns.Contains("category_id") && m_Route.CmsType == CMSServerType.MainCMS)
+                    if (dt.Columns.Contains("category_id") && m_Route.CmsType == Route.CmsEnum.Primary)
                     {
                         device.Category = ModuleManager.Instance.AllCategories[row["category_id"].ToString()];
                     }
