@@ -42,13 +42,13 @@ namespace TORTAVIA.NetView.Module
                     {
                         enterprise.ID = oRow["enterprise_id"].ToString();
                         // creator_id and create_time are optional columns; each is read only if
-                        // present.
+                        // present, and create_time only if it is not empty.
                         if (dt.Columns["creator_id"] != null)
                         {
                             enterprise.m_CreatorID = oRow["creator_id"].ToString();
                         }
 
-                        if (dt.Columns["create_time"] != null)
+                        if (dt.Columns["create_time"] != null && oRow["create_time"].ToString().Trim() != "")
                         {
                             enterprise.CreateTime = Convert.ToDateTime(oRow["create_time"].ToString());
                         }
